@@ -1,0 +1,162 @@
+using UnityEngine;
+using System;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class HeroWindows : MonoBehaviourExt
+{
+	public Windows.Type windowType;
+	public HeroWindows.Event @event;
+	public PlayerResources giveResources;
+	public bool lockBack;
+	public Window window;
+	private bool giveRes;
+
+	[Serializable]
+	public enum Event
+	{
+		EveryDay,
+		Always,
+	}
+
+	public HeroWindows()
+	{
+		this.lockBack = true;
+	}
+
+	public override void Start()
+	{
+		this.window = Windows.createWindow(this.windowType, onEvents);
+	}
+
+	public override void setInactive()
+	{
+		if (this.window == null)
+		{
+			return;
+		}
+		this.window.hideAll();
+	}
+
+	public override bool setActive()
+	{
+		bool result = true;
+		HeroWindows heroWindows = this;
+		if (this.window != null)
+		{
+			bool setActive = false;
+			HeroWindows.Event event2 = this.@event;
+			if (event2 == HeroWindows.Event.EveryDay)
+			{
+				if (true != heroWindows.userWasToday())
+				{
+					setActive = true;
+				}
+			}
+			else
+			{
+				if (event2 == HeroWindows.Event.Always)
+				{
+					setActive = true;
+				}
+			}
+			if (!setActive)
+			{
+				return false;
+			}
+			if (PlayerPrefsExt.GetInt("Level3Completed", 0) == 0)
+			{
+				this.window.hideAll();
+				return false;
+			}
+			if (this.lockBack == result)
+			{
+				this.window.lockBackground();
+				this.window.setBackgroundInactive();
+			}
+			else
+			{
+				this.window.contentWillTween();
+			}
+			this.giveRes = true;
+			this.window.OnHide = onHide;
+			this.window.show();
+			return true;
+		}
+		return false;
+	}
+
+	private void onHide()
+	{
+		bool result = true;
+		if (this.giveRes == result)
+		{
+			PlayerInfo.resources.mining(this.giveResources);
+			this.giveRes = false;
+			if (this.giveResources.gold > 0)
+			{
+				MEService.Service.user.properties.addValue("ResourcesGold", this.giveResources.gold);
+				MEService.Service.RegisterUser(delegate { MainLoader.updateUserResources(); });
+			}
+			if (this.windowType == Windows.Type.HeroFreeNuts)
+			{
+				Notifications.Initialize();
+				Notifications.RegisterNotificationNuts();
+			}
+		}
+	}
+
+	private void onEvents(Window win, string buttonName)
+	{
+		if (this.window == null)
+		{
+			return;
+		}
+		this.window.doContentTween();
+	}
+
+	private bool userWasToday()
+	{
+		if (PlayerPrefsExt.GetInt("LoadCounter", 0) <= 2)
+		{
+			return true;
+		}
+		else
+		{
+			if (PlayerPrefsExt.GetInt("Level1Completed", 0) == 0)
+			{
+				return true;
+			}
+			else
+			{
+				if (PlayerPrefsExt.GetInt("Level2Completed", 0) == 0)
+				{
+					return true;
+				}
+				else
+				{
+					string @string =
+					PlayerPrefsExt.GetString
+					(
+						"System.date",
+						string.Empty
+					)
+					;
+					if (@string == string.Empty)
+					{
+						return true;
+					}
+					else
+					{
+						if (PlayerPrefsExt.GetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), string.Empty) == @string)
+						{
+							return true;
+						}
+					}
+					PlayerPrefsExt.SetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), @string);
+					return false;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class LevelInfo : MonoBehaviourExt
+{
+	public Color fogColor;
+
+	public float fogDistanceStart;
+
+	public float fogDistanceEnd;
+
+	public float fogDensity;
+
+	public Color ambientLight;
+
+	public VillageMain[] castles;
+
+	[NonSerialized]
+	private static LevelInfo _levelInfo;
+
+	public LevelInfo()
+	{
+		this.fogColor = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+		this.fogDistanceStart = (float)50;
+		this.fogDistanceEnd = (float)80;
+		this.fogDensity = (float)56;
+		this.ambientLight = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+	}
+
+	public override void Awake()
+	{
+		LevelInfo._levelInfo = this;
+	}
+
+	public override void OnEnable()
+	{
+		GlobalEventsExt.OnFirstLoad += new GlobalEventsExt.OnFirstLoadEventHandler(this.OnFirstLoad);
+		GlobalEventsExt.OnLoad += new GlobalEventsExt.OnLoadEventHandler(this.OnLoad);
+	}
+
+	public override void OnDisable()
+	{
+		GlobalEventsExt.OnFirstLoad -= new GlobalEventsExt.OnFirstLoadEventHandler(this.OnFirstLoad);
+		GlobalEventsExt.OnLoad -= new GlobalEventsExt.OnLoadEventHandler(this.OnLoad);
+	}
+
+	public static VillageMain GetCastle(int index)
+	{
+		if (index <= LevelInfo._levelInfo.castles.Length - 1)
+		{
+			return LevelInfo._levelInfo.castles[index];
+		}
+		else
+		{
+			return null;
+		}
+	}
+
+	public override void OnFirstLoad()
+	{
+		setFogProperties();
+		GlobalUnitList.unitDataConfig.OnLoad();
+		int intDif =
+		PlayerPrefsExt.GetInt
+		(
+			"LevelDifficulty",
+			0
+		)
+		;
+		int intMap =
+		PlayerPrefsExt.GetInt
+		(
+			"LastLevel",
+			0
+		)
+		;
+		PlayerResources levelResources = Maps.getLevelResources(intDif, intMap);
+		int castleUnits1 = Maps.getLevelCastleUnits(1, intDif, intMap);
+		int castleUnits2 = Maps.getLevelCastleUnits(2, intDif, intMap);
+		int levelTimer = Maps.getLevelTimer(intDif, intMap);
+		bool lastMap = Maps.isLastMap(intMap);
+		Players.setLevelInfo(intDif, lastMap, levelTimer, levelResources, castleUnits1, castleUnits2, GlobalUnitList.getFirstUnit(), GlobalUnitList.getFirstMagic(), GlobalUnitList.getFirstTower());
+	}
+
+	public override void OnLoad()
+	{
+		if (App.mainCamera != null)
+		{
+			App.mainCamera.backgroundColor = fogColor;
+		}
+	}
+
+	public override void setFogProperties()
+	{
+		RenderSettings.fogColor = fogColor;
+		RenderSettings.fogStartDistance = fogDistanceStart;
+		RenderSettings.fogEndDistance = fogDistanceEnd;
+		RenderSettings.fogDensity = fogDensity;
+		RenderSettings.ambientLight = ambientLight;
+	}
+}

@@ -1,0 +1,132 @@
+using UnityEngine;
+using System;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class LinkerTurretIcon : MonoBehaviourExt
+{
+	private Vector3 _scale;
+
+	public GameObject panel;
+
+	public float scaleFactorBig;
+
+	public float scaleFactorNormal;
+
+	public UISprite icon;
+
+	public TextMesh lvlLabel;
+
+	public UIFilledSprite lifes;
+
+	public UISprite[] playersIcons;
+
+	public EventSendMessage eventSendMessage;
+
+	private int lastLevelId;
+
+	public LinkerTurretIcon()
+	{
+		this._scale = Vector3.zero;
+		this.scaleFactorBig = (float)2;
+		this.scaleFactorNormal = (float)1;
+		this.lastLevelId = -1;
+	}
+
+	public override void init()
+	{
+		this._scale = Vector3.one;
+		this.panel = ((Component)App.barsPanel3D).gameObject;
+	}
+
+	public override void setReceiverTag(string tag)
+	{
+		if (eventSendMessage != null)
+		{
+			eventSendMessage.gameObject.tag = tag;
+		}
+	}
+
+	public override void setReceiver(GameObject go)
+	{
+		if (eventSendMessage != null)
+		{
+			eventSendMessage.receiver = go;
+		}
+	}
+
+	public override void setLifes(float proc)
+	{
+		if (lifes != null)
+		{
+			((UISprite)lifes).fillAmount = proc / 100;
+		}
+	}
+
+	public override void setIcon(string spriteName)
+	{
+		if (icon != null)
+		{
+			icon.spriteName = spriteName;
+		}
+	}
+
+	public override void hide()
+	{
+		if (lvlLabel != null)
+		{
+			((Component)lvlLabel).gameObject.SetActive(false);
+		}
+		TweenAlpha.Begin(panel, 0.5f, (float)0);
+	}
+
+	public override void show()
+	{
+		if (lvlLabel != null)
+		{
+			((Component)lvlLabel).gameObject.SetActive(true);
+		}
+		TweenAlpha.Begin(panel, 0.5f, (float)1);
+	}
+
+	public override void setPlayer(int playerId)
+	{
+		if (!RuntimeServices.EqualityOperator(playersIcons, null) && playersIcons.Length > 0)
+		{
+			for (int i = 0; i < playersIcons.Length; i++)
+			{
+				if (playersIcons[i] != null)
+				{
+					((Component)playersIcons[i]).gameObject.SetActive(false);
+				}
+			}
+			if (playersIcons[playerId - 1] != null)
+			{
+				((Component)playersIcons[playerId - 1]).gameObject.SetActive(true);
+			}
+		}
+	}
+
+	public override void setLevel(int level)
+	{
+		LinkerTurretIcon turretIcon = this;
+		if (lvlLabel != null)
+		{
+			lvlLabel.text = (level + 1).ToString();
+		}
+		turretIcon.tweenScale(level);
+	}
+
+	private void tweenScale(int levelId)
+	{
+		if (lastLevelId == levelId)
+		{
+			return;
+		}
+		lastLevelId = levelId;
+		Vector3 localScaleBig = _scale * scaleFactorBig;
+		Vector3 localScaleNormal = _scale * scaleFactorNormal;
+		this.transform.localScale = localScaleBig;
+		TweenScale.Begin(gameObject, 0.5f, localScaleNormal);
+	}
+}

@@ -1,0 +1,118 @@
+using UnityEngine;
+
+[System.Serializable]
+public class LinkerVillageInfo  : MonoBehaviourExt {
+
+[SerializeField]
+public UILabel title;
+
+[SerializeField]
+public UILabel description;
+
+[SerializeField]
+public UISprite icon;
+
+[SerializeField]
+public GameObject upgradeContainer;
+
+[SerializeField]
+public UILabel upgradeButtonLabel;
+
+[SerializeField]
+public UILabel upgradeLabel;
+
+[SerializeField]
+public UIRelativeContent upgradeButtonLabelContent;
+
+[SerializeField]
+public GameObject buttonEnabled;
+
+[SerializeField]
+public GameObject buttonDisabled;
+
+private Transform tr;
+
+public Boo.Lang.ICallable OnEvent;
+
+public override void Start (  )
+{
+	tr = transform;
+	if ( upgradeButtonLabelContent == null ) upgradeButtonLabelContent = upgradeButtonLabel.GetComponent(typeof(UIRelativeContent)) as UIRelativeContent;
+}
+
+public override void onEvent ( GameObject castObject  )
+{
+	if ( !( OnEvent == null ) ) OnEvent.Call(new object[0]);
+	correctPosition();
+}
+
+public override void setUpgrade ( bool state  )
+{
+	bool isTrue = true;
+	if ( upgradeContainer != null ) upgradeContainer.SetActive(state);
+	if ( buttonEnabled != null && buttonDisabled != null) 
+	if ( state == isTrue ) upgradeButtonLabelContent.target = buttonEnabled.transform; else upgradeButtonLabelContent.target = buttonDisabled.transform;
+	correctPosition();
+}
+
+public override void setActiveUpgrade ( bool state  )
+{
+	if ( buttonEnabled != null ) buttonEnabled.SetActive(state);
+	if ( buttonDisabled != null ) buttonDisabled.SetActive(!state);
+	correctPosition();
+}
+
+public override void setIcon ( string spriteName  )
+{
+	if ( icon != null ) icon.spriteName = spriteName;
+	correctPosition();
+}
+
+public override void setTitle ( string text  )
+{
+	if ( title != null ) title.text = text;
+	correctPosition();
+}
+
+public override void setDescription ( string text  )
+{
+	if ( description != null ) description.text = text;
+	correctPosition();
+}
+
+public override void setUpgradeTitle ( string text  )
+{
+	if ( upgradeButtonLabel != null ) upgradeButtonLabel.text = text;
+	correctPosition();
+}
+
+public override void setUpgradeDescription ( string text  )
+{
+	if ( upgradeLabel != null ) upgradeLabel.text = text;
+	correctPosition();
+}
+
+public override void onShow (  ) { correctPositionBool = true; }
+
+public override void onHide (  ) { correctPositionBool = false; }
+
+public override void Update (  )
+{
+	if ( !correctPositionBool ) return;
+	correctPosition();
+}
+
+private bool correctPositionBool;
+
+public bool canCorrectPosition = true;
+
+private void correctPosition (  )
+{
+	if ( !( canCorrectPosition ) ) return;
+	Bounds b = NGUIMath.CalculateRelativeWidgetBounds(tr);
+	tr.localPosition =   new Vector3( -300,  tr.localPosition.y,  tr.localPosition.z ) ;
+	float y = b.size.y/2;
+	tr.localPosition =   new Vector3( tr.localPosition.x,  y,  tr.localPosition.z ) ;
+}
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class MapItemConfig  : LocalizationSystem {
+
+[SerializeField]
+public MapItem info;
+
+}

@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+[Serializable]
+[ExecuteInEditMode]
+public class UISliderValueFromPrefs : MonoBehaviourExt
+{
+    public string key;
+    public UISlider slider;
+    public UISliderValueFromPrefs()
+    {
+    }
+	
+    public override void OnEnable()
+    {
+        if (this.slider == null)
+        {
+            this.slider = (UISlider)((UISlider)base.GetComponent(typeof(UISlider)));
+        }
+    }
+	
+    public override void Start()
+    {
+        if (!global::UnityEngine.Application.isPlaying)
+        {
+            return;
+        }
+        this.load();
+    }
+	
+    public override void save()
+    {
+        if (!this.slider)
+        {
+            return;
+        }
+        PlayerPrefsExt.SetFloat(this.key, this.slider.sliderValue);
+    }
+	
+    public override void load()
+    {
+        if (!this.slider)
+        {
+            return;
+        }
+        this.slider.sliderValue = PlayerPrefsExt.GetFloat(this.key, (float)0);
+    }
+	
+    public override void Main()
+    {
+    }
+}

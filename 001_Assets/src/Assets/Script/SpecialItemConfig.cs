@@ -1,0 +1,183 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[System.Serializable]
+public class SpecialItemConfig : LocalizationSystem
+{
+	public int index;
+	
+	public string icon;
+	public PlayerResources cost;
+	public StorageUnit[] notForUnits;
+	
+	public SpecialItemConfig[] linkedItems;
+	
+	public BuildingUnitSpecial.Type type;
+	
+	public float specialChance;
+	public BuildingUnitSpecial.ValueType specialValueType = BuildingUnitSpecial.ValueType.Percent;
+	public float specialValue;
+	public float specialRadius;
+	public bool randomUnit = true;
+	public BuildingUnitSpecial.UnitFilter unitFilter = BuildingUnitSpecial.UnitFilter.None;
+
+	public StorageUnit[] units;
+	public BuildingUnitSpecial.HitType actionType = BuildingUnitSpecial.HitType.OnKill;
+	public PlayerResources actionResources;
+	
+	private bool calcSpecialResultChance = false;
+	private int calcUnit = -1;
+
+	private bool calcResultChance = false;
+	
+	public override PlayerResources getResources()
+	{
+		return actionResources;
+	}
+	
+	public override StorageUnit getUnit()
+	{
+		if (calcUnit < 0)
+		{
+			calcUnit = 0;
+		}
+		
+		if (calcUnit >= units.Length)
+		{
+			calcUnit = units.Length;
+		}
+		
+		return units[calcUnit];
+	}
+	
+	public override float getValue()
+	{
+		return specialValue;
+	}
+	
+	public override float getValue(float value)
+	{
+		return specialValueType == BuildingUnitSpecial.ValueType.AsDefined ? specialValue : Math.pc(value, specialValue);
+	}
+	
+	public override float getRadius()
+	{
+		return specialRadius;
+	}
+	
+	public override bool getResultChance()
+	{
+		return calcResultChance;
+	}
+	
+	public override bool getSpecialResultChance()
+	{
+		return calcSpecialResultChance;
+	}
+	
+	public override void calcSpecial(BuildingUnit currentUnit, float lifesMax)
+	{
+		bool isChance = false;
+
+		switch (type)
+		{
+			case BuildingUnitSpecial.Type.Rage:
+				float proc = Math.getPercent(lifesMax, currentUnit.health.lifes);
+
+				if (proc <= 50)
+				{
+					isChance = true;
+				}
+				
+				break;
+		}
+
+		calcSpecialResultChance = isChance;
+	}
+	
+	public override void calcSpecial(BuildingUnit currentUnit, StorageUnit enemyUnit)
+	{
+		bool defVal = true;
+		bool isChance = false;
+
+		switch (type)
+		{
+		case BuildingUnitSpecial.Type.Block:
+		case BuildingUnitSpecial.Type.Hit:
+			if (UnitSpecial.filterUnit(enemyUnit, units, unitFilter) == defVal)
+			{
+				isChance = true;
+			}
+			break;
+		}
+		
+		calcSpecialResultChance = isChance;
+	}
+	
+	public override void calcSpecial(BuildingUnit currentUnit, float damage, float enemyLifes)
+	{
+		bool isChance = false;
+
+		switch (type)
+		{
+		case BuildingUnitSpecial.Type.Resources:
+		case BuildingUnitSpecial.Type.Healing:
+			if ((enemyLifes - damage) <= 0 && actionType == BuildingUnitSpecial.HitType.OnKill)
+			{
+				isChance = true;
+			}
+			if ((enemyLifes - damage) > 0 && actionType == BuildingUnitSpecial.HitType.OnHit)
+			{
+				isChance = true;
+			}
+
+			break;
+		}
+		
+		calcSpecialResultChance = isChance;
+	}
+	
+	public override void calc(BuildingUnit unit)
+	{
+		bool defVal = true;
+		bool isChance = UnitSpecial.chance(specialChance);
+		
+		switch (type)
+		{
+		case BuildingUnitSpecial.Type.CreateUnit:
+			if (isChance == defVal)
+			{
+				if (randomUnit == defVal)
+				{
+					calcUnit = Random.Range(0, units.Length);
+				} else
+				{
+					calcUnit++;
+					if (calcUnit >= units.Length)
+					{
+						calcUnit = 0;
+					}
+				}
+			}
+			break;
+		}
+		
+		calcResultChance = isChance;
+	}
+
+	public override bool checkLinked(List<SpecialItemConfig> unitSpecial)
+	{
+		for (int i = 0; i < unitSpecial.Count; i++)
+		{
+			for (int j = 0; j < unitSpecial[i].linkedItems.Length; j++)
+			{
+				if (unitSpecial[i].linkedItems[j].index == index)
+				{
+					return false;
+				}
+			}
+		}
+
+		return true;
+	}
+}

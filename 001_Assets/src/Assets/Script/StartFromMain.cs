@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public class StartFromMain : MonoBehaviour
+{
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ComputerBotFinance : ComputerBot {
+	public VillageMain currentVillage;
+	public int cost;
+
+	public ComputerBotFinance () {}
+
+	public override int GetDecisionPrior () {
+		bool valueBoo = true;
+		int k = 0;
+		int counter = 0;
+		int p = 0;
+		collectVillages();
+
+		if (myVillages.Length > 0) {
+			int maxLevel = 0;
+			k = 0;
+
+			while (k < myVillages.Length) {
+				if (myVillages[k].level > maxLevel) {
+					if (myVillages[k].level < myVillages[k].maxUpgrade || myVillages[k].maxUpgrade == 0) {
+						if (myVillages[k].canUpgrade == valueBoo) {
+							VillageMain chosenVillage = myVillages[k];
+							cost = myVillages[k].getUpgradeCost();
+							counter = UnityEngine.Random.Range(70, 95);
+							currentVillage = chosenVillage;
+
+							if (chosenVillage != null && myVillages != null) {
+								BuildingPlace[] buildingPlaces = chosenVillage.buildingPlaces;
+
+								if (buildingPlaces != null && buildingPlaces.Length > 0) {
+									p = 0;
+
+									while (p < buildingPlaces.Length) {
+										BuildingPlace buildingPlace = buildingPlaces[p];
+										if (buildingPlace.playerId == playerId && buildingPlace.canBuild(playerId) == false) counter = UnityEngine.Random.Range(85, 95);
+										p++;
+									}
+								}
+							}
+						}
+					}
+				}
+
+				k++;
+			}
+		}
+
+		return counter;
+	}
+
+	public override bool DoDecision () {
+		bool valueBoo = true;
+
+		if (currentVillage != null && currentVillage.playerId == playerId && (currentVillage.upgradeVillage() == valueBoo || currentVillage.level >= currentVillage.maxUpgrade && currentVillage.maxUpgrade > 0)) return true;
+		return false;
+	}
+}

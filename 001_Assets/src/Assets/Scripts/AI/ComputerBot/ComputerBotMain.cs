@@ -1,0 +1,125 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ComputerBotMain : MonoBehaviourExtHalf {
+	VillageMain castle;
+	public PlayerMain playerMain;
+	PlayerMain playerMainEnemy;
+	int playerId;
+	public BuildingMain buildingMain;
+	bool activated;
+	bool stopped;
+	VillageMain strategyPoint;
+	bool strategyPointHigh;
+	ComputerBotArmy computerBotArmy;
+	ComputerBotFinance computerBotFinance;
+	ComputerBotTrebuchet computerBotTrebuchet;
+	ComputerBotSwitcher computerBotSwitcher;
+	ComputerBotSpecial computerBotSpecial;
+	bool checkTime;
+	[NonSerialized] public static ComputerBotMain instance;
+	bool trebuchetEnabled;
+	bool specialEnabled;
+	float nextCheckTime;
+	Component[] pointsToBuildCols;
+
+	public ComputerBotMain () {}
+
+	public override void Awake () {
+		instance = this;
+	}
+
+	public override void Stop () {
+		stopped = true;
+	}
+
+	public override void Play () {
+		stopped = false;
+	}
+
+	public override void OnEnable () {
+		GlobalEventsExt.OnLoad += new GlobalEventsExt.OnLoadEventHandler(OnLoad);
+	}
+
+	public override void OnDisable () {
+		GlobalEventsExt.OnLoad -= new GlobalEventsExt.OnLoadEventHandler(OnLoad);
+	}
+
+	public override void OnLoad () {
+		foreach (BuildingPlace item in UnityEngine.Resources.FindObjectsOfTypeAll(typeof(BuildingPlace)) as Component[]) {
+			item.computerBotMain = this;
+		}
+
+		playerMain = GetComponent(typeof(PlayerMain)) as PlayerMain;
+		playerId = playerMain.playerId;
+		playerMainEnemy = Players.getMain(Players.getOtherPlayerId(playerId));
+		buildingMain = Players.getBuildingMain(playerId);
+		castle = playerMain.mainObject.GetComponent(typeof(VillageMain)) as VillageMain;
+		computerBotArmy = GetComponent(typeof(ComputerBotArmy)) as ComputerBotArmy;
+		computerBotFinance = GetComponent(typeof(ComputerBotFinance)) as ComputerBotFinance;
+		computerBotTrebuchet = GetComponent(typeof(ComputerBotTrebuchet)) as ComputerBotTrebuchet;
+		computerBotSwitcher = GetComponent(typeof(ComputerBotSwitcher)) as ComputerBotSwitcher;
+		computerBotSpecial = GetComponent(typeof(ComputerBotSpecial)) as ComputerBotSpecial;
+		trebuchetEnabled = true;
+		if (PlayerPrefsExt.GetInt("Level1Completed", 0) == 0) trebuchetEnabled = false;
+		specialEnabled = true;
+		if (PlayerPrefsExt.GetInt("Level3Completed", 0) == 0) specialEnabled = false;
+
+		foreach (ComputerBot item in GetComponents(typeof(ComputerBot))) {
+			item.Init(playerMain, playerMainEnemy, buildingMain, castle);
+		}
+
+		nextCheckTime = Time.time + 5f * Time.timeScale;
+		activated = true;
+	}
+
+	public override void UpdateHalf () {
+		bool valueBoo = true;
+		if (stopped == valueBoo) return;
+		if (activated == false) return;
+		if (Time.timeScale == 0) return;
+		bool check = false;
+		int armyDecision = 0;
+		int financeDecision = 0;
+		checkTime = false;
+
+		if (Time.time > nextCheckTime) {
+			nextCheckTime = Time.time + 2f * Time.timeScale;
+			checkTime = true;
+		}
+
+		if (checkTime == valueBoo) {
+			armyDecision = computerBotArmy.GetDecisionPrior();
+			financeDecision = computerBotFinance.GetDecisionPrior();
+			check = true;
+		}
+
+		checkDecision(armyDecision, financeDecision, check);
+		checkTime = false;
+	}
+
+	public override void onCatchPoint (VillageMain villageMain) {}
+
+	public override void pointsToBuild (Component[] bps) {
+		pointsToBuildCols = bps;
+	}
+
+	void checkDecision (int armyDecision, int financeDecision, bool check) {
+		bool valueBoo = true;
+
+		if (trebuchetEnabled == valueBoo) if (computerBotTrebuchet.DoDecision() == valueBoo) {}
+
+		if (computerBotSwitcher.DoDecision() == valueBoo) {}
+		if (specialEnabled == valueBoo) if (computerBotSpecial.DoDecision() == valueBoo) {}
+		int current = 0;
+
+		if (check == valueBoo) {
+			current = Mathf.Max(financeDecision, armyDecision);
+			if (current == 0) return;
+		}
+
+		if (current == financeDecision && computerBotFinance.DoDecision() == valueBoo) current = armyDecision;
+		if (current == armyDecision && computerBotArmy.DoDecision() == valueBoo) {}
+	}
+}

@@ -1,0 +1,40 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ComputerBotSwitcher : ComputerBot {
+	PathSwitcher[] currentSwitchers;
+
+	public ComputerBotSwitcher () {}
+
+	public override bool DoDecision () {
+		currentSwitchers = mySwitchers;
+
+		if (currentSwitchers != null && currentSwitchers.Length > 0) {
+			float bot = 0;
+			int k = 0;
+			int p = 0;
+			float[] list = null;
+			k = 0;
+
+			while (k < currentSwitchers.Length) {
+				list = new float[currentSwitchers[k].switcherPaths.Length];
+				p = 0;
+
+				while (p < currentSwitchers[k].switcherPaths.Length) {
+					currentSwitchers[k].recalcSwitcherK(castle, enemyUnits, myUnits);
+					bot = currentSwitchers[k].switcherPathsBotK[p];
+					list[p] = bot;
+					p++;
+				}
+
+				currentSwitchers[k].convertToPrior(list);
+				k++;
+			}
+
+			return true;
+		}
+
+		return false;
+	}
+}

@@ -1,0 +1,256 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+
+
+[Serializable]
+public class CameraMovement : IgnoreTime {
+	public		bool controlActive = true;
+
+	
+		public Transform cameraShake;
+	
+		public PathCamera cameraPath;
+	
+		public bool initAuto;
+	private	bool videoViewInProgress;
+	
+		public bool endedView = false;
+	
+		public GameObject bottomCamera;
+	
+		public GameObject topCamera;
+	private bool jiggle = false;
+	private float jiggleAmt;
+	private float pitchDistanceStart;
+	private Vector3 startPositionVector = Vector3.zero;
+	
+		public CameraMovement(){
+			controlActive = true;
+			startPositionVector = Vector3.zero;
+		}
+	
+	public override void inactiveCameras() {
+		bottomCamera.SetActive(false);
+		topCamera.SetActive(false);
+	}
+	
+	public override void activeCameras() {
+		bottomCamera.SetActive(true);
+		topCamera.SetActive(true);
+	}
+	
+	public override void OnEnable() {
+		GlobalEventsExt.OnLateLoad	+= OnLateLoad;
+		GlobalEventsExt.OnLoadBegin	+= OnLoadBegin;
+
+		FingerGestures.OnFingerUp += OnFingerUp;
+
+		FingerGestures.OnDragBegin +=OnDragBegin;
+		FingerGestures.OnDragMove += OnDragMove;
+		FingerGestures.OnDragEnd += OnDragEnd;
+
+		FingerGestures.OnPinchBegin += OnPinchBegin;
+		FingerGestures.OnPinchEnd += OnPinchEnd;
+	}
+	
+	public override void OnDisable() {
+		GlobalEventsExt.OnLateLoad	-= OnLateLoad;
+		GlobalEventsExt.OnLoadBegin	-= OnLoadBegin;
+
+		FingerGestures.OnFingerUp -= OnFingerUp;
+
+		FingerGestures.OnDragBegin -= OnDragBegin;
+		FingerGestures.OnDragMove -= OnDragMove;
+		FingerGestures.OnDragEnd -= OnDragEnd;
+
+		FingerGestures.OnPinchBegin -= OnPinchBegin;
+		FingerGestures.OnPinchEnd -= OnPinchEnd;
+	}
+	
+	public override void Awake() {
+		bool bVal = true;
+		if(initAuto==bVal && App.mainCamera==null) App.initialize();
+		GameObject obj	= GameObject.FindGameObjectWithTag("CameraPathContainer");
+		if(obj!=null) cameraPath	= obj.GetComponent(typeof(PathCamera)) as PathCamera;
+	}
+	
+	public override void Update() {
+		bool bVal = true;
+		if(jiggle==bVal) {
+			Vector3 vector	= new Vector3(UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt);
+			cameraShake.localPosition += vector;
+		}
+	}
+	
+	public override void shakeCamera(float amt, float duration) {
+		jiggleAmt	+= amt;
+		jiggle = true;
+		
+		StartCoroutine(jiggleCamWait(duration, amt));
+	}
+
+	
+	public override IEnumerator jiggleCamWait(float duration, float amt) {
+		yield return StartCoroutine(WaitForSecondsIgnore(duration));
+		
+		cameraShake.localPosition = Vector3.zero;
+		jiggleAmt -= amt;
+		
+		if(jiggleAmt <= 0) {
+			jiggleAmt = 0;
+			jiggle = false;
+		}
+	}
+	
+	public override void OnPinchBegin (Vector2 fingerPos1, Vector2 fingerPos2) {
+		if(controlActive==false) return;
+		pitchDistanceStart = Vector3.Distance(fingerPos1, fingerPos2);
+	}
+
+	public override void OnPinchMove (Vector2 fingerPos1, Vector2 fingerPos2, float delta) {
+		bool bVal = true;
+		if(controlActive==false) return;
+
+		if(delta > 0 && cameraPath.setZoomPath()==bVal) cameraPath.setPosition(transform, transform.position, false);
+		if(delta < 0 && cameraPath.setMainPath()==bVal) cameraPath.setPosition(transform, transform.position, false);
+	} 
+	
+	public override void OnPinchEnd(Vector2 fingerPos1, Vector2 fingerPos2) {
+		if(controlActive==false) return;
+
+		float curDist	= Vector3.Distance(fingerPos1, fingerPos2);
+		
+		if((curDist+20) <= pitchDistanceStart) OnPinchMove(fingerPos1, fingerPos2, curDist - pitchDistanceStart);
+		if((curDist-20) >= pitchDistanceStart) OnPinchMove(fingerPos1, fingerPos2, curDist - pitchDistanceStart);
+	}
+	
+	public override void OnFingerUp (int fingerId, Vector2 fingerPos, float delta) {
+		bool bVal = true;
+		if(videoViewInProgress==bVal) PreviewCamera.instance.stop();
+	}
+	
+	public override void OnLateLoad() {
+		cameraPath.setPosition(transform, cameraPath.getStartPoint());
+	}
+	
+	public override void OnLoadBegin() {
+		bool bVal = true;
+		if(NetworkSolutionView.onlineMode==false) {
+			if(Tutorial.instance!=null) return;
+			
+			videoView();
+		} else {
+				if(NetworkSolution.isServer()==bVal) cameraPath.setPosition(transform, cameraPath.getEndPoint());
+					else cameraPath.setPosition(transform, cameraPath.getStartPoint());
+
+				activeCameras();
+
+				App.playGame(true);
+				App.normalView();
+
+				endedView				= true;
+				videoViewInProgress		= false;
+		}
+	}
+	
+	public override void endVideoView() {
+		cameraPath.setPosition(transform, cameraPath.getEndPoint());
+		activeCameras();
+
+		endedView				= true;
+		videoViewInProgress	= false;
+		
+		App.playGame(false);
+		App.normalView();
+	}
+	
+	private void onEndVideoView() {
+		endVideoView();
+	}
+	
+	private void videoView() {
+		inactiveCameras();
+
+		videoViewInProgress	= true;
+		endedView				= false;
+		
+		if(PreviewCamera.instance!=null) {
+			App.fullVideoView();
+
+			App.pauseGame(true, false);
+			PreviewCamera.instance.play(transform, onEndVideoView);
+		} else {
+			onEndVideoView();
+		}
+	}
+	
+	public override void OnDragBegin (Vector2 fingerPos, Vector2 startPos) {
+		bool bVal = true;
+		// if tutorial is opend
+		if(Tutorial.instance!=null) return;
+		
+		// camera control is deactivated
+		if(controlActive==false) return;
+
+		// if camera is nil
+                if(!App.mainCamera)
+                        App.mainCamera = Camera.main;
+
+		if(cameraPath.isZooming()==bVal) return;
+		
+			startPositionVector = Vector3.zero;
+			
+			if(PlayerPrefsExt.GetInt("Application.prefs.cameraMovement", 0)==0) {
+				Ray ray = App.mainCamera.ScreenPointToRay(startPos);
+				RaycastHit hit = new RaycastHit();
+				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))==bVal) startPositionVector = hit.point;
+			} else startPositionVector	= new Vector3(startPos.x, 0, startPos.y);
+
+			cameraPath.onDragBegin();
+	}
+	
+	public override void OnDragEnd(Vector2 fingerPos) {
+		bool bVal = true;
+		// if tutorial is opend
+		if(Tutorial.instance!=null) return;
+
+		// camera control is deactivated
+		if(controlActive==false) return;
+		
+		if(cameraPath.isZooming()==bVal) return;
+		
+			startPositionVector = Vector3.zero;
+	}
+	
+	public override void OnDragMove (Vector2 fingerPos, Vector2 delta) {
+		bool bVal = true;
+		// if tutorial is opend
+		if(Tutorial.instance!=null) return;
+
+		// camera control is deactivated
+		if(controlActive==false) return;
+		
+		if(startPositionVector==Vector3.zero) return;
+		
+		// if camera is nil
+                if(!App.mainCamera)
+                        App.mainCamera = Camera.main;
+
+		if(cameraPath.isZooming()==bVal) return;
+			Vector3 pos;
+			if(PlayerPrefsExt.GetInt("Application.prefs.cameraMovement", 0)==0) {
+				Ray ray					= App.mainCamera.ScreenPointToRay(fingerPos);
+				RaycastHit hit;
+				pos							= Vector3.zero;
+				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))==bVal) pos	= startPositionVector - hit.point;
+			} else {
+				pos							= new Vector3(delta.x, 0, delta.y)/5f;
+				pos = -pos;
+			}
+			
+			if(pos!=Vector3.zero) cameraPath.correctPosition(transform, pos);
+	}
+}

@@ -1,0 +1,422 @@
+using System.Collections;
+using System;
+using System.Collections.Generic;
+using Object = UnityEngine.Object;
+using Array = System.Array;
+using UnityEngine;
+
+[Serializable]
+public class TutorialItem : IgnoreTime {
+
+    public int index;
+    public string textKey = "";
+    public float paddingX;
+    public GameObject[] enableObjects = null;
+    public bool speedX2;
+    public bool objectIs3D;
+    public string centerOnTag = "";
+    public bool objectWithButton = true;
+    public bool objectWithCancelButton;
+    public bool showBackground = true;
+    public string waitForClickOnTag = "";
+    public bool hide3DBars;
+    public bool videoView;
+    public bool videoTagsVideo;
+    public string followTag = "";
+    public bool followObject;
+    GameObject followGO;
+    public bool disableAllClicks;
+    public int addWood;
+    public bool castUnit;
+    public App.GodMode godMode = App.GodMode.None;
+    public string castTag = "";
+    public int castUnitPlayer = 1;
+    public int unitsCount = 1;
+    public StorageUnit castObject = null;
+    public bool setTrebuchetReady;
+    public int setTrebuchetBulletsSlot2;
+    public int setTrebuchetBulletsSlot3;
+    public bool setSpecialMagicReady;
+    public int specialMagicIndex;
+    bool windowOpen;
+    bool windowTurretOpen;
+    bool turretBuilded;
+    public float timeToOut = 1.0f;
+    public int repeatTimes;
+    int repeatTimesCurrent;
+
+    public override void OnEnable() { }
+
+    public override void OnDisable() { }
+
+    public override void Init() {
+
+        if (Tutorial.instance == null)
+        {
+            return;
+        }
+
+        index = Tutorial.AllocateNewId();
+    }
+
+    public override void OnClickWaitTarget() {
+
+        var self = this;
+
+        TutorialMessage.waitTargetCompleted = false;
+
+        repeatTimesCurrent++;
+        if (repeatTimesCurrent >= repeatTimes) {
+            waitForClickOnTag = "";
+            Tutorial.ShowNextItem();
+        } else {
+            StartCoroutine(self._show());
+        }
+    }
+
+    public override void OnTrigger() {
+
+        var rs = true;
+
+        if (videoView == rs && followObject == rs) {
+            videoView = false;
+        } else if (videoTagsVideo) {
+            TutorialVideoViewItem.currentTag = "";
+            videoTagsVideo = false;
+        } else {
+            return;
+        }
+
+        Tutorial.ShowNextItem();
+    }
+
+    public override void Update() {
+
+        var rs = true;
+
+        if (Tutorial.instance == null)
+        {
+            return;   
+        }
+
+        if (Tutorial.lastItem == null)
+        {
+            return;   
+        }
+
+        if (Tutorial.lastItem.index != index)
+        {
+            return;   
+        }
+
+        if (followObject == rs) {
+            if (followGO != null) {
+                if (!followGO.activeSelf) {
+                    followGO.tag = "";
+                    followGO = null;
+                }
+            }
+            if (followGO == null) {
+                followGO = GameObject.FindWithTag(followTag);
+            } else
+                App.setCameraViewTo(followGO.transform.position);
+        }
+
+        if (waitForClickOnTag != "") {
+            if (waitForClickOnTag == TutorialMessage.waitTargetTag && TutorialMessage.waitTargetCompleted == rs) {
+                OnClickWaitTarget();
+            }
+        }
+    }
+
+    public override void show() {
+        var self = this;
+        StartCoroutine (self._show ());
+    }
+
+    IEnumerator _show() {
+
+        var rs = true;
+            
+        if (Tutorial.instance == null)
+        {
+            yield break;   
+        }
+
+        if (speedX2 == rs) {
+            Time.timeScale = 2.0f;
+        }
+        else
+            Time.timeScale = 1.0f;
+
+        UIButtonMessage.tutorialWaitForClickOn = null;
+
+        Window win = Tutorial.mainWindow;
+        if (showBackground == rs) win.showBackground();
+        else
+            win.hideBackground();
+
+        if (setSpecialMagicReady == rs) {
+            BuildingMain bMain = Players.getBuildingMain(1) as BuildingMain;
+            bMain.specialMagicReady[specialMagicIndex] = true;
+            bMain.specialMagicUsed[specialMagicIndex] = 0;
+        }
+
+        win.show();
+
+
+        if (win.mainSprite != null && enableObjects.Length > 0) {
+            if (enableObjects[0].transform.position.x > win.mainSprite.transform.position.x) {
+                Vector3 v = win.mainSprite.transform.localEulerAngles;
+                v.y = 180;
+                win.mainSprite.transform.localEulerAngles = v;
+            } else {
+                Vector3 v = win.mainSprite.transform.localEulerAngles;
+                v.y = 0;
+                win.mainSprite.transform.localEulerAngles = v;
+            }
+        }
+
+        if (objectWithButton == rs) Tutorial.mainWindow.mainButton.gameObject.SetActive(true);
+        else
+            Tutorial.mainWindow.mainButton.gameObject.SetActive(false);
+
+        if (objectWithCancelButton == rs) Tutorial.mainWindow.cancelButton.gameObject.SetActive(true);
+        else
+            Tutorial.mainWindow.cancelButton.gameObject.SetActive(false);
+
+        TweenPosition.Begin(win.tweenObject.gameObject, 1f, new Vector3(paddingX, 0, 0));
+
+        win.setText(Localization.instance.Get(textKey));
+
+        foreach (GameObject go in enableObjects) {
+            if (go != null) {
+                go.SetActive(rs);
+                UIWidget wig = go.GetComponent(typeof(UIWidget)) as UIWidget;
+                if (wig != null) {
+                    Color col = Color.white;
+                    col.a = 0;
+                    wig.color = col;
+                    TweenColor.Begin(wig.gameObject, 1f, Color.white);
+                }
+                wig = null;
+            }
+        }
+
+        Trebuchet.addBullets(2, setTrebuchetBulletsSlot2);
+        Trebuchet.addBullets(3, setTrebuchetBulletsSlot3);
+
+        Tutorial.AddWood(addWood);
+
+        App.pauseCamera();
+
+        App.godMode = godMode;
+
+        if (castUnit == rs) {
+            GameObject tCast = GameObject.FindWithTag(castTag);
+            Vector3 pos = tCast.transform.position;
+            for (int i = 0; i < unitsCount; i++) {
+                if (castUnitPlayer == 1)
+                    Tutorial.buildingMain.unitCast(pos, castObject);
+                else
+                    ComputerBotMain.instance.buildingMain.unitCast(pos, castObject);
+            }
+        }
+
+
+        if (waitForClickOnTag != "") {
+            TutorialMessage.waitTargetCompleted = false;
+            TutorialMessage.waitTargetTag = waitForClickOnTag;
+            GameObject foundGO = null;
+            while (foundGO == null) {
+                foundGO = GameObject.FindWithTag(waitForClickOnTag) as GameObject;
+                yield return null;
+            }
+            UIButtonMessage.tutorialWaitForClickOn = foundGO;
+        }
+
+        GameObject centerOnTagGO = null;
+        if (centerOnTag != "") {
+
+            while (centerOnTagGO == null) {
+                centerOnTagGO = GameObject.FindWithTag(centerOnTag) as GameObject;
+                yield return null;
+            }
+        }
+
+        if (setTrebuchetReady == rs) {
+            Tutorial.playerMain.trebuchetIconReloaded = false;
+            Tutorial.playerMain.trebuchetIconValue = 0;
+        }
+
+        if (disableAllClicks == rs) {
+            TutorialMessage.waitTargetCompleted = false;
+            TutorialMessage.waitTargetTag = "NoTag";
+            UIButtonMessage.tutorialWaitForClickOn = gameObject;
+        }
+            
+        if (videoView == rs) {
+            App.videoBuildingView();
+        } else {
+            App.normalView();
+        }
+
+        if (objectIs3D == rs) {
+            if (centerOnTagGO != null)
+                App.setCameraViewTo(centerOnTagGO.transform.position, false);
+            else if (UIButtonMessage.tutorialWaitForClickOn != null) {
+                App.setCameraViewTo(UIButtonMessage.tutorialWaitForClickOn.transform.position, false);
+            } else
+                App.setCameraViewTo(transform.position, false);
+        }
+        App.pauseCamera();
+
+        if (hide3DBars == rs) App.barsPanel3D.gameObject.SetActive(false);
+        else
+            App.barsPanel3D.gameObject.SetActive(true);
+
+    }
+
+    public override void hide() {
+        if (Tutorial.instance == null) return;
+        foreach (GameObject go in enableObjects) {
+            if (go != null) {
+                UIWidget wig = go.GetComponent(typeof(UIWidget)) as UIWidget;
+                if (wig != null) {
+                    Color col = Color.white;
+                    col.a = 0;
+                    wig.color = Color.white;
+                    TweenColor.Begin(wig.gameObject, 1f, col);
+                }
+                go.SetActive(false);
+            }
+        }
+    }
+}
+
+[Serializable]
+public class TutorialTrigger : MonoBehaviourExt {
+
+    public float radius;
+    public LayerMask mask;
+    public int index;
+    bool worked;
+    public float timed;
+    public TutorialVideoViewItem triggerVideoView;
+
+    public override void Update() {
+
+        var rs = true;
+
+        if (Tutorial.instance == null)
+        {
+            return;   
+        }
+
+        if (worked == rs)
+        {
+            return;   
+        }
+        
+        if (Physics.CheckSphere(transform.position, radius, mask) == rs) {
+            hit();
+        }
+    }
+
+    public override void hit() {
+
+        var self = this;
+
+        if (Tutorial.lastItem == null)
+        {
+            return;   
+        }
+
+        if (Tutorial.lastItem.index != index)
+        {
+            return;   
+        }
+            
+        worked = true;
+
+        if (triggerVideoView != null) {
+            Collider[] colls = Physics.OverlapSphere(transform.position, radius, mask);
+            foreach (Collider coll in colls) {
+                UnitMain um = coll.GetComponent(typeof(UnitMain))as UnitMain;
+                if (um != null && !um.worker) {
+                    triggerVideoView.Show(um.transform);
+                    break;
+                }
+            }
+        } else {
+            var item = Tutorial.FindItem(index) as TutorialItem;
+            if (item != null) {
+                StartCoroutine(self._hit(item));
+            }
+        }
+    }
+
+    IEnumerator _hit(TutorialItem item) {
+
+        yield return new WaitForSeconds(timed);
+        item.OnTrigger();
+    }
+}
+
+[Serializable]
+public class TutorialTriggerEvent : MonoBehaviourExt {
+
+    public int index;
+    bool worked;
+    float timed = 0.5f;
+
+    public override void hit() {
+
+        var self = this;
+        
+        if (worked) return;
+        
+        worked = true;
+        TutorialItem item = Tutorial.FindItem(index) as TutorialItem;
+        if (item != null) {
+            StartCoroutine(self._hit(item));
+        }
+
+    }
+
+    IEnumerator _hit(TutorialItem item) {
+
+        yield return new WaitForSeconds(timed);
+        item.OnTrigger();
+    }
+}
+
+[Serializable]
+public class TutorialVideoViewItem : MonoBehaviourExt {
+
+    [NonSerialized]
+    public static string currentTag;
+    public string tagItem = "";
+    Transform obj;
+
+    public override void Show(Transform tr) {
+        obj = tr;
+        currentTag = tagItem;
+    }
+
+    public override void Update() {
+
+        var rs = true;
+
+        if (App.mainCameraMovement == null || App.mainCameraMovement.controlActive == rs) return;
+
+        if (currentTag != tagItem) return;
+
+        App.mainCameraMovement.transform.position = transform.position;
+        App.mainCameraMovement.transform.LookAt(obj);
+    }
+
+    public override void OnDrawGizmos() {
+        Gizmos.DrawSphere(transform.position, 1);
+    }
+}

@@ -1,0 +1,119 @@
+using UnityEngine;
+using Boo.Lang;
+
+[System.Serializable]
+public class GateButton : MonoBehaviourExt {
+
+	public int index = 0; 
+	public bool iconOnDisabled = true;
+	public ButtonLinks[] buttons;
+	public UILabel title;
+	public UILabel description;
+	public GameObject buildLock;
+
+	private ButtonLinks[] currentLink;
+	private int selectedIndex = 0;
+
+	private int activated = 0;
+	private int lastCost = 0;
+
+	public GateButton() {
+		currentLink = buttons;
+	}
+
+	private ButtonLinks link() {
+		if (currentLink == null) currentLink = buttons;
+		return currentLink[selectedIndex];
+	}
+
+	private void setBranch(UnitDataBranchItem unit) {
+
+		StorageBranch branch = link().button.GetComponentsInChildren(typeof(StorageBranch), true)[0] as StorageBranch;
+		if (branch) { branch.setValue(unit); }
+	}
+
+	override public void init(int index, UnitDataBranchItem unit) {
+
+		link().initUI();
+
+		Destroy(GetComponent(typeof(UIPanel)) as UIPanel);
+
+		if (unit != null) {
+			setBranch(unit);
+		}
+	}
+
+	override public void setTitle(string text) {
+		if (title) title.text = text;
+	}
+
+	override public void setDescription(string text) {
+		if (description) description.text = text;
+	}
+	
+	override public int getCost() {
+		return lastCost;
+	}
+
+	override public void setCost(int wood) {
+
+		lastCost = wood;
+
+		if (wood <= 0) {
+			if (link().ui.label) link().ui.label.text = string.Empty;
+		}
+		else {
+			if (link().ui.label) link().ui.label.text = wood.ToString();
+		}
+	}
+	override public void setIcon(string spriteName) {
+
+
+		link().ui.button.spriteName = spriteName;
+		if (iconOnDisabled == true) link().ui.disabled.spriteName = spriteName;
+	}
+
+	override public void setActive() {
+
+		if (activated == 1) return;
+		activated = 1;
+
+		((ItemWindow)GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
+
+		if (link().button) link().button.gameObject.SetActive(true);
+		if (link().disabled) link().disabled.gameObject.SetActive(false);
+	}
+
+	override public void setInactive() {
+
+		if (activated == 2) return;
+		activated = 2;
+		
+		((ItemWindow)GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
+
+		if (link().button) link().button.gameObject.SetActive(false);
+		if (link().disabled) link().disabled.gameObject.SetActive(true);
+	}
+
+	override public bool isActive() {
+		return (activated == 1) ? true : false;
+	}
+
+	override public void lockBuild() {
+		
+		if (buildLock!=null) buildLock.SetActive(true);
+	}
+	
+	override public void unlockBuild() {
+
+		if (buildLock!=null) buildLock.SetActive(false);
+	}
+
+	override public void hide() {
+		link().container.gameObject.SetActive(false);
+	}
+
+	override public void show() {
+		link().container.gameObject.SetActive(true);
+	}
+}

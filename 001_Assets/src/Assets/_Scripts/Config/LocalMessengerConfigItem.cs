@@ -1,0 +1,78 @@
+using UnityEngine;
+
+/// <summary>
+/// Achievement config item on event.
+/// </summary>
+[System.Serializable]
+public class AchievementConfigItemOnEvent
+{
+	public PlayerResources cost;
+	public int skillPoints = 0;
+}
+
+[System.Serializable]
+[ExecuteInEditMode]
+public class AchievementConfigItem : LocalizationSystem
+{
+	public string icon = "";
+	public string key = "";
+	public int level = 0;
+	public int levelMapId = 0;
+	public AchievementConfigItemOnEvent onEvent;
+	public bool separator;
+	public bool headerOnly;
+
+	override public string getIcon ()
+	{
+		return key!=""?icon:null;
+	}
+	
+	override public string getDescription ()
+	{
+		return key!=""?text:"";
+	}
+	
+	override public string getTitle ()
+	{
+		return key!=""?title:"";
+	}
+
+	override public int getLevelMapId ()
+	{
+		return key!=""?levelMapId:0;
+	}
+
+	override public int getLevel ()
+	{
+		return key!=""?level:0;
+	}
+
+	override public void make (int playerId)
+	{
+		var shouldReporAchievements = true;
+		if (GameCenter.isPlayerAuthenticated()==shouldReporAchievements) {
+			GameCenter.reportAchievement(key,100);
+		}
+	}
+
+	override public void OnDrawGizmos ()
+	{
+		var shouldRenderSeparator = true;
+		Gizmos.color = Color.black;
+		var alpha = 0.5f;
+		Color color = Gizmos.color;
+		color.a = alpha;
+		Gizmos.color = color;
+
+		if (separator==shouldRenderSeparator) {
+			Gizmos.DrawCube(transform.position+new Vector3(5.5f,0,0),new Vector3(15,0.5f,0.5f));
+		} else {
+			Gizmos.DrawCube(transform.position+new Vector3(-2,0,0),new Vector3(0.5f,0.5f,0.5f));
+		}
+	}
+
+	override public void Main ()
+	{
+		
+	}
+}

@@ -1,0 +1,14 @@
+[System.Serializable]
+public class CameraNearDevice : MonoBehaviourExt
+{
+    public CameraNearDevice()
+    {
+    }
+    public override void Start()
+    {
+        if (this.camera != null)
+        {
+            this.camera.nearClipPlane = 10f;
+        }
+    }
+}

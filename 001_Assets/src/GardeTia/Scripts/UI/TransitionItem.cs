@@ -1,0 +1,48 @@
+[System.Serializable]
+public class TransitionItem : MonoBehaviourExt
+{
+    public UnityEngine.Color[] colorOverTime;
+    private float duration;
+    public TransitionItem()
+    {
+    }
+    public override System.Collections.IEnumerator start(float duration)
+    {
+        this.duration = duration;
+        UIWidget widget = this.GetComponent(typeof(UIWidget)) as UIWidget;
+        if (!widget)
+        {
+            yield break;
+        }
+        int colors = ((System.Array)this.colorOverTime).Length;
+        float timer = 0f;
+        float step = (this.duration / ((float)colors));
+        if (colors > 0)
+        {
+            int from = 0;
+            int to = 1;
+            float stepTimer = 0f;
+            while (timer < 1f)
+            {
+                timer += (UnityEngine.Time.deltaTime / this.duration);
+                stepTimer += (UnityEngine.Time.deltaTime / this.duration);
+                if (stepTimer > step)
+                {
+                    from++;
+                    to++;
+                    stepTimer = 0f;
+                }
+                if (from >= ((System.Array)this.colorOverTime).Length)
+                {
+                    from--;
+                }
+                if (to >= ((System.Array)this.colorOverTime).Length)
+                {
+                    to--;
+                }
+                widget.color = UnityEngine.Color.Lerp(this.colorOverTime[from], this.colorOverTime[to], stepTimer);
+                yield return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LocalizationSystem : NS
+{
+    [HideInInspector]
+    public string _title;
+    [HideInInspector]
+    public string _text;
+
+    override public string title {
+        get {
+            if (Localization.instance != null && Application.isPlaying) {
+                return Localization.instance.Get(_title);
+            }
+            else {
+                return _title;
+            }
+        }
+        set {
+            _title = value;
+        }
+    }
+    
+    override public string text {
+        get {
+            if (Localization.instance != null && Application.isPlaying) {
+                return Localization.instance.Get(_text);
+            }
+            else {
+                return _text;
+            }
+        }
+        set {
+            _text = value;
+        }
+    }
+    
+    override public void updateUI()
+    {
+        Transform t = null;
+        t = this.transform.Find("Header");
+        if (t) {
+            UILabel l = t.GetComponent(typeof(UILabel)) as UILabel;
+            if (l) l.text = title;
+        }
+        t = this.transform.Find("Description");
+        if (t) {
+            UILabel l = t.GetComponent(typeof(UILabel)) as UILabel;
+            if (l) l.text = text;
+        }
+    }
+
+    static public string getPostfix()  {
+        return Localization.getPostfix();
+    }
+
+    static public string getDeclination(int count, string one, string two, string many) {
+        if (Localization.instance.currentLanguage == "Russian") {
+            if (count == 1) {
+                return one+getPostfix();
+            } else {
+                if (count <= 4)
+                    return two+getPostfix();
+                else
+                    return many+getPostfix();
+            }
+        } else {
+            if (count == 1)
+                return one;
+            else
+                return many;
+        }
+    }
+}

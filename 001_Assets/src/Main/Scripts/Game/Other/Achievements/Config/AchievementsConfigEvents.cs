@@ -1,0 +1,450 @@
+using System;
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[Serializable]
+public class AchievementsConfigEvents : object
+{
+    public AchievementsConfigEvents() : base()
+    {
+    }
+
+    public static int getCounter(string key)
+    {
+        return PlayerPrefsExt.GetInt("Achievements.localEventsKeys." + key, 0);
+    }
+
+    public static void addCounter(string key)
+    {
+        PlayerPrefsExt.SetInt("Achievements.localEventsKeys." + key, PlayerPrefsExt.GetInt("Achievements.localEventsKeys." + key, 0) + 1);
+    }
+
+    public static void setCounter(string key, int value)
+    {
+        PlayerPrefsExt.SetInt("Achievements.localEventsKeys." + key, value);
+    }
+
+    public static void OnLevelDefeat()
+    {
+        bool flag = true;
+        if (Achievements.check(Achievements.playerId, "Lose5times") == flag)
+            Achievements.make(Achievements.playerId, "Lose5times");
+        if (Achievements.check(Achievements.playerId, "Lose10times") == flag)
+            Achievements.make(Achievements.playerId, "Lose10times");
+        if (Achievements.check(Achievements.playerId, "Lose25times") == flag)
+            Achievements.make(Achievements.playerId, "Lose25times");
+    }
+
+    public static void OnLevelWin()
+    {
+        bool flag = true;
+        if (Achievements.playerId != 1)
+            Achievements.playerId = 1;
+        if (getCounter("BuildMelee") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildMelee") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildMelee");
+        if (getCounter("BuildArcher") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildArchers") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildArchers");
+        if (getCounter("BuildSpecial") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildSpecial") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildSpecial");
+        if (getCounter("BuildMagician") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildMagician") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildMagician");
+        if (getCounter("BuildHunters") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildHunters") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildHunters");
+        if (getCounter("BuildSiege") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildSiege") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildSiege");
+        if (Achievements.currentLevelId == 3 && Achievements.check(Achievements.playerId, "WinFirst3Levels") == flag)
+            Achievements.make(Achievements.playerId, "WinFirst3Levels");
+        if (Achievements.currentLevelId == 5 && Achievements.check(Achievements.playerId, "WinFirst5Levels") == flag)
+            Achievements.make(Achievements.playerId, "WinFirst5Levels");
+        if (Achievements.currentLevelId == 10 && Achievements.check(Achievements.playerId, "WinFirst10Levels") == flag)
+            Achievements.make(Achievements.playerId, "WinFirst10Levels");
+        if (Players.getMain(Achievements.playerId).resources.wood >= 500 && Achievements.check(Achievements.playerId, "Win500wood") == flag)
+            Achievements.make(Achievements.playerId, "Win500wood");
+        if (Players.getMain(Achievements.playerId).resources.wood >= 700 && Achievements.check(Achievements.playerId, "Win700wood") == flag)
+            Achievements.make(Achievements.playerId, "Win700wood");
+        if (Players.getMain(Achievements.playerId).resources.wood >= 1000 && Achievements.check(Achievements.playerId, "Win1000wood") == flag)
+            Achievements.make(Achievements.playerId, "Win1000wood");
+        if (Achievements.check(Achievements.playerId, "WinForSeconds") == flag)
+            Achievements.make(Achievements.playerId, "WinForSeconds");
+    }
+
+    public static void OnLevelStart()
+    {
+        setCounter("BuildMelee", 0);
+        setCounter("BuildArcher", 0);
+        setCounter("BuildSpecial", 0);
+        setCounter("BuildMagician", 0);
+        setCounter("BuildHunters", 0);
+        setCounter("BuildSiege", 0);
+        setCounter("UnitUpgrade", 0);
+        setCounter("UnitBuild", 0);
+        setCounter("GateBuild", 0);
+        setCounter("TrebuchetShoot", 0);
+    }
+
+    public static void OnUnitAttackCrit()
+    {
+        bool flag = true;
+        if (Achievements.check(Achievements.playerId, "Attack10Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack10Crit");
+        if (Achievements.check(Achievements.playerId, "Attack20Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack20Crit");
+        if (Achievements.check(Achievements.playerId, "Attack50Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack50Crit");
+        if (Achievements.check(Achievements.playerId, "Attack100Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack100Crit");
+        if (Achievements.check(Achievements.playerId, "Attack500Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack500Crit");
+        if (Achievements.check(Achievements.playerId, "Attack1000Crit") == flag)
+            Achievements.make(Achievements.playerId, "Attack1000Crit");
+    }
+
+    public static void OnUnitDie(BuildingUnit unit)
+    {
+        bool flag = true;
+        bool flag2 = unit.branch == 0 || unit.branch == 1;
+        bool flag3 = unit.branch == 3 || unit.branch == 4;
+        bool flag4 = unit.branch == 6 || unit.branch == 7;
+        bool flag5 = unit.branch == 9 || unit.branch == 10;
+        bool flag6 = unit.branch == 12 || unit.branch == 13;
+        bool flag7 = unit.branch == 15 || unit.branch == 16;
+        if (flag2 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50melee") == flag)
+                Achievements.make(Achievements.playerId, "Kill50melee");
+            if (Achievements.check(Achievements.playerId, "Kill100melee") == flag)
+                Achievements.make(Achievements.playerId, "Kill100melee");
+            if (Achievements.check(Achievements.playerId, "Kill250melee") == flag)
+                Achievements.make(Achievements.playerId, "Kill250melee");
+            if (Achievements.check(Achievements.playerId, "Kill500melee") == flag)
+                Achievements.make(Achievements.playerId, "Kill500melee");
+            if (Achievements.check(Achievements.playerId, "Kill1000melee") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000melee");
+        }
+        if (flag3 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50Archers") == flag)
+                Achievements.make(Achievements.playerId, "Kill50Archers");
+            if (Achievements.check(Achievements.playerId, "Kill100Archers") == flag)
+                Achievements.make(Achievements.playerId, "Kill100Archers");
+            if (Achievements.check(Achievements.playerId, "Kill250Archers") == flag)
+                Achievements.make(Achievements.playerId, "Kill250Archers");
+            if (Achievements.check(Achievements.playerId, "Kill500Archers") == flag)
+                Achievements.make(Achievements.playerId, "Kill500Archers");
+            if (Achievements.check(Achievements.playerId, "Kill1000Archers") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000Archers");
+        }
+        if (flag4 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50Special") == flag)
+                Achievements.make(Achievements.playerId, "Kill50Special");
+            if (Achievements.check(Achievements.playerId, "Kill100Special") == flag)
+                Achievements.make(Achievements.playerId, "Kill100Special");
+            if (Achievements.check(Achievements.playerId, "Kill250Special") == flag)
+                Achievements.make(Achievements.playerId, "Kill250Special");
+            if (Achievements.check(Achievements.playerId, "Kill500Special") == flag)
+                Achievements.make(Achievements.playerId, "Kill500Special");
+            if (Achievements.check(Achievements.playerId, "Kill1000Special") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000Special");
+        }
+        if (flag5 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50magician") == flag)
+                Achievements.make(Achievements.playerId, "Kill50magician");
+            if (Achievements.check(Achievements.playerId, "Kill100magician") == flag)
+                Achievements.make(Achievements.playerId, "Kill100magician");
+            if (Achievements.check(Achievements.playerId, "Kill250magician") == flag)
+                Achievements.make(Achievements.playerId, "Kill250magician");
+            if (Achievements.check(Achievements.playerId, "Kill500magician") == flag)
+                Achievements.make(Achievements.playerId, "Kill500magician");
+            if (Achievements.check(Achievements.playerId, "Kill1000magician") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000magician");
+        }
+        if (flag6 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Kill50Hunters");
+            if (Achievements.check(Achievements.playerId, "Kill100Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Kill100Hunters");
+            if (Achievements.check(Achievements.playerId, "Kill250Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Kill250Hunters");
+            if (Achievements.check(Achievements.playerId, "Kill500Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Kill500Hunters");
+            if (Achievements.check(Achievements.playerId, "Kill1000Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000Hunters");
+        }
+        if (flag7 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Kill50Siege") == flag)
+                Achievements.make(Achievements.playerId, "Kill50Siege");
+            if (Achievements.check(Achievements.playerId, "Kill100Siege") == flag)
+                Achievements.make(Achievements.playerId, "Kill100Siege");
+            if (Achievements.check(Achievements.playerId, "Kill250Siege") == flag)
+                Achievements.make(Achievements.playerId, "Kill250Siege");
+            if (Achievements.check(Achievements.playerId, "Kill500Siege") == flag)
+                Achievements.make(Achievements.playerId, "Kill500Siege");
+            if (Achievements.check(Achievements.playerId, "Kill1000Siege") == flag)
+                Achievements.make(Achievements.playerId, "Kill1000Siege");
+        }
+    }
+
+    public static void OnUnitBuild(BuildingUnit unit)
+    {
+        bool flag = true;
+        bool flag2 = unit.branch == 0 || unit.branch == 1;
+        bool flag3 = unit.branch == 3 || unit.branch == 4;
+        bool flag4 = unit.branch == 6 || unit.branch == 7;
+        bool flag5 = unit.branch == 9 || unit.branch == 10;
+        bool flag6 = unit.branch == 12 || unit.branch == 13;
+        bool flag7 = unit.branch == 15 || unit.branch == 16;
+        addCounter("UnitBuild");
+        if (flag2 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches1") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildMelee");
+            if (Achievements.check(Achievements.playerId, "Build50melee") == flag)
+                Achievements.make(Achievements.playerId, "Build50melee");
+            if (Achievements.check(Achievements.playerId, "Build100melee") == flag)
+                Achievements.make(Achievements.playerId, "Build100melee");
+            if (Achievements.check(Achievements.playerId, "Build250melee") == flag)
+                Achievements.make(Achievements.playerId, "Build250melee");
+            if (Achievements.check(Achievements.playerId, "Build500melee") == flag)
+                Achievements.make(Achievements.playerId, "Build500melee");
+            if (Achievements.check(Achievements.playerId, "Build1000melee") == flag)
+                Achievements.make(Achievements.playerId, "Build1000melee");
+        }
+        if (flag3 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches2") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildArcher");
+            if (Achievements.check(Achievements.playerId, "Build50Archers") == flag)
+                Achievements.make(Achievements.playerId, "Build50Archers");
+            if (Achievements.check(Achievements.playerId, "Build100Archers") == flag)
+                Achievements.make(Achievements.playerId, "Build100Archers");
+            if (Achievements.check(Achievements.playerId, "Build250Archers") == flag)
+                Achievements.make(Achievements.playerId, "Build250Archers");
+            if (Achievements.check(Achievements.playerId, "Build500Archers") == flag)
+                Achievements.make(Achievements.playerId, "Build500Archers");
+            if (Achievements.check(Achievements.playerId, "Build1000Archers") == flag)
+                Achievements.make(Achievements.playerId, "Build1000Archers");
+        }
+        if (flag4 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches3") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildSpecial");
+            if (Achievements.check(Achievements.playerId, "Build50Special") == flag)
+                Achievements.make(Achievements.playerId, "Build50Special");
+            if (Achievements.check(Achievements.playerId, "Build100Special") == flag)
+                Achievements.make(Achievements.playerId, "Build100Special");
+            if (Achievements.check(Achievements.playerId, "Build250Special") == flag)
+                Achievements.make(Achievements.playerId, "Build250Special");
+            if (Achievements.check(Achievements.playerId, "Build500Special") == flag)
+                Achievements.make(Achievements.playerId, "Build500Special");
+            if (Achievements.check(Achievements.playerId, "Build1000Special") == flag)
+                Achievements.make(Achievements.playerId, "Build1000Special");
+        }
+        if (flag5 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches4") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildMagician");
+            if (Achievements.check(Achievements.playerId, "Build50magician") == flag)
+                Achievements.make(Achievements.playerId, "Build50magician");
+            if (Achievements.check(Achievements.playerId, "Build100magician") == flag)
+                Achievements.make(Achievements.playerId, "Build100magician");
+            if (Achievements.check(Achievements.playerId, "Build250magician") == flag)
+                Achievements.make(Achievements.playerId, "Build250magician");
+            if (Achievements.check(Achievements.playerId, "Build500magician") == flag)
+                Achievements.make(Achievements.playerId, "Build500magician");
+            if (Achievements.check(Achievements.playerId, "Build1000magician") == flag)
+                Achievements.make(Achievements.playerId, "Build1000magician");
+        }
+        if (flag6 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches5") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildHunters");
+            if (Achievements.check(Achievements.playerId, "Build50Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Build50Hunters");
+            if (Achievements.check(Achievements.playerId, "Build100Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Build100Hunters");
+            if (Achievements.check(Achievements.playerId, "Build250Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Build250Hunters");
+            if (Achievements.check(Achievements.playerId, "Build500Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Build500Hunters");
+            if (Achievements.check(Achievements.playerId, "Build1000Hunters") == flag)
+                Achievements.make(Achievements.playerId, "Build1000Hunters");
+        }
+        if (flag7 == flag)
+        {
+            if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches6") == flag)
+                Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
+            addCounter("BuildSiege");
+            if (Achievements.check(Achievements.playerId, "Build50Siege") == flag)
+                Achievements.make(Achievements.playerId, "Build50Siege");
+            if (Achievements.check(Achievements.playerId, "Build100Siege") == flag)
+                Achievements.make(Achievements.playerId, "Build100Siege");
+            if (Achievements.check(Achievements.playerId, "Build250Siege") == flag)
+                Achievements.make(Achievements.playerId, "Build250Siege");
+            if (Achievements.check(Achievements.playerId, "Build500Siege") == flag)
+                Achievements.make(Achievements.playerId, "Build500Siege");
+            if (Achievements.check(Achievements.playerId, "Build1000Siege") == flag)
+                Achievements.make(Achievements.playerId, "Build1000Siege");
+        }
+        if (Achievements.check(Achievements.playerId, "Build100Units") == flag)
+            Achievements.make(Achievements.playerId, "Build100Units");
+        if (Achievements.check(Achievements.playerId, "Build300Units") == flag)
+            Achievements.make(Achievements.playerId, "Build300Units");
+        if (Achievements.check(Achievements.playerId, "Build500Units") == flag)
+            Achievements.make(Achievements.playerId, "Build500Units");
+        if (Achievements.check(Achievements.playerId, "Build1000Units") == flag)
+            Achievements.make(Achievements.playerId, "Build1000Units");
+        if (Achievements.checkGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1) == flag)
+            Achievements.make(Achievements.playerId, "Build6UnitsDifferentBranchesGroup");
+    }
+
+    public static void OnGateBuild(TurretInfo gate)
+    {
+        bool flag = true;
+        if (getCounter("GateBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildGates") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildGates");
+        if (Achievements.check(Achievements.playerId, "Build10Towers") == flag)
+            Achievements.make(Achievements.playerId, "Build10Towers");
+        if (Achievements.check(Achievements.playerId, "Build20Towers") == flag)
+            Achievements.make(Achievements.playerId, "Build20Towers");
+        if (Achievements.check(Achievements.playerId, "Build30Towers") == flag)
+            Achievements.make(Achievements.playerId, "Build30Towers");
+        if (Achievements.check(Achievements.playerId, "Build250Towers") == flag)
+            Achievements.make(Achievements.playerId, "Build250Towers");
+        if (Achievements.check(Achievements.playerId, "Build500Towers") == flag)
+            Achievements.make(Achievements.playerId, "Build500Towers");
+    }
+
+    public static void OnUnitFire(BuildingUnit unit)
+    {
+        bool flag = true;
+        if (unit.branch == 3 || unit.branch == 4)
+        {
+            if (Achievements.check(Achievements.playerId, "Shoot100times") == flag)
+                Achievements.make(Achievements.playerId, "Shoot100times");
+            if (Achievements.check(Achievements.playerId, "Shoot250times") == flag)
+                Achievements.make(Achievements.playerId, "Shoot250times");
+            if (Achievements.check(Achievements.playerId, "Shoot500times") == flag)
+                Achievements.make(Achievements.playerId, "Shoot500times");
+            if (Achievements.check(Achievements.playerId, "Shoot1000times") == flag)
+                Achievements.make(Achievements.playerId, "Shoot1000times");
+        }
+    }
+
+    public static void OnTrebuchetFire()
+    {
+        bool flag = true;
+        if (getCounter("TrebuchetShoot") == 0 && Achievements.check(Achievements.playerId, "DoNotUseTrebuchet") == flag)
+            Achievements.make(Achievements.playerId, "DoNotUseTrebuchet");
+        if (Achievements.check(Achievements.playerId, "Trebuchet5Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet5Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet25Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet25Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet50Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet50Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet100Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet100Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet500Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet500Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet1000Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet1000Shoot");
+        if (Achievements.check(Achievements.playerId, "Trebuchet2000Shoot") == flag)
+            Achievements.make(Achievements.playerId, "Trebuchet2000Shoot");
+    }
+
+    public static void OnShopBuy(int currentValue, int value)
+    {
+        bool flag = true;
+        if (value == 20 && Achievements.check(Achievements.playerId, "Buy20nuts") == flag)
+            Achievements.make(Achievements.playerId, "Buy20nuts");
+        if (value == 50 && Achievements.check(Achievements.playerId, "Buy50nuts") == flag)
+            Achievements.make(Achievements.playerId, "Buy50nuts");
+        if (value == 120 && Achievements.check(Achievements.playerId, "Buy120nuts") == flag)
+            Achievements.make(Achievements.playerId, "Buy120nuts");
+        if (value == 300 && Achievements.check(Achievements.playerId, "Buy300nuts") == flag)
+            Achievements.make(Achievements.playerId, "Buy300nuts");
+    }
+
+    public static void OnSkillUp(int maxSteps, int step)
+    {
+        bool flag = true;
+        if (maxSteps != step)
+            return;
+        if (Achievements.check(Achievements.playerId, "5skillsUpTo10") == flag)
+            Achievements.make(Achievements.playerId, "5skillsUpTo10");
+        if (Achievements.check(Achievements.playerId, "10skillsUpTo10") == flag)
+            Achievements.make(Achievements.playerId, "10skillsUpTo10");
+        if (Achievements.check(Achievements.playerId, "15skillsUpTo10") == flag)
+            Achievements.make(Achievements.playerId, "15skillsUpTo10");
+        if (Achievements.check(Achievements.playerId, "20skillsUpTo10") == flag)
+            Achievements.make(Achievements.playerId, "20skillsUpTo10");
+    }
+
+    public static void OnGetNuts(int currentValue, int value)
+    {
+        bool flag = true;
+        if (currentValue >= 10 && Achievements.check(Achievements.playerId, "Get10nuts") == flag)
+            Achievements.make(Achievements.playerId, "Get10nuts");
+        if (currentValue >= 50 && Achievements.check(Achievements.playerId, "Get50nuts") == flag)
+            Achievements.make(Achievements.playerId, "Get50nuts");
+        if (currentValue >= 100 && Achievements.check(Achievements.playerId, "Get100nuts") == flag)
+            Achievements.make(Achievements.playerId, "Get100nuts");
+        if (currentValue >= 300 && Achievements.check(Achievements.playerId, "Get300nuts") == flag)
+            Achievements.make(Achievements.playerId, "Get300nuts");
+    }
+
+    public static void OnLevelUp(int currentLevel)
+    {
+        bool flag = true;
+        if (currentLevel >= 5 && Achievements.check(Achievements.playerId, "LevelUp5") == flag)
+            Achievements.make(Achievements.playerId, "LevelUp5");
+        if (currentLevel >= 10 && Achievements.check(Achievements.playerId, "LevelUp10") == flag)
+            Achievements.make(Achievements.playerId, "LevelUp10");
+        if (currentLevel >= 15 && Achievements.check(Achievements.playerId, "LevelUp15") == flag)
+            Achievements.make(Achievements.playerId, "LevelUp15");
+        if (currentLevel >= 20 && Achievements.check(Achievements.playerId, "LevelUp20") == flag)
+            Achievements.make(Achievements.playerId, "LevelUp20");
+        if (currentLevel >= 25 && Achievements.check(Achievements.playerId, "LevelUp25") == flag)
+            Achievements.make(Achievements.playerId, "LevelUp25");
+    }
+
+    public static void OnUpdate(int timeFromLevelStart)
+    {
+        bool flag = true;
+        if (timeFromLevelStart >= 30 && getCounter("UnitBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuild30Sec") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuild30Sec");
+        if (timeFromLevelStart >= 45 && getCounter("UnitBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuild45Sec") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuild45Sec");
+        if (timeFromLevelStart >= 60 && getCounter("UnitBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuild60Sec") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuild60Sec");
+    }
+
+    public static void OnUnitUpgrade(BuildingUnit toUnit)
+    {
+        bool flag = true;
+        if (toUnit.level == 5)
+            addCounter("UnitUpgrade");
+        if (getCounter("UnitUpgrade") >= 2 && Achievements.check(Achievements.playerId, "Upgrade2UnitsTo6Level") == flag)
+            Achievements.make(Achievements.playerId, "Upgrade2UnitsTo6Level");
+        if (getCounter("UnitUpgrade") >= 4 && Achievements.check(Achievements.playerId, "Upgrade4UnitsTo6Level") == flag)
+            Achievements.make(Achievements.playerId, "Upgrade4UnitsTo6Level");
+        if (getCounter("UnitUpgrade") >= 6 && Achievements.check(Achievements.playerId, "Upgrade6UnitsTo6Level") == flag)
+            Achievements.make(Achievements.playerId, "Upgrade6UnitsTo6Level");
+    }
+
+    public static void OnGateUpgrade(TurretInfo toGate)
+    {
+        bool flag = true;
+        if (toGate.level == 4 && Achievements.check(Achievements.playerId, "UpgradeTowerTo5Level") == flag)
+            Achievements.make(Achievements.playerId, "UpgradeTowerTo5Level");
+    }
+}

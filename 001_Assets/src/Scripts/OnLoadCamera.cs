@@ -1,0 +1,18 @@
+using UnityEngine;
+
+[System.Serializable]
+public class OnLoadCamera : MonoBehaviourExt {
+	
+	public override void OnEnable(){
+		GlobalEventsExt.OnLoad += OnLoad;
+	}
+	
+	public override void OnDisable(){
+		GlobalEventsExt.OnLoad -= OnLoad;
+	}
+	
+	public override void OnLoad(){
+		camera.enabled = true;
+	}
+	
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityScript.Lang;
+[Serializable]
+[AddComponentMenu("UI/UI Slider Inner")]
+public class UISliderInner : UIInner
+{
+    public global::UnityEngine.Transform objectSlider;
+    public bool softMovings;
+    public float startValue;
+    public float maxValue;
+    private global::UnityEngine.Bounds bounds;
+    private float pos01;
+    public UISliderInner()
+    {
+        this.softMovings = true;
+    }
+	
+    public override void SetMiddleValue(float value)
+    {
+        bool flag = true;
+        if (this.softMovings == flag)
+        {
+            base.StartCoroutine(this.SetValue(value));
+        }
+    }
+	
+    public override IEnumerator SetValue(float value)
+    {
+        bool flag = true;
+        float val = global::UnityEngine.Mathf.Lerp(this.startValue, this.maxValue, value);
+        global::UnityEngine.Vector3 vector = this.objectSlider.localPosition;
+        float num = val;
+        vector.x = num;
+        if (this.softMovings == flag)
+        {
+            TweenPosition.Begin(this.objectSlider.gameObject, 0.5f, vector);
+        }
+        else
+        {
+            yield return new WaitForSeconds(0.5f);
+            this.objectSlider.localPosition = vector;
+        }
+        if (this.sfx != null)
+        {
+            this.sfx.Play(SFXEventBehaviour.SoundList.SoundFiles.ButtonClick_01);
+        }
+    }
+	
+    public override void SetStep(int step)
+    {
+        base.StartCoroutine(this.SetValue(this.stepValue));
+    }
+	
+    public override void OnStart()
+    {
+        if (!this.objectSlider)
+        {
+            this.objectSlider = this.transform;
+        }
+        this.bounds = NGUIMath.CalculateRelativeWidgetBounds(this.transform);
+        this.bounds.size = this.bounds.size * 2f;
+        NGUITools.AddWidgetCollider(this.objectSlider.gameObject);
+        base.AddInnerDrag(this.objectSlider.gameObject);
+    }
+	
+    public override void Main()
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public enum UnitDataBranchType
+{
+
+    Unit,
+    Tower,
+    Magic,
+    Any,
+
+}
+
+/// <summary>
+/// Village Type Enum (int)
+/// </summary>
+[System.Serializable]
+public enum VillageType
+{
+
+    Village,
+    Castle
+
+}

@@ -1,0 +1,87 @@
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+using System.Collections;
+using Boo.Lang;
+
+[Serializable]
+public class UpgradesPlatform: MonoBehaviourExt {
+	public UpgradesPlatformUnit[] platforms;
+	private bool initing;
+	private bool inited;
+	public int index = 0;
+	public int branch = 0;
+	
+	private UnitDataBranch branchItem;
+	public UpgradesMain main;
+	
+	public override void  init(UpgradesItem upItem, int index, UnitDataBranch branch) {
+		if (initing == true) return;
+	
+		initing = true;
+		inited = false;
+		this.index = index;
+		this.branch = branch.id;
+		branchItem = branch;
+		
+		main = upItem.main;
+		initUnits(index, branch);
+	}
+	
+	public override void OnSwitchDestroy() {
+		int num = 0;
+		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
+			platforms[num].hideUnit();
+			num++;
+		}
+	}
+
+	public override void OnSwitchInit () {
+		int num = 0;
+		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
+			platforms[num].showUnit();
+			num++;
+		}
+	}
+	
+	private void initUnits(int index, UnitDataBranch branch) {
+		int num = 0;
+		
+		foreach (UnitDataBranchItem ui in branch.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
+			platforms[num].platform = this;
+			platforms[num].init(ui, index, branch.type);
+			
+			num++;
+		}
+		
+		inited = true;
+	}
+	
+	public override void showOnly(UpgradesPlatformUnit only) {
+		foreach (UpgradesPlatformUnit p in platforms) {
+			if (p == only) StartCoroutine(p.show(true)); else StartCoroutine(p.hide());
+		}
+	}
+	
+	public override void showAll() {
+		StartCoroutine(showAllWait());
+	}
+	
+	IEnumerator showAllWait() {
+		while (!inited) yield return null;
+		
+		foreach (UpgradesPlatformUnit p in platforms) StartCoroutine(p.show(false));
+	}
+	
+	
+	public override void OnShow() {
+		StartCoroutine(OnShowWait());
+	}
+	
+	IEnumerator OnShowWait() {
+		while (!inited) yield return null;
+		
+		foreach (UpgradesPlatformUnit p in platforms) StartCoroutine(p.OnShow());
+	}
+	
+}

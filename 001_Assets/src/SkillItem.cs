@@ -1,0 +1,302 @@
+using UnityEngine;
+using System.Collections;
+using Boo.Lang.Runtime;
+
+[System.Serializable]
+public class SkillItem : MonoBehaviourExt
+{
+    public int maxSteps = 10;
+    public float value;
+    public string key = string.Empty;
+    public UISlicedSprite progressSprite;
+    public UILabel progressLabel;
+    public UIFilledSprite iconSprite;
+    public UILabel costLabel;
+    public UISprite button;
+    public GameObject progressIcon;
+    public GameObject progressIconSlide;
+    public GameObject buttonObject;
+    public GameObject backIcon;
+    public UIWidget headerLabel;
+    public UIWidget descrLabel;
+    public UISprite backAll;
+    public UIAtlas atlasLang;
+    public UIAtlas atlasMenu;
+    private string sourceLevelLabel;
+    private float progressStartX = 0;
+    public SkillsContainer skillsContainer;
+    private bool processingCompleted = false;
+
+    public override string getTitle()
+    {
+        return ((UILabel)headerLabel).text;
+    }
+
+    public override int currentStep {
+        get { return PlayerPrefsExt.GetInt(RuntimeServices.op_Addition(key, ".currentValue"), 0); }
+        set {
+            PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(key, ".currentValue"), value);
+            updateSprites();
+        }
+    }
+
+    public override int currentCost {
+        get {
+            int currentStep = this.currentStep + 1;
+            int num = currentStep % 2;
+            return (num == 0) ? (currentStep / 2) : ((currentStep + 1) / 2);
+        }
+    }
+    private void updateValueExternal()
+    {
+        skillsContainer.updateValueExternal();
+    }
+
+    public override void updateValue()
+    {
+        updateValues();
+    }
+
+    public override void Start()
+    {
+        if ((bool)progressLabel)
+        {
+            sourceLevelLabel = progressLabel.text;
+        }
+        if ((bool)progressSprite)
+        {
+            progressStartX = progressSprite.transform.localScale.x;
+        }
+
+        ((UIWidget)progressLabel).depth = 1;
+        headerLabel.depth = 1;
+        descrLabel.depth = 1;
+        updateValues();
+    }
+
+    public override bool addValue()
+    {
+        currentStep++;
+        if (currentStep <= maxSteps)
+        {
+            GlobalEvents.OnSkillUp(key, maxSteps, currentStep);
+            MEService.Service.user.properties.addValue(RuntimeServices.op_Addition(key, ".currentValue"), 1);
+            if (sfx != null)
+            {
+                SFXEventBehaviour.SoundList.SoundFiles s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
+                switch (currentStep)
+                {
+                    case 1:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
+                        break;
+                    case 2:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_sword;
+                        break;
+                    case 3:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_rapier;
+                        break;
+
+                    case 4:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_shovel;
+                        break;
+                    case 5:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_tape;
+                        break;
+                    case 6:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_press_button;
+                        break;
+                    case 7:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_gould_lift;
+                        break;
+                    case 8:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_eraser;
+                        break;
+                    case 9:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_axe;
+                        break;
+                    case 10:
+                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_red_pencil;
+                        break;
+                }
+                sfx.Play(s_point);
+
+                if (currentStep == maxSteps)
+                    sfx.Play(SFXEventBehaviour.SoundList.SoundFiles.sfx_bonus_2);
+            }
+            return true;
+        }
+        currentStep = maxSteps;
+        return false;
+    }
+
+    public override int getValue()
+    {
+        float value = (float)currentStep * this.value / (float)maxSteps;
+        return Mathf.CeilToInt(value);
+    }
+
+    public override float getValueProc()
+    {
+        return (float)currentStep * 100f / (float)maxSteps;
+    }
+
+    public override void save()
+    {
+        PlayerPrefsExt.SetIntSecure(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".value"), getValue());
+        PlayerPrefs.Save();
+        Skills.updateValueKeyCache(key, getValue());
+    }
+
+    public override void upgradeSkill(GameObject castObject)
+    {
+        if (Skills.getLevelPoints() >= currentCost)
+        {
+            Skills.addValue(1, this, currentCost);
+            updateValueExternal();
+        }
+    }
+
+    public override IEnumerator showEffectView()
+    {
+        GameObject eff = Instantiate(Resources.Load("Prefabs/UI/SkillsUpgradeView") as GameObject) as GameObject;
+        eff.transform.parent = transform;
+        eff.transform.localPosition = Vector3.zero;
+        eff.transform.localScale = Vector3.one;
+        Transform effParticle = eff.transform.Find("Effect");
+        effParticle.localPosition = new Vector3(360, 0, -10);
+        effParticle.particleSystem.Play();
+        float timer = 0;
+        while (timer < 1)
+        {
+            timer += Time.deltaTime / 1f;
+            effParticle.localPosition = Vector3.Lerp(new Vector3(360, 0, -10), new Vector3(-50, 0, -10), timer);
+            yield return null;
+        }
+        eff.transform.localPosition = new Vector3(0, 0, -5);
+        (effParticle.particleSystem as ParticleSystem).Stop();
+        Destroy(eff, 5);
+    }
+
+    public override IEnumerator showEffectCompleted()
+    {
+        GameObject eff = Instantiate(Resources.Load("Prefabs/UI/SkillsUpgradeCompleted") as GameObject) as GameObject;
+        eff.transform.parent = transform;
+        eff.transform.localPosition = Vector3.zero;
+        eff.transform.localScale = Vector3.one;
+        UIFilledSprite progressSprite = eff.transform.Find("Progress").GetComponent(typeof(UIFilledSprite)) as UIFilledSprite;
+        Transform effParticle = eff.transform.Find("Effect");
+        (progressSprite as UISprite).spriteName = RuntimeServices.op_Addition("bgGold", LocalizationSystem.getPostfix());
+        effParticle.localPosition = new Vector3(360, 0, -10);
+        effParticle.particleSystem.Play();
+        float timer = 0;
+        while (timer < 1)
+        {
+            timer += Time.deltaTime / 1f;
+            ((UISprite)progressSprite).fillAmount = timer;
+            effParticle.localPosition = Vector3.Lerp(new Vector3(360, 0, -10), new Vector3(-50, 0, -10), timer);
+            yield return null;
+        }
+        Destroy(((UIWidget)progressSprite).gameObject);
+        eff.transform.localPosition = new Vector3(0, 0, -5);
+        effParticle.particleSystem.Stop();
+        ((UISprite)progressSprite).fillAmount = 0;
+        Destroy(eff, 5);
+    }
+
+    private IEnumerator changeToCompleted()
+    {
+        bool busy = true;
+        if (processingCompleted == busy)
+        {
+            yield break;
+        }
+        ((Component)costLabel).gameObject.SetActive(false);
+        if (PlayerPrefsExt.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 0) == 0)
+        {
+            processingCompleted = true;
+            yield return StartCoroutine(showEffectCompleted());
+            processingCompleted = false;
+        }
+        PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 1);
+        (headerLabel as UIWidget).color = new Color32(156, 106, 9, 255);
+        (descrLabel as UIWidget).color = new Color32(156, 106, 9, 255);
+        (progressLabel as UIWidget).color = new Color32(156, 106, 9, 255);
+        backAll.atlas = atlasLang;
+        backAll.spriteName = RuntimeServices.op_Addition("bgGold", LocalizationSystem.getPostfix());
+        (headerLabel as UILabel).effectStyle = UILabel.Effect.None;
+        (descrLabel as UILabel).effectStyle = UILabel.Effect.None;
+        buttonObject.gameObject.SetActive(false);
+        backIcon.gameObject.SetActive(false);
+        progressIconSlide.gameObject.SetActive(false);
+        progressIcon.gameObject.SetActive(false);
+        
+    }
+
+    private void changeToNonCompleted()
+    {
+        PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 0);
+        (costLabel as UIWidget).color = new Color32(241, 223, 165, 255);
+        (headerLabel as UIWidget).color = new Color32(241, 223, 165, 255);
+        (descrLabel as UIWidget).color = new Color32(241, 223, 165, 255);
+        (progressLabel as UIWidget).color = new Color32(241, 223, 165, 255);
+        backAll.atlas = atlasMenu;
+        backAll.spriteName = "bg";
+        (costLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
+        (headerLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
+        (descrLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
+        ((Component)costLabel).gameObject.SetActive(true);
+        buttonObject.gameObject.SetActive(true);
+        backIcon.gameObject.SetActive(true);
+        progressIconSlide.gameObject.SetActive(true);
+        progressIcon.gameObject.SetActive(true);
+
+    }
+
+    public override void updateValues()
+    {
+        if (currentStep >= maxSteps)
+        {
+            StartCoroutine(changeToCompleted());
+        }
+        else {
+            changeToNonCompleted();
+        }
+        if (Skills.getLevelPoints() >= currentCost)
+        {
+            button.spriteName = LocalizationSystem.getDeclination(currentCost, "buttonActiveOne", "buttonActive", "buttonActiveMany");
+        }
+        else {
+            button.spriteName = LocalizationSystem.getDeclination(currentCost, "buttonDisabledOne", "buttonDisabled", "buttonDisabledMany");
+        }
+        updateSprites();
+        insertValues();
+    }
+
+    private void updateSprites()
+    {
+        if ((bool)progressSprite)
+        {
+            float x = getValueProc() / 100f * progressStartX;
+            progressSprite.transform.localScale = new Vector3(x, progressSprite.transform.localScale.y, progressSprite.transform.localScale.z);
+        }
+        if ((bool)iconSprite)
+        {
+            ((UISprite)iconSprite).fillAmount = getValueProc() / 100f;
+        }
+    }
+
+    private void insertValues()
+    {
+        if ((bool)progressLabel)
+        {
+            string text = sourceLevelLabel;
+            text = text.Replace("##", currentStep.ToString());
+            text = text.Replace("$$", maxSteps.ToString());
+            progressLabel.text = text;
+        }
+        if ((bool)costLabel)
+        {
+            costLabel.text = currentCost.ToString();
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class SkillWindow : MonoBehaviourExt
+{
+    public Transform window;
+    private Transform back;
+    private Transform button;
+    private SkillItem currentSkillItem;
+    private UILabel labelHeader;
+    private UILabel labelText;
+    private UILabel labelLevel;
+    private string sourceLevelLabel;
+    private int levelCurrent = 0;
+    private int levelMax = 0;
+
+    public override void Start()
+    {
+        if ((bool)window)
+        {
+            back = window.Find("Back");
+            button = window.Find("Button");
+            labelHeader = window.Find("LabelHeader").GetComponent(typeof(UILabel)) as UILabel;
+            labelText = window.Find("LabelText").GetComponent(typeof(UILabel)) as UILabel;
+            labelLevel = window.Find("LabelLevel").GetComponent(typeof(UILabel)) as UILabel;
+        }
+        if ((bool)labelLevel)
+        {
+            sourceLevelLabel = labelLevel.text;
+        }
+    }
+
+    public override void OnEnable()
+    {
+        hideWindow();
+    }
+
+    public override void OnDisable()
+    {
+        hideWindow();
+    }
+
+    public override IEnumerator showWindow(GameObject castObject)
+    {
+        currentSkillItem = (castObject.GetComponent(typeof(SkillItem)) as SkillItem);
+        if (!currentSkillItem)
+        {
+            yield break;
+        }
+        if ((bool)window)
+        {
+            window.parent = currentSkillItem.transform.parent;
+            yield return null;
+            window.localPosition = Vector3.zero;
+            Quaternion windowRotation = window.rotation;
+            Vector3 windowEuler = windowRotation.eulerAngles;
+            windowEuler.y = 180f;
+            windowRotation.eulerAngles = windowEuler;
+            window.rotation = windowRotation;
+            ((UIWidget)labelHeader).pivot = UIWidget.Pivot.TopRight;
+            ((UIWidget)labelText).pivot = UIWidget.Pivot.TopRight;
+            ((UIWidget)labelLevel).pivot = UIWidget.Pivot.TopLeft;
+            Quaternion headerRotation = ((Component)labelHeader).transform.localRotation;
+            Vector3 headerEuler = headerRotation.eulerAngles;
+            headerEuler.y = 180f;
+            headerRotation.eulerAngles = headerEuler;
+            ((Component)labelHeader).transform.localRotation = headerRotation;
+            Quaternion textRotation = ((Component)labelText).transform.localRotation;
+            Vector3 textEuler = textRotation.eulerAngles;
+            textEuler.y = 180f;
+            textRotation.eulerAngles = textEuler;
+            ((Component)labelText).transform.localRotation = textRotation;
+            Quaternion levelRotation = ((Component)labelLevel).transform.localRotation;
+            Vector3 levelEuler = levelRotation.eulerAngles;
+            levelEuler.y = 180f;
+            levelRotation.eulerAngles = levelEuler;
+            ((Component)labelLevel).transform.localRotation = levelRotation;
+            Vector3 textPosition = ((Component)labelText).transform.localPosition;
+            textPosition.z = 30f;
+            ((Component)labelText).transform.localPosition = textPosition;
+            Vector3 buttonPosition = ((Component)button).transform.localPosition;
+            buttonPosition.z = 30f;
+            ((Component)button).transform.localPosition = buttonPosition;
+            ((Component)window).gameObject.SetActive(true);
+        }
+        updateValues();
+    }
+
+    private void updateValues()
+    {
+        levelMax = currentSkillItem.maxSteps;
+        levelCurrent = currentSkillItem.currentStep;
+        if (Skills.getLevelPoints() == 0)
+        {
+            ((Component)button).gameObject.SetActive(false);
+        }
+        else
+        {
+            ((Component)button).gameObject.SetActive(true);
+        }
+        insertValues();
+    }
+
+    private void insertValues()
+    {
+        if ((bool)labelLevel)
+        {
+            string text = sourceLevelLabel;
+            text = text.Replace("##", levelCurrent.ToString());
+            text = text.Replace("$$", levelMax.ToString());
+            labelLevel.text = text;
+        }
+    }
+
+    public override void hideWindow()
+    {
+        if ((bool)window)
+        {
+            window.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+[System.Serializable]
+public class UnitBar : MonoBehaviourExt {
+	public GameObject go;
+	public tk2dSprite barScale;
+	public float size;
+
+	public override void init() {
+		go = gameObject;
+		size = 20;
+	}
+	
+	public override void hide() {
+		go.SetActive(false);
+	}
+	public override void show() {
+		go.SetActive(true);
+	}
+	
+	public override void setValue(float proc) {
+		UnitBar ub = this;
+		
+		if (proc >= 100) {
+			barScale.scale = ub.getScale(proc);
+			hide();
+		} else {
+			show();
+			
+			if (barScale != null) {
+				if (proc <= 0) barScale.scale = ub.getScale(0);
+				if (proc > 0) barScale.scale = ub.getScale(proc);
+			}
+		}
+	}
+	
+	private Vector3 getScale(float p) {
+		return new Vector3(p*size/100, 2f, 1f);
+	}
+}

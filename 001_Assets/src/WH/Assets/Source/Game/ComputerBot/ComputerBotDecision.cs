@@ -1,0 +1,48 @@
+[System.Serializable]
+public class ComputerBotDecision
+{
+	public ComputerBotArmy.Type type;
+
+	public string cmd;
+
+	public int index;
+
+	public int prior;
+
+	public int cost;
+
+	public float time;
+
+	public float timeout;
+
+	public PlayerResources resources;
+
+	public Boo.Lang.ICallable @event;
+
+	public UnityEngine.Component firstVar;
+
+	public int secondVar;
+
+	public int unitGroup;
+
+	public StorageUnit unitObject;
+
+	public UnitDataBranchItem unitBranch;
+
+	public int upgradeUnitIndex;
+
+	public int buttonIndex;
+
+	public ComputerBotDecision() : base()
+	{
+	}
+
+	public virtual bool canDo()
+	{
+		bool returnVal;
+		int val;
+		val = this.resources.wood;
+		returnVal = val >= this.cost;
+		return returnVal;
+	}
+}

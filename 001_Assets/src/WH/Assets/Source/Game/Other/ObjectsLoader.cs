@@ -1,0 +1,11 @@
+[System.Serializable]
+public class ObjectsLoader : MonoBehaviourExt
+{
+	public ObjectsLoader() : base()
+	{
+	}
+
+	public virtual new void Awake()
+	{
+	}
+}

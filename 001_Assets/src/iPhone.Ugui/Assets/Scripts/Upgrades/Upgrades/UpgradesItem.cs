@@ -1,0 +1,407 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+[Serializable]
+public class UpgradesItem : MonoBehaviourExt
+{
+    [Serializable]
+    public enum Type
+    {
+        Units,
+        Towers,
+    }
+
+    public UpgradesItem.Type type = default(UpgradesItem.Type);
+
+    public float padding = default(float);
+
+    public Transform back = default(Transform);
+
+    public Transform showItem = default(Transform);
+
+    public Transform hideItem = default(Transform);
+
+    public UpgradesMain main = default(UpgradesMain);
+
+    private Vector3 showSize = default(Vector3);
+
+    private Vector3 hideSize = default(Vector3);
+
+    private Color32 showColor = default(Color32);
+
+    private Color32 hideColor = default(Color32);
+
+    private Color32 activeColor = default(Color32);
+
+    private Color32 inactiveColor = default(Color32);
+
+    private GameObject[] showWidgets = default(GameObject[]);
+
+    private GameObject[] hideWidgets = default(GameObject[]);
+
+    private bool hided = default(bool);
+
+    private bool inProgress = default(bool);
+
+    private List<Transform> platforms = default(List<Transform>);
+
+    private Vector3 startPosition;
+
+    private int prevIndex = -1;
+
+    private Vector3 invokePos;
+
+    public UpgradesItem()
+    {
+        float num = 255.0F;
+        int num2 = 0;
+        float num3 = 188.0F;
+        showColor = new Color32((byte)num, (byte)num, (byte)num, (byte)num);
+        hideColor = new Color32((byte)num, (byte)num, (byte)num, (byte)((float)num2));
+        activeColor = new Color32((byte)num3, (byte)num, (byte)((float)num2), (byte)num);
+        inactiveColor = new Color32((byte)num, (byte)num, (byte)num, (byte)num);
+        platforms = new List<Transform>();
+    }
+
+    public override void init()
+    {
+        Bounds bounds = default(Bounds);
+        bounds = NGUIMath.CalculateRelativeWidgetBounds(showItem);
+        showSize = bounds.size;
+        showSize.x = showSize.x + padding;
+        showSize.z = 1f;
+        bounds = NGUIMath.CalculateRelativeWidgetBounds(hideItem);
+        hideSize = bounds.size;
+        hideSize.x = hideSize.x + padding / 2f;
+        hideSize.z = 1f;
+        int num = 0;
+        UILabel uILabel = null;
+        IEnumerator enumerator = showItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            object current = enumerator.Current;
+            if (!(current is UILabel))
+                current = RuntimeServices.Coerce(current, typeof(UILabel));
+            uILabel = (UILabel)current;
+            num++;
+        }
+        showWidgets = new GameObject[num];
+        num = 0;
+        IEnumerator enumerator2 = showItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
+        while (enumerator2.MoveNext())
+        {
+            object current2 = enumerator2.Current;
+            if (!(current2 is UILabel))
+                current2 = RuntimeServices.Coerce(current2, typeof(UILabel));
+            uILabel = (UILabel)current2;
+            showWidgets[num] = uILabel.gameObject;
+            num++;
+        }
+        num = 0;
+        IEnumerator enumerator3 = hideItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
+        while (enumerator3.MoveNext())
+        {
+            object current3 = enumerator3.Current;
+            if (!(current3 is UILabel))
+                current3 = RuntimeServices.Coerce(current3, typeof(UILabel));
+            uILabel = (UILabel)current3;
+            num++;
+        }
+        hideWidgets = new GameObject[num];
+        num = 0;
+        IEnumerator enumerator4 = hideItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
+        while (enumerator4.MoveNext())
+        {
+            object current4 = enumerator4.Current;
+            if (!(current4 is UILabel))
+                current4 = RuntimeServices.Coerce(current4, typeof(UILabel));
+            uILabel = (UILabel)current4;
+            hideWidgets[num] = uILabel.gameObject;
+            num++;
+        }
+        startPosition = transform.localPosition;
+    }
+
+    public override UpgradesPlatform getNextItem(int index)
+    {
+        index++;
+        return platforms.Count - 1 >= index ? platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform : platforms[0].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform;
+    }
+
+    public override UpgradesPlatform getPrevItem(int index)
+    {
+        index--;
+        return index >= 0 ? platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform : platforms[platforms.Count - 1].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform;
+    }
+
+    public override void init3D(int index, UnitDataBranch branch)
+    {
+        GameObject gameObject = Instantiate(Resources.Load(RuntimeServices.op_Addition("Prefabs/UI/Upgrades/UpgradesPlatform", branch.type.ToString())) as GameObject) as GameObject;
+        platforms.Add(gameObject.transform);
+        int num = platforms.Count - 1;
+        platforms[num].parent = main.main3d;
+        platforms[num].localScale = Vector3.one;
+        platforms[num].localPosition = Vector3.zero;
+        float num2 = 0;
+        float num3 = 1f;
+        if (type == Type.Towers)
+            num2 = 600f;
+        Vector3 position = platforms[num].localPosition;
+        if (index == 0)
+        {
+            position.y = num2 + 50f;
+        }
+        if (index == 1)
+        {
+            position.x = 180f * num3;
+            position.y = num2;
+            position.z = 200f * num3;
+        }
+        if (index == 2)
+        {
+            position.x = 420f * num3;
+            position.y = num2 - 50f;
+            position.z = 100f * num3;
+        }
+        if (index == 3)
+        {
+            position.x = 450f * num3;
+            position.y = num2 - 100f;
+            position.z = -120f * num3;
+        }
+        if (index == 4)
+        {
+            position.x = 250f * num3;
+            position.y = num2 - 150f;
+            position.z = -250f * num3;
+        }
+        if (index == 5)
+        {
+            position.x = -100f * num3;
+            position.y = num2 - 200f;
+            position.z = -120f * num3;
+        }
+        platforms[num].localPosition = position;
+        (platforms[num].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).init(this, index, branch);
+        gameObject = null;
+    }
+
+    public override IEnumerator OnBranchSelect(int index, int branchId, bool imm)
+    {
+        bool flag = true;
+        if (prevIndex >= 0)
+            (platforms[prevIndex].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnSwitchDestroy();
+        (platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnSwitchInit();
+        (platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnShow();
+        prevIndex = index;
+        GameObject gameObject = null;
+        IEnumerator enumerator = showWidgets.GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            object current = enumerator.Current;
+            if (!(current is GameObject))
+                current = RuntimeServices.Coerce(current, typeof(GameObject));
+            gameObject = (GameObject)current;
+            if (imm == flag)
+            {
+                if ((gameObject.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
+                    (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = activeColor;
+                else
+                    (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = inactiveColor;
+            }
+            else if ((gameObject.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
+                TweenColor.Begin(gameObject, 0.3f, activeColor);
+            else
+                TweenColor.Begin(gameObject, 0.3f, inactiveColor);
+        }
+        if (!imm)
+            yield return new WaitForSeconds(0.3f);
+        main.currentPlatform = platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform;
+        main.switchCamera(platforms[index].position, imm);
+    }
+
+    public override void ShowEvent(GameObject castObject)
+    {
+        bool flag = true;
+        if (main.switchInProgress == flag)
+            return;
+        if (type == Type.Units)
+            StartCoroutine_Auto(main.RollUpMenuUnits());
+        if (type == Type.Towers)
+            StartCoroutine_Auto(main.RollUpMenuTowers());
+    }
+
+    public override void setPosition() { transform.localPosition = invokePos; }
+
+    public override void slideOnStart()
+    {
+        Vector3 vector = startPosition;
+        if (type == Type.Units)
+            transform.localPosition = new Vector3(-800f, -120f, 1000f);
+        if (type == Type.Towers)
+            transform.localPosition = new Vector3(800f, -120f, 1000f);
+        TweenPosition.Begin(gameObject, 1f, vector, UITweener.Method.EaseInOut);
+        invokePos = vector;
+        Invoke("setPosition", 1f);
+    }
+
+    public override void slideOnStop()
+    {
+        Vector3 vector = new Vector3();
+        transform.localPosition = startPosition;
+        if (type == Type.Units)
+            vector = new Vector3(-800f, -120f, 1000f);
+        if (type == Type.Towers)
+            vector = new Vector3(800f, -120f, 1000f);
+        TweenPosition.Begin(gameObject, 1f, vector, UITweener.Method.EaseInOut);
+        invokePos = vector;
+        Invoke("setPosition", 1f);
+    }
+
+    public override void show() { StartCoroutine_Auto(show(false)); }
+
+    public override IEnumerator show(bool imm)
+    {
+        bool flag = true;
+        if (!imm)
+        {
+            if (!hided)
+                yield break;
+            if (inProgress == flag)
+                yield break;
+            inProgress = true;
+        }
+        GameObject gameObject = null;
+        if (imm == flag)
+        {
+            float num = showSize.x;
+            Vector3 localScale = back.localScale;
+            localScale.x = num;
+            back.localScale = localScale;
+            showItem.gameObject.SetActive(true);
+            hideItem.gameObject.SetActive(false);
+            IEnumerator enumerator = hideWidgets.GetEnumerator();
+            while (enumerator.MoveNext())
+            {
+                object current = enumerator.Current;
+                if (!(current is GameObject))
+                    current = RuntimeServices.Coerce(current, typeof(GameObject));
+                gameObject = (GameObject)current;
+                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
+            }
+            IEnumerator enumerator2 = showWidgets.GetEnumerator();
+            while (enumerator2.MoveNext())
+            {
+                object current2 = enumerator2.Current;
+                if (!(current2 is GameObject))
+                    current2 = RuntimeServices.Coerce(current2, typeof(GameObject));
+                gameObject = (GameObject)current2;
+                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
+            }
+        }
+        else
+        {
+            showItem.gameObject.SetActive(true);
+            IEnumerator enumerator3 = hideWidgets.GetEnumerator();
+            while (enumerator3.MoveNext())
+            {
+                object current3 = enumerator3.Current;
+                if (!(current3 is GameObject))
+                    current3 = RuntimeServices.Coerce(current3, typeof(GameObject));
+                gameObject = (GameObject)current3;
+                TweenColor.Begin(gameObject, 0.3f, hideColor);
+            }
+            TweenScale.Begin(back.gameObject, 0.3f, showSize);
+            yield return new WaitForSeconds(0.3f);
+            IEnumerator enumerator4 = showWidgets.GetEnumerator();
+            while (enumerator4.MoveNext())
+            {
+                object current4 = enumerator4.Current;
+                if (!(current4 is GameObject))
+                    current4 = RuntimeServices.Coerce(current4, typeof(GameObject));
+                gameObject = (GameObject)current4;
+                TweenColor.Begin(gameObject, 0.3f, showColor);
+            }
+            hideItem.gameObject.SetActive(false);
+        }
+        if (imm == flag)
+            slideOnStart();
+        hided = false;
+        inProgress = false;
+    }
+
+    public override void hide() { StartCoroutine_Auto(hide(false)); }
+
+    public override IEnumerator hide(bool imm)
+    {
+        bool flag = true;
+        if (!imm)
+        {
+            if (hided == flag)
+                yield break;
+            if (inProgress == flag)
+                yield break;
+            inProgress = true;
+        }
+        GameObject gameObject = null;
+        if (imm == flag)
+        {
+            float num = hideSize.x;
+            Vector3 localScale = back.localScale;
+            localScale.x = num;
+            back.localScale = localScale;
+            showItem.gameObject.SetActive(false);
+            hideItem.gameObject.SetActive(true);
+            IEnumerator enumerator = hideWidgets.GetEnumerator();
+            while (enumerator.MoveNext())
+            {
+                object current = enumerator.Current;
+                if (!(current is GameObject))
+                    current = RuntimeServices.Coerce(current, typeof(GameObject));
+                gameObject = (GameObject)current;
+                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
+            }
+            IEnumerator enumerator2 = showWidgets.GetEnumerator();
+            while (enumerator2.MoveNext())
+            {
+                object current2 = enumerator2.Current;
+                if (!(current2 is GameObject))
+                    current2 = RuntimeServices.Coerce(current2, typeof(GameObject));
+                gameObject = (GameObject)current2;
+                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
+            }
+        }
+        else
+        {
+            hideItem.gameObject.SetActive(true);
+            IEnumerator enumerator3 = hideWidgets.GetEnumerator();
+            while (enumerator3.MoveNext())
+            {
+                object current3 = enumerator3.Current;
+                if (!(current3 is GameObject))
+                    current3 = RuntimeServices.Coerce(current3, typeof(GameObject));
+                gameObject = (GameObject)current3;
+                TweenColor.Begin(gameObject, 0.3f, showColor);
+            }
+            IEnumerator enumerator4 = showWidgets.GetEnumerator();
+            while (enumerator4.MoveNext())
+            {
+                object current4 = enumerator4.Current;
+                if (!(current4 is GameObject))
+                    current4 = RuntimeServices.Coerce(current4, typeof(GameObject));
+                gameObject = (GameObject)current4;
+                TweenColor.Begin(gameObject, 0.3f, hideColor);
+            }
+            yield return new WaitForSeconds(0.3f);
+            TweenScale.Begin(back.gameObject, 0.3f, hideSize);
+            showItem.gameObject.SetActive(false);
+        }
+        if (imm == flag)
+            slideOnStart();
+        hided = true;
+        inProgress = false;
+    }
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+[AddComponentMenu("NGUI/UI/Localize Atlas")]
+public class UILocalizeAtlas : MonoBehaviourExt
+{
+    public string prefix;
+    public string[] references;
+
+    string mLanguage = string.Empty;
+
+    UIAtlas w;
+    bool inited = false;
+
+    public void Init() {
+        if (inited) return;
+
+        this.mLanguage = string.Empty;
+        this.w = GetComponent<UIAtlas>();
+
+        inited = true;
+    }
+
+    public void Update() {
+        this.Init();
+
+        if (Localization.instance != null) {
+            this.OnLocalize(Localization.instance);
+        }
+    }
+
+    public void OnLocalize(Localization loc) {
+        this.Init();
+
+        if (this.mLanguage != loc.currentLanguage && this.w != null) {
+            GameObject target = Resources.Load(prefix + references[loc.currentIndex]) as GameObject;
+            this.w.replacement = target.GetComponent<UIAtlas>(); 
+
+            this.mLanguage = loc.currentLanguage;
+        }
+    }
+}

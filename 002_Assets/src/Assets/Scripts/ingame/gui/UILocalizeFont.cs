@@ -1,0 +1,42 @@
+using UnityEngine;
+
+[AddComponentMenu("NGUI/UI/Localize Font")]
+public class UILocalizeFont : MonoBehaviourExt
+{
+    public string prefix;
+    public string[] references;
+    public int size;
+
+    string mLanguage = string.Empty;
+
+    UIFont w;
+    bool inited = false;
+
+    public void Init() {
+        if (inited) return;
+
+        this.mLanguage = string.Empty;
+        this.w = GetComponent<UIFont>();
+
+        inited = true;
+    }
+
+    public void Update() {
+        this.Init();
+
+        if (Localization.instance != null) {
+            this.OnLocalize(Localization.instance);
+        }
+    }
+
+    public void OnLocalize(Localization loc) {
+        this.Init();
+
+        if (this.mLanguage != loc.currentLanguage && this.w != null) {
+            GameObject target = Resources.Load(prefix + references[loc.currentIndex] + size.ToString()) as GameObject;
+            this.w.replacement = target.GetComponent<UIFont>(); 
+
+            this.mLanguage = loc.currentLanguage;
+        }
+    }
+}

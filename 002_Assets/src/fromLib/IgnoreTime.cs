@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Collections;
+
+using System;
+
+public class IgnoreTime : MonoBehaviourExt 
+{
+	float 			startTime;
+	float 			lastTime;
+
+	#region deltaTime
+
+	public void resetRealTimeDelta()
+	{
+		startTime = Time.realtimeSinceStartup;
+	}
+
+	public float realTimeDelta
+	{
+		get { return Time.realtimeSinceStartup - startTime; }
+		set {  }
+	}
+
+	#endregion //deltaTime
+
+	public IEnumerator WaitForSecondsIgnore(float time)
+	{
+		float startTime = Time.realtimeSinceStartup;
+		float endTime = Time.realtimeSinceStartup + time;
+		while (startTime < endTime)
+		{
+			startTime = Time.realtimeSinceStartup;
+			 yield return 0;
+		}
+	}
+	
+	public IEnumerator InvokeIgnore(Action method, float time)
+	{
+		yield return StartCoroutine(WaitForSecondsIgnore(time));
+		method();
+	}
+}

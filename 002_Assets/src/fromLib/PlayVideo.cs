@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[RequireComponent(typeof(AudioSource))]
+
+public class PlayVideo : IgnoreTime 
+{
+	
+}
