@@ -49,18 +49,18 @@ public class Bullet : MonoBehaviourExt {
 	private Vector3 startLocalPosition;
 	private Vector3 startEuler;
 
-	private ICallable OnHitEvent = null;
+	private System.Action<int, Vector3> OnHitEvent = null;
 	private int index = 0;
 	private float speedRay = 0;
 
 	private string spec = string.Empty;
 	private float specValue = 0;
 
-	public override bool inited() {
+	public virtual bool inited() {
 		return started;
 	}
 	
-	public override void init() {
+	public virtual void init() {
 		if (fired == true) return;
 		if (!this) return;
 		if (!transform) return;
@@ -78,11 +78,11 @@ public class Bullet : MonoBehaviourExt {
 		Invoke("destroyYield", timed);
 	}
 	
-	public override void destroyYield() {
+	public virtual void destroyYield() {
 		UnitsPull.Destroy("bullet"+bulletKey, gameObject);
 	}
 
-	public override void Reset(string bulletKey) {
+	public virtual void Reset(string bulletKey) {
 		StopAllCoroutines();
 		gameObject.SetActive(true);
 		fired = false;
@@ -112,7 +112,7 @@ public class Bullet : MonoBehaviourExt {
 		buildingMain.unitCast(pos, unitObject);
 	}
 	
-	public override bool checkCollision() {
+	public virtual bool checkCollision() {
 		RaycastHit raycastHit = new RaycastHit();
 		
 		if (destroyRadius == 0) {
@@ -133,7 +133,7 @@ public class Bullet : MonoBehaviourExt {
 		return false;
 	}
 	
-	public override void onCollide(Transform collision) {
+	public virtual void onCollide(Transform collision) {
 		if (!fired) return;
 		
 		bool needBoost = false;
@@ -262,7 +262,7 @@ public class Bullet : MonoBehaviourExt {
 		onHit(attackTarget);
 	}
 
-	public override Vector3 fire(Transform barsPanel, int index, int playerId, Vector3 target, float damage, float destroyRadius, ICallable OnHitEvent, int count) {
+	public virtual Vector3 fire(Transform barsPanel, int index, int playerId, Vector3 target, float damage, float destroyRadius, System.Action<int, Vector3> OnHitEvent, int count) {
 		if (App.godMode == App.GodMode.All) return Vector3.zero;
 		if (!this) return Vector3.zero;
 		if (!transform) return Vector3.zero;
@@ -307,7 +307,7 @@ public class Bullet : MonoBehaviourExt {
 		return target;
 	}
 	
-	public override void fire(int playerId, NetworkSolutionViewID hitOwner, Vector3 target, StorageUnit branchLevel, float damage, string spec, float specValue, bool bulletWithoutPhisics, Transform attackTarget) {
+	public virtual void fire(int playerId, NetworkSolutionViewID hitOwner, Vector3 target, StorageUnit branchLevel, float damage, string spec, float specValue, bool bulletWithoutPhisics, Transform attackTarget) {
 		if (!this) return;
 		if (!transform) return;
 		

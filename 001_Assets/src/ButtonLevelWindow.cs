@@ -6,14 +6,14 @@ public class ButtonLevelWindow : MonoBehaviourExt
     public int levelId;
     public MenuPoints menuPoints;
 
-    public override void showWindow()
+    public virtual void showWindow()
     {
         PlayerPrefsExt.SetInt("LevelMulti", 0);
         PlayerPrefsExt.SetInt("Level", levelId);
         menuPoints.showWindow(levelId);
     }
 
-    public override void showMultiplayerWindow() {
+    public virtual void showMultiplayerWindow() {
         PlayerPrefsExt.SetInt("Level", levelId);
         PlayerPrefsExt.SetInt("LevelMulti", 1);
         menuPoints.showMultiplayerWindow(levelId);

@@ -44,7 +44,7 @@ public class LocalizationChange : IgnoreTime
         (button.tweenTarget.GetComponent(typeof(UIWidget)) as UIWidget).color = button.disabledColor;
     }
 
-    public override IEnumerator ChooseLanguage() {
+    public virtual IEnumerator ChooseLanguage() {
         if (NetworkSolutionView.onlineMode)
             yield break;
         var lastTimeScale = Time.timeScale;

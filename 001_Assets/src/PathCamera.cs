@@ -55,7 +55,7 @@ public class PathCamera : IgnoreTime {
 		return (instance.setZoom && !instance.setMain);
 	}
 
-	public override bool isZooming()
+	public virtual bool isZooming()
 	{
 		return notImmZoom;
 	}
@@ -77,7 +77,7 @@ public class PathCamera : IgnoreTime {
 		}
 	}
 
-	public override void onDragBegin()
+	public virtual void onDragBegin()
 	{
 		if (!notImmZoom) {
 			notImmStarted = false;
@@ -85,19 +85,19 @@ public class PathCamera : IgnoreTime {
 		}
 	}
 
-	public override Vector3 getStartPoint()
+	public virtual Vector3 getStartPoint()
 	{
 		init();
 		return pathVectorMain[0];
 	}
 
-	public override Vector3 getEndPoint()
+	public virtual Vector3 getEndPoint()
 	{
 		init();
 		return pathVectorMain[1];
 	}
 
-	public override bool setMainPath() {
+	public virtual bool setMainPath() {
 		init();
 		path = pathMain;
 		pathVector = pathVectorMain;
@@ -113,7 +113,7 @@ public class PathCamera : IgnoreTime {
 		return retVal;
 	}
 
-	public override bool setZoomPath() {
+	public virtual bool setZoomPath() {
 		init();
 		path = pathZoom;
 		pathVector = pathVectorZoom;
@@ -148,7 +148,7 @@ public class PathCamera : IgnoreTime {
 		return offset;
 	}
 
-	public override void correctPosition(Transform tr, Vector3 offset)
+	public virtual void correctPosition(Transform tr, Vector3 offset)
 	{
 		checkPathType();
 		offset = correctOffset(offset);
@@ -158,13 +158,13 @@ public class PathCamera : IgnoreTime {
 		setPosition(tr, pos);
 	}
 
-	public override void setPosition(Transform tr, Vector3 position)
+	public virtual void setPosition(Transform tr, Vector3 position)
 	{
 		checkPathType();
 		setPosition(tr, position, true);
 	}
 
-	public override void setPosition(Transform tr, Vector3 position, bool imm)
+	public virtual void setPosition(Transform tr, Vector3 position, bool imm)
 	{
 		if (App.isGameEnds()) return;
 		if (imm) {

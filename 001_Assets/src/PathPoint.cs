@@ -50,7 +50,7 @@ public class PathPoint : MonoBehaviourExt
 	[HideInInspector]
 	public bool insEdit = false;
 		
-	public override bool wayPointChecked(int playerId)
+	public virtual bool wayPointChecked(int playerId)
 	{
 		return (playerId == 1 && wayPointsCheckedPlayer1) || (playerId == 2 && wayPointsCheckedPlayer2);
 	}
@@ -63,7 +63,7 @@ public class PathPoint : MonoBehaviourExt
 		}
 	}
 	
-	public override PathPoint getNextPathPoint(int wayIndex, bool reverse)
+	public virtual PathPoint getNextPathPoint(int wayIndex, bool reverse)
 	{
 		PathPoint pp = null;
 		if (reverse) {
@@ -80,12 +80,12 @@ public class PathPoint : MonoBehaviourExt
 		return pp;
 	}
 	
-	public override void catchPoint(int playerId, bool reverse, Transform currentPointTr, Transform prevPointTr) {
+	public virtual void catchPoint(int playerId, bool reverse, Transform currentPointTr, Transform prevPointTr) {
 
 	}
 	
 	//Instructions for bot next point
-	public override int getSwitcherBotValue(int maxIndex) {
+	public virtual int getSwitcherBotValue(int maxIndex) {
 		int deepSwitcherValue = 0;
 		int manualValue = -1;
 		refreshReverse = false;
@@ -140,7 +140,7 @@ public class PathPoint : MonoBehaviourExt
 	}		
 		
 	//For waypoint switching
-	public override int getSwitcherValue(int maxIndex) {
+	public virtual int getSwitcherValue(int maxIndex) {
 		int ret;
 		if (switchNPC && npcSwitcher != null) {
 			NeutralBotSwitcher nbs = (NeutralBotSwitcher)npcSwitcher.GetComponent(typeof(NeutralBotSwitcher));

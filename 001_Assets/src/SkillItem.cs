@@ -27,12 +27,12 @@ public class SkillItem : MonoBehaviourExt
     public SkillsContainer skillsContainer;
     private bool processingCompleted = false;
 
-    public override string getTitle()
+    public virtual string getTitle()
     {
         return ((UILabel)headerLabel).text;
     }
 
-    public override int currentStep {
+    public virtual int currentStep {
         get { return PlayerPrefsExt.GetInt(RuntimeServices.op_Addition(key, ".currentValue"), 0); }
         set {
             PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(key, ".currentValue"), value);
@@ -40,7 +40,7 @@ public class SkillItem : MonoBehaviourExt
         }
     }
 
-    public override int currentCost {
+    public virtual int currentCost {
         get {
             int currentStep = this.currentStep + 1;
             int num = currentStep % 2;
@@ -52,7 +52,7 @@ public class SkillItem : MonoBehaviourExt
         skillsContainer.updateValueExternal();
     }
 
-    public override void updateValue()
+    public virtual void updateValue()
     {
         updateValues();
     }
@@ -74,7 +74,7 @@ public class SkillItem : MonoBehaviourExt
         updateValues();
     }
 
-    public override bool addValue()
+    public virtual bool addValue()
     {
         currentStep++;
         if (currentStep <= maxSteps)
@@ -129,25 +129,25 @@ public class SkillItem : MonoBehaviourExt
         return false;
     }
 
-    public override int getValue()
+    public virtual int getValue()
     {
         float value = (float)currentStep * this.value / (float)maxSteps;
         return Mathf.CeilToInt(value);
     }
 
-    public override float getValueProc()
+    public virtual float getValueProc()
     {
         return (float)currentStep * 100f / (float)maxSteps;
     }
 
-    public override void save()
+    public virtual void save()
     {
         PlayerPrefsExt.SetIntSecure(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".value"), getValue());
         PlayerPrefs.Save();
         Skills.updateValueKeyCache(key, getValue());
     }
 
-    public override void upgradeSkill(GameObject castObject)
+    public virtual void upgradeSkill(GameObject castObject)
     {
         if (Skills.getLevelPoints() >= currentCost)
         {
@@ -156,7 +156,7 @@ public class SkillItem : MonoBehaviourExt
         }
     }
 
-    public override IEnumerator showEffectView()
+    public virtual IEnumerator showEffectView()
     {
         GameObject eff = Instantiate(Resources.Load("Prefabs/UI/SkillsUpgradeView") as GameObject) as GameObject;
         eff.transform.parent = transform;
@@ -177,7 +177,7 @@ public class SkillItem : MonoBehaviourExt
         Destroy(eff, 5);
     }
 
-    public override IEnumerator showEffectCompleted()
+    public virtual IEnumerator showEffectCompleted()
     {
         GameObject eff = Instantiate(Resources.Load("Prefabs/UI/SkillsUpgradeCompleted") as GameObject) as GameObject;
         eff.transform.parent = transform;
@@ -252,7 +252,7 @@ public class SkillItem : MonoBehaviourExt
 
     }
 
-    public override void updateValues()
+    public virtual void updateValues()
     {
         if (currentStep >= maxSteps)
         {

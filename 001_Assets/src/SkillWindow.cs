@@ -41,7 +41,7 @@ public class SkillWindow : MonoBehaviourExt
         hideWindow();
     }
 
-    public override IEnumerator showWindow(GameObject castObject)
+    public virtual IEnumerator showWindow(GameObject castObject)
     {
         currentSkillItem = (castObject.GetComponent(typeof(SkillItem)) as SkillItem);
         if (!currentSkillItem)
@@ -113,7 +113,7 @@ public class SkillWindow : MonoBehaviourExt
         }
     }
 
-    public override void hideWindow()
+    public virtual void hideWindow()
     {
         if ((bool)window)
         {

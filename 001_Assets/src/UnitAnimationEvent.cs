@@ -5,19 +5,19 @@ public class UnitAnimationEvent : MonoBehaviourExt {
 	public UnitMover unitMover;
 	public Trebuchet trebuchet;
 
-	public override void reload1() {
+	public virtual void reload1() {
 		if (unitMover) {
 			unitMover.reloadSlot = 1;
 			unitMover.reload();
 		}
 	}
-	public override void reload2() {
+	public virtual void reload2() {
 		if (unitMover) {
 			unitMover.reloadSlot = 2;
 			unitMover.reload();
 		}
 	}
-	public override void reload() {
+	public virtual void reload() {
 		if (unitMover) {
 			unitMover.reloadSlot = 0;
 			unitMover.reload();
@@ -25,7 +25,7 @@ public class UnitAnimationEvent : MonoBehaviourExt {
 		if (trebuchet) trebuchet.reload();
 	}
 	
-	public override void hit() {
+	public virtual void hit() {
 		if (unitMover) unitMover.hit();
 		if (trebuchet) trebuchet.hit();
 		

@@ -13,7 +13,7 @@ public class UnitAura : MonoBehaviourExt {
 
 	private float checkAuraTime;
 
-	public override void init() {
+	public virtual void init() {
 		tr = transform;
 		tr.localPosition = Vector3.zero;
 	}

@@ -6,19 +6,19 @@ public class UnitBar : MonoBehaviourExt {
 	public tk2dSprite barScale;
 	public float size;
 
-	public override void init() {
+	public virtual void init() {
 		go = gameObject;
 		size = 20;
 	}
 	
-	public override void hide() {
+	public virtual void hide() {
 		go.SetActive(false);
 	}
-	public override void show() {
+	public virtual void show() {
 		go.SetActive(true);
 	}
 	
-	public override void setValue(float proc) {
+	public virtual void setValue(float proc) {
 		UnitBar ub = this;
 		
 		if (proc >= 100) {

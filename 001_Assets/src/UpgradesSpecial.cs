@@ -29,12 +29,12 @@ public class UpgradesSpecial : MonoBehaviourExt
     [NonSerialized]
     private static UpgradesSpecial instance;
 
-    public override void HideAll(GameObject castObject)
+    public virtual void HideAll(GameObject castObject)
     {
         main.ShowCurrentBranch();
     }
 
-    public override void OnHide()
+    public virtual void OnHide()
     {
         if (window != null)
             window.destroy();
@@ -78,13 +78,13 @@ public class UpgradesSpecial : MonoBehaviourExt
         }
     }
 
-    public override void onWindowShow()
+    public virtual void onWindowShow()
     {
         uiTable.Start();
         uiTableUnit.Start();
     }
 
-    public override void setUnit(UnitDataBranchItem item)
+    public virtual void setUnit(UnitDataBranchItem item)
     {
         currentUnit = item;
         if (currentUnit.isBought(currentUnit.type) == true)
@@ -94,7 +94,7 @@ public class UpgradesSpecial : MonoBehaviourExt
         init();
     }
 
-    public override void ShowSpecialShop(UpgradesSpecialItem item)
+    public virtual void ShowSpecialShop(UpgradesSpecialItem item)
     {
         if (windowShop == null)
             windowShop = Windows.createWindow(Windows.Type.UpgradesSpecialItems);
@@ -138,7 +138,7 @@ public class UpgradesSpecial : MonoBehaviourExt
             windowShop.hide();
     }
 
-    public override void ShowSpecialItem(SpecialItemConfig item)
+    public virtual void ShowSpecialItem(SpecialItemConfig item)
     {
         if (window == null)
             window = Windows.createWindow(Windows.Type.UpgradesSpecialItem);

@@ -18,7 +18,7 @@ public class UpgradesSpecialItem : MonoBehaviourExt
     public bool isBought;
 
 
-    public override void setEmpty(int itemNumber, bool isBought)
+    public virtual void setEmpty(int itemNumber, bool isBought)
     {
         isEmpty = true;
         this.isBought = isBought;
@@ -56,7 +56,7 @@ public class UpgradesSpecialItem : MonoBehaviourExt
         }
     }
 
-    public override void update()
+    public virtual void update()
     {
         updateInfo();
         if (icon.enabled == true)
@@ -66,32 +66,32 @@ public class UpgradesSpecialItem : MonoBehaviourExt
         }
     }
 
-    public override void setCost(int cost)
+    public virtual void setCost(int cost)
     {
         labelCost.text = Localization.instance.Get("Menu65").Replace("##", cost.ToString());
     }
 
-    public override void setText(string text)
+    public virtual void setText(string text)
     {
         label.text = text;
     }
 
-    public override void setHeader(string text)
+    public virtual void setHeader(string text)
     {
         header.text = text;
     }
 
-    public override void setIcon(string icon)
+    public virtual void setIcon(string icon)
     {
         this.icon.spriteName = icon;
     }
 
-    public override void buyItem(GameObject obj)
+    public virtual void buyItem(GameObject obj)
     {
         shop.buyItem(this);
     }
 
-    public override void OnEvent(GameObject castObject)
+    public virtual void OnEvent(GameObject castObject)
     {
         if (isEmpty == true)
         {

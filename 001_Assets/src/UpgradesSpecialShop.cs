@@ -8,7 +8,7 @@ public class UpgradesSpecialShop : MonoBehaviourExt
     public Window window;
     public UITable uiTable;
 
-    public override System.Collections.IEnumerator OnShow()
+    public virtual System.Collections.IEnumerator OnShow()
     {
         var trans = GetComponentsInChildren(typeof(Transform), true);
         foreach (Transform t in trans)
@@ -41,7 +41,7 @@ public class UpgradesSpecialShop : MonoBehaviourExt
         NGUITools.AddWidgetCollider(gameObject);
     }
 
-    public override void buyItem(UpgradesSpecialItem item)
+    public virtual void buyItem(UpgradesSpecialItem item)
     {
         window.OnEvent.Call(new object[] { item });
     }

@@ -466,7 +466,7 @@ public class ComputerBotArmy : ComputerBot
 		}
 		return false;
 	}
-	public override ComputerBotDecision TempDecision(ComputerBotDecision dec, Type type, Component comp, int itemIndex){
+	public virtual ComputerBotDecision TempDecision(ComputerBotDecision dec, Type type, Component comp, int itemIndex){
 		var prior = 0;
 		dec.type = type;
 		if(type == Type.Unit){

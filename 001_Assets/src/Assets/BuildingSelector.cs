@@ -13,14 +13,14 @@ public class BuildingSelector : MonoBehaviourExt {
 		toAlpha = 0.5f;
 	}
 	
-	public override void init() {
+	public virtual void init() {
 		if(panel == null)
 			panel = selector.GetComponent(typeof(UIPanel)) as UIPanel;
 		panel.alpha = fromAlpha;
 		selector.SetActive(false);
 	}
 	
-	public override void destroy() {
+	public virtual void destroy() {
 		selector.SetActive(true);
 		StartCoroutine(destroyYield());
 	}
@@ -30,17 +30,17 @@ public class BuildingSelector : MonoBehaviourExt {
 		Destroy(selector);
 	}
 	
-	public override void show() {
+	public virtual void show() {
 		TweenAlpha.Begin(selector, 0.3f, toAlpha);
 	}
 	
 	private bool hiding;
 	
-	public override void hide() {
+	public virtual void hide() {
 		hide(false);
 	}
 	
-	public override void hide(bool imm) {
+	public virtual void hide(bool imm) {
 		if(hiding == true) return;
 		hiding = true;
 		if(imm == false) {

@@ -21,7 +21,7 @@ public class TurretFireGate : MonoBehaviourExt {
 		objectOpenedVector = objectClosedVector + openVector;
 	}
 
-	public override IEnumerator close() {
+	public virtual IEnumerator close() {
 		if(state == TurretGateState.Closed || state == TurretGateState.Opening || state == TurretGateState.Closing) yield break;
 		
 		state = TurretGateState.Closing;
@@ -29,7 +29,7 @@ public class TurretFireGate : MonoBehaviourExt {
 		state = TurretGateState.Closed;
 	}
 	
-	public override IEnumerator open() {
+	public virtual IEnumerator open() {
 		if(state == TurretGateState.Opened || state == TurretGateState.Opening || state == TurretGateState.Closing) yield break;
 
 		state = TurretGateState.Opening;

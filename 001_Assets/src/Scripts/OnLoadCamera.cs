@@ -11,7 +11,7 @@ public class OnLoadCamera : MonoBehaviourExt {
 		GlobalEventsExt.OnLoad -= OnLoad;
 	}
 	
-	public override void OnLoad(){
+	public virtual void OnLoad(){
 		camera.enabled = true;
 	}
 	

@@ -78,7 +78,7 @@ public class PathSwitcher : NS{
 		if(prior.Length!=0){
 			int i=0,k=0,j=0;float offset=float.MinValue;int p=2;bool pr=false;
 			float[] sprior=(float[])prior.Clone();
-			Array.Sort(prior);
+			System.Array.Sort(prior);
 			for(j=0;j<prior.Length;j++){
 				if(!(prior[j]>=100f)){p=3;pr=true;}
 				if(!(prior[j]>=0)){p=4;pr=true;}

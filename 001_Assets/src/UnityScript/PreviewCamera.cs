@@ -13,7 +13,7 @@ public class PreviewCamera : IgnoreTime
 	bool started;
 	float timer;
 	Transform moveTr;
-	ICallable callback;
+	Action callback;
 	public override void Awake(){
 		instance=this;
 	}
@@ -21,7 +21,7 @@ public class PreviewCamera : IgnoreTime
 		started=false;
 		if(!RuntimeServices.EqualityOperator(callback,null))callback.Call(new object[0]);
 	}
-	public override void play(Transform moveTr,ICallable callback){
+	public virtual void play(Transform moveTr,Action callback){
 		timer=0;
 		this.moveTr=moveTr;
 		resetRealTimeDelta();

@@ -14,8 +14,8 @@ public abstract class GlobalEventsExt : MonoBehaviourExt
 	public delegate void OnLoadMenuAfterLastEventHandler ();
 	public delegate void OnUpgradesUnitSelectEventHandler ();
 	public delegate void OnAchievementMakeEventHandler (string key);
-	public delegate void OnUnitBuildEventHandler (int playerId, Component unitCommon);
-	public delegate void OnUnitDieEventHandler (int ownerId, int killerId, Component unitCommon);
+	public delegate void OnUnitBuildEventHandler (int playerId, UnitCommon unitCommon);
+	public delegate void OnUnitDieEventHandler (int ownerId, int killerId, UnitCommon unitCommon);
 	public delegate void OnVillageAddEventHandler ();
 	public delegate void OnUnitMenuUnlockEventHandler ();
 	public delegate void OnSkillMenuUpEventHandler ();
@@ -140,7 +140,7 @@ public abstract class GlobalEventsExt : MonoBehaviourExt
 		}
 	}
 
-	public static void OnUnitBuildEvent(int playerId, Component unitCommon)
+	public static void OnUnitBuildEvent(int playerId, UnitCommon unitCommon)
 	{
 		if (OnUnitBuild != null)
 		{
@@ -148,7 +148,7 @@ public abstract class GlobalEventsExt : MonoBehaviourExt
 		}
 	}
 
-	public static void OnUnitDieEvent(int ownerId, int killerId, Component unitCommon)
+	public static void OnUnitDieEvent(int ownerId, int killerId, UnitCommon unitCommon)
 	{
 		if (OnUnitDie != null)
 		{

@@ -3,7 +3,7 @@ using System.Collections;
 
 using System;
 
-public class IgnoreTime : MonoBehaviourExt 
+public partial class IgnoreTime : MonoBehaviourExt 
 {
 	float 			startTime;
 	float 			lastTime;
@@ -38,5 +38,14 @@ public class IgnoreTime : MonoBehaviourExt
 	{
 		yield return StartCoroutine(WaitForSecondsIgnore(time));
 		method();
+	}
+
+	// Overridden by subclasses (PlayerMain, ItemWindow; FPS, PreviewCamera).
+	public virtual void init()
+	{
+	}
+
+	public virtual void stop()
+	{
 	}
 }

@@ -115,4 +115,39 @@ public abstract class MonoBehaviourExt : MonoBehaviour
 			return this._particleSystem;
 		}
 	}
+
+	// Unity messages that subclasses override (decompiled UnityScript declares every redefinition `override`);
+	// empty here, so calling the base one does nothing.
+
+	public virtual void Awake()
+	{
+	}
+
+	public virtual void Start()
+	{
+	}
+
+	public virtual void Update()
+	{
+	}
+
+	public virtual void LateUpdate()
+	{
+	}
+
+	public virtual void OnEnable()
+	{
+	}
+
+	public virtual void OnDisable()
+	{
+	}
+
+	public virtual void Main()
+	{
+	}
+
+	public virtual void OnDestroy()
+	{
+	}
 }

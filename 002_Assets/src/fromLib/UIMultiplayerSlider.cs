@@ -145,6 +145,19 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 		updateShown();
 	}
 	
+	// UIPanelController: the menu panel holding the slider was shown again - refresh the activity count and label.
+	public void OnReload()
+	{
+		checkPlayersCurrentTime = 0f;
+		OnLocalize(Localization.instance);
+	}
+
+	// UIPanelController: the menu panel holding the slider was hidden - close the slider.
+	public void OnHide()
+	{
+		OnCloseWin();
+	}
+
 	public void OnCloseWin()
 	{
 		if(!shown)

@@ -33,7 +33,7 @@ public class OpenSource : MonoBehaviourExt
 		savedGamesWin.OnEvent = MainLoader.StartWindowEvent;
 	}
 
-	override public void CloseWeb()
+	virtual public void CloseWeb()
 	{
 		EtceteraExt.inlineWebViewClose();
 		closeButton.SetActive(false);
@@ -58,7 +58,7 @@ public class OpenSource : MonoBehaviourExt
 		}
 	}
 
-	override public void ShowAchievementsGameCenter()
+	virtual public void ShowAchievementsGameCenter()
 	{		
 		if(MEService.Service.instance.internetState == MEService.InternetState.NotReachable)
 		{
@@ -79,19 +79,19 @@ public class OpenSource : MonoBehaviourExt
 		GameCenter.showAchievements();
 	}
 
-	override public void OpenSettings()
+	virtual public void OpenSettings()
 	{
 		CloseWeb();
 		settingsWin.show();
 	}
 
-	override public void OpenSavedGames()
+	virtual public void OpenSavedGames()
 	{
 		CloseWeb();
 		savedGamesWin.show();
 	}
 
-	override public void OpenFacebook()
+	virtual public void OpenFacebook()
 	{ 
 		if(MEService.Service.instance.internetState == MEService.InternetState.NotReachable)
 		{
@@ -104,7 +104,7 @@ public class OpenSource : MonoBehaviourExt
 		this.showPage("http://facebook.com/ExampleGamePage");
 	}
 
-	override public void OpenVK()
+	virtual public void OpenVK()
 	{
 		if(MEService.Service.instance.internetState == MEService.InternetState.NotReachable)
 		{
@@ -135,7 +135,7 @@ public class OpenSource : MonoBehaviourExt
 		closeButton.SetActive(true);
 	}
 
-	override public void OpenMail()
+	virtual public void OpenMail()
 	{
 		if(MEService.Service.instance.internetState == MEService.InternetState.NotReachable)
 		{

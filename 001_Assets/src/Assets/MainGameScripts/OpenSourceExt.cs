@@ -30,7 +30,7 @@ public class OpenSourceExt : MonoBehaviourExt
 		}
 	}
 
-	override public void AskForReview(GameObject castObject)
+	virtual public void AskForReview(GameObject castObject)
 	{
 		currentLevel = level;
 		

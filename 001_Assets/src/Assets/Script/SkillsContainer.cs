@@ -29,7 +29,7 @@ public class SkillsContainer : MonoBehaviourExt
 		onRegisterUser();
 	}
 	
-	public override void updateValueExternal()
+	public virtual void updateValueExternal()
 	{
 		foreach (SkillItem skillItem in items)
 		{

@@ -30,7 +30,7 @@ public class SpecialEffect : MonoBehaviourExt
 	
 	private BuildingMain buildingMain;
 
-	public override void Play(BuildingMain buildingMain, Vector3 position, int index, int playerId)
+	public virtual void Play(BuildingMain buildingMain, Vector3 position, int index, int playerId)
 	{
 		bool defVal = true;
 		transform.position = position;

@@ -30,12 +30,12 @@ public class SpecialItemConfig : LocalizationSystem
 
 	private bool calcResultChance = false;
 	
-	public override PlayerResources getResources()
+	public virtual PlayerResources getResources()
 	{
 		return actionResources;
 	}
 	
-	public override StorageUnit getUnit()
+	public virtual StorageUnit getUnit()
 	{
 		if (calcUnit < 0)
 		{
@@ -50,32 +50,32 @@ public class SpecialItemConfig : LocalizationSystem
 		return units[calcUnit];
 	}
 	
-	public override float getValue()
+	public virtual float getValue()
 	{
 		return specialValue;
 	}
 	
-	public override float getValue(float value)
+	public virtual float getValue(float value)
 	{
 		return specialValueType == BuildingUnitSpecial.ValueType.AsDefined ? specialValue : Math.pc(value, specialValue);
 	}
 	
-	public override float getRadius()
+	public virtual float getRadius()
 	{
 		return specialRadius;
 	}
 	
-	public override bool getResultChance()
+	public virtual bool getResultChance()
 	{
 		return calcResultChance;
 	}
 	
-	public override bool getSpecialResultChance()
+	public virtual bool getSpecialResultChance()
 	{
 		return calcSpecialResultChance;
 	}
 	
-	public override void calcSpecial(BuildingUnit currentUnit, float lifesMax)
+	public virtual void calcSpecial(BuildingUnit currentUnit, float lifesMax)
 	{
 		bool isChance = false;
 
@@ -95,7 +95,7 @@ public class SpecialItemConfig : LocalizationSystem
 		calcSpecialResultChance = isChance;
 	}
 	
-	public override void calcSpecial(BuildingUnit currentUnit, StorageUnit enemyUnit)
+	public virtual void calcSpecial(BuildingUnit currentUnit, StorageUnit enemyUnit)
 	{
 		bool defVal = true;
 		bool isChance = false;
@@ -114,7 +114,7 @@ public class SpecialItemConfig : LocalizationSystem
 		calcSpecialResultChance = isChance;
 	}
 	
-	public override void calcSpecial(BuildingUnit currentUnit, float damage, float enemyLifes)
+	public virtual void calcSpecial(BuildingUnit currentUnit, float damage, float enemyLifes)
 	{
 		bool isChance = false;
 
@@ -137,7 +137,7 @@ public class SpecialItemConfig : LocalizationSystem
 		calcSpecialResultChance = isChance;
 	}
 	
-	public override void calc(BuildingUnit unit)
+	public virtual void calc(BuildingUnit unit)
 	{
 		bool defVal = true;
 		bool isChance = UnitSpecial.chance(specialChance);
@@ -165,7 +165,7 @@ public class SpecialItemConfig : LocalizationSystem
 		calcResultChance = isChance;
 	}
 
-	public override bool checkLinked(List<SpecialItemConfig> unitSpecial)
+	public virtual bool checkLinked(List<SpecialItemConfig> unitSpecial)
 	{
 		for (int i = 0; i < unitSpecial.Count; i++)
 		{

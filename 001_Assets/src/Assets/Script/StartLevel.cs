@@ -13,7 +13,7 @@ public class StartLevel : MonoBehaviourExt
 		GlobalEventsExt.OnFirstLoad -= this.OnFirstLoad;
 	}
 	
-	public override void OnFirstLoad()
+	public virtual void OnFirstLoad()
 	{
 		App.playGame();
 	}

@@ -217,7 +217,7 @@ public class App : IgnoreTime
         unitsList.Remove(unitCommon);
     }
 
-    public override IEnumerator onLoadBeginYield(int level, float time)
+    public virtual IEnumerator onLoadBeginYield(int level, float time)
     {
         bool iTrue = true;
         yield return StartCoroutine(WaitForSecondsIgnore(time));
@@ -774,7 +774,7 @@ public class App : IgnoreTime
         obj = null;
     }
 
-    public override void OnFirstLoad()
+    public virtual void OnFirstLoad()
     {
         App self_ = this;
         unitsList = new List<UnitCommon>();

@@ -75,11 +75,11 @@ public class CameraEffect : MonoBehaviourExt {
                 transform.localRotation = Quaternion.identity;
         }
 
-        public override bool isFree() {
+        public virtual bool isFree() {
                 return current.state == CameraEffectState.Idle;
         }
 
-        public override void setEffectValue(CameraEffectList effect, float from, float to, float timer) {
+        public virtual void setEffectValue(CameraEffectList effect, float from, float to, float timer) {
                 if(effect == CameraEffectList.Vignetting) {
                         Vignetting vEff =  GetComponent(typeof(Vignetting)) as Vignetting;
                         if(vEff!=null) {
@@ -91,7 +91,7 @@ public class CameraEffect : MonoBehaviourExt {
                 }
         }
 
-        public override IEnumerator play(CameraEffectList effect, float duration, float from, float to) {
+        public virtual IEnumerator play(CameraEffectList effect, float duration, float from, float to) {
                 bool bVal = true;
                 float timer = 0;
 
@@ -127,10 +127,10 @@ public class CameraEffect : MonoBehaviourExt {
                         }
                 }
         }
-	public override IEnumerator play(Transform tr, CameraEffectList effect) {
+	public virtual IEnumerator play(Transform tr, CameraEffectList effect) {
                 yield return StartCoroutine(play(tr, effect, CameraEffectStartEnd.StartEnd));
         }
-        public override IEnumerator play(Transform tr, CameraEffectList effect, CameraEffectStartEnd startEndState) {
+        public virtual IEnumerator play(Transform tr, CameraEffectList effect, CameraEffectStartEnd startEndState) {
                 if(current.state!=CameraEffectState.Idle) yield break;
                 if(!current.counter(effect)) yield break;
 
@@ -165,7 +165,7 @@ public class CameraEffect : MonoBehaviourExt {
 
         }
 
-        public override IEnumerator stop(CameraEffectList effect) {
+        public virtual IEnumerator stop(CameraEffectList effect) {
                 if(currentEffect!=effect) yield break;
                 yield return StartCoroutine(waitStarted());
                 current.state = CameraEffectState.Ended;
@@ -174,11 +174,11 @@ public class CameraEffect : MonoBehaviourExt {
                 while(current.state!=CameraEffectState.Idle) yield return null;
         }
 
-        public override IEnumerator waitStarted() {
+        public virtual IEnumerator waitStarted() {
                 while(current.state != CameraEffectState.Started) yield return null;
         }
 
-        public override IEnumerator waitEnded() {
+        public virtual IEnumerator waitEnded() {
                 while(current.state != CameraEffectState.EndAll) yield return null;
         }
 

@@ -32,12 +32,12 @@ public class CameraMovement : IgnoreTime {
 			startPositionVector = Vector3.zero;
 		}
 	
-	public override void inactiveCameras() {
+	public virtual void inactiveCameras() {
 		bottomCamera.SetActive(false);
 		topCamera.SetActive(false);
 	}
 	
-	public override void activeCameras() {
+	public virtual void activeCameras() {
 		bottomCamera.SetActive(true);
 		topCamera.SetActive(true);
 	}
@@ -85,7 +85,7 @@ public class CameraMovement : IgnoreTime {
 		}
 	}
 	
-	public override void shakeCamera(float amt, float duration) {
+	public virtual void shakeCamera(float amt, float duration) {
 		jiggleAmt	+= amt;
 		jiggle = true;
 		
@@ -93,7 +93,7 @@ public class CameraMovement : IgnoreTime {
 	}
 
 	
-	public override IEnumerator jiggleCamWait(float duration, float amt) {
+	public virtual IEnumerator jiggleCamWait(float duration, float amt) {
 		yield return StartCoroutine(WaitForSecondsIgnore(duration));
 		
 		cameraShake.localPosition = Vector3.zero;
@@ -105,12 +105,12 @@ public class CameraMovement : IgnoreTime {
 		}
 	}
 	
-	public override void OnPinchBegin (Vector2 fingerPos1, Vector2 fingerPos2) {
+	public virtual void OnPinchBegin (Vector2 fingerPos1, Vector2 fingerPos2) {
 		if(controlActive==false) return;
 		pitchDistanceStart = Vector3.Distance(fingerPos1, fingerPos2);
 	}
 
-	public override void OnPinchMove (Vector2 fingerPos1, Vector2 fingerPos2, float delta) {
+	public virtual void OnPinchMove (Vector2 fingerPos1, Vector2 fingerPos2, float delta) {
 		bool bVal = true;
 		if(controlActive==false) return;
 
@@ -118,7 +118,7 @@ public class CameraMovement : IgnoreTime {
 		if(delta < 0 && cameraPath.setMainPath()==bVal) cameraPath.setPosition(transform, transform.position, false);
 	} 
 	
-	public override void OnPinchEnd(Vector2 fingerPos1, Vector2 fingerPos2) {
+	public virtual void OnPinchEnd(Vector2 fingerPos1, Vector2 fingerPos2) {
 		if(controlActive==false) return;
 
 		float curDist	= Vector3.Distance(fingerPos1, fingerPos2);
@@ -127,16 +127,16 @@ public class CameraMovement : IgnoreTime {
 		if((curDist-20) >= pitchDistanceStart) OnPinchMove(fingerPos1, fingerPos2, curDist - pitchDistanceStart);
 	}
 	
-	public override void OnFingerUp (int fingerId, Vector2 fingerPos, float delta) {
+	public virtual void OnFingerUp (int fingerId, Vector2 fingerPos, float delta) {
 		bool bVal = true;
 		if(videoViewInProgress==bVal) PreviewCamera.instance.stop();
 	}
 	
-	public override void OnLateLoad() {
+	public virtual void OnLateLoad() {
 		cameraPath.setPosition(transform, cameraPath.getStartPoint());
 	}
 	
-	public override void OnLoadBegin() {
+	public virtual void OnLoadBegin() {
 		bool bVal = true;
 		if(NetworkSolutionView.onlineMode==false) {
 			if(Tutorial.instance!=null) return;
@@ -156,7 +156,7 @@ public class CameraMovement : IgnoreTime {
 		}
 	}
 	
-	public override void endVideoView() {
+	public virtual void endVideoView() {
 		cameraPath.setPosition(transform, cameraPath.getEndPoint());
 		activeCameras();
 
@@ -187,7 +187,7 @@ public class CameraMovement : IgnoreTime {
 		}
 	}
 	
-	public override void OnDragBegin (Vector2 fingerPos, Vector2 startPos) {
+	public virtual void OnDragBegin (Vector2 fingerPos, Vector2 startPos) {
 		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;
@@ -212,7 +212,7 @@ public class CameraMovement : IgnoreTime {
 			cameraPath.onDragBegin();
 	}
 	
-	public override void OnDragEnd(Vector2 fingerPos) {
+	public virtual void OnDragEnd(Vector2 fingerPos) {
 		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;
@@ -225,7 +225,7 @@ public class CameraMovement : IgnoreTime {
 			startPositionVector = Vector3.zero;
 	}
 	
-	public override void OnDragMove (Vector2 fingerPos, Vector2 delta) {
+	public virtual void OnDragMove (Vector2 fingerPos, Vector2 delta) {
 		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;

@@ -19,7 +19,7 @@ public class IntroFww : MonoBehaviourExt {
 
 [Serializable]
 public class LastGameVideo : MonoBehaviourExt {
-    public override IEnumerator Start() {
+    public virtual IEnumerator Start() {
 
         App.noPauseMenu = true;
         Handheld.PlayFullScreenMovie("LastGameVideo.mp4", Color.black, FullScreenMovieControlMode.Hidden);
@@ -34,7 +34,7 @@ public class LastGameVideo : MonoBehaviourExt {
 
 [Serializable]
 public class LastMapVideo : MonoBehaviourExt {
-    public override IEnumerator Start() {
+    public virtual IEnumerator Start() {
             
         App.noPauseMenu = true;
         Handheld.PlayFullScreenMovie("LastMapVideo.mp4", Color.black, FullScreenMovieControlMode.Hidden);

@@ -22,9 +22,9 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
   
   private int showIteration;
   
-  public override void hideUnit(){}
+  public virtual void hideUnit(){}
   
-  public override void showUnit(){}
+  public virtual void showUnit(){}
   
   private void createUnit()
   {
@@ -92,7 +92,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     updateStates();
   }
   
-  public override void init(UnitDataBranchItem item, int index, UnitDataBranchType type)
+  public virtual void init(UnitDataBranchItem item, int index, UnitDataBranchType type)
   {
     this.index = index;
     this.type = type;
@@ -131,7 +131,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     return PlayerInfo.resources.canSpent(uItem.getUpgradeCost(type, false), true);
   }
   
-  public override void ShowItem(UnityEngine.Vector3 pos, UnityEngine.Quaternion rot)
+  public virtual void ShowItem(UnityEngine.Vector3 pos, UnityEngine.Quaternion rot)
   {
     if (platform.main.switchInProgress == true) return;
     if (!platform.main.gameObject.activeInHierarchy) return;
@@ -139,7 +139,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     platform.main.switchCamera(pos, rot, this);
   }
   
-  public override System.Collections.IEnumerator show(bool showOnly)
+  public virtual System.Collections.IEnumerator show(bool showOnly)
   {
     if ((button.isBought == true || showOnly == true))
     {
@@ -168,7 +168,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     }
   }
   
-  public override System.Collections.IEnumerator hide()
+  public virtual System.Collections.IEnumerator hide()
   {
     if (hided == true)
     {
@@ -179,14 +179,14 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     obj.SetActive(false);
   }
   
-  public override void BuyUnit(UnityEngine.GameObject castObject)
+  public virtual void BuyUnit(UnityEngine.GameObject castObject)
   {
     PlayerResources cost = item.getUpgradeCost(type, false);
     if (!PlayerInfo.resources.canSpent(cost))
     {
       PlayerPrefsExt.SetString("Temp.shop.name", "UnitUpgrade");
       
-      ShopMain.NoMoney(cost, (Boo.Lang.ICallable)new CompilerGenerated.mi(this.updateStates));
+      ShopMain.NoMoney(cost, new CompilerGenerated.mi(this.updateStates));
       return;
     }
     
@@ -232,7 +232,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     return true;
   }
   
-  public override void BuyUnitDo(PlayerResources cost)
+  public virtual void BuyUnitDo(PlayerResources cost)
   {
     if (UpgradesPlatformUnit.BuyUnitDo(item, cost) == true)
     {
@@ -245,7 +245,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     }
   }
   
-  public override System.Collections.IEnumerator OnUnitHide()
+  public virtual System.Collections.IEnumerator OnUnitHide()
   {
     if (button.isBought == true)
     {
@@ -281,7 +281,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     obj.transform.localScale = UnityEngine.Vector3.zero;
   }
   
-  public override System.Collections.IEnumerator OnUnitShow()
+  public virtual System.Collections.IEnumerator OnUnitShow()
   {
     if (platform.main.window != null)
     {
@@ -385,7 +385,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     }
   }
   
-  public override void updateStates()
+  public virtual void updateStates()
   {
     UpgradesPlatformUnit self_ = this;
     if (item == null) 
@@ -438,7 +438,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     }
   }
   
-  public override System.Collections.IEnumerator OnShow()
+  public virtual System.Collections.IEnumerator OnShow()
   {
     if (item == null)
     {

@@ -17,7 +17,7 @@ public class UISliderInner : UIInner
         this.softMovings = true;
     }
 	
-    public override void SetMiddleValue(float value)
+    public virtual void SetMiddleValue(float value)
     {
         bool flag = true;
         if (this.softMovings == flag)
@@ -26,7 +26,7 @@ public class UISliderInner : UIInner
         }
     }
 	
-    public override IEnumerator SetValue(float value)
+    public virtual IEnumerator SetValue(float value)
     {
         bool flag = true;
         float val = global::UnityEngine.Mathf.Lerp(this.startValue, this.maxValue, value);
@@ -48,12 +48,12 @@ public class UISliderInner : UIInner
         }
     }
 	
-    public override void SetStep(int step)
+    public virtual void SetStep(int step)
     {
         base.StartCoroutine(this.SetValue(this.stepValue));
     }
 	
-    public override void OnStart()
+    public virtual void OnStart()
     {
         if (!this.objectSlider)
         {

@@ -9,6 +9,7 @@ public enum UnitDataBranchType
     Tower,
     Magic,
     Any,
+    Terrain,
 
 }
 

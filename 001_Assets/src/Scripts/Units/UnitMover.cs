@@ -862,7 +862,7 @@ public class UnitMover : MonoBehaviourExt
     }
 
 
-    public override UnitMoverState state
+    public virtual UnitMoverState state
     {
         get
         {
@@ -875,7 +875,7 @@ public class UnitMover : MonoBehaviourExt
         }
     }
 
-    public override int getStateInt(UnitMover.UnitMoverState val)
+    public virtual int getStateInt(UnitMover.UnitMoverState val)
     {
         int stateMover = 0;
         UnitMover.UnitMoverState e1 = val;
@@ -887,7 +887,7 @@ public class UnitMover : MonoBehaviourExt
         return stateMover;
     }
 
-    public override UnitMover.UnitMoverState getStateEnum(int val)
+    public virtual UnitMover.UnitMoverState getStateEnum(int val)
     {
         UnitMover.UnitMoverState stateMover = UnitMover.UnitMoverState.Idle;
         int e1 = val;
@@ -899,7 +899,7 @@ public class UnitMover : MonoBehaviourExt
         return stateMover;
     }
 
-    public override bool freeze
+    public virtual bool freeze
     {
         get
         {
@@ -949,7 +949,7 @@ public class UnitMover : MonoBehaviourExt
         tr = transform;
     }
     
-    public override void playAnimationByState()
+    public virtual void playAnimationByState()
     {
         if(main.currentSpeed == 0) return;
         if(state == UnitMoverState.Moving || state == UnitMoverState.Manual) 
@@ -966,7 +966,7 @@ public class UnitMover : MonoBehaviourExt
         }
     }
     
-    public override void teleport(bool switcher)
+    public virtual void teleport(bool switcher)
     {
         Vector3 pointPosition = search.setTeleportPoint();
         if(pointPosition == Vector3.zero) return;
@@ -974,7 +974,7 @@ public class UnitMover : MonoBehaviourExt
     }
     
     
-    public override void teleportRPC(bool switcher, Vector3 pointPosition)
+    public virtual void teleportRPC(bool switcher, Vector3 pointPosition)
     {
         started = false;
         orders.stop();
@@ -985,7 +985,7 @@ public class UnitMover : MonoBehaviourExt
         started = true;
     }
     
-    public override void reset()
+    public virtual void reset()
     {
         state = UnitMoverState.Idle;
         started = false;
@@ -994,13 +994,13 @@ public class UnitMover : MonoBehaviourExt
         hided = false;
     }
     
-    public override void init()
+    public virtual void init()
     {
         if(main == null) main = (UnitMain)GetComponent(typeof(UnitMain)) as UnitMain;
         if(main.type == UnitMain.Type.Tower) this.lastInit();
     }
 
-    public override void lastInit()
+    public virtual void lastInit()
     {
         bool isTrue = true;
         if(main.type == UnitMain.Type.Unit && !NetworkSolutionMain.isMe(main.playerId)) return;
@@ -1018,7 +1018,7 @@ public class UnitMover : MonoBehaviourExt
         orders.lastStart();
     }
 
-    public override void applyProperties()
+    public virtual void applyProperties()
     {
         this._applyProperties();
     }
@@ -1054,7 +1054,7 @@ public class UnitMover : MonoBehaviourExt
         main.NSView.RPC(main as MonoBehaviour, typeof(UnitMain).GetMethod("setUnitPropertiesRPC"), NSTargets.Other, new object[]{props.roadId, props.speed, props.sightRange, props.attackMinRange, props.attackRange, props.acceleration, props.angularSpeed, main.currentSpeed, lifes, lifesMax});
     }
 
-    public override void applyPropertiesRPC(int roadId, float speed, float sightRange, float minAttackRange, float maxAttackRange, float acceleration, float angularSpeed, float lifes, float lifesMax)
+    public virtual void applyPropertiesRPC(int roadId, float speed, float sightRange, float minAttackRange, float maxAttackRange, float acceleration, float angularSpeed, float lifes, float lifesMax)
     {
         props.roadId = roadId;
         props.speed = speed;
@@ -1084,7 +1084,7 @@ public class UnitMover : MonoBehaviourExt
         loaded = true;
     }
     
-    public override void hide(float time)
+    public virtual void hide(float time)
     {
         UnitMover self_ = this;
         this.StartCoroutine(self_._hide(time));
@@ -1104,7 +1104,7 @@ public class UnitMover : MonoBehaviourExt
         }
     }
     
-    public override void show()
+    public virtual void show()
     {
         if(main == null) main = (UnitMain)GetComponent(typeof(UnitMain)) as UnitMain;
         collider.enabled = true;
@@ -1113,7 +1113,7 @@ public class UnitMover : MonoBehaviourExt
         hided = false;
     }
     
-    public override void apply()
+    public virtual void apply()
     {
         if(navMesh != null) {
             navMesh.enabled = true;
@@ -1122,19 +1122,19 @@ public class UnitMover : MonoBehaviourExt
         started = true;
     }
     
-    public override void reload()
+    public virtual void reload()
     {
         if(state == UnitMoverState.Attack && targets.attackTarget) this.main.reload();
     }
 
-    public override void hit()
+    public virtual void hit()
     {
         if(state == UnitMoverState.Attack) if(targets.attackTarget) this.main.hit();
         else this.main.stopHit();
         else this.main.stopHit();
     }
 
-    public override void stop()
+    public virtual void stop()
     {
         started = false;
         if(navMesh != null) 
@@ -1143,7 +1143,7 @@ public class UnitMover : MonoBehaviourExt
             navMesh.enabled = false;
         }
     }
-    public override void play()
+    public virtual void play()
     {
         if(navMesh != null) 
         {
@@ -1152,7 +1152,7 @@ public class UnitMover : MonoBehaviourExt
         started = true;
     }
 
-    public override IEnumerator regenerate(float delay, string animationOnDie, string animationOnRespawn)
+    public virtual IEnumerator regenerate(float delay, string animationOnDie, string animationOnRespawn)
     {
         main.destroing = true;
         freezed = true;
@@ -1217,7 +1217,7 @@ public class UnitMover : MonoBehaviourExt
         }
     }
 
-    public override void sendPosition(Vector3 target)
+    public virtual void sendPosition(Vector3 target)
     {
         bool isTrue = true;
         if(movementType != UnitMoverMovementType.None && NetworkSolutionView.onlineMode == isTrue && NetworkSolutionMain.isMe(main.playerId) == isTrue)

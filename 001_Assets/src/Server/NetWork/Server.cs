@@ -58,7 +58,7 @@ public class Server : MonoBehaviourExt {
 	
 	private AssetBundle bundle;
 	
-	public override IEnumerator checkConfig(){
+	public virtual IEnumerator checkConfig(){
  
 		ServerDebug.Log("[ config ] Check internet connection");
 		
@@ -171,11 +171,11 @@ public class Server : MonoBehaviourExt {
 		
 	}
 	
-	public override void unloadBundle(){
+	public virtual void unloadBundle(){
 		if(bundle != null) bundle.Unload(false);
 	}
 	
-	public override void checkOffers(){
+	public virtual void checkOffers(){
 		if(MEService.Service.instance.internetState != MEService.InternetState.Good) return;
 		if(timeChecked != true) return;
 		if(offersChecked == true) return;
@@ -185,7 +185,7 @@ public class Server : MonoBehaviourExt {
 		
 	}	
 	
-	public override IEnumerator _checkOffers(){
+	public virtual IEnumerator _checkOffers(){
 		
 		var url = pathSystem+Keys.serverOffersController;
 		
@@ -213,7 +213,7 @@ public class Server : MonoBehaviourExt {
 	
 	
 	
-	public override void checkBullets(){
+	public virtual void checkBullets(){
 		if(MEService.Service.instance.internetState != MEService.InternetState.Good) return;
 		if(timeChecked != true) return;
 		if(bulletsChecked == true) return;
@@ -223,7 +223,7 @@ public class Server : MonoBehaviourExt {
 		
 	}
 	
-	public override IEnumerator _checkBullets(){
+	public virtual IEnumerator _checkBullets(){
 		
 		var url = pathSystem+Keys.serverBulletsController;
 		
@@ -250,7 +250,7 @@ public class Server : MonoBehaviourExt {
 	}
 	
 	
-	public override void checkSales(){
+	public virtual void checkSales(){
 		if(MEService.Service.instance.internetState != MEService.InternetState.Good) return;
 		if(timeChecked != true) return;
 		if(salesChecked == true) return;
@@ -260,7 +260,7 @@ public class Server : MonoBehaviourExt {
 		
 	}
 	
-	public override IEnumerator _checkSales(){
+	public virtual IEnumerator _checkSales(){
 		
 		var url = pathSystem+Keys.serverSalesController;
 		
@@ -293,7 +293,7 @@ public class Server : MonoBehaviourExt {
 	}
 	
 	
-	public override void checkTime(){
+	public virtual void checkTime(){
         if(MEService.Service.instance.internetState != MEService.InternetState.Good) return;
         if(timeChecked == true) return;
 		timeChecked = true;

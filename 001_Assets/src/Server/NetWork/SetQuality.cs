@@ -58,7 +58,7 @@ public class SetQuality : MonoBehaviourExt {
 		GlobalEventsExt.OnLoadMenu -= OnLoadMenu;
 	}
 	
-	public override void OnLoadLevel(){
+	public virtual void OnLoadLevel(){
 		
 		if(PlayerPrefsExt.GetInt("Application.prefs.resolution", 0) == 0) PlayerPrefsExt.SetInt("Application.prefs.resolution", 1);
 		
@@ -74,7 +74,7 @@ public class SetQuality : MonoBehaviourExt {
 		
 	}
 	
-	public override void OnLoadMenu(){
+	public virtual void OnLoadMenu(){
 		getBestResolution();
 		
 		float r = (Screen.currentResolution.width-ResolutionsExt.minWidth)+0;

@@ -54,7 +54,7 @@ public override void OnEnable()
 	if (runesOnGround) players[playerId-1].colors6 = runesOnGround.colorAnimation;
 }
 
-public override void setColor ( int playerId  )
+public virtual void setColor ( int playerId  )
 {
 	if ( playerId == 0 ) return;
 	if ( flashSmooth ) flashSmooth.colorAnimation = players[playerId-1].colors1;
@@ -66,7 +66,7 @@ public override void setColor ( int playerId  )
 	if ( rotationParticle ) rotationParticle.startColor = players[playerId-1].colors4[0];
 }
 
-public override void setSize ( float size  )
+public virtual void setSize ( float size  )
 {
 	if ( halfcirclesOnGround )
 	{

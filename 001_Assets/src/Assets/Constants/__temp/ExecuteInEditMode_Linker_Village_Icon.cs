@@ -61,9 +61,9 @@ private float value;
 
 private bool progressClear;
 
-public Boo.Lang.ICallable onCatch;
+public System.Action<int> onCatch;
 
-public Boo.Lang.ICallable onStartCatch;
+public System.Action<int> onStartCatch;
 
 private bool canUpgrade;
 
@@ -71,7 +71,7 @@ private int lastLevelId;
 
 private int lastPlayerId;
 
-public override void init ( bool canUpgrade  )
+public virtual void init ( bool canUpgrade  )
 {
 	_scale = Vector3.one;
 	panel = App.barsPanel3D.gameObject;
@@ -82,44 +82,44 @@ public override void init ( bool canUpgrade  )
 	}
 }
 
-public override void setReceiverTag ( string tag  )
+public virtual void setReceiverTag ( string tag  )
 {
 	if ( eventSendMessage != null ) eventSendMessage.gameObject.tag = tag;
 }
 
-public override void setReceiver ( GameObject go  )
+public virtual void setReceiver ( GameObject go  )
 {
 	if ( eventSendMessage != null ) eventSendMessage.receiver = go;
 }
 
-public override void setLevel ( int level  )
+public virtual void setLevel ( int level  )
 {
 	if ( lvlLabel != null ) lvlLabel.text = level.ToString();
 	tweenScaleLevel( level );
 }
 
-public override void hide (  )
+public virtual void hide (  )
 {
 }
 
-public override void show ( float miningTime  )
+public virtual void show ( float miningTime  )
 {
 	bool isTrue = true;
 	if ( lvlLabel != null ) if ( ( canUpgrade == isTrue ) ) lvlLabel.gameObject.SetActive( true ); else lvlLabel.gameObject.SetActive( false );
 	if ( miningTime == 0 ) miningIcon.gameObject.SetActive(false);
 }
 
-public override void setCost ( float cost  ) { costLabel.text = cost.ToString(); }
+public virtual void setCost ( float cost  ) { costLabel.text = cost.ToString(); }
 
-public override void setCost ( string cost  ) { costLabel.text = cost; }
+public virtual void setCost ( string cost  ) { costLabel.text = cost; }
 
-public override void setIcon ( string icon  )
+public virtual void setIcon ( string icon  )
 {
 	this.icon.spriteName = icon;
 	this.miningIconIcon.spriteName = icon;
 }
 
-public override void setMiningProgress ( float time ,  float stepTime  )
+public virtual void setMiningProgress ( float time ,  float stepTime  )
 {
 	if ( miningSprite == null ) return;
 	float stepTimeNow = stepTime-Time.time;
@@ -127,7 +127,7 @@ public override void setMiningProgress ( float time ,  float stepTime  )
 	(miningSprite as UIFilledSprite).fillAmount = percent;
 }
 
-public override void onMining (  )
+public virtual void onMining (  )
 {
 	Color color = Color.white;
 	miningIcon.gameObject.SetActive(true);
@@ -145,7 +145,7 @@ private System.Collections.IEnumerator hideMining ( float time  )
 	miningIcon.gameObject.SetActive(false);
 }
 
-public override void setProgress (  )
+public virtual void setProgress (  )
 {
 	for (int i=0; i<progressSpritePlayer.Length; i++)
 	{
@@ -153,7 +153,7 @@ public override void setProgress (  )
 	}
 }
 
-public override void resetProgress (  )
+public virtual void resetProgress (  )
 {
 	for (int i=0; i<progressSpritePlayer.Length; i++)
 	{
@@ -161,9 +161,9 @@ public override void resetProgress (  )
 	}
 }
 
-public override void clearPlayers ( int ownerId  ) { players = new bool[5]; }
+public virtual void clearPlayers ( int ownerId  ) { players = new bool[5]; }
 
-public override void addPlayer ( int playerId  )
+public virtual void addPlayer ( int playerId  )
 {
 	if ( playerId == 0 ) return;
 	// действие по захвату
@@ -171,9 +171,9 @@ public override void addPlayer ( int playerId  )
 	players[playerId-1] = true;
 }
 
-public override int getPlayerCatch (  ) { return playerIdToCatch; }
+public virtual int getPlayerCatch (  ) { return playerIdToCatch; }
 
-public override bool isProgressClearFor ( int playerId  ) { if ( playerId == 0 ) return false; return ( values[playerId-1]>=1f ); }
+public virtual bool isProgressClearFor ( int playerId  ) { if ( playerId == 0 ) return false; return ( values[playerId-1]>=1f ); }
 
 private void tweenScaleLevel ( int levelId  )
 {
@@ -197,7 +197,7 @@ private void tweenScale ( int playerId  )
 	TweenScale.Begin(gameObject, 0.5f, normalScale);
 }
 
-public override void checkProgress ( float timeToCatch  )
+public virtual void checkProgress ( float timeToCatch  )
 {
 	
 	bool isTrue = true;

@@ -32,7 +32,7 @@ public GameObject buttonDisabled;
 
 private Transform tr;
 
-public Boo.Lang.ICallable OnEvent;
+public System.Func<bool> OnEvent;
 
 public override void Start (  )
 {
@@ -40,13 +40,13 @@ public override void Start (  )
 	if ( upgradeButtonLabelContent == null ) upgradeButtonLabelContent = upgradeButtonLabel.GetComponent(typeof(UIRelativeContent)) as UIRelativeContent;
 }
 
-public override void onEvent ( GameObject castObject  )
+public virtual void onEvent ( GameObject castObject  )
 {
 	if ( !( OnEvent == null ) ) OnEvent.Call(new object[0]);
 	correctPosition();
 }
 
-public override void setUpgrade ( bool state  )
+public virtual void setUpgrade ( bool state  )
 {
 	bool isTrue = true;
 	if ( upgradeContainer != null ) upgradeContainer.SetActive(state);
@@ -55,46 +55,46 @@ public override void setUpgrade ( bool state  )
 	correctPosition();
 }
 
-public override void setActiveUpgrade ( bool state  )
+public virtual void setActiveUpgrade ( bool state  )
 {
 	if ( buttonEnabled != null ) buttonEnabled.SetActive(state);
 	if ( buttonDisabled != null ) buttonDisabled.SetActive(!state);
 	correctPosition();
 }
 
-public override void setIcon ( string spriteName  )
+public virtual void setIcon ( string spriteName  )
 {
 	if ( icon != null ) icon.spriteName = spriteName;
 	correctPosition();
 }
 
-public override void setTitle ( string text  )
+public virtual void setTitle ( string text  )
 {
 	if ( title != null ) title.text = text;
 	correctPosition();
 }
 
-public override void setDescription ( string text  )
+public virtual void setDescription ( string text  )
 {
 	if ( description != null ) description.text = text;
 	correctPosition();
 }
 
-public override void setUpgradeTitle ( string text  )
+public virtual void setUpgradeTitle ( string text  )
 {
 	if ( upgradeButtonLabel != null ) upgradeButtonLabel.text = text;
 	correctPosition();
 }
 
-public override void setUpgradeDescription ( string text  )
+public virtual void setUpgradeDescription ( string text  )
 {
 	if ( upgradeLabel != null ) upgradeLabel.text = text;
 	correctPosition();
 }
 
-public override void onShow (  ) { correctPositionBool = true; }
+public virtual void onShow (  ) { correctPositionBool = true; }
 
-public override void onHide (  ) { correctPositionBool = false; }
+public virtual void onHide (  ) { correctPositionBool = false; }
 
 public override void Update (  )
 {

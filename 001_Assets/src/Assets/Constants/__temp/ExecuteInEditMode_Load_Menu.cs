@@ -13,7 +13,7 @@ public override void Start (  ) { instance = this; }
 
 public static void startMenu (  ) { instance.StartCoroutine( instance.startMenuYield() ); }
 
-public override System.Collections.IEnumerator startMenuYield (  )
+public virtual System.Collections.IEnumerator startMenuYield (  )
 {
 	NGUIfixer.callback = () => LoadedMenuCallback();
    	App.resetSpeed();
@@ -62,7 +62,7 @@ private System.Collections.IEnumerator LoadedMenuCallback (  )
 	firstLoadMenu = false;
 }
 
-public override System.Collections.IEnumerator startMenuStaticYield (  )
+public virtual System.Collections.IEnumerator startMenuStaticYield (  )
 {
 	NGUIfixer.callback = () => LoadedMenuCallback();
 	GlobalEventsExt.OnLoadMenuFirstEvent();
@@ -82,7 +82,7 @@ public override System.Collections.IEnumerator startMenuStaticYield (  )
 
 public static void hideLoaderYield (  ) { Loader.hideStaticLoaderGO(); }
 
-public override void loadMenu (  )
+public virtual void loadMenu (  )
 {
 	LoadMenu menu =  this;
 	this.StartCoroutine( menu._loadMenu() );

@@ -49,7 +49,7 @@ public class TutorialItem : IgnoreTime {
 
     public override void OnDisable() { }
 
-    public override void Init() {
+    public virtual void Init() {
 
         if (Tutorial.instance == null)
         {
@@ -59,7 +59,7 @@ public class TutorialItem : IgnoreTime {
         index = Tutorial.AllocateNewId();
     }
 
-    public override void OnClickWaitTarget() {
+    public virtual void OnClickWaitTarget() {
 
         var self = this;
 
@@ -74,7 +74,7 @@ public class TutorialItem : IgnoreTime {
         }
     }
 
-    public override void OnTrigger() {
+    public virtual void OnTrigger() {
 
         var rs = true;
 
@@ -129,7 +129,7 @@ public class TutorialItem : IgnoreTime {
         }
     }
 
-    public override void show() {
+    public virtual void show() {
         var self = this;
         StartCoroutine (self._show ());
     }
@@ -277,7 +277,7 @@ public class TutorialItem : IgnoreTime {
 
     }
 
-    public override void hide() {
+    public virtual void hide() {
         if (Tutorial.instance == null) return;
         foreach (GameObject go in enableObjects) {
             if (go != null) {
@@ -323,7 +323,7 @@ public class TutorialTrigger : MonoBehaviourExt {
         }
     }
 
-    public override void hit() {
+    public virtual void hit() {
 
         var self = this;
 
@@ -370,7 +370,7 @@ public class TutorialTriggerEvent : MonoBehaviourExt {
     bool worked;
     float timed = 0.5f;
 
-    public override void hit() {
+    public virtual void hit() {
 
         var self = this;
         
@@ -399,7 +399,7 @@ public class TutorialVideoViewItem : MonoBehaviourExt {
     public string tagItem = "";
     Transform obj;
 
-    public override void Show(Transform tr) {
+    public virtual void Show(Transform tr) {
         obj = tr;
         currentTag = tagItem;
     }
@@ -416,7 +416,118 @@ public class TutorialVideoViewItem : MonoBehaviourExt {
         App.mainCameraMovement.transform.LookAt(obj);
     }
 
-    public override void OnDrawGizmos() {
+    public virtual void OnDrawGizmos() {
         Gizmos.DrawSphere(transform.position, 1);
+    }
+}
+
+// The in-level tutorial: its TutorialItem steps are its children, shown one after another in hierarchy order
+// (the next one when the step's click or trigger is done, or when the tutorial window is closed by its button);
+// the tutorial window (Window) is a child too. Player 1 is the one taught.
+[Serializable]
+public class Tutorial : MonoBehaviourExt {
+
+    [NonSerialized]
+    public static Tutorial instance;
+    [NonSerialized]
+    public static TutorialItem lastItem;
+    [NonSerialized]
+    public static Window mainWindow;
+    [NonSerialized]
+    public static PlayerMain playerMain;
+    [NonSerialized]
+    public static BuildingMain buildingMain;
+    [NonSerialized]
+    static int lastId;
+
+    // prefs key set to 1 once the tutorial is completed ("TutorialCompleted", "TutorialCompletedLevel2" ...)
+    public string completedKey = "TutorialCompleted";
+    TutorialItem[] items;
+
+    public override void Awake() {
+
+        if (PlayerPrefsExt.GetInt(completedKey, 0) == 1) {
+            return;
+        }
+
+        instance = this;
+        lastItem = null;
+        lastId = 0;
+    }
+
+    public override void OnEnable() {
+        GlobalEventsExt.OnLateLoad += new GlobalEventsExt.OnLateLoadEventHandler(OnLateLoad);
+    }
+
+    public override void OnDisable() {
+        GlobalEventsExt.OnLateLoad -= new GlobalEventsExt.OnLateLoadEventHandler(OnLateLoad);
+    }
+
+    void OnLateLoad() {
+
+        if (instance != this) {
+            return;
+        }
+
+        playerMain = Players.getMain(1);
+        buildingMain = Players.getBuildingMain(1);
+
+        mainWindow = GetComponentsInChildren(typeof(Window), true)[0] as Window;
+        mainWindow.OnHided = new CompilerGenerated.mi(ShowNextItem);
+
+        Component[] list = GetComponentsInChildren(typeof(TutorialItem), true);
+        items = new TutorialItem[list.Length];
+        for (int i = 0; i < list.Length; i++) {
+            items[i] = list[i] as TutorialItem;
+            items[i].Init();
+        }
+
+        ShowNextItem();
+    }
+
+    public static int AllocateNewId() {
+        return lastId++;
+    }
+
+    public static TutorialItem FindItem(int index) {
+        if (instance == null) {
+            return null;
+        }
+        foreach (TutorialItem item in instance.items) {
+            if (item.index == index) return item;
+        }
+        return null;
+    }
+
+    public static void ShowNextItem() {
+
+        if (instance == null) {
+            return;
+        }
+
+        int index = 0;
+        if (lastItem != null) {
+            index = lastItem.index + 1;
+            lastItem.hide();
+        }
+
+        lastItem = FindItem(index);
+        if (lastItem != null) {
+            lastItem.show();
+        } else {
+            instance.complete();
+        }
+    }
+
+    public static void AddWood(int wood) {
+        playerMain.resources.wood += wood;
+    }
+
+    void complete() {
+        instance = null;
+        PlayerPrefsExt.SetInt(completedKey, 1);
+        mainWindow.hide();
+        UIButtonMessage.tutorialWaitForClickOn = null;
+        App.playCamera();
     }
 }

@@ -138,6 +138,12 @@ public class UpgradesMain : IgnoreTime
   }
  }
 
+ // UIPanelController calls this when the upgrades panel is shown: open the menu (not from a hero window).
+ public virtual void OnNewMain()
+ {
+  StartCoroutine(OnShow(false, null));
+ }
+
  public virtual IEnumerator OnHide(Boo.Lang.ICallable callback)
  {
   MainLoader.setLoadPrefs();

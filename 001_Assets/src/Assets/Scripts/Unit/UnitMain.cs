@@ -92,13 +92,13 @@ public class UnitMain : UnitCommon
 		GlobalEventsExt.OnVillageAdd -= OnVillageAdd;
 	}
 
-	public override void hide () 
+	public virtual void hide () 
 	{
 		if(mainObject != null && mainObject.Length > 0) for(int i = 0, k = mainObject.Length; i < k; ++i) mainObject[i].gameObject.SetActive(false);	
 		if(bar != null) bar.hide();
 	}
 	
-	public override void show () 
+	public virtual void show () 
 	{
 		if(mainObject != null && mainObject.Length > 0) for(int i = 0, k = mainObject.Length; i < k; ++i) mainObject[i].gameObject.SetActive(true);	
 		updateLifes();
@@ -109,12 +109,12 @@ public class UnitMain : UnitCommon
 		if(unitMover != null) unitMover.applyProperties();
 	}
 
-	public override void setAura (Aura type, float radius, float perc)  
+	public virtual void setAura (Aura type, float radius, float perc)  
 	{
 		setAuraRPC(type.ToString(), radius, perc);
 	}
 	
-	public override void setAuraRPC (string type, float radius, float perc) 
+	public virtual void setAuraRPC (string type, float radius, float perc) 
 	{
 		GameObject auraClone = null;
 		UnitAura unitAura = null;
@@ -147,12 +147,12 @@ public class UnitMain : UnitCommon
 		unitAura = null; auraClone = null;
 	}
 	
-	public override void applyMagic (string effectUID, bool isEnemyTerritory) 
+	public virtual void applyMagic (string effectUID, bool isEnemyTerritory) 
 	{
 		NSView.RPC(this, new Action<string, bool>(applyMagicRPC).Method, NSTargets.All, new object[]{effectUID, isEnemyTerritory});
 	}
 	
-	public override void applyMagicRPC (string effectUID, bool isEnemyTerritory) 
+	public virtual void applyMagicRPC (string effectUID, bool isEnemyTerritory) 
 	{
 		bool showFX = true;
 		magicEffect.Add(new MagicEffect(GlobalUnitList.getMagic(effectUID), isEnemyTerritory));
@@ -196,7 +196,7 @@ public class UnitMain : UnitCommon
 			if(animationObject[i]) animationObject[i][animationName].speed = currentSpeed / speedDefault;
 	}
 	
-	public override void resetAnimationGroup () 
+	public virtual void resetAnimationGroup () 
 	{	
 		animationGroup = string.Empty;
 	}
@@ -212,7 +212,7 @@ public class UnitMain : UnitCommon
 		if(animationObject[0]) animationGroupLength = Time.time + animationObject[0].clip.length;
 	}
 	
-	public override bool playAnimation (string[] animationName, string animationGroup, float speedDefault) 
+	public virtual bool playAnimation (string[] animationName, string animationGroup, float speedDefault) 
 	{
 		bool IsLoop = true;
 		if(destroing == IsLoop) return false;
@@ -248,7 +248,7 @@ public class UnitMain : UnitCommon
 		return false;
 	}
 	
-	public override float playAnimation (string animationName, float speedDefault) 
+	public virtual float playAnimation (string animationName, float speedDefault) 
 	{	
 		if(animationObject == null || animationObject.Length == 0) return 0;
 				
@@ -262,7 +262,7 @@ public class UnitMain : UnitCommon
 		return animationObject[0].clip.length;
 	}
 	
-	public override float playAnimationLoop (string animationName, float speedDefault) 
+	public virtual float playAnimationLoop (string animationName, float speedDefault) 
 	{	
 		if(animationObject == null || animationObject.Length == 0) return 0;
 				
@@ -276,7 +276,7 @@ public class UnitMain : UnitCommon
 		return animationObject[0].clip.length;
 	}
 	
-	public override bool stopAnimation () 
+	public virtual bool stopAnimation () 
 	{	
 		if(animationObject == null || animationObject.Length == 0) return false;
 		
@@ -286,23 +286,23 @@ public class UnitMain : UnitCommon
 		return true;
 	}
 	
-	public override void resetReverse () 
+	public virtual void resetReverse () 
 	{
 		reversePath = realReverse;
 	}
 	
-	public override void reverseReverse () 
+	public virtual void reverseReverse () 
 	{
 		realReverse = reversePath;
 		reversePath = !reversePath;
 	}
 	
-	public override bool getReverse ()
+	public virtual bool getReverse ()
 	{
 		return reversePath;
 	}
 	
-	public override float getSightRange ()
+	public virtual float getSightRange ()
 	{
 		bool IsLoop = true;
 		if(worker == IsLoop) return unit.attack.sightRange; else {
@@ -315,19 +315,19 @@ public class UnitMain : UnitCommon
 		}
 	}
 	
-	public override float getAttackRange ()
+	public virtual float getAttackRange ()
 	{
 		bool IsLoop = true;
 		return (worker == IsLoop) ? unit.attack.maxRange : 
 		((isArcher == false) ? unit.attack.maxRange : Skills.getValue(playerId, "units.attack.range", unit.attack.maxRange, SkillType.Plus));
 	}
 	
-	public override float getMinAttackRange ()
+	public virtual float getMinAttackRange ()
 	{
 		return unit.attack.minRange;
 	}
 	
-	public override float getDamage ()
+	public virtual float getDamage ()
 	{
 		bool IsLoop = true;
 		
@@ -349,17 +349,17 @@ public class UnitMain : UnitCommon
 		return returnFloat;
 	}
 	
-	public override float getAngularSpeed ()
+	public virtual float getAngularSpeed ()
 	{
 		return (unit.movement != null) ? unit.movement.angularSpeed : 0;
 	}
 	
-	public override float getAcceleration ()
+	public virtual float getAcceleration ()
 	{
 		return (unit.movement != null) ? unit.movement.acceleration : 0;
 	}
 	
-	public override float getSpeed ()
+	public virtual float getSpeed ()
 	{
 		bool IsLoop = true;
 		if(unit.movement == null) return 0;
@@ -399,7 +399,7 @@ public class UnitMain : UnitCommon
 		return currentSpeed;
 	}
 	
-	public override int getOwner ()
+	public virtual int getOwner ()
 	{
 		return playerId;
 	}
@@ -446,7 +446,7 @@ public class UnitMain : UnitCommon
 		initBullet();
 	}
 	
-	public override void stopHit () 
+	public virtual void stopHit () 
 	{
 		bool IsLoop = true;
 		if(unitParticleFire == IsLoop) {
@@ -579,7 +579,7 @@ public class UnitMain : UnitCommon
 		if(specString == UnitSpecial.freezePrefab) unitMover.targets.attackTarget = null;
 	}
 	
-	public override void OnHit (StorageUnit branchLevel, float hitDamage, string spec, float specValue) 
+	protected override void OnHit (StorageUnit branchLevel, float hitDamage, string spec, float specValue) 
 	{
 		bool IsLoop = true;
 		if(this == null) return;
@@ -615,50 +615,50 @@ public class UnitMain : UnitCommon
 		}
 	}
 	
-	public override void teleport (bool switcher, Vector3 pointPosition) 
+	public virtual void teleport (bool switcher, Vector3 pointPosition) 
 	{
 		NSView.RPC(this, new Action<bool, Vector3>(teleportRPC).Method, NSTargets.All, new object[]{switcher, pointPosition});
 	}
 	
 	[RPC]
-	public override void teleportRPC (bool switcher, Vector3 pointPosition) 
+	public virtual void teleportRPC (bool switcher, Vector3 pointPosition) 
 	{
 		unitMover.teleportRPC(switcher, pointPosition);
 	}
 	
-	public override IEnumerator freeze (float time) 
+	public virtual IEnumerator freeze (float time) 
 	{
 		unitMover.freeze = true;
 		yield return new WaitForSeconds(time);
 		unitMover.freeze = false;
 	}
 	
-	public override void slow (float value) 
+	public virtual void slow (float value) 
 	{
 		NSView.RPC(this, new Action<float>(slowRPC).Method, NSTargets.All, new object[]{value});
 	}
 	
 	[RPC]
-	public override void slowRPC (float value) 
+	public virtual void slowRPC (float value) 
 	{
 		slowValue = value;
 		slowSpeed = true;
 		unitMover.applyProperties();
 	}
 	
-	public override void stopSlow () 
+	public virtual void stopSlow () 
 	{
 		NSView.RPC(this, new Action(stopSlowRPC).Method, NSTargets.All, new object[0]);
 	}
 	
 	[RPC]
-	public override void stopSlowRPC () 
+	public virtual void stopSlowRPC () 
 	{
 		slowSpeed = false;
 		unitMover.applyProperties();
 	}
 	
-	public override void healingRadius (float perc, float radius, string spec) 
+	public virtual void healingRadius (float perc, float radius, string spec) 
 	{
 		Collider[] units = null;
 		UnitInstance unit = null;
@@ -673,24 +673,24 @@ public class UnitMain : UnitCommon
 	}
 	
 	[RPC]
-	public override void healingPercRPC (float value, string spec) 
+	public virtual void healingPercRPC (float value, string spec) 
 	{
 		var health = Math.pc(unit.health.lifes, value);
 		OnHit(null, -health, spec, 0);
 	}
 	
-	public override void healing (float value, string spec) 
+	public virtual void healing (float value, string spec) 
 	{
 		NSView.RPC(this, new Action<float, string>(healingRPC).Method, NSTargets.All, new object[]{value, spec});
 	}
 	
 	[RPC]
-	public override void healingRPC (float value, string spec) 
+	public virtual void healingRPC (float value, string spec) 
 	{
 		OnHit(null, -value, spec, 0);
 	}
 	
-	public override float getLifesProc () 
+	public virtual float getLifesProc () 
 	{
 		if(lifesMax == 0) return 0;
 		return unit.health.lifes * 100 / lifesMax;
@@ -780,35 +780,35 @@ public class UnitMain : UnitCommon
 		unitMover = GetComponent(typeof(UnitMover)) as UnitMover;
 	}
 
-	override public void onUnitInit ()
+	virtual public void onUnitInit ()
 	{
 		BuildingUnit v = new BuildingUnit(unit);
 		onCreate(playerId, v);
 	}
 	
-	override public void onUnitInit (TurretInfo turretInfo) 
+	virtual public void onUnitInit (TurretInfo turretInfo) 
 	{
 		BuildingUnit buildingUnit = new BuildingUnit(turretInfo.attack, turretInfo.damage);
 		onCreate(playerId, buildingUnit);
 	}
 	
-	override public void setupMaterial (int playerId) 
+	virtual public void setupMaterial (int playerId) 
 	{
 	 	setupMaterial(playerId, false);
 	}
 	
-	override public void setupMaterial (int playerId, bool bump) 
+	virtual public void setupMaterial (int playerId, bool bump) 
 	{
 		bool IsLoop = true;
 		if(setupMaterialsAuto == IsLoop && materialChanger != null) materialChanger.changeUnit(playerId);
 	}
 	
-	override public void OnCapture (int newPlayerId) 
+	override protected void OnCapture (int newPlayerId) 
 	{
 		GlobalEvents.OnUnitDie(playerId, newPlayerId, this as UnitCommon);
 	}
 	
-	override public void capture (int newPlayerId) 
+	override protected void capture (int newPlayerId) 
 	{
 		playerId = newPlayerId;
 		playerMain = Players.getMain(newPlayerId);
@@ -820,18 +820,18 @@ public class UnitMain : UnitCommon
 		if(!Players.isBot(playerId)) UpgradesSpecial.UpdateUnit(unit);
 	}
 	
-	override public void captureNet () 
+	override protected void captureNet () 
 	{
 		unitMover.lastInit();
 	}
 	
-	public override void captureLast () 
+	protected override void captureLast () 
 	{
 		gameObject.layer = (int)Players.getUnitsLayerMask(playerId);
 		unitMover.init();
 	}
 	
-	override public void reset (Boo.Lang.ICallable callback, UnitMain unitMain, UnitInstance unitInstance, int playerId, BuildingUnit buildingUnit, VillageMain villageMain, Transform startPoint) 
+	virtual public void reset (Boo.Lang.ICallable callback, UnitMain unitMain, UnitInstance unitInstance, int playerId, BuildingUnit buildingUnit, VillageMain villageMain, Transform startPoint) 
 	{
 		UnitMain self = this;
 		this.playerId = 0;
@@ -856,7 +856,7 @@ public class UnitMain : UnitCommon
 		callback.Call(new object[]{unitMain, unitInstance, playerId, buildingUnit, villageMain, startPoint});
 	}
 	
-	override public void onCreate (int pid, BuildingUnit buildingUnit) 
+	virtual public void onCreate (int pid, BuildingUnit buildingUnit) 
 	{
 		bool IsLoop = true;
 		unit = buildingUnit;
@@ -939,14 +939,14 @@ public class UnitMain : UnitCommon
 		}
 	}
 
-	public override void networkSyncPositionUpdate ()
+	public virtual void networkSyncPositionUpdate ()
 	{
 		if(!syncPosition) return;
 		unitMover.tr.position = Vector3.Lerp(unitMover.tr.position, netUnitPosition, Time.deltaTime);
 	}
 
 	[RPC]
-	public override void syncUnitPositionRPC (Vector3 unitPosition, Quaternion unitRotation, Vector3 unitTarget, int state, NetworkSolutionViewID unitViewId)
+	public virtual void syncUnitPositionRPC (Vector3 unitPosition, Quaternion unitRotation, Vector3 unitTarget, int state, NetworkSolutionViewID unitViewId)
 	{
 		netUnitPosition = unitPosition;
 		netUnitRotation = unitRotation;
@@ -986,7 +986,7 @@ public class UnitMain : UnitCommon
 	}
 
 	[RPC]
-	public override void setUnitPropertiesRPC (int roadId, float speed, float sightRange, float minAttackRange, float maxAttackRange, float acceleration, float angularSpeed, float currentSpeed, float lifes, float lifesMax)
+	public virtual void setUnitPropertiesRPC (int roadId, float speed, float sightRange, float minAttackRange, float maxAttackRange, float acceleration, float angularSpeed, float currentSpeed, float lifes, float lifesMax)
 	{
 		this.currentSpeed = currentSpeed;
 		unitMover.applyPropertiesRPC(roadId, speed, sightRange, minAttackRange, maxAttackRange, acceleration, angularSpeed, lifes, lifesMax);

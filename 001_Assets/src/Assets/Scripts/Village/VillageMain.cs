@@ -115,7 +115,7 @@ public class VillageMain : LocalizationSystem {
         return null;
     }
 
-    public override WorkerTree getWorkerPoint(UnitMain unitMain) {
+    public virtual WorkerTree getWorkerPoint(UnitMain unitMain) {
         if (workerPlaces != null) {
             WorkerTree wt = getGoodWorkerTreeRandom(unitMain);
             if (wt != null) return wt;
@@ -123,7 +123,7 @@ public class VillageMain : LocalizationSystem {
         return null;
     }
 
-    public override float getWorkerCurrentWood(UnitMain unitMain) {
+    public virtual float getWorkerCurrentWood(UnitMain unitMain) {
 
         if (workers == null)return 0;
 
@@ -135,7 +135,7 @@ public class VillageMain : LocalizationSystem {
         return 0;
     }
 
-    public override bool workerHit(UnitMain unitMain, float value){
+    public virtual bool workerHit(UnitMain unitMain, float value){
         if (workers == null || (workers != null && workers.Length == 0))return false;
 
         foreach (VillageWorker vw in workers) {
@@ -154,7 +154,7 @@ public class VillageMain : LocalizationSystem {
         return true;
     }
 
-    public override void onWorkerSet(UnitMain unitMain) {
+    public virtual void onWorkerSet(UnitMain unitMain) {
         bool truemain = true;
         if (workers == null || (workers != null && workers.Length == 0)) resetWorkers();
 
@@ -174,7 +174,7 @@ public class VillageMain : LocalizationSystem {
 
     #region updateWorkers/addWorker
 
-    public override void updateWorkers(){
+    public virtual void updateWorkers(){
         bool truemain = true;
         if (workers == null || (workers != null && workers.Length == 0)) resetWorkers();
 
@@ -196,7 +196,7 @@ public class VillageMain : LocalizationSystem {
         }
     }
 
-    public override void addWorker(UnitMain unitMain) {
+    public virtual void addWorker(UnitMain unitMain) {
         if (workers == null || (workers != null && workers.Length == 0)) resetWorkers();
 
         foreach (VillageWorker vw in workers) {
@@ -214,11 +214,11 @@ public class VillageMain : LocalizationSystem {
 
     #region Workers
 
-    public override void resetWorkers() {
+    public virtual void resetWorkers() {
         resetWorkersDo();
     }
 
-    public override void onWorkerDie(UnitMain unitMain) {
+    public virtual void onWorkerDie(UnitMain unitMain) {
         foreach (VillageWorker vw in workers) {
             if (vw == null)   continue;
 
@@ -371,38 +371,38 @@ public class VillageMain : LocalizationSystem {
 
     #region Upgrades
 
-    public override bool hasUpgrades() {
+    public virtual bool hasUpgrades() {
         return (level >= maxUpgrade && maxUpgrade > 0) ? false :
             App.playerId == playerId && canUpgrade;
     }
 
-    public override int getUpgradeCost() {
+    public virtual int getUpgradeCost() {
         return (level == 1) ? 300 : 300 + level * 100;
     }
 
-    public override int getUpgradeValue() {
+    public virtual int getUpgradeValue() {
         return getUpgradeValue(level, workersCount);
     }
 
     // for calculate from different village levels from point map
-    public override int getUpgradeValue(int level) {
+    public virtual int getUpgradeValue(int level) {
         return getUpgradeValue(level, workersCount);
     }
 
-    public override int getUpgradeValue(int level, int workersCount) {
+    public virtual int getUpgradeValue(int level, int workersCount) {
         int workerValue = 1 * level;
         if (level == 1) 
             workerValue = 0;
         return (workersCount > workerValue) ? workersCount : workerValue;
     }
 
-    public override bool checkUpgradeVillage() {
+    public virtual bool checkUpgradeVillage() {
         return (canUpgrade && playerMain != null &&
             playerMain.resources.wood >= getUpgradeCost() &&
             (level < maxUpgrade || maxUpgrade == 0)) ? true : false;
     }
 
-    public override bool upgradeVillage() {
+    public virtual bool upgradeVillage() {
         bool truemain = true;
         if (canUpgrade == truemain && playerMain.resources.wood >= getUpgradeCost()) {
             if (level < maxUpgrade || maxUpgrade == 0) {
@@ -417,7 +417,7 @@ public class VillageMain : LocalizationSystem {
 
     [RPC]
     // main upgrade function used in RPC
-    public override void upgradeVillageRPC() {
+    public virtual void upgradeVillageRPC() {
         level++;
         updateTimeToCatch();
 
@@ -450,7 +450,7 @@ public class VillageMain : LocalizationSystem {
         timeToCatch = startTimeToCatch * level;
     }
 
-    public override void setCatched() {
+    public virtual void setCatched() {
         bool truemain = true;
         foreach (BuildingPlace bp in getTowersPoints()) {
             if (bp != null)
@@ -481,7 +481,7 @@ public class VillageMain : LocalizationSystem {
     }
 
     [RPC]
-    public override void setCatchedRPC(int playerId) {
+    public virtual void setCatchedRPC(int playerId) {
         bool truemain = true;
         if(sfxOnCatch != null)
             sfxOnCatch.Play();
@@ -562,13 +562,13 @@ public class VillageMain : LocalizationSystem {
 
     #region Show & Close Windows
 
-    public override void onVillageWindowClose() {
+    public virtual void onVillageWindowClose() {
         App.Show3DPanel();
         linker.show(miningTime);
     }
 
     // called after mouse over or mouse click event via delegates in linker
-    public override void showVillageWindow(GameObject castObject) {
+    public virtual void showVillageWindow(GameObject castObject) {
         PlayerMain pm = playerMain;
         if (pm != App.playerMain) pm = Players.getMain(App.playerId);
         if (pm == null) return;
@@ -578,7 +578,7 @@ public class VillageMain : LocalizationSystem {
         StartCoroutine(pm.showVillageWindow(this));
     }
 
-    public override void updateVillageInfo() {
+    public virtual void updateVillageInfo() {
         (Players.getMain(App.playerId) as PlayerMain).updateVillageInfo(this);
         if (linker != null) linker.setLevel(level);
     }
@@ -587,7 +587,7 @@ public class VillageMain : LocalizationSystem {
 
     #region Town building and zones
 
-    public override void showHideBuildingZones(){
+    public virtual void showHideBuildingZones(){
         foreach (BuildingPlace bp in getTowersPoints()) {
             if(bp)
                 bp.onCatch(playerId);
@@ -599,7 +599,7 @@ public class VillageMain : LocalizationSystem {
 
     #region Spheres
 
-    public override void checkSphere() {
+    public virtual void checkSphere() {
         if (linker == null) return;
         linker.clearPlayers(playerId);
 
@@ -618,7 +618,7 @@ public class VillageMain : LocalizationSystem {
 
     #region Other functions
 
-    public override Component[] getTowersPoints(){
+    public virtual Component[] getTowersPoints(){
 
         Component[] towers  = PathPoints._pathPoints.insTowersContainer.GetComponentsInChildren(typeof(BuildingPlace));
         Component[] points  = new Component[towers.Length];

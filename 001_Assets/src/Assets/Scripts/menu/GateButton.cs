@@ -32,7 +32,7 @@ public class GateButton : MonoBehaviourExt {
 		if (branch) { branch.setValue(unit); }
 	}
 
-	override public void init(int index, UnitDataBranchItem unit) {
+	virtual public void init(int index, UnitDataBranchItem unit) {
 
 		link().initUI();
 
@@ -43,19 +43,19 @@ public class GateButton : MonoBehaviourExt {
 		}
 	}
 
-	override public void setTitle(string text) {
+	virtual public void setTitle(string text) {
 		if (title) title.text = text;
 	}
 
-	override public void setDescription(string text) {
+	virtual public void setDescription(string text) {
 		if (description) description.text = text;
 	}
 	
-	override public int getCost() {
+	virtual public int getCost() {
 		return lastCost;
 	}
 
-	override public void setCost(int wood) {
+	virtual public void setCost(int wood) {
 
 		lastCost = wood;
 
@@ -66,14 +66,14 @@ public class GateButton : MonoBehaviourExt {
 			if (link().ui.label) link().ui.label.text = wood.ToString();
 		}
 	}
-	override public void setIcon(string spriteName) {
+	virtual public void setIcon(string spriteName) {
 
 
 		link().ui.button.spriteName = spriteName;
 		if (iconOnDisabled == true) link().ui.disabled.spriteName = spriteName;
 	}
 
-	override public void setActive() {
+	virtual public void setActive() {
 
 		if (activated == 1) return;
 		activated = 1;
@@ -84,7 +84,7 @@ public class GateButton : MonoBehaviourExt {
 		if (link().disabled) link().disabled.gameObject.SetActive(false);
 	}
 
-	override public void setInactive() {
+	virtual public void setInactive() {
 
 		if (activated == 2) return;
 		activated = 2;
@@ -95,25 +95,25 @@ public class GateButton : MonoBehaviourExt {
 		if (link().disabled) link().disabled.gameObject.SetActive(true);
 	}
 
-	override public bool isActive() {
+	virtual public bool isActive() {
 		return (activated == 1) ? true : false;
 	}
 
-	override public void lockBuild() {
+	virtual public void lockBuild() {
 		
 		if (buildLock!=null) buildLock.SetActive(true);
 	}
 	
-	override public void unlockBuild() {
+	virtual public void unlockBuild() {
 
 		if (buildLock!=null) buildLock.SetActive(false);
 	}
 
-	override public void hide() {
+	virtual public void hide() {
 		link().container.gameObject.SetActive(false);
 	}
 
-	override public void show() {
+	virtual public void show() {
 		link().container.gameObject.SetActive(true);
 	}
 }

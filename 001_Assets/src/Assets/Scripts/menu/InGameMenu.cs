@@ -6,7 +6,7 @@ using MEService;
 [System.Serializable]
 public class InGameMenu : MonoBehaviourExt {
 	private Window settingsWindow; 
-	public override IEnumerator toMainMenu() {
+	public virtual IEnumerator toMainMenu() {
 
 		if (NetworkSolutionView.onlineMode == true || NetworkSolutionView.skirmishMode == true) {
 			if (NetworkSolutionView.skirmishMode == true)
@@ -28,19 +28,19 @@ public class InGameMenu : MonoBehaviourExt {
 		App.openMainMenu();
 	}
 
-	public override void restartLevel() {
+	public virtual void restartLevel() {
 		App.playGame();
 		App.restartCurrentLevel();
 	}
 
-	public override void hideSettings() {
+	public virtual void hideSettings() {
 
 		if (settingsWindow != null) settingsWindow.destroy();
 
 		App.playCamera();
 	}
 
-	public override void showSettings() {
+	public virtual void showSettings() {
 
 		App.pauseCamera();
 
@@ -51,7 +51,7 @@ public class InGameMenu : MonoBehaviourExt {
 		settingsWindow.OnHide = hideSettings;
 	}
 
-	public override void toggleSpeed() {
+	public virtual void toggleSpeed() {
 		App.toggleSpeed();
 	}
 }

@@ -40,7 +40,7 @@ public class InGameSubmenu : MonoBehaviourExt {
 		if (playPause == true) submenu = this;
 	}
 
-	override public void OnApplicationPause(bool pause) {
+	virtual public void OnApplicationPause(bool pause) {
 
 		if (playPause == false) return; //this no pause menu anything to do
 		if (App.noPauseMenu == true) return;
@@ -60,18 +60,18 @@ public class InGameSubmenu : MonoBehaviourExt {
 		}
 	}
 
-	public override bool isShown() {
+	public virtual bool isShown() {
 
 		return shown;
 	}
 
-	public override void showHide(GameObject obj) {
+	public virtual void showHide(GameObject obj) {
 		if (shown == true) { hide(); return; }
 
 		show();
 	}
 
-	public override void hide() {
+	public virtual void hide() {
 
 		if (shown == false) return;
 
@@ -88,7 +88,7 @@ public class InGameSubmenu : MonoBehaviourExt {
 		if (playPause == true) App.restoreViewAuto();
 		StartCoroutine(apply());
 	}
-	public override void show() {
+	public virtual void show() {
 
 		if (shown == true) return;
 
@@ -106,11 +106,11 @@ public class InGameSubmenu : MonoBehaviourExt {
 		StartCoroutine(apply());
 	}
 
-	public override void OnLoadBegin() {
+	public virtual void OnLoadBegin() {
 		isLoaded = true;
 	}
 
-	public override void OnLateLoad() {
+	public virtual void OnLateLoad() {
 		if (CameraEffect.current) StartCoroutine(CameraEffect.current.play(CameraEffectList.SmoothGrayscale, delayTime, 0, 1 + PlayerPrefsExt.GetFloat("Application.prefs.contrast", 0) ));
 	}
 

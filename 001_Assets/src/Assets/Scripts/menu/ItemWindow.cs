@@ -28,7 +28,7 @@ public class ItemWindow : IgnoreTime {
 		}
 	}
 	
-	override public void afterInit() {
+	virtual public void afterInit() {
 		gameObject.SetActive(false);
 	}
 	
@@ -41,28 +41,28 @@ public class ItemWindow : IgnoreTime {
 		if (uiLight!=null) uiLight.gameObject.SetActive(true);
 	}
 	
-	override public void OnDo(GameObject castObject) {			
+	virtual public void OnDo(GameObject castObject) {			
 		
 		StorageBranch branch = castObject.GetComponent(typeof(StorageBranch)) as StorageBranch;
 		if (branch) itemsWindow.OnDo(branch); 
 	}
 
-	override public void OnDoSell(GameObject castObject) {			
+	virtual public void OnDoSell(GameObject castObject) {			
 	
 		StorageBranch branch = castObject.GetComponent(typeof(StorageBranch)) as StorageBranch;
 		if (branch) itemsWindow.OnDoSell(branch); 
 	}
 	
-	override public void OnBuildUnit(GameObject castObject) {			
+	virtual public void OnBuildUnit(GameObject castObject) {			
 		
 		StorageBranch branch = castObject.GetComponent(typeof(StorageBranch)) as StorageBranch;
 		if (branch) itemsWindow.OnBuildUnit(branch); 
 	}
 	
-	override public void ShowFullInfo(GameObject castObject) {
+	virtual public void ShowFullInfo(GameObject castObject) {
 	}
 	
-	override public IEnumerator show() {
+	virtual public IEnumerator show() {
 		
 		gameObject.SetActive(true);
 
@@ -84,7 +84,7 @@ public class ItemWindow : IgnoreTime {
 		updateLight();
 	}
 	
-	override public IEnumerator hide(bool immediate) {
+	virtual public IEnumerator hide(bool immediate) {
 
 		if (immediate == true) {
 			tr.localScale = Vector3.zero;
@@ -108,7 +108,7 @@ public class ItemWindow : IgnoreTime {
 		gameObject.SetActive(false);
 	}
 	
-	override public void updateLight() {
+	virtual public void updateLight() {
 		
 		if (uiLight == null) return;
 		if (uiLightSource == null) return;
@@ -129,7 +129,7 @@ public class ItemWindow : IgnoreTime {
 		}
 	}
 
-	override public void calcPosition() {
+	virtual public void calcPosition() {
 		Vector2 pz = new Vector2(); 
 
 		switch (index) {

@@ -101,7 +101,7 @@ public class AchievementsConfig : MonoBehaviourExt {
 		return _keys;
 	}
 
-	public override AchievementConfigItem getItem (string key)
+	public virtual AchievementConfigItem getItem (string key)
 	{
 		for(int i = 0, len = GetComponentsInChildren<AchievementConfigItem>().Length; i < len; i++) {
 			if(GetComponentsInChildren<AchievementConfigItem>()[i].key == key) {

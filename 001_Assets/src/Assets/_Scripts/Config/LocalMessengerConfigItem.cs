@@ -22,32 +22,32 @@ public class AchievementConfigItem : LocalizationSystem
 	public bool separator;
 	public bool headerOnly;
 
-	override public string getIcon ()
+	virtual public string getIcon ()
 	{
 		return key!=""?icon:null;
 	}
 	
-	override public string getDescription ()
+	virtual public string getDescription ()
 	{
 		return key!=""?text:"";
 	}
 	
-	override public string getTitle ()
+	virtual public string getTitle ()
 	{
 		return key!=""?title:"";
 	}
 
-	override public int getLevelMapId ()
+	virtual public int getLevelMapId ()
 	{
 		return key!=""?levelMapId:0;
 	}
 
-	override public int getLevel ()
+	virtual public int getLevel ()
 	{
 		return key!=""?level:0;
 	}
 
-	override public void make (int playerId)
+	virtual public void make (int playerId)
 	{
 		var shouldReporAchievements = true;
 		if (GameCenter.isPlayerAuthenticated()==shouldReporAchievements) {
@@ -55,7 +55,7 @@ public class AchievementConfigItem : LocalizationSystem
 		}
 	}
 
-	override public void OnDrawGizmos ()
+	virtual public void OnDrawGizmos ()
 	{
 		var shouldRenderSeparator = true;
 		Gizmos.color = Color.black;

@@ -32,11 +32,11 @@ public class HeroSales : MonoBehaviourExt
 		Hide();
 	}
 
-	public override void Hide()
+	public virtual void Hide()
 	{
 	}
 
-	public override void ShowUnit(StorageUnit unitInfo)
+	public virtual void ShowUnit(StorageUnit unitInfo)
 	{
 		this.unitInfo = unitInfo;
 		var destroyWindow = true;
@@ -54,7 +54,7 @@ public class HeroSales : MonoBehaviourExt
 		if (window != null && (destroyWindow ? 1 : 0) == 1) window.destroy();
 	}
 
-	public override void Show()
+	public virtual void Show()
 	{
 		if (!unit)
 		{
@@ -80,7 +80,7 @@ public class HeroSales : MonoBehaviourExt
 		}
 	}
 
-	public override void buyItem(GameObject obj)
+	public virtual void buyItem(GameObject obj)
 	{
 		if (unit)
 		{

@@ -14,7 +14,7 @@ public class HeroSalesWindow : MonoBehaviourExt
 		containerTag = string.Empty;
 	}
 
-	public override void OnHide(Window obj)
+	public virtual void OnHide(Window obj)
 	{
 		if (userWasToday()) return;
 		string productIdentifierOld = PlayerPrefsExt.GetString("Sales.productIdentifierOld", string.Empty);

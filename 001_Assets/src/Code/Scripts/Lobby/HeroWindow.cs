@@ -36,7 +36,7 @@ public class HeroWindow : MonoBehaviourExt
 	{
 	}
 
-	public override bool shown
+	public virtual bool shown
 	{
 		get
 		{
@@ -60,12 +60,12 @@ public class HeroWindow : MonoBehaviourExt
 		GlobalEventsExt.OnSkillMenuUp -= new GlobalEventsExt.OnSkillMenuUpEventHandler(OnSkillMenuUp);
 	}
 
-	public override void OnUnitMenuUnlock()
+	public virtual void OnUnitMenuUnlock()
 	{
 		if (type == HeroWindow.Type.Upgrades) refreshWindow();
 	}
 
-	public override void OnSkillMenuUp()
+	public virtual void OnSkillMenuUp()
 	{
 		if (type == HeroWindow.Type.Skills) refreshWindow();
 	}

@@ -18,7 +18,7 @@ public class FPS : IgnoreTime
     {
         FPS.instance.stop();
     }
-    public override void start()
+    public virtual void start()
     {
         this.avgFPS = 0;
         this.currentFPS = 0;

@@ -45,7 +45,7 @@ public class Garbage : MonoBehaviourExt
         }
         return;
     }
-    public override void OnLoadBegin()
+    public virtual void OnLoadBegin()
     {
         for (int i = 0; i < ((System.Array)this.clearOnGame).Length; i++)
         {
@@ -58,7 +58,7 @@ public class Garbage : MonoBehaviourExt
         }
         return;
     }
-    public override void OnLoadMenuAfterLast()
+    public virtual void OnLoadMenuAfterLast()
     {
         for (int i = 0; i < ((System.Array)this.clearOnMenu).Length; i++)
         {

@@ -20,7 +20,7 @@ public class Transition : IgnoreTime
     [System.NonSerialized]
     private static float duration;
     [System.NonSerialized]
-    public static Boo.Lang.ICallable @event;
+    public static System.Action @event;
     public Transition()
     {
     }
@@ -65,7 +65,7 @@ public class Transition : IgnoreTime
         Transition._transition.StartCoroutine(Transition._transition.autoStopYield(duration));
         return;
     }
-    public override System.Collections.IEnumerator autoStopYield(float duration)
+    public virtual System.Collections.IEnumerator autoStopYield(float duration)
     {
         yield return this.StartCoroutine(this.WaitForSecondsIgnore((duration / 2f)));
         if (!(Transition.@event == null))

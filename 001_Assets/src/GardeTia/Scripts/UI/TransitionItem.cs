@@ -6,7 +6,7 @@ public class TransitionItem : MonoBehaviourExt
     public TransitionItem()
     {
     }
-    public override System.Collections.IEnumerator start(float duration)
+    public virtual System.Collections.IEnumerator start(float duration)
     {
         this.duration = duration;
         UIWidget widget = this.GetComponent(typeof(UIWidget)) as UIWidget;

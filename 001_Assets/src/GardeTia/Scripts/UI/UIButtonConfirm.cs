@@ -20,7 +20,7 @@ public class UIButtonConfirm : MonoBehaviourExt
         this.show = false;
         return;
     }
-    public override void onDo(UnityEngine.GameObject castObj)
+    public virtual void onDo(UnityEngine.GameObject castObj)
     {
         if (this.show)
         {
@@ -44,12 +44,12 @@ public class UIButtonConfirm : MonoBehaviourExt
         TweenScale.Begin(this.no, 0.3f, UnityEngine.Vector3.one);
         (this.@lock.GetComponent(typeof(UnityEngine.BoxCollider)) as UnityEngine.BoxCollider).enabled = true;
     }
-    public override void doNo(UnityEngine.GameObject castObj)
+    public virtual void doNo(UnityEngine.GameObject castObj)
     {
         this.hide();
         return;
     }
-    public override void doYes(UnityEngine.GameObject castObj)
+    public virtual void doYes(UnityEngine.GameObject castObj)
     {
         this.hide();
         (this.GetComponent(typeof(UIButtonMessage)) as UIButtonMessage).Send();

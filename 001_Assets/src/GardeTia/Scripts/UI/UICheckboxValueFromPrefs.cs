@@ -11,7 +11,7 @@ public class UICheckboxValueFromPrefs : MonoBehaviourExt
         this.checkbox = this.GetComponent(typeof(UICheckbox)) as UICheckbox;
         this.load();
     }
-    public override void OnActivate()
+    public virtual void OnActivate()
     {
         if (!this.checkbox)
         {
@@ -19,7 +19,7 @@ public class UICheckboxValueFromPrefs : MonoBehaviourExt
         }
         PlayerPrefsExt.SetInt(this.key, (this.checkbox.isChecked == true) ? 1 : 0);
     }
-    public override void load()
+    public virtual void load()
     {
         if (!this.checkbox)
         {

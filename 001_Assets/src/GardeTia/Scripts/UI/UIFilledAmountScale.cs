@@ -11,7 +11,7 @@ public class UIFilledAmountScale : MonoBehaviourExtHalf
     public UIFilledAmountScale()
     {
     }
-    public override void Setup()
+    public virtual void Setup()
     {
         this.uiFilledSprite = this.GetComponent(typeof(UIFilledSprite)) as UIFilledSprite;
         return;

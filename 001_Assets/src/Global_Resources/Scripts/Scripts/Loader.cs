@@ -58,7 +58,7 @@ public class Loader : MonoBehaviourExt
 		}
 	}
 
-	public override IEnumerator hideStaticLoaderYield ()
+	public virtual IEnumerator hideStaticLoaderYield ()
 	{
 		yield return new WaitForSeconds(1f);
 		Transition.play(TransitionStyle.Fade, 5, true);
@@ -91,7 +91,7 @@ public class Loader : MonoBehaviourExt
 		Destroy(GameObject.Find("/Loader") as GameObject);
 	}
 	
-	public override void init ()
+	public virtual void init ()
 	{
 		_loader = this;
 	}

@@ -25,7 +25,7 @@ public class UIInner : MonoBehaviourExt
 		this.writeKey = string.Empty;
 	}
 	
-	public override  void  AddInnerDrag ( GameObject go )
+	public virtual  void  AddInnerDrag ( GameObject go )
 	{
 		var  index = 0 ;
 		Component [ ] drags = go.GetComponents ( typeof(UIInnerDrag) ) ;
@@ -40,7 +40,7 @@ public class UIInner : MonoBehaviourExt
 		go.AddComponent ( typeof(UIInnerDrag) ) ;
 	}
 
-	public override  void  OnShow ( )
+	public virtual  void  OnShow ( )
 	{
 		UIInner self = this ;
 		if ( this.enabled == false )
@@ -51,7 +51,7 @@ public class UIInner : MonoBehaviourExt
 		StartCoroutine ( self.setStep ( this.defaultStep ) ) ;
 	}
 	
-	public override  void  OnDragBegin ( Vector2 fingerPos, Vector2 startPos )
+	public virtual  void  OnDragBegin ( Vector2 fingerPos, Vector2 startPos )
 	{
 		var isTrue = true ;
 		if ( !( Time.time <= this.lastTimeMoving + 2.0F ) )
@@ -65,7 +65,7 @@ public class UIInner : MonoBehaviourExt
 		this.startPos = fingerPos ;
 	}
 	
-	public override  void  OnDragMove ( Vector2 fingerPos, Vector2 delta )
+	public virtual  void  OnDragMove ( Vector2 fingerPos, Vector2 delta )
 	{
 		var isTrue = true ;
 		if ( this.moving  ==  isTrue )
@@ -77,7 +77,7 @@ public class UIInner : MonoBehaviourExt
 		this.BroadcastMessage ( "SetMiddleValue", this.value, SendMessageOptions.DontRequireReceiver ) ;
 	}
 	
-	public override  void  OnDragEnd ( Vector2 fingerPos )
+	public virtual  void  OnDragEnd ( Vector2 fingerPos )
 	{
 		var isTrue = true ;
 		UIInner self = this ;
@@ -141,7 +141,7 @@ public class UIInner : MonoBehaviourExt
 		}
 	}
 
-	public override  void  nextStepManual ( )
+	public virtual  void  nextStepManual ( )
 	{
 		var isTrue = true ;
 		UIInner self = this ;
@@ -153,7 +153,7 @@ public class UIInner : MonoBehaviourExt
 		StartCoroutine ( self.setStep ( this.currentStep ) ) ;
 	}
 
-	public override  void  prevStepManual ( )
+	public virtual  void  prevStepManual ( )
 	{
 		var isTrue = true ;
 		UIInner self = this ;

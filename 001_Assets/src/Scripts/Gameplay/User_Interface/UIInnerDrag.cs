@@ -34,7 +34,7 @@ public class UIInnerDrag : MonoBehaviourExt
 		FingerGestures.OnDragEnd -= OnDragEnd ;
     }
 	
-	public override  void  OnDragBegin ( Vector2 fingerPos, Vector2 startPos )
+	public virtual  void  OnDragBegin ( Vector2 fingerPos, Vector2 startPos )
 	{
 		if ( PlayerPrefsExt.GetInt ( "Level1Completed" )  ==  0 )
 		{
@@ -50,7 +50,7 @@ public class UIInnerDrag : MonoBehaviourExt
 		}
 	}
 	
-	public override  void  OnDragMove ( Vector2 fingerPos, Vector2 delta )
+	public virtual  void  OnDragMove ( Vector2 fingerPos, Vector2 delta )
 	{
 		if ( PlayerPrefsExt.GetInt ( "Level1Completed" )  ==  0 )
 		{
@@ -66,7 +66,7 @@ public class UIInnerDrag : MonoBehaviourExt
 		}
 	}
 	
-	public override  void  OnDragEnd ( Vector2 fingerPos )
+	public virtual  void  OnDragEnd ( Vector2 fingerPos )
 	{
 		if ( PlayerPrefsExt.GetInt ( "Level1Completed" )  ==  0 )
 		{

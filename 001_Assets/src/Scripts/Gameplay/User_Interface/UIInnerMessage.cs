@@ -11,7 +11,7 @@ public class UIInnerMessage : MonoBehaviourExt
 	{
 	}
 	
-	public override  void  OnShow ( )
+	public virtual  void  OnShow ( )
 	{
 		int ptLeft = Skills.getPlayTime(PlayerPrefsExt.GetInt("SelectedLevel",0), 0);
 		int ptMiddle = Skills.getPlayTime(PlayerPrefsExt.GetInt("SelectedLevel",0), 1);
@@ -35,7 +35,7 @@ public class UIInnerMessage : MonoBehaviourExt
 		}
 	}
     
-    public override void nextStep()
+    public virtual void nextStep()
     {
         UIInner slider;
         var index = 0;
@@ -51,7 +51,7 @@ public class UIInnerMessage : MonoBehaviourExt
         }
     }
     
-    public override void prevStep()
+    public virtual void prevStep()
     {
         UIInner slider;
         var index = 0;

@@ -36,7 +36,7 @@ public class UIPanelController : MonoBehaviourExt
 		this.heroWindows = (HeroWindows) this.GetComponent ( typeof(HeroWindows) ) as HeroWindows ;
 	}
 	
-	public override  System.Collections.IEnumerator  SetActive ( )
+	public virtual  System.Collections.IEnumerator  SetActive ( )
 	{
 		UIPanelControllerAnchor anchor ;
 		UITweener backTweener ;
@@ -96,7 +96,7 @@ public class UIPanelController : MonoBehaviourExt
         mainObject.SetActive(false);
     }
 	
-	public override  System.Collections.IEnumerator  SetInactive ( )
+	public virtual  System.Collections.IEnumerator  SetInactive ( )
 	{
 		UIPanelControllerAnchor anchor ;
 		UITweener backTweener ;

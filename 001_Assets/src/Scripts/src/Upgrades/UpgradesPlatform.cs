@@ -15,7 +15,7 @@ public class UpgradesPlatform: MonoBehaviourExt {
 	private UnitDataBranch branchItem;
 	public UpgradesMain main;
 	
-	public override void  init(UpgradesItem upItem, int index, UnitDataBranch branch) {
+	public virtual void  init(UpgradesItem upItem, int index, UnitDataBranch branch) {
 		if (initing == true) return;
 	
 		initing = true;
@@ -28,7 +28,7 @@ public class UpgradesPlatform: MonoBehaviourExt {
 		initUnits(index, branch);
 	}
 	
-	public override void OnSwitchDestroy() {
+	public virtual void OnSwitchDestroy() {
 		int num = 0;
 		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
 			platforms[num].hideUnit();
@@ -36,7 +36,7 @@ public class UpgradesPlatform: MonoBehaviourExt {
 		}
 	}
 
-	public override void OnSwitchInit () {
+	public virtual void OnSwitchInit () {
 		int num = 0;
 		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
 			platforms[num].showUnit();
@@ -57,13 +57,13 @@ public class UpgradesPlatform: MonoBehaviourExt {
 		inited = true;
 	}
 	
-	public override void showOnly(UpgradesPlatformUnit only) {
+	public virtual void showOnly(UpgradesPlatformUnit only) {
 		foreach (UpgradesPlatformUnit p in platforms) {
 			if (p == only) StartCoroutine(p.show(true)); else StartCoroutine(p.hide());
 		}
 	}
 	
-	public override void showAll() {
+	public virtual void showAll() {
 		StartCoroutine(showAllWait());
 	}
 	
@@ -74,7 +74,7 @@ public class UpgradesPlatform: MonoBehaviourExt {
 	}
 	
 	
-	public override void OnShow() {
+	public virtual void OnShow() {
 		StartCoroutine(OnShowWait());
 	}
 	

@@ -28,7 +28,7 @@ public class UpgradesPlatformButton: MonoBehaviourExt {
 	
 	public UpgradesPlatformUnit platformUnit;
 	
-	public override void init(GameObject go) {
+	public virtual void init(GameObject go) {
 		UIButtonMessage s = go.AddComponent(typeof(UIButtonMessage)) as UIButtonMessage;
 		s.target = gameObject;
 		s.functionName = "ShowItem";
@@ -59,15 +59,15 @@ public class UpgradesPlatformButton: MonoBehaviourExt {
 		}
 	}
 	
-	public override void setCost(PlayerResources cost) {
+	public virtual void setCost(PlayerResources cost) {
 		this.cost = cost;
 	}
 	
-	public override void setIcon(string icon) {
+	public virtual void setIcon(string icon) {
 		foreach (UISprite s in ui.icons) s.spriteName = icon;
 	}
 	
-	public override void ShowItem(GameObject castObject) {
+	public virtual void ShowItem(GameObject castObject) {
 		if (disabled == true) return;
 		if (platformUnit.platform.main.currentHero != null && platformUnit.platform.main.currentHero.shown == true) return;
 		if (platformUnit.platform.main.currentSelectedIndex != platformUnit.index) return;
@@ -76,7 +76,7 @@ public class UpgradesPlatformButton: MonoBehaviourExt {
 		if (sfx != null) sfx.Play(SFXEventBehaviour.SoundList.SoundFiles.Common_Click);
 	}
 	
-	public override void apply() {
+	public virtual void apply() {
 		if (disabled == true) {
 			ui.disabled.SetActive(true);
 			ui.bought.SetActive(false);

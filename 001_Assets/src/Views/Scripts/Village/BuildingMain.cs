@@ -100,14 +100,14 @@ public class BuildingMain : UnitCommon
 		GlobalEventsExt.OnUnitDie -= OnUnitDie;
 	}
 
-	public override void castSpecialMagic(int playerId, int index)
+	public virtual void castSpecialMagic(int playerId, int index)
 	{
 		GameObject obj = Instantiate(ObjectCache.getCache("Prefabs/SpecialEffects/Effect"+index) as GameObject) as GameObject;
 		SpecialEffect sp = obj.GetComponent(typeof(SpecialEffect)) as SpecialEffect;
 		sp.Play(this,this.transform.position, index, playerId);
 	}
 
-	public override void updateParticlesFire()
+	public virtual void updateParticlesFire()
 	{
 		float FM = 100.0f * castleUnitsInside / castleUnitsMax;
 
@@ -121,7 +121,7 @@ public class BuildingMain : UnitCommon
 			if (fire75)fire75.Play();
 	}
 
-	public override void setTimeToWin(float timeNow,int secondsToWin)
+	public virtual void setTimeToWin(float timeNow,int secondsToWin)
 	{
 		if (!NetworkSolutionView.onlineMode)
 		{
@@ -141,7 +141,7 @@ public class BuildingMain : UnitCommon
 	}
 
 	[RPC]
-	public override void unitInsideRPC(int playerId, int unitCost, int count)
+	public virtual void unitInsideRPC(int playerId, int unitCost, int count)
 	{
 		castleUnitsInside = count;
 		updateParticlesFire();
@@ -149,7 +149,7 @@ public class BuildingMain : UnitCommon
 		playerMain.updateMinimap();
 	}
 
-	public override bool unitInside(int playerId, int unitCost, int count)
+	public virtual bool unitInside(int playerId, int unitCost, int count)
 	{
 		if (insideLocked == true)
 			return false;
@@ -174,7 +174,7 @@ public class BuildingMain : UnitCommon
 		return false;
 	}
 
-	public override void OnHit(StorageUnit branchLevel, float hitDamage, string spec, float specValue)
+	protected override void OnHit(StorageUnit branchLevel, float hitDamage, string spec, float specValue)
 	{
 		showSpecial(spec,transform,true);
 		lifes-= hitDamage;
@@ -272,12 +272,12 @@ public class BuildingMain : UnitCommon
 			NSView.RPC(this, new System.Action<bool>(destroyRPC).Method, NSTargets.All, new object[] { forUpgrade });
 	}
 
-	public override void setProductionTime(float time)
+	public virtual void setProductionTime(float time)
 	{
 		productionTime = time;
 	}
 
-	public override void showSelector()
+	public virtual void showSelector()
 	{
 		if (selector == null)
 			return;
@@ -285,7 +285,7 @@ public class BuildingMain : UnitCommon
 		selector.show();
 	}
 
-	public override void hideSelector()
+	public virtual void hideSelector()
 	{
 		if (selector == null)
 			return;
@@ -293,7 +293,7 @@ public class BuildingMain : UnitCommon
 		selector.hide();
 	}
 
-	public override void initBuilding()
+	public virtual void initBuilding()
 	{
 		list = new int[buildingUnits.Length];
 		currentProgress = new float[buildingUnits.Length];
@@ -324,7 +324,7 @@ public class BuildingMain : UnitCommon
 			e.call(Vector3.zero);
 	}
 
-	public override void startTurret(TurretInfo turretInfo)
+	public virtual void startTurret(TurretInfo turretInfo)
 	{
 		initBuilding();
 		LayerMask tmp = this.gameObject.layer;
@@ -364,7 +364,7 @@ public class BuildingMain : UnitCommon
 		}
 	}
 
-	public override void catchBuilding(int playerId)
+	public virtual void catchBuilding(int playerId)
 	{
 		if (playerId == 0)
 			return;
@@ -384,7 +384,7 @@ public class BuildingMain : UnitCommon
 		return false;
 	}
 
-	public override bool checkTowerEnabled(UnitDataBranchItem unit)
+	public virtual bool checkTowerEnabled(UnitDataBranchItem unit)
 	{
 		if (unit.isBought(UnitDataBranchType.Tower) == true)
 		if (playerMain.resources.canSpent(Skills.getValue(playerId,"towers.cost",unit.getCost(UnitDataBranchType.Tower))) == true)
@@ -518,18 +518,18 @@ public class BuildingMain : UnitCommon
 		forceCheckUpgradesPanel = true;
 	}
 
-	public override void OnLoadBegin()
+	public virtual void OnLoadBegin()
 	{
 		if (fireEnter!=null)
 			fireEnter.startColor = Players.getColor(playerId);
 	}
 
-	public override void OnResourcesChange()
+	public virtual void OnResourcesChange()
 	{
 		resourcesChanged = true;
 	}
 
-	public override void OnUnitDie(int ownerId,int killerId)
+	public virtual void OnUnitDie(int ownerId,int killerId,UnitCommon unitCommon)
 	{
 		if (playerId!=ownerId)
 			return;
@@ -537,13 +537,13 @@ public class BuildingMain : UnitCommon
 		forceCheckUpgradesPanel=true;
 	}
 
-	public override void resetBlink()
+	public virtual void resetBlink()
 	{
 		upgradesPanelStateShow = !upgradesPanelStateShow;
 		refreshUpgradesPanelState();
 	}
 
-	public override void refreshUpgradesPanelState()
+	public virtual void refreshUpgradesPanelState()
 	{
 		isNewUpgradesBlink = false;
 
@@ -591,11 +591,11 @@ public class BuildingMain : UnitCommon
 		TweenPosition.Begin(playerMain.topPanel.gameObject, 1,moveTop);
 	}
 
-	public override bool isSpecialMagicReady(int index)
+	public virtual bool isSpecialMagicReady(int index)
 	{
 		return specialMagicReady[index];
 	}
-	public override bool isSpecialMagicUsed(int index)
+	public virtual bool isSpecialMagicUsed(int index)
 	{
 		return (specialMagicUsed[index]>0);
 	}
@@ -643,12 +643,12 @@ public class BuildingMain : UnitCommon
 		checkUpgrades();
 	}
 
-	public override bool canOpenUnit(int wood)
+	public virtual bool canOpenUnit(int wood)
 	{
 		return (playerMain.resources.wood >= wood);
 	}
 
-	public override void openUnit(int wood)
+	public virtual void openUnit(int wood)
 	{
 		playerMain.resources.spent(wood,PlayerResources.ResourceType.Wood);
 	}
@@ -804,7 +804,7 @@ public class BuildingMain : UnitCommon
 		}
 	}
 
-	public override bool checkUpgradeUnit(int wood)
+	public virtual bool checkUpgradeUnit(int wood)
 	{
 		if (upgradingUnit == true)
 			return false;
@@ -815,7 +815,7 @@ public class BuildingMain : UnitCommon
 		return true;
 	}
 
-	public override void upgradeUnit(int buttonIndex, int wood, StorageBranch stBranch)
+	public virtual void upgradeUnit(int buttonIndex, int wood, StorageBranch stBranch)
 	{
 		StartCoroutine(_upgradeUnit( buttonIndex,  wood, stBranch));
 	}
@@ -837,17 +837,17 @@ public class BuildingMain : UnitCommon
 		refreshUpgradesPanelState();
 	}
 
-	public override PlayerResources getUpgradeCostUnitDo(StorageBranch stBranch)
+	public virtual PlayerResources getUpgradeCostUnitDo(StorageBranch stBranch)
 	{
 		return stBranch.branchItem.getUpgradeCost(UnitDataBranchType.Unit,true);
 	}
 
-	public override void upgradeUnitDo(int buttonIndex, int wood, StorageBranch stBranch)
+	public virtual void upgradeUnitDo(int buttonIndex, int wood, StorageBranch stBranch)
 	{
 		upgradeUnitDo( buttonIndex,  wood,  stBranch.branchItem);
 	}
 
-	public override void upgradeUnitDo(int buttonIndex, int wood, UnitDataBranchItem branchItem)
+	public virtual void upgradeUnitDo(int buttonIndex, int wood, UnitDataBranchItem branchItem)
 	{
 		PlayerResources unitUpgradeCost = branchItem.getUpgradeCost(UnitDataBranchType.Unit,true);
 
@@ -868,17 +868,17 @@ public class BuildingMain : UnitCommon
 		}
 	}
 
-	public override void buildUnit(string unitUID)
+	public virtual void buildUnit(string unitUID)
 	{
 		buildUnit(unitUID,0,Vector3.zero);
 	}
 
-	public override void buildUnit(string unitUID,int roadId, Vector3 pos)
+	public virtual void buildUnit(string unitUID,int roadId, Vector3 pos)
 	{
 		buildUnit(unitUID,roadId,pos,false);
 	}
 
-	public override void buildUnit(string unitUID, int roadId, Vector3 pos, bool regen)
+	public virtual void buildUnit(string unitUID, int roadId, Vector3 pos, bool regen)
 	{
 		if (spawnPoint == null)
 			return;
@@ -888,7 +888,7 @@ public class BuildingMain : UnitCommon
 
 	///--------------------
 
-	public override void buildUnitWorker(string unitUID, VillageMain villageMain, Vector3 pos)
+	public virtual void buildUnitWorker(string unitUID, VillageMain villageMain, Vector3 pos)
 	{
 		if (spawnPoint == null)
 			return;
@@ -897,7 +897,7 @@ public class BuildingMain : UnitCommon
 	}
 
 	[RPC]
-	public override void buildUnitWorkerRPC(NetworkSolutionViewID viewID, string unitUID, NetworkSolutionViewID villageViewID, Vector3 pos, float z, bool regen)
+	public virtual void buildUnitWorkerRPC(NetworkSolutionViewID viewID, string unitUID, NetworkSolutionViewID villageViewID, Vector3 pos, float z, bool regen)
 	{
 		pos.z = z;
 		buildUnitRPC(viewID, unitUID, 0, pos, villageViewID, regen);
@@ -906,7 +906,7 @@ public class BuildingMain : UnitCommon
 	///--------------------
 
 	[RPC]
-	public override void buildUnitRPC(NetworkSolutionViewID viewID, string unitUID, int roadId, Vector3 pos, bool regen)
+	public virtual void buildUnitRPC(NetworkSolutionViewID viewID, string unitUID, int roadId, Vector3 pos, bool regen)
 	{
 		buildUnitRPC(viewID, unitUID, roadId, pos, NS.allocateViewID(), regen);
 	}
@@ -944,27 +944,27 @@ public class BuildingMain : UnitCommon
 	{
 	}
 
-	public override float getProgress(object i)
+	public virtual float getProgress(object i)
 	{
 		return currentProgress[(int)i]/ 100.0f;
 	}
 
-	public override void unitCastWorker(Transform ownerTr, StorageUnit info,VillageMain villageMain)
+	public virtual void unitCastWorker(Transform ownerTr, StorageUnit info,VillageMain villageMain)
 	{
 		buildUnitWorker(GlobalUnitList.convertToUID(info.branch, info.level), villageMain, ownerTr.position);
 	}
 
-	public override void unitCast(Transform ownerTr, StorageUnit info)
+	public virtual void unitCast(Transform ownerTr, StorageUnit info)
 	{
 		unitCast(ownerTr.position,info);
 	}
 
-	public override void unitCast(Vector3 position, StorageUnit info)
+	public virtual void unitCast(Vector3 position, StorageUnit info)
 	{
 		buildUnit(GlobalUnitList.convertToUID(info.branch, info.level), 0 , position);
 	}
 
-	public override void unitCast(Vector3 position, StorageUnit info, float waitTime)
+	public virtual void unitCast(Vector3 position, StorageUnit info, float waitTime)
 	{
 		StartCoroutine(unitCastTimed( position,  info,  waitTime));
 	}
@@ -975,7 +975,7 @@ public class BuildingMain : UnitCommon
 		buildUnit(GlobalUnitList.convertToUID(info.branch, info.level),0 , position,true);
 	}
 
-	public override void unitBuildCast(Vector3 position, StorageBranch info)
+	public virtual void unitBuildCast(Vector3 position, StorageBranch info)
 	{
 		UnitDataBranchItem instance = info.branchItem;
 		BuildingUnit unitData = info.branchItem.unitData;
@@ -989,7 +989,7 @@ public class BuildingMain : UnitCommon
 		buildUnit(unitData.getUniqueId(),0,position);
 	}
 
-	public override IEnumerator addUnitList(GameObject obj)
+	public virtual IEnumerator addUnitList(GameObject obj)
 	{
 		waitingUnitBuilding = true;
 
@@ -1000,7 +1000,7 @@ public class BuildingMain : UnitCommon
 		waitingUnitBuilding = false;
 	}
 
-	public override bool addUnitList(int branch, int level)
+	public virtual bool addUnitList(int branch, int level)
 	{
 		BuildingMain obj = this;
 
@@ -1044,7 +1044,7 @@ public class BuildingMain : UnitCommon
 		buildUnit(uData.getUniqueId());
 	}
 
-	public override bool isUnitInList(int branch, int level)
+	public virtual bool isUnitInList(int branch, int level)
 	{
 		UnitDataBranchItem uData;
 		for (int i = 0; i < buildingUnits.Length; i++)

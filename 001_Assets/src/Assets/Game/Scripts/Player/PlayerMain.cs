@@ -47,11 +47,11 @@ public class PlayerMain : IgnoreTime {
 	private float castlesDistance;
 	private Vector3 toCastle;
 
-	public override BuildingMain getBuildingMain() {
+	public virtual BuildingMain getBuildingMain() {
 		return buildingMain;
 	}
 
-	public override void setBuildingMain(BuildingMain buildingMain) {
+	public virtual void setBuildingMain(BuildingMain buildingMain) {
 		this.buildingMain = buildingMain;
 	}
 
@@ -69,15 +69,15 @@ public class PlayerMain : IgnoreTime {
 		trebuchetPlace = App.trebuchetPlace;
 	}
 
-	public override void OnPlayGame() {
+	public virtual void OnPlayGame() {
 		TweenPosition.Begin(resourcesPanelNuts, 0.5f, new Vector3(-440, 100, 0));
 	}
 
-	public override void OnPauseGame() {
+	public virtual void OnPauseGame() {
 		TweenPosition.Begin(resourcesPanelNuts, 0.5f, new Vector3(-440, -50, 0));
 	}
 
-	public override void updateTimer(float needTime) {
+	public virtual void updateTimer(float needTime) {
 		if (buildingMain == null) {
 			return;
 		}
@@ -91,7 +91,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void resetMinimapPoint() {
+	public virtual void resetMinimapPoint() {
 		if (buildingMain == null) {
 			return;
 		}
@@ -99,7 +99,7 @@ public class PlayerMain : IgnoreTime {
 		updateMinimapPoint(buildingMain.transform.position);
 	}
 
-	public override void updateMinimapPoint(Vector3 point) {
+	public virtual void updateMinimapPoint(Vector3 point) {
 		if (buildingMain == null) {
 			return;
 		}
@@ -112,7 +112,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void updateMinimap() {
+	public virtual void updateMinimap() {
 		if (buildingMain == null) {
 			return;
 		}
@@ -123,7 +123,7 @@ public class PlayerMain : IgnoreTime {
 
 	private Dictionary<VillageMain.SpecialKey, float> villages = new Dictionary<VillageMain.SpecialKey, float>();
 
-	public override void addVillage(VillageMain.SpecialKey key, float value) {
+	public virtual void addVillage(VillageMain.SpecialKey key, float value) {
 		if (villages.ContainsKey(key) == true) {
 			return;
 		}
@@ -131,14 +131,14 @@ public class PlayerMain : IgnoreTime {
 		GlobalEvents.OnVillageAdd();
 	}
 
-	public override void removeVillage(VillageMain.SpecialKey key) {
+	public virtual void removeVillage(VillageMain.SpecialKey key) {
 		if (villages.ContainsKey(key) == false) {
 			return;
 		}
 		villages.Remove(key);
 	}
 
-	public override float getVillage(VillageMain.SpecialKey key) {
+	public virtual float getVillage(VillageMain.SpecialKey key) {
 		if (villages.ContainsKey(key) == false) {
 			return 0;
 		} else {
@@ -148,7 +148,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void OnAchievementMake(string key) {
+	public virtual void OnAchievementMake(string key) {
 		if (Players.isBot(playerId) == true) {
 			return;
 		}
@@ -169,7 +169,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void initOnPlay() {
+	public virtual void initOnPlay() {
 		if (topPanel != null) {
 			for (int i = 0, l = topPanel.GetComponentsInChildren(typeof(LinkerCastleIcon)).Length; i<l; i++) {
 				if (((LinkerCastleIcon)topPanel.GetComponentsInChildren(typeof(LinkerCastleIcon))[i]).playerId == playerId) {
@@ -246,7 +246,7 @@ public class PlayerMain : IgnoreTime {
 	}
 	
 
-	public override void viewToCastle(GameObject button) {
+	public virtual void viewToCastle(GameObject button) {
 		StorageInt st = button.GetComponent(typeof(StorageInt)) as StorageInt;
 		if (st) {
 			Players.cameraToCastle(st.value);
@@ -288,14 +288,14 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void OnTrebuchetPlaceTouch(Vector3 point) {
+	public virtual void OnTrebuchetPlaceTouch(Vector3 point) {
 		if (Players.waitTrebuchetTarget == true) {
 			Players.waitTrebuchetTarget = false;
 			fireTrebuchetWorld(point, Players.trebuchetSlotIndex);
 		}
 	}
 
-	public override void trebuchetIconReload() {
+	public virtual void trebuchetIconReload() {
 		if (Players.isBot(playerId) == false) {
 			Players.StopTrebuchet();
 		}
@@ -311,7 +311,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void fireTrebuchetWorld(Vector3 target, int trebuchetSlotIndex) {
+	public virtual void fireTrebuchetWorld(Vector3 target, int trebuchetSlotIndex) {
 		if (trebuchetIconReloaded == false) {
 			return;
 		}
@@ -325,11 +325,11 @@ public class PlayerMain : IgnoreTime {
 		trebuchetIconReload();
 	}
 
-	public override void addMaxMana(int value) {
+	public virtual void addMaxMana(int value) {
 		resources.manaMax += value;
 	}
 
-	public override void removeMaxMana(int value) {
+	public virtual void removeMaxMana(int value) {
 		resources.manaMax -= value;
 	}
 
@@ -352,7 +352,7 @@ public class PlayerMain : IgnoreTime {
 		obj = null;
 	}
 
-	public override void chooseTurret(StorageBranch stBranch) {
+	public virtual void chooseTurret(StorageBranch stBranch) {
 		if (chooseTurretProcessing == true) {
 			return;
 		}
@@ -381,7 +381,7 @@ public class PlayerMain : IgnoreTime {
 
 	private bool chooseTurretProcessing = false;
 
-	public override void chooseTurret(int towerBranch, int towerIndex) {
+	public virtual void chooseTurret(int towerBranch, int towerIndex) {
 		TurretInfo turretInfo = GlobalUnitList.getTower(towerBranch, towerIndex);
 
 		PlayerResources cost = turretInfo.cost;
@@ -400,7 +400,7 @@ public class PlayerMain : IgnoreTime {
 	bool sellingTower = false;
 	bool upgradingTower = false;
 
-	public override void buildTurretRPC(NetworkSolutionViewID newID, NetworkSolutionViewID viewID, int towerBranch, int towerIndex, bool towerUpgrade) {
+	public virtual void buildTurretRPC(NetworkSolutionViewID newID, NetworkSolutionViewID viewID, int towerBranch, int towerIndex, bool towerUpgrade) {
 		if (turretCurrentInfo != null && turretCurrentInfo.place != null && turretCurrentInfo.place.turretBuilding.working == true) {
 			return;
 		}
@@ -435,7 +435,7 @@ public class PlayerMain : IgnoreTime {
 		buildTurret(newID, towerUpgrade);
 	}
 
-	public override bool isTurretCanBuild() {
+	public virtual bool isTurretCanBuild() {
 		NetworkSolutionView view = NetworkSolutionMain.Find(turretBuildingObjectViewID) as NetworkSolutionView;
 		if (view != null) {
 			BuildingPlace buildingPlace = (view.GetComponent(typeof(BuildingPlace)) as BuildingPlace);
@@ -462,7 +462,7 @@ public class PlayerMain : IgnoreTime {
 		return false;
 	}
 
-	public override void villageBuildWindowUpdate() {
+	public virtual void villageBuildWindowUpdate() {
 		if (villageBuildSelected == false) return;
 		GateButton button = null;
 		PlayerResources res = Skills.getValue(playerId, "units.cost", resources);
@@ -488,7 +488,7 @@ public class PlayerMain : IgnoreTime {
 	private LinkerVillageInfo linkerVillageWindow;
 	private VillageMain linkerVillageCurrent;
 
-	public override IEnumerator showVillageWindow(VillageMain villageMain) {
+	public virtual IEnumerator showVillageWindow(VillageMain villageMain) {
 		if (Players.waitTrebuchetTarget == true) {
 			yield break;
 		}
@@ -582,7 +582,7 @@ public class PlayerMain : IgnoreTime {
 		updateVillageInfo(villageMain);
 	}
 
-	public override void updateVillageInfoUpdate(VillageMain villageMain) {
+	public virtual void updateVillageInfoUpdate(VillageMain villageMain) {
 		if (linkerVillageWindow == null) {
 			return;
 		}
@@ -593,7 +593,7 @@ public class PlayerMain : IgnoreTime {
 		linkerVillageWindow.setActiveUpgrade(villageMain.checkUpgradeVillage());
 	}
 
-	public override void updateVillageInfo(VillageMain villageMain) {
+	public virtual void updateVillageInfo(VillageMain villageMain) {
 		if (linkerVillageWindow == null) {
 			return;
 		}
@@ -615,7 +615,7 @@ public class PlayerMain : IgnoreTime {
 		linkerVillageWindow.onShow();	
 	}
 	
-	public override IEnumerator hideVillageWindow() {
+	public virtual IEnumerator hideVillageWindow() {
 		if (panelVillages == null) {
 			yield break;
 		}
@@ -645,7 +645,7 @@ public class PlayerMain : IgnoreTime {
 		hidingVillageWindow = false;
 	}
 
-	public override void hideTurretUpgradeWindow(GameObject obj) {
+	public virtual void hideTurretUpgradeWindow(GameObject obj) {
 		if (!panelTurrets || !panelUpgradesTurrets) {
 			return;
 		}
@@ -654,7 +654,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void hideTurretWindow(BuildingPlace buildingPlace) {
+	public virtual void hideTurretWindow(BuildingPlace buildingPlace) {
 		if (!panelTurrets || !panelUpgradesTurrets) {
 			return;
 		}
@@ -666,7 +666,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void hideTurretWindow() {
+	public virtual void hideTurretWindow() {
 		App.Show3DPanel();
 
 		if (turretObject != null) {
@@ -715,7 +715,7 @@ public class PlayerMain : IgnoreTime {
 		hidingTurretWindow = false;
 	}
 
-	public override IEnumerator showTurretWindow(BuildingPlace buildingPlace) {
+	public virtual IEnumerator showTurretWindow(BuildingPlace buildingPlace) {
 		if (Players.waitTrebuchetTarget == true) {
 			yield break;
 		}
@@ -747,7 +747,7 @@ public class PlayerMain : IgnoreTime {
 		StartCoroutine(iw.show(buildingPlace.transform));
 	}
 
-	public override void sellTower() {
+	public virtual void sellTower() {
 		if (sellingTower == true) {
 			return;
 		}
@@ -770,7 +770,7 @@ public class PlayerMain : IgnoreTime {
 		sellingTower = false;
 	}
 
-	public override IEnumerator upgradeTower(UnitDataBranchItem turretUpgradeObject) {
+	public virtual IEnumerator upgradeTower(UnitDataBranchItem turretUpgradeObject) {
 		if (upgradingTower == true) {
 			yield break;
 		}
@@ -802,7 +802,7 @@ public class PlayerMain : IgnoreTime {
 		upgradingTower = false;
 	}
 
-	public override void turretBuildWindowUpdate() {
+	public virtual void turretBuildWindowUpdate() {
 		if (turretBuildSelected == true) {
 			int i = 0;
 
@@ -819,7 +819,7 @@ public class PlayerMain : IgnoreTime {
 		}
 	}
 
-	public override void turretUpgradeWindowUpdate() {
+	public virtual void turretUpgradeWindowUpdate() {
 		if (turretUpgradeSelected == false) return;
 		GateButton button = null;
 
@@ -872,7 +872,7 @@ public class PlayerMain : IgnoreTime {
 	public GameObject currentTurretObject = null;
 	bool hidingTurretWindow = false;
 
-	public override IEnumerator showTurretUpgradeWindow(GameObject turretObj) {
+	public virtual IEnumerator showTurretUpgradeWindow(GameObject turretObj) {
 
 		if (Players.waitTrebuchetTarget == true) {
 			yield break;
@@ -981,35 +981,35 @@ public class PlayerMain : IgnoreTime {
 		turretUpgradeWindowUpdate();
 	}
 
-	public override LayerMask getUnitsLayerList() {
+	public virtual LayerMask getUnitsLayerList() {
 		return playerUnitsLayer;
 	}
 
-	public override LayerMask getUnitsLayer() {
+	public virtual LayerMask getUnitsLayer() {
 		return LayerMask.NameToLayer(playerUnitsLayerString);
 	}
 
-	public override LayerMask getBuildingsLayer() {
+	public virtual LayerMask getBuildingsLayer() {
 		return LayerMask.NameToLayer(playerBuildingsLayerString);
 	}
 
-	public override LayerMask getUnitLayer() {
+	public virtual LayerMask getUnitLayer() {
 		return playerUnitLayer;
 	}
 
-	public override LayerMask getEnemiesLayer() {
+	public virtual LayerMask getEnemiesLayer() {
 		return enemiesLayers;
 	}
 
-	public override Material getColorMaterial() {
+	public virtual Material getColorMaterial() {
 		return colorMaterial;
 	}
 
-	public override bool getReverse() {
+	public virtual bool getReverse() {
 		return reverse;
 	}
 
-	public override Color getColor() {
+	public virtual Color getColor() {
 		return color;
 	}
 

@@ -27,7 +27,7 @@ public class UISliderValueFromPrefs : MonoBehaviourExt
         this.load();
     }
 	
-    public override void save()
+    public virtual void save()
     {
         if (!this.slider)
         {
@@ -36,7 +36,7 @@ public class UISliderValueFromPrefs : MonoBehaviourExt
         PlayerPrefsExt.SetFloat(this.key, this.slider.sliderValue);
     }
 	
-    public override void load()
+    public virtual void load()
     {
         if (!this.slider)
         {

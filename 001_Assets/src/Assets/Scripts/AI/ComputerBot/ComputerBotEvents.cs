@@ -20,7 +20,7 @@ public class ComputerBotEvents : ComputerBot {
 		GlobalEventsExt.OnUnitDie -= new GlobalEventsExt.OnUnitDieEventHandler(OnUnitDie);
 	}
 
-	public override void OnUnitDie (int playerId, int killerId, UnitCommon unitCommon) {
+	public virtual void OnUnitDie (int playerId, int killerId, UnitCommon unitCommon) {
 		bool valueBoo = true;
 
 		if (playerMain != null && Players.isBot(this.playerId) == valueBoo) {
@@ -28,7 +28,7 @@ public class ComputerBotEvents : ComputerBot {
 		}
 	}
 
-	public override void OnUnitBuild (int playerId, UnitCommon unitCommon) {
+	public virtual void OnUnitBuild (int playerId, UnitCommon unitCommon) {
 		bool valueBoo = true;
 
 		if (playerMain != null && Players.isBot(playerId) == false && Players.isBot(this.playerId) == valueBoo) {

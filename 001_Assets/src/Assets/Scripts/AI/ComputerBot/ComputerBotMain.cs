@@ -30,11 +30,11 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 		instance = this;
 	}
 
-	public override void Stop () {
+	public virtual void Stop () {
 		stopped = true;
 	}
 
-	public override void Play () {
+	public virtual void Play () {
 		stopped = false;
 	}
 
@@ -46,7 +46,7 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 		GlobalEventsExt.OnLoad -= new GlobalEventsExt.OnLoadEventHandler(OnLoad);
 	}
 
-	public override void OnLoad () {
+	public virtual void OnLoad () {
 		foreach (BuildingPlace item in UnityEngine.Resources.FindObjectsOfTypeAll(typeof(BuildingPlace)) as Component[]) {
 			item.computerBotMain = this;
 		}
@@ -99,9 +99,9 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 		checkTime = false;
 	}
 
-	public override void onCatchPoint (VillageMain villageMain) {}
+	public virtual void onCatchPoint (VillageMain villageMain) {}
 
-	public override void pointsToBuild (Component[] bps) {
+	public virtual void pointsToBuild (Component[] bps) {
 		pointsToBuildCols = bps;
 	}
 

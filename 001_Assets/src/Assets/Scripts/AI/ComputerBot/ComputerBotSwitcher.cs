@@ -22,7 +22,7 @@ public class ComputerBotSwitcher : ComputerBot {
 				p = 0;
 
 				while (p < currentSwitchers[k].switcherPaths.Length) {
-					currentSwitchers[k].recalcSwitcherK(castle, enemyUnits, myUnits);
+					currentSwitchers[k].recalcSwitcherK(castle, new System.Collections.Generic.List<UnitCommon>(enemyUnits), new System.Collections.Generic.List<UnitCommon>(myUnits));
 					bot = currentSwitchers[k].switcherPathsBotK[p];
 					list[p] = bot;
 					p++;

@@ -12,11 +12,11 @@ public class FOW : MonoBehaviourExt {
 		isEnabled = _isEnabled;
 	}
 
-	public override LayerMask enemyLayerMask () {
+	public virtual LayerMask enemyLayerMask () {
 		return Players.getEnemiesLayerMask(App.playerId);
 	}
 
-	public override LayerMask alliesLayerMask () {
+	public virtual LayerMask alliesLayerMask () {
 		return Players.getUnitLayerMask(App.playerId);
 	}
 }

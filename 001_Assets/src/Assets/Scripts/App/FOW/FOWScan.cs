@@ -8,7 +8,7 @@ public class FOWScan : MonoBehaviourExt {
 
 	public FOWScan () {}
 
-	public override void OnTriggerStay (Collider other) {
+	public virtual void OnTriggerStay (Collider other) {
 		fowUnit.onTriggerStay(other.collider);
 	}
 

@@ -15,7 +15,7 @@ public class FOWUnit : FOW {
 
 	public FOWUnit () {}
 
-	public override void init () {
+	public virtual void init () {
 		if (FOW.isEnabled == false) return;
 		check();
 
@@ -38,11 +38,11 @@ public class FOWUnit : FOW {
 		}
 	}
 
-	public override void refresh () {
+	public virtual void refresh () {
 		if (sphereCollider) sphereCollider.radius = range;
 	}
 
-	public override void check () {
+	public virtual void check () {
 		LayerMask alliesLayerMask = this.alliesLayerMask();
 
 		if ((alliesLayerMask.value & 1 << (gameObject.layer & 31)) != 0) {
@@ -54,7 +54,7 @@ public class FOWUnit : FOW {
 		}
 	}
 
-	public override void onTriggerStay (Collider other) {
+	public virtual void onTriggerStay (Collider other) {
 		bool valueBoo = true;
 		if (FOW.isEnabled == false) return;
 		FOWUnit fowUnit = null;
@@ -80,7 +80,7 @@ public class FOWUnit : FOW {
 		if (isEnemy == valueBoo && Time.time > lastUpdate + 3 && hidden == false) hide();
 	}
 
-	public override void hide () {
+	public virtual void hide () {
 		if (showType == FOWShowType.ShowAlways) return;
 		if (shownCounter > 0 && showType == FOWShowType.ShowAlwaysAfterFirstShow) return;
 		hidden = true;
@@ -94,7 +94,7 @@ public class FOWUnit : FOW {
 		}
 	}
 
-	public override void show () {
+	public virtual void show () {
 		shownCounter++;
 		hidden = false;
 

@@ -35,17 +35,17 @@ public class PathPoints : MonoBehaviourExt
 	static private Transform lastPPoint;
 	static private Transform firstPPoint;
 	
-	public override GameObject placePoint(Vector3 pos)
+	public virtual GameObject placePoint(Vector3 pos)
 	{
 		return this.placePoint(pos, string.Empty);
 	}
 	
-	public override GameObject placePoint(Vector3 pos, string group)
+	public virtual GameObject placePoint(Vector3 pos, string group)
 	{
 		return null;
 	}
 
-	public override WorkerTree[] getWorkerTrees( VillageMain villageMain )
+	public virtual WorkerTree[] getWorkerTrees( VillageMain villageMain )
 	{
 		var count = 0;
 		var tmp = null as WorkerTree;
@@ -80,7 +80,7 @@ public class PathPoints : MonoBehaviourExt
 		return trees;
 	}
 
-	public override BuildingPlace[] getTowers(VillageMain villageMain)
+	public virtual BuildingPlace[] getTowers(VillageMain villageMain)
 	{
 		var count = 0;
 		var tmp = null as BuildingPlace;
@@ -108,7 +108,7 @@ public class PathPoints : MonoBehaviourExt
 		return @class;
 	}
 	
-	public override PathSwitcher[] getSwitchers()
+	public virtual PathSwitcher[] getSwitchers()
 	{
 		Component[] objects = insSwitchersContainer.GetComponentsInChildren(typeof(PathSwitcher));
 		PathSwitcher[] @class = new PathSwitcher[objects.Length];
@@ -121,7 +121,7 @@ public class PathPoints : MonoBehaviourExt
 		return @class;
 	}
 
-	public override VillageMain[] getVillages()
+	public virtual VillageMain[] getVillages()
 	{
 		Component[] objects = insVillagesContainer.GetComponentsInChildren(typeof(VillageMain));
 		VillageMain[] @class = new VillageMain[objects.Length];
@@ -167,7 +167,7 @@ public class PathPoints : MonoBehaviourExt
 		_pathPoints.prevWaypoint = p;
 	}
 
-	public override void onInspector()
+	public virtual void onInspector()
 	{
 		this.Awake();
 	}

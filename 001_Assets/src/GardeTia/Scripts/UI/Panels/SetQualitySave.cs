@@ -31,7 +31,7 @@ public class SetQualitySave : IgnoreTime
         }
         return;
     }
-    public override void OnLocalize(Localization loc)
+    public virtual void OnLocalize(Localization loc)
     {
         this.updateRecommended();
         return;
@@ -41,7 +41,7 @@ public class SetQualitySave : IgnoreTime
         this.updateRecommended();
         return;
     }
-    public override void saveQuality(float value)
+    public virtual void saveQuality(float value)
     {
         this.StartCoroutine(this.setValueQuality(value));
         return;
@@ -80,7 +80,7 @@ public class SetQualitySave : IgnoreTime
         }
         this.inProgress = false;
     }
-    public override void save()
+    public virtual void save()
     {
         if (this.slider == null)
         {
@@ -194,7 +194,7 @@ public class SetQualitySave : IgnoreTime
         }
         return;
     }
-    public override void load()
+    public virtual void load()
     {
         if (this.slider == null)
         {

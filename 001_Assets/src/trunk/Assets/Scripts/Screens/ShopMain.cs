@@ -51,7 +51,7 @@ public class ShopMain : ShopMainBridge
         }
     }
 
-    public override void Reset()
+    public virtual void Reset()
     {
         billingSupported = false;
         OnDisabled();
@@ -79,7 +79,7 @@ public class ShopMain : ShopMainBridge
         }
     }
 
-    public override void OnEnabled()
+    public virtual void OnEnabled()
     {
         if (Service.instance.internetState == InternetState.WITH_INTERNET_INITIALIZED)
         {
@@ -103,7 +103,7 @@ public class ShopMain : ShopMainBridge
 
     }
 
-    public override void OnDisabled()
+    public virtual void OnDisabled()
     {
         GoogleIABManager.queryInventorySucceededEvent -= new Action<List<GooglePurchase>,List<GoogleSkuInfo>>(productListReceived);
         GoogleIABManager.queryInventoryFailedEvent -= new Action<string>(productListFailed);
@@ -172,13 +172,13 @@ public class ShopMain : ShopMainBridge
         billingSupported = false;
     }
 
-    public override void productListFailed(string error)
+    public virtual void productListFailed(string error)
     {
      
     }
 
        
-    public override void productListReceived(List<GooglePurchase> purchases, List<GoogleSkuInfo> productIdentifiers)
+    public virtual void productListReceived(List<GooglePurchase> purchases, List<GoogleSkuInfo> productIdentifiers)
     {
        
         ShopMain self = this;
@@ -250,7 +250,7 @@ public class ShopMain : ShopMainBridge
 
     }
 
-    public override void buyItem(int value)
+    public virtual void buyItem(int value)
     {
         string productId = Keys.getShopItem(value,"bottle");
         if(PlayerPrefsExt.GetString("Temp.shop.buyType",string.Empty) == "nuts")
@@ -264,7 +264,7 @@ public class ShopMain : ShopMainBridge
         buyItem(value,productId);
     }
 
-    public override void buyItem(int value, string productId)
+    public virtual void buyItem(int value, string productId)
     {
         ShopMain self = this;
         if (Service.instance.internetState != InternetState.WITH_INTERNET_INITIALIZED)
@@ -292,7 +292,7 @@ public class ShopMain : ShopMainBridge
         instance.buyItem(value);
     }
 
-    public override void buyBullet(StorageBullet bullet)
+    public virtual void buyBullet(StorageBullet bullet)
     {
         bool yes = true;
         if(((bool)(PlayerInfo.resources.canSpent(bullet.cost))) == yes)
@@ -329,7 +329,7 @@ public class ShopMain : ShopMainBridge
         instance.buyBullet(bullet);
     }
 
-    public override bool buySpecialItem(SpecialItemConfig item)
+    public virtual bool buySpecialItem(SpecialItemConfig item)
     {
 
         bool yes = true;
@@ -374,47 +374,47 @@ public class ShopMain : ShopMainBridge
         return instance.buySpecialItem(item);
     }
 
-    public override void showWaitingWindow()
+    protected override void showWaitingWindow()
     {
         waitingWin.show();
     }
 
-    public override void hideWaitingWindow()
+    protected override void hideWaitingWindow()
     {
         waitingWin.hide();
     }
 
-    public override void showNoMoneyWindow()
+    protected override void showNoMoneyWindow()
     {
         NoMoney();
     }
 
-    public override void showNeedInternetWindow()
+    protected override void showNeedInternetWindow()
     {
         NeedInternet();
     }
 
-    public override void hideNeedInternetWindow()
+    protected override void hideNeedInternetWindow()
     {
         HideNeedInternet();
     }
 
-    public override void showNeedEmailWindow()
+    protected override void showNeedEmailWindow()
     {
         NeedEmail();
     }
 
-    public override void showNeedGameCenterWindow()
+    protected override void showNeedGameCenterWindow()
     {
         NeedGameCenter();
     }
 
-    public override void showNameSavedWindow()
+    protected override void showNameSavedWindow()
     {
         ShowNameSaved();
     }
 
-    public override void showNameIncorrectWindow()
+    protected override void showNameIncorrectWindow()
     {
         ShowNameIncorrect();
     }
@@ -446,10 +446,10 @@ public class ShopMain : ShopMainBridge
     public static void NoMoney(Windows.Type type)
     {
 
-        NoMoney(type,((Boo.Lang.ICallable)(null)));
+        NoMoney(type,((System.Delegate)(null)));
     }
 
-    public static void NoMoney(Windows.Type type, Boo.Lang.ICallable callback)
+    public static void NoMoney(Windows.Type type, System.Delegate callback)
     {
 
         if(type == Windows.Type.ShopExp)
@@ -481,10 +481,10 @@ public class ShopMain : ShopMainBridge
     public static void NoMoney(PlayerResources cost)
     {
 
-        NoMoney(cost,((Boo.Lang.ICallable)(null)));
+        NoMoney(cost,((System.Delegate)(null)));
     }
 
-    public static void NoMoney(PlayerResources cost, Boo.Lang.ICallable callback)
+    public static void NoMoney(PlayerResources cost, System.Delegate callback)
     {
 
         if(PlayerInfo.resources.level < cost.level)

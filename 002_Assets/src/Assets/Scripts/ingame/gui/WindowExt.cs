@@ -2,9 +2,9 @@ using UnityEngine;
 
 public abstract class WindowExt : IgnoreTime
 {
-    protected abstract void hide();
-    protected abstract void show();
-    protected abstract void show(float time);
+    public abstract void hide();
+    public abstract void show();
+    public abstract void show(float time);
 
     public void hideExt() {
         hide();

@@ -293,4 +293,15 @@ public class ComputerBot : MonoBehaviourExt
 		}
 		this.mySwitchers = switchers;
 	}
+
+	// Overridden by each kind of bot (army, finance, special, switcher, trebuchet).
+	public virtual bool DoDecision()
+	{
+		return false;
+	}
+
+	public virtual int GetDecisionPrior()
+	{
+		return 0;
+	}
 }

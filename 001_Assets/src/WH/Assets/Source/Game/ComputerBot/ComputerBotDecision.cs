@@ -17,7 +17,7 @@ public class ComputerBotDecision
 
 	public PlayerResources resources;
 
-	public Boo.Lang.ICallable @event;
+	public System.Func<ComputerBotDecision, bool> @event;
 
 	public UnityEngine.Component firstVar;
 

@@ -119,4 +119,21 @@ public class UnitCommon : NS
 	protected override void captureNet()
 	{
 	}
+
+	// Overridden by UnitMain and BuildingMain.
+	public virtual void updateLifes()
+	{
+	}
+
+	public virtual void destroy()
+	{
+	}
+
+	public virtual void destroy(bool withBonus)
+	{
+	}
+
+	public virtual void destroyRPC(bool withBonus)
+	{
+	}
 }

@@ -66,7 +66,7 @@ public class UpgradesItem : MonoBehaviourExt
         platforms = new List<Transform>();
     }
 
-    public override void init()
+    public virtual void init()
     {
         Bounds bounds = default(Bounds);
         bounds = NGUIMath.CalculateRelativeWidgetBounds(showItem);
@@ -125,19 +125,19 @@ public class UpgradesItem : MonoBehaviourExt
         startPosition = transform.localPosition;
     }
 
-    public override UpgradesPlatform getNextItem(int index)
+    public virtual UpgradesPlatform getNextItem(int index)
     {
         index++;
         return platforms.Count - 1 >= index ? platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform : platforms[0].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform;
     }
 
-    public override UpgradesPlatform getPrevItem(int index)
+    public virtual UpgradesPlatform getPrevItem(int index)
     {
         index--;
         return index >= 0 ? platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform : platforms[platforms.Count - 1].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform;
     }
 
-    public override void init3D(int index, UnitDataBranch branch)
+    public virtual void init3D(int index, UnitDataBranch branch)
     {
         GameObject gameObject = Instantiate(Resources.Load(RuntimeServices.op_Addition("Prefabs/UI/Upgrades/UpgradesPlatform", branch.type.ToString())) as GameObject) as GameObject;
         platforms.Add(gameObject.transform);
@@ -189,7 +189,7 @@ public class UpgradesItem : MonoBehaviourExt
         gameObject = null;
     }
 
-    public override IEnumerator OnBranchSelect(int index, int branchId, bool imm)
+    public virtual IEnumerator OnBranchSelect(int index, int branchId, bool imm)
     {
         bool flag = true;
         if (prevIndex >= 0)
@@ -223,7 +223,7 @@ public class UpgradesItem : MonoBehaviourExt
         main.switchCamera(platforms[index].position, imm);
     }
 
-    public override void ShowEvent(GameObject castObject)
+    public virtual void ShowEvent(GameObject castObject)
     {
         bool flag = true;
         if (main.switchInProgress == flag)
@@ -234,9 +234,9 @@ public class UpgradesItem : MonoBehaviourExt
             StartCoroutine_Auto(main.RollUpMenuTowers());
     }
 
-    public override void setPosition() { transform.localPosition = invokePos; }
+    public virtual void setPosition() { transform.localPosition = invokePos; }
 
-    public override void slideOnStart()
+    public virtual void slideOnStart()
     {
         Vector3 vector = startPosition;
         if (type == Type.Units)
@@ -248,7 +248,7 @@ public class UpgradesItem : MonoBehaviourExt
         Invoke("setPosition", 1f);
     }
 
-    public override void slideOnStop()
+    public virtual void slideOnStop()
     {
         Vector3 vector = new Vector3();
         transform.localPosition = startPosition;
@@ -261,9 +261,9 @@ public class UpgradesItem : MonoBehaviourExt
         Invoke("setPosition", 1f);
     }
 
-    public override void show() { StartCoroutine_Auto(show(false)); }
+    public virtual void show() { StartCoroutine_Auto(show(false)); }
 
-    public override IEnumerator show(bool imm)
+    public virtual IEnumerator show(bool imm)
     {
         bool flag = true;
         if (!imm)
@@ -333,9 +333,9 @@ public class UpgradesItem : MonoBehaviourExt
         inProgress = false;
     }
 
-    public override void hide() { StartCoroutine_Auto(hide(false)); }
+    public virtual void hide() { StartCoroutine_Auto(hide(false)); }
 
-    public override IEnumerator hide(bool imm)
+    public virtual IEnumerator hide(bool imm)
     {
         bool flag = true;
         if (!imm)

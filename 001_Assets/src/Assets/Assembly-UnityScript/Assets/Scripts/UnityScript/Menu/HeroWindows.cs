@@ -29,7 +29,13 @@ public class HeroWindows : MonoBehaviourExt
 		this.window = Windows.createWindow(this.windowType, onEvents);
 	}
 
-	public override void setInactive()
+	// UIPanelController calls this when the panel holding this component is shown: the pop-up shows if its day has come.
+	public virtual void OnNewWindow()
+	{
+		this.setActive();
+	}
+
+	public virtual void setInactive()
 	{
 		if (this.window == null)
 		{
@@ -38,7 +44,7 @@ public class HeroWindows : MonoBehaviourExt
 		this.window.hideAll();
 	}
 
-	public override bool setActive()
+	public virtual bool setActive()
 	{
 		bool result = true;
 		HeroWindows heroWindows = this;

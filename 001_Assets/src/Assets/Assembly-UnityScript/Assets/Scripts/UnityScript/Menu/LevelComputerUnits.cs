@@ -28,18 +28,18 @@ public class LevelComputerUnits : MonoBehaviourExt
 		OnShow();
 	}
 
-	public override void onEvent(GameObject obj)
+	public virtual void onEvent(GameObject obj)
 	{
 		LevelComputerUnits levelComputerUnits = this;
 		StartCoroutine(levelComputerUnits.updateItems());
 	}
 
-	public override void OnShow()
+	public virtual void OnShow()
 	{
 		slider.localPosition = closedVector;
 	}
 
-	public override void OnHide()
+	public virtual void OnHide()
 	{
 		TweenPosition.Begin(slider.gameObject, 0.2f, closedVector);
 	}

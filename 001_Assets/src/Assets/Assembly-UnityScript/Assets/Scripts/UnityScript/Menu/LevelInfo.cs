@@ -57,7 +57,7 @@ public class LevelInfo : MonoBehaviourExt
 		}
 	}
 
-	public override void OnFirstLoad()
+	public virtual void OnFirstLoad()
 	{
 		setFogProperties();
 		GlobalUnitList.unitDataConfig.OnLoad();
@@ -83,7 +83,7 @@ public class LevelInfo : MonoBehaviourExt
 		Players.setLevelInfo(intDif, lastMap, levelTimer, levelResources, castleUnits1, castleUnits2, GlobalUnitList.getFirstUnit(), GlobalUnitList.getFirstMagic(), GlobalUnitList.getFirstTower());
 	}
 
-	public override void OnLoad()
+	public virtual void OnLoad()
 	{
 		if (App.mainCamera != null)
 		{
@@ -91,7 +91,7 @@ public class LevelInfo : MonoBehaviourExt
 		}
 	}
 
-	public override void setFogProperties()
+	public virtual void setFogProperties()
 	{
 		RenderSettings.fogColor = fogColor;
 		RenderSettings.fogStartDistance = fogDistanceStart;

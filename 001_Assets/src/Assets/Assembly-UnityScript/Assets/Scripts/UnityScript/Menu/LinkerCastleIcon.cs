@@ -23,7 +23,7 @@ public class LinkerCastleIcon : MonoBehaviourExt
 	{
 	}
 
-	public override void setCenter()
+	public virtual void setCenter()
 	{
 		float x = (float)0;
 		Vector3 localPosition = this.transform.localPosition;
@@ -35,12 +35,12 @@ public class LinkerCastleIcon : MonoBehaviourExt
 		((Component)this.uiLabel).transform.localScale = new Vector3((float)30, (float)30, (float)1);
 	}
 
-	public override void disable()
+	public virtual void disable()
 	{
 		gameObject.SetActive(false);
 	}
 
-	public override void setText(int value)
+	public virtual void setText(int value)
 	{
 		if (value < 0)
 		{
@@ -54,7 +54,7 @@ public class LinkerCastleIcon : MonoBehaviourExt
 		uiLabel.text = value.ToString();
 	}
 
-	public override void setPoint(float value, float maxValue)
+	public virtual void setPoint(float value, float maxValue)
 	{
 		float proc = (value * 100 / maxValue);
 		procValue = proc;
@@ -74,7 +74,7 @@ public class LinkerCastleIcon : MonoBehaviourExt
 		((Component)uiPoint).transform.localPosition = pointPosition;
 	}
 
-	public override void setTimer(string val)
+	public virtual void setTimer(string val)
 	{
 		if (uiLabelTimer != null)
 		{

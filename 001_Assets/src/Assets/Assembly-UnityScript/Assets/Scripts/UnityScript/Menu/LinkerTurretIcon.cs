@@ -33,13 +33,13 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		this.lastLevelId = -1;
 	}
 
-	public override void init()
+	public virtual void init()
 	{
 		this._scale = Vector3.one;
 		this.panel = ((Component)App.barsPanel3D).gameObject;
 	}
 
-	public override void setReceiverTag(string tag)
+	public virtual void setReceiverTag(string tag)
 	{
 		if (eventSendMessage != null)
 		{
@@ -47,7 +47,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		}
 	}
 
-	public override void setReceiver(GameObject go)
+	public virtual void setReceiver(GameObject go)
 	{
 		if (eventSendMessage != null)
 		{
@@ -55,7 +55,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		}
 	}
 
-	public override void setLifes(float proc)
+	public virtual void setLifes(float proc)
 	{
 		if (lifes != null)
 		{
@@ -63,7 +63,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		}
 	}
 
-	public override void setIcon(string spriteName)
+	public virtual void setIcon(string spriteName)
 	{
 		if (icon != null)
 		{
@@ -71,7 +71,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		}
 	}
 
-	public override void hide()
+	public virtual void hide()
 	{
 		if (lvlLabel != null)
 		{
@@ -80,7 +80,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		TweenAlpha.Begin(panel, 0.5f, (float)0);
 	}
 
-	public override void show()
+	public virtual void show()
 	{
 		if (lvlLabel != null)
 		{
@@ -89,7 +89,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		TweenAlpha.Begin(panel, 0.5f, (float)1);
 	}
 
-	public override void setPlayer(int playerId)
+	public virtual void setPlayer(int playerId)
 	{
 		if (!RuntimeServices.EqualityOperator(playersIcons, null) && playersIcons.Length > 0)
 		{
@@ -107,7 +107,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 		}
 	}
 
-	public override void setLevel(int level)
+	public virtual void setLevel(int level)
 	{
 		LinkerTurretIcon turretIcon = this;
 		if (lvlLabel != null)

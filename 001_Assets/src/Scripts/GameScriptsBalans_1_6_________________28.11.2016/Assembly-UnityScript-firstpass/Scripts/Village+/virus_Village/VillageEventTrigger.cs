@@ -25,7 +25,7 @@ public class VillageEventTrigger : MonoBehaviourExt
         this.speed = 1f;
     }
 
-    public override void onCatch(int playerId)
+    public virtual void onCatch(int playerId)
     {
         if (playerId == 1)
         {

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public enum MagicEffectType
+{
+	Slow
+}

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public enum CameraEffectList
+{
+	SmoothGrayscale,
+	Vignetting,
+	SlowMotionRotation,
+	Rotation,
+	FollowObjectBehind
+}

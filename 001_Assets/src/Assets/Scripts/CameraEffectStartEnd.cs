@@ -1,0 +1,10 @@
+using System;
+
+[Serializable]
+public enum CameraEffectStartEnd
+{
+	StartEnd,
+	StartOnly,
+	EndOnly,
+	NoLoad
+}

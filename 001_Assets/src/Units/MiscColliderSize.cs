@@ -1,0 +1,7 @@
+[System.Serializable]
+public enum MiscColliderSize
+{
+	XOnly,
+	YOnly,
+	ZOnly
+}

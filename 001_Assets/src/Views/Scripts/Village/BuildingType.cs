@@ -1,0 +1,6 @@
+[System.Serializable]
+public enum BuildingType
+{
+	Castle,
+	Turret
+}

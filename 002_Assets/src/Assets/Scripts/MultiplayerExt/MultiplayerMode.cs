@@ -1,0 +1,12 @@
+using System;
+
+[Serializable]
+public enum MultiplayerMode
+{
+	Local,
+	Host,
+	GameCenter,
+	NativeUnity,
+	OfflineCoin,
+	PHOTON
+}

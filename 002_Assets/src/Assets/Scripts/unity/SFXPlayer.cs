@@ -1,0 +1,76 @@
+using UnityEngine;
+
+// The music: one AudioSource, volume from prefs Application.prefs.musicVolume.
+// PlayMusic remembers the music it interrupts, PlayLast plays that again (after the pause music).
+public class SFXPlayer : MonoBehaviour
+{
+	private static SFXPlayer _instance;
+
+	// music played while the game is paused
+	public AudioClip onPause;
+
+	private AudioSource source;
+	private AudioClip last;
+
+	public static SFXPlayer instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				GameObject go = new GameObject("SFXPlayer");
+				DontDestroyOnLoad(go);
+				_instance = go.AddComponent(typeof(SFXPlayer)) as SFXPlayer;
+			}
+			return _instance;
+		}
+	}
+
+	public void Awake()
+	{
+		_instance = this;
+		source = GetComponent(typeof(AudioSource)) as AudioSource;
+		if (source == null) source = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+		source.playOnAwake = false;
+		if (onPause == null) onPause = LoadClip("Sounds/Music/Pause");
+	}
+
+	// a clip from Resources; missing art is a blank clip named after the path
+	public static AudioClip LoadClip(string path)
+	{
+		AudioClip clip = Resources.Load(path) as AudioClip;
+		if (clip == null)
+		{
+			clip = new AudioClip();
+			clip.name = path;
+		}
+		return clip;
+	}
+
+	public static void PlayMusic(AudioClip clip, bool loop)
+	{
+		AudioSource source = instance.source;
+		if (source.isPlaying && source.clip != clip) instance.last = source.clip;
+		source.clip = clip;
+		source.loop = loop;
+		source.volume = PlayerPrefsExt.GetFloat("Application.prefs.musicVolume", 0.5f);
+		source.Play();
+	}
+
+	public static void PlayLast()
+	{
+		if (instance.last == null)
+		{
+			StopMusic();
+			return;
+		}
+		AudioClip clip = instance.last;
+		instance.last = null;
+		PlayMusic(clip, true);
+	}
+
+	public static void StopMusic()
+	{
+		instance.source.Stop();
+	}
+}

@@ -1,0 +1,8 @@
+// Stand-in for Boo.Lang.Hash (Boo runtime): UnityScript's Hash literal type, a Hashtable.
+namespace Boo.Lang
+{
+	[System.Serializable]
+	public class Hash : System.Collections.Hashtable
+	{
+	}
+}
