@@ -3,7 +3,6 @@ using System.Collections;
 
 namespace UnityScript.Lang
 {
-	[System.Serializable]
 	public class Array : CollectionBase
 	{
 		public Array()
@@ -18,12 +17,6 @@ namespace UnityScript.Lang
 		public int length
 		{
 			get { return InnerList.Count; }
-		}
-
-		public object this[int index]
-		{
-			get { return InnerList[index]; }
-			set { InnerList[index] = value; }
 		}
 
 		// Adds the value at the end and returns the new length.

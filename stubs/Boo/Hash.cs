@@ -1,7 +1,6 @@
 // Stand-in for Boo.Lang.Hash (Boo runtime): UnityScript's Hash literal type, a Hashtable.
 namespace Boo.Lang
 {
-	[System.Serializable]
 	public class Hash : System.Collections.Hashtable
 	{
 	}

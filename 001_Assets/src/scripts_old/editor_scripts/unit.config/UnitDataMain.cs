@@ -17,9 +17,12 @@ public class UnitDataMain : MonoBehaviourExt {
 	}
 
 	/// <summary>
-	/// Начало уровня: сбрасываем счётчики юнитов и открытия юнитов в уровне
+	/// Начало уровня: списки GlobalUnitList, сбрасываем счётчики юнитов и открытия юнитов в уровне
 	/// </summary>
 	public virtual void OnLoad() {
+		GlobalUnitList.generateList(UnitDataBranchType.Unit);
+		GlobalUnitList.generateList(UnitDataBranchType.Tower);
+		GlobalUnitList.generateList(UnitDataBranchType.Magic);
 		foreach (UnitDataBranchItem item in getAllItems()) {
 			item.resetLevel();
 		}
