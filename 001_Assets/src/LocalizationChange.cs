@@ -60,7 +60,7 @@ public class LocalizationChange : IgnoreTime
         PlayerPrefs.SetString("LastLanguage", language);
         PlayerPrefs.SetString("LastLanguagePrefix", languagePostfix);
         langWin.hide();
-        if (App.inGame == false)
+        if (App.inGame == false && LoadMenu.firstLoadMenu == false)
             MainLoader.restartGame();
     }
 

@@ -119,7 +119,7 @@ public class PathSwitcher : NS{
 		float calcDamage=0;
 		calcSwitcherWayTime+=Time.deltaTime;
 		if(calcSwitcherWayTime>calcSwitcherWayCheckTime){
-			calcSwitcherWayTime=0;
+			if(wayIndex==switcherPaths.Length-1)calcSwitcherWayTime=0;
 			PathSwitcher switcher=null;
 			VillageMain village=null;
 			float myDamage=0,enemyDamage=0,enemyCastleK=0,myCastleK=0,morphK=0,extendK=0;
@@ -155,7 +155,7 @@ public class PathSwitcher : NS{
 			calcSwitcherWayOutput=calcDamage;
 			return calcDamage;
 		}else{
-			return calcSwitcherWayOutput;
+			return switcherPathsBotK[wayIndex];
 		}
 	}
 	float calcDistanceK (Transform target,Transform myCastle){

@@ -43,8 +43,10 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject go in SceneObjects())
-				if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+			// scripts may make objects while they go (OnDisable / OnDestroy): those go too
+			for (List<GameObject> roots; (roots = SceneObjects().FindAll(go => go.transform.parent == null)).Count > 0; )
+				foreach (GameObject go in roots)
+					if (!go.destroyed) DestroyNow(go);
 			foreach (GameObject go in assets) go.destroyed = true;
 			objects.Clear(); assets.Clear(); behaviours.Clear(); pending.Clear();
 			coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); asyncLoads.Clear(); syncLoads.Clear();
@@ -88,6 +90,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			foreach (NavMeshAgent agent in NavMeshAgent.all.ToArray()) agent.Move(dt);
+			Animation.UpdateAll(dt);  // legacy animations move on, their clips' events are sent
 			CallAll("LateUpdate");
 			CallAll("OnGUI");      // once a frame; GUI draws nothing, a host may press a GUILayout button by its label
 			RunCoroutines(true);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip and their enums: which clip is playing, at what time and speed (no pose is computed).
+// Stand-in for UnityEngine.Animation, AnimationState, AnimationClip, AnimationEvent and their enums: which clip is playing, at what time and speed
+// (no pose is computed); the engine loop advances the playing states each frame and sends each clip event's message when its time is passed.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -10,9 +11,24 @@ namespace UnityEngine
 
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
 
+	// A message sent to the scripts on the animated object when the clip's time passes time.
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			int i = 0;
+			while (i < events.Count && events[i].time <= evt.time) i++;
+			events.Insert(i, evt);
+		}
 	}
 
 	public class AnimationState
@@ -34,6 +50,10 @@ namespace UnityEngine
 		public bool animateOnlyIfVisible = true;
 		public AnimationCullingType cullingType;
 		List<AnimationState> states = new List<AnimationState>();
+
+		internal static readonly List<Animation> all = new List<Animation>();
+
+		public Animation() { all.Add(this); }
 
 		public AnimationState this[string name]
 		{
@@ -107,5 +127,56 @@ namespace UnityEngine
 		public void Sample() { }
 
 		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
+
+		// one frame (the engine loop, after Update and before LateUpdate): the playing states of active, enabled
+		// animations move on by their speed; Once ends the state at the clip's end, ClampForever holds it there,
+		// Loop (and PingPong, whose events are sent as Loop's) goes round
+		internal static void UpdateAll(float dt)
+		{
+			all.RemoveAll(a => a.destroyed || (a.gameObjectValue != null && a.gameObjectValue.destroyed));
+			foreach (Animation a in all.ToArray())
+				if (a.enabled && !a.destroyed && a.gameObjectValue != null && !a.gameObjectValue.isAsset && a.gameObjectValue.activeNotified) a.Advance(dt);
+		}
+
+		void Advance(float dt)
+		{
+			foreach (AnimationState state in states.ToArray())
+			{
+				if (!state.enabled || state.clip == null || dt <= 0f) continue;
+				WrapMode mode = state.wrapMode != WrapMode.Default ? state.wrapMode : wrapMode;
+				float from = state.time, length = state.clip.length;
+				state.time += dt * state.speed;
+				bool forward = state.speed >= 0f;
+				if (mode == WrapMode.Loop || mode == WrapMode.PingPong) Send(state, from, state.time, length);
+				else if (forward ? state.time < length : state.time > 0f) Send(state, from, state.time, 0f);
+				else
+				{
+					if (forward ? from < length : from > 0f) Send(state, from, forward ? float.PositiveInfinity : float.NegativeInfinity, 0f);
+					if (mode == WrapMode.ClampForever) state.time = forward ? length : 0f;
+					else Stop(state);
+				}
+				if (destroyed || gameObjectValue.destroyed) return;
+			}
+		}
+
+		// each event whose time lies in [from, to) (backwards: (to, from]), once a round for a looping clip
+		void Send(AnimationState state, float from, float to, float loopLength)
+		{
+			List<AnimationEvent> events = state.clip.events;
+			if (events.Count == 0 || from == to) return;
+			float low = Mathf.Min(from, to), high = Mathf.Max(from, to);
+			int first = loopLength > 0f ? (int)System.Math.Floor(low / loopLength) : 0;
+			int last = loopLength > 0f ? (int)System.Math.Floor(high / loopLength) : 0;
+			for (int k = first; k <= last; k++)
+				foreach (AnimationEvent e in events.ToArray())
+				{
+					float t = k * loopLength + e.time;
+					if (from < to ? t >= from && t < to : t <= from && t > to)
+					{
+						gameObject.SendMessage(e.functionName, SendMessageOptions.RequireReceiver);
+						if (destroyed || gameObjectValue.destroyed) return;
+					}
+				}
+		}
 	}
 }

@@ -15,10 +15,13 @@ namespace UnityEngine
 		}
 	}
 
+	[System.Serializable]
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
 
+		// an empty curve, as Unity's serializer leaves a curve field
+		public AnimationCurve() : this(new Keyframe[0]) { }
 		public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
 
 		public float Evaluate(float time)

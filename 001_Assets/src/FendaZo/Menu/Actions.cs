@@ -22,7 +22,7 @@ public class Actions : MonoBehaviourExt
 	public virtual void hide()
 	{
 		this.targetAll.SetActive(false);
-		this.targetAll.SetActive(true);
+		this.targetMainWindow.SetActive(true);
 	}
 
 	public virtual void LoadMapMulti()

@@ -218,12 +218,12 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     {
       return false;
     }
-    MEService.Service.user.properties.subValue("ResourcesGold", (object)cost.gold);
-    PlayerInfo.resources.spent(cost);
     if (!item.buyUpgrade(item.type))
     {
       return false;
     }
+    MEService.Service.user.properties.subValue("ResourcesGold", (object)cost.gold);
+    PlayerInfo.resources.spent(cost);
     MEService.Service.RegisterUser(new System.Action<MEService.WWW.ResponseState, MEService.User>(UpgradesPlatformUnit.onRegisterUser));
     PlayerInfo.resources.update();
     GlobalEvents.OnUnitMenuUnlock();

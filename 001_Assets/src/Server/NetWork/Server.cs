@@ -34,6 +34,11 @@ public class Server : MonoBehaviourExt {
         Server.instance.timeChecked = false;
 		Server.instance.salesChecked = false;
 		Server.instance.offersChecked = false;
+		Server.instance.checkTime();
+		Server.instance.checkOffers();
+		Server.instance.checkSales();
+		Server.instance.checkBullets();
+		Server.instance.StartCoroutine(Server.instance.checkConfig());
     }
 	
 	public static int getCurrentGold(){

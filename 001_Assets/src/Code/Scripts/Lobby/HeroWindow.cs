@@ -152,7 +152,7 @@ public class HeroWindow : MonoBehaviourExt
 		}
 		else
 		{
-			var tmp = UnityEngine.Random.Range(1, currentSkillCost);
+			var tmp = UnityEngine.Random.Range(1, currentSkillCost + 1);
 			if (type == HeroWindow.Type.Skills)
 			{
 				cost = UnityEngine.Random.Range(15, 25);

@@ -126,7 +126,7 @@ public class Loader : MonoBehaviourExt
 			{
 				Network.maxConnections = 2;
 				NetworkSolutionView.onlineMode = true;
-				if(NetworkSolutionReference.multiplayerMode == MultiplayerMode.PHOTON)
+				if(NetworkSolutionReference.multiplayerMode == MultiplayerMode.PHOTON || NetworkSolutionView.skirmishMode)
 					StartCoroutine(startLoad(loadingLevel));
 			} else
 			{

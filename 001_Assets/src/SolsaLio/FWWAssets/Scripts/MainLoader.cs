@@ -521,7 +521,7 @@ public class MainLoader : NS{
 			}
 
 			var lang = PlayerPrefs.GetString("LastLanguage", "Russian");
-			var lang_ = PlayerPrefs.GetString("LastLanguagePostfix", string.Empty);
+			var lang_ = PlayerPrefs.GetString("LastLanguagePrefix", string.Empty);
 			lang = string.IsNullOrEmpty(lang) != b ? lang : "Russian";
 			lang_ = string.IsNullOrEmpty(lang_) != b ? lang_ : string.Empty;
 

@@ -57,7 +57,6 @@ public class NetworkSolutionVoice : MonoBehaviourExt
 	{
 		microphoneEnabled = false;
 		voiceEnabled = false;
-		applyProperties ();
 	}
 	
 	public void applyProperties ()

@@ -1,7 +1,9 @@
 using UnityEngine;
 
 // The music: one AudioSource, volume from prefs Application.prefs.musicVolume.
-// PlayMusic remembers the music it interrupts, PlayLast plays that again (after the pause music).
+// PlayMusic remembers the music it interrupts, PlayLast plays that again (after the pause music; with none
+// interrupted it only stops the pause music).
+// A scene's SFXPlayer plays the clip of its AudioSource (the scene's music) when the scene starts.
 public class SFXPlayer : MonoBehaviour
 {
 	private static SFXPlayer _instance;
@@ -31,6 +33,7 @@ public class SFXPlayer : MonoBehaviour
 		_instance = this;
 		source = GetComponent(typeof(AudioSource)) as AudioSource;
 		if (source == null) source = gameObject.AddComponent(typeof(AudioSource)) as AudioSource;
+		if (source.playOnAwake && source.clip != null) PlayMusic(source.clip, source.loop);
 		source.playOnAwake = false;
 		if (onPause == null) onPause = LoadClip("Sounds/Music/Pause");
 	}
@@ -61,7 +64,7 @@ public class SFXPlayer : MonoBehaviour
 	{
 		if (instance.last == null)
 		{
-			StopMusic();
+			if (instance.source.clip == instance.onPause) StopMusic();
 			return;
 		}
 		AudioClip clip = instance.last;

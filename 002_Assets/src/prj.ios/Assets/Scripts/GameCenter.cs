@@ -25,7 +25,7 @@ public static class GameCenter
         {
             return false;
         }
-        return false;
+        return true;
     }
 
     public static string localPlayerName()

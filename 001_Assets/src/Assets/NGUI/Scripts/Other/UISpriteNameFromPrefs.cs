@@ -66,7 +66,7 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
         {
             if (this.uiTexture != null)
             {
-				this.mat.mainTexture = (Texture)Resources.Load(text);
+				this.mat.mainTexture = Resources.Load(text) as Texture;
                 this.uiTexture.material = null;
                 this.uiTexture.material = this.mat;
                 this.uiTexture.material.mainTexture = this.mat.mainTexture;

@@ -24,6 +24,7 @@ public class ComputerBotFinance : ComputerBot {
 					if (myVillages[k].level < myVillages[k].maxUpgrade || myVillages[k].maxUpgrade == 0) {
 						if (myVillages[k].canUpgrade == valueBoo) {
 							VillageMain chosenVillage = myVillages[k];
+							maxLevel = chosenVillage.level;
 							cost = myVillages[k].getUpgradeCost();
 							counter = UnityEngine.Random.Range(70, 95);
 							currentVillage = chosenVillage;

@@ -75,6 +75,7 @@ public class SetQualitySave : IgnoreTime
             this.lastTimeScale = UnityEngine.Time.timeScale;
             Transition.play(TransitionStyle.Fade, 1f, true);
             yield return this.StartCoroutine(this.WaitForSecondsIgnore(0.5f));
+            UnityEngine.QualitySettings.SetQualityLevel(qualityIndex);
             yield return this.StartCoroutine(this.WaitForSecondsIgnore(0.5f));
             UnityEngine.Time.timeScale = this.lastTimeScale;
         }

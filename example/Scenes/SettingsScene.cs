@@ -1,0 +1,94 @@
+// Settings (jobs A2, A3), built in code as the first scene and the window prefab hold them: SetQuality on the
+// first scene's MainLoader object (it hears OnLoad / OnLoadMenu in every scene), and the Settings window prefab
+// (OpenSource.OpenSettings in the menu, InGameMenu.showSettings in a level): the resolution slider (SetQualitySave and
+// UISliderValueFromPrefs "Application.prefs.quality" both get its "save"), the quality slider ("saveQuality" to
+// SetQualitySave), the "recommended" label, the checkbox of prefs "Application.prefs.resolution", a language
+// button per language (LocalizationChange, langWin the window; Russian with its variant "_ru") and close.
+using UnityEngine;
+
+public static class SettingsScene
+{
+	public const string russianVariant = "_ru";
+
+	public static void Main(GameObject main)
+	{
+		main.AddComponent<SetQuality>();
+		Engine.RegisterPrefab(Windows.path + Windows.Type.Settings, SettingsWindow);
+	}
+
+	static GameObject SettingsWindow()
+	{
+		GameObject root = new GameObject("Settings");
+		Window window = root.AddComponent<Window>();
+		window.background = Button(root, "Background", root, "OnBackgroundClick");
+		GameObject content = Child(root, "Content");
+		window.tweenObject = content.transform;
+		window.header = Child(content, "Header").AddComponent<UILabel>();
+		window.cancelButton = Button(content, "close", root, "OnButtonClick").transform;
+
+		// the slider's scripts before the slider: it opens at the saved value, then at the screen's (SetQualitySave)
+		GameObject resolution = Child(content, "Resolution");
+		UISliderValueFromPrefs prefs = resolution.AddComponent<UISliderValueFromPrefs>();
+		prefs.key = "Application.prefs.quality";
+		SetQualitySave save = resolution.AddComponent<SetQualitySave>();
+		UISlider slider = Slider(resolution, resolution, "save");
+		prefs.slider = slider;
+		save.slider = slider;
+		save.sliderQuality = Slider(Child(content, "Quality"), resolution, "saveQuality");
+		save.recommended = Child(content, "Recommended").AddComponent<UILabel>();
+		save.recommendedColorOK = Color.green;
+		save.recommendedColorDown = Color.red;
+		save.recommendedColorUp = new Color(1f, 0.9f, 0f, 1f);
+
+		GameObject auto = Child(content, "AutoResolution");
+		auto.AddComponent<BoxCollider>();
+		auto.AddComponent<UICheckbox>().checkSprite = Child(auto, "Check").AddComponent<UISprite>();
+		auto.AddComponent<UICheckboxValueFromPrefs>().key = "Application.prefs.resolution";
+
+		Language(content, window, "English", string.Empty);
+		Language(content, window, "Russian", russianVariant);
+		return root;
+	}
+
+	static UISlider Slider(GameObject go, GameObject receiver, string functionName)
+	{
+		go.AddComponent<BoxCollider>();
+		UISlider slider = go.AddComponent<UISlider>();
+		slider.foreground = Child(go, "Foreground").transform;
+		slider.foreground.gameObject.AddComponent<UISprite>();
+		slider.eventReceiver = receiver;
+		slider.functionName = functionName;
+		return slider;
+	}
+
+	static void Language(GameObject content, Window window, string language, string variant)
+	{
+		GameObject button = Button(content, language, null, "ChooseLanguage");
+		GameObject sprite = Child(button, "Background");
+		sprite.AddComponent<UISprite>();
+		button.AddComponent<UIButton>().tweenTarget = sprite;
+		Child(button, "Label").AddComponent<UILabel>().text = language;
+		LocalizationChange change = button.AddComponent<LocalizationChange>();
+		change.language = language;
+		change.languagePostfix = variant;
+		change.langWin = window;
+	}
+
+	// a clickable NGUI button sending functionName to target (null: to itself)
+	static GameObject Button(GameObject parent, string name, GameObject target, string functionName)
+	{
+		GameObject go = Child(parent, name);
+		go.AddComponent<BoxCollider>();
+		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+		message.target = target;
+		message.functionName = functionName;
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+}

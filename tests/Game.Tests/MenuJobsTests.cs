@@ -1,0 +1,240 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs A2-A6 from the example's scenes: language, settings, level map and window, level loading, pause menu.
+[Collection("Engine")]
+public class MenuJobsTests : IDisposable
+{
+	readonly GameHost host = new GameHost();
+	readonly Resolution screen = Screen.currentResolution;
+	readonly int quality = QualitySettings.GetQualityLevel();
+
+	public void Dispose()
+	{
+		host.Dispose();
+		Screen.SetResolution(screen.width, screen.height, false);
+		QualitySettings.SetQualityLevel(quality);
+	}
+
+	static void Click(GameObject go)
+	{
+		go.SendMessage("OnClick");
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, path);
+		return go;
+	}
+
+	static bool RunUntil(Func<bool> done, float maxSeconds)
+	{
+		for (float t = 0f; t < maxSeconds; t += Engine.frameTime)
+		{
+			if (done()) return true;
+			Engine.Step();
+		}
+		return done();
+	}
+
+	static Window OpenSettings()
+	{
+		Click(Find("/Menu/More/Settings"));
+		Window settings = (UnityEngine.Object.FindObjectOfType(typeof(SetQualitySave)) as SetQualitySave).transform.root.GetComponent<Window>();
+		Assert.True(settings.transform.Find("Content").gameObject.activeSelf);
+		return settings;
+	}
+
+	[Fact]
+	public void A2LanguageButtonRestartsTheGameInThatLanguage()
+	{
+		Program.BootResult boot = host.Boot();
+		Assert.True(boot.done);
+		Window settings = OpenSettings();
+		Click(settings.transform.Find("Content/Russian").gameObject);
+		Assert.True(RunUntil(() => Engine.loadedScenes.FindAll(s => s == "menu").Count == 2 && !boot.staticLoader.activeSelf && !EtceteraExt.indicatorShown, 30f));
+		Assert.Equal("Russian", PlayerPrefs.GetString("LastLanguage", ""));
+		Assert.Equal(SettingsScene.russianVariant, PlayerPrefs.GetString("LastLanguagePrefix", ""));
+		Assert.Equal("Russian", Localization.instance.currentLanguage);
+		Assert.Equal(SettingsScene.russianVariant, Localization.instance.currentLanguagePostfix);
+		settings = OpenSettings();
+		Engine.RunSeconds(1f);
+		Assert.Equal("Рекомендуемая настройка", settings.transform.Find("Content/Recommended").GetComponent<UILabel>().text);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void A3SettingsSaveAndApplyResolutionAndQuality()
+	{
+		Assert.True(host.Boot().done);
+		Window settings = OpenSettings();
+		Engine.RunSeconds(2f);
+		ResolutionExt best = SetQuality.instance.bestQuality;
+		Transform content = settings.transform.Find("Content");
+		Assert.Equal("Recommended setting", content.Find("Recommended").GetComponent<UILabel>().text);
+		// the menu's quality 5 is beyond the quality slider's 0..3: it opens clamped at its top, which sets 3
+		Assert.Equal(1f, content.Find("Quality").GetComponent<UISlider>().sliderValue);
+		Assert.Equal(3, QualitySettings.GetQualityLevel());
+
+		content.Find("Resolution").GetComponent<UISlider>().sliderValue = 0.5f;
+		Engine.RunSeconds(2f);
+		content.Find("Quality").GetComponent<UISlider>().sliderValue = 1f / 3f;
+		Click(content.Find("AutoResolution").gameObject);
+		Engine.RunSeconds(2f);
+		int width = Mathf.RoundToInt(Mathf.Lerp(ResolutionsExt.minWidth, best.width, 0.5f));
+		Assert.Equal(width, Screen.width);
+		Assert.Equal(0.5f, PlayerPrefsExt.GetFloat("Application.prefs.quality", 0f));
+		Assert.Equal(1, QualitySettings.GetQualityLevel());
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Application.prefs.resolution", 0));
+
+		// the menu shows the best resolution again; a level applies the saved one
+		Click(content.Find("close").gameObject);
+		SetQuality.SetBestQualityEver();
+		Assert.True(host.StartLevel(1));
+		Assert.Equal(width, Screen.width);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void A4LevelWindowStartsTheChosenLevel()
+	{
+		Assert.True(host.Boot().done);
+		Transform map = Find("/Menu/MapScroll/LevelMap").transform;
+		GameObject open = map.Find("Point1/Button").gameObject, locked = map.Find("Point2/Button").gameObject;
+		Assert.True(open.activeSelf);
+		Assert.False(locked.activeSelf);
+		Assert.Equal("fire1player2", (map.Find("Point1/Back").GetComponent(typeof(UISlicedSprite)) as UISlicedSprite).spriteName);
+
+		Window window = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().First(w => w.name == "LevelsChooser");
+		Click(open);
+		Engine.RunSeconds(1f);
+		Assert.True(window.transform.Find("Content").gameObject.activeSelf);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Level", 0));
+		Assert.Equal(1, PlayerPrefsExt.GetInt("SelectedLevel", 0));
+		Assert.Equal(0, PlayerPrefsExt.GetInt("LevelDifficulty", -1));
+		Click(window.transform.Find("Content/Difficulty/Next/changeDifficulty").gameObject);
+		Engine.RunSeconds(1f);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("LevelDifficulty", -1));
+		Transform army = window.transform.Find("Content/ArmyPanel/Army");
+		Console.WriteLine("army: " + army.childCount + " reward " + PlayerPrefsExt.GetString("CurrentLevel.reward.string", ""));
+
+		Click(window.transform.Find("Content/startSingleBot").gameObject);
+		Engine.RunSeconds(1.5f);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("PlayerAsBot", 0));
+		Assert.Equal(0, PlayerPrefsExt.GetInt("LevelMulti", -1));
+		Assert.Contains("loader", Engine.loadedScenes);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void MapBackButtonReturnsToTheMainWindow()
+	{
+		Assert.True(host.Boot().done);
+		GameObject map = Find("/Menu/MapScroll");
+		Click(Find("/Menu/MapScroll/Back"));
+		Assert.False(map.activeSelf);
+		Assert.True(Find("/Menu/MainWindow").activeSelf);
+		Click(Find("/Menu/MainWindow/Map"));
+		Assert.True(map.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void A5LoaderLoadsTheLevelAndBeginsIt()
+	{
+		Assert.True(host.Boot().done);
+		int begun = 0;
+		GlobalEventsExt.OnLoadBeginEventHandler onBegin = () => begun++;
+		GlobalEventsExt.OnLoadBegin += onBegin;
+		try
+		{
+			Assert.True(host.StartLevel(2));
+			Assert.Equal(0, PlayerPrefsExt.GetInt("Level", -1));
+			Assert.Equal(2, PlayerPrefsExt.GetInt("LastLevel", 0));
+			Assert.Equal(new[] { "loader", "empty", "map2", "mapPreloader" }, Engine.loadedScenes.Skip(Engine.loadedScenes.LastIndexOf("loader")));
+			Assert.True(RunUntil(() => begun == 1, 5f));
+			Assert.Equal(1f, Time.timeScale);
+		}
+		finally
+		{
+			GlobalEventsExt.OnLoadBegin -= onBegin;
+		}
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void LoaderWithoutALevelGoesBackToTheMenu()
+	{
+		Program.BootResult boot = host.Boot();
+		Assert.True(boot.done);
+		UISlider bar = boot.staticLoader.GetComponentInChildren(typeof(UISlider)) as UISlider;
+		Application.LoadLevel("loader");
+		float most = 0f;
+		Assert.True(RunUntil(() => { most = Mathf.Max(most, bar.sliderValue); return most > 0f && !boot.staticLoader.activeSelf; }, 30f));
+		Assert.Equal("menu", Engine.loadedScenes.Last());
+		Assert.Null(GameObject.Find("/Loader"));
+		Assert.Equal(5f / 6f, most, 3);
+		Assert.False(App.inGame);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void A6PauseSpeedRestartAndLeave()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(1));
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
+		GameObject pause = Find("/InGameMenu/PauseButton");
+		UISprite pauseSprite = pause.GetComponent<UISprite>(), speedSprite = Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>();
+
+		Click(Find("/InGameMenu/MenuPanel/Speed"));
+		Assert.Equal(2f, Time.timeScale);
+		Assert.Equal("x2", speedSprite.spriteName);
+		Click(pause);
+		Engine.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("play", pauseSprite.spriteName);
+		Click(pause);
+		Engine.Step();
+		Assert.Equal(2f, Time.timeScale);
+		Assert.Equal("pause", pauseSprite.spriteName);
+		Input.ReleaseKey(KeyCode.Escape);
+		Engine.Step();
+		Engine.Step();
+		Assert.Equal(0f, Time.timeScale);
+
+		Click(Find("/InGameMenu/MenuPanel/Restart"));
+		Assert.True(RunUntil(() => Engine.loadedScenes.FindAll(s => s == "map1").Count == 2 && Players._players != null && Players._players.inited && GameObject.Find("/Loader") == null, 60f));
+		Assert.Equal(1, PlayerPrefsExt.GetInt("LastLevel", 0));
+		Assert.Equal("x1", Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>().spriteName);
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
+
+		Click(Find("/InGameMenu/PauseButton"));
+		Engine.Step();
+		Click(Find("/InGameMenu/MenuPanel/MainMenu"));
+		Assert.True(RunUntil(() => Engine.loadedScenes.Last() == "menu" && GameObject.Find("/Menu") != null, 30f));
+		Assert.False(App.inGame);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void EscapeDuringTheIntroDoesNotLockThePauseMenu()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(1));
+		Assert.False(App.mainCameraMovement.endedView);
+		Input.ReleaseKey(KeyCode.Escape);
+		Engine.Step();
+		Engine.Step();
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
+		Assert.Equal(1f, Time.timeScale);
+		Click(Find("/InGameMenu/PauseButton"));
+		Engine.Step();
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Empty(Engine.exceptions);
+	}
+}

@@ -1,0 +1,261 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Jobs D1 (skills), D2 (player level), D3 (upgrades menu), D4 (unit special items), D6 (sales master, hero sales,
+// daily free resources) through the example's menu scenes.
+[Collection("Engine")]
+public class ProgressionTests : IDisposable
+{
+	readonly GameHost host = new GameHost();
+
+	public void Dispose()
+	{
+		host.Dispose();
+	}
+
+	static SkillItem Skill(string key)
+	{
+		foreach (SkillItem item in UnityEngine.Object.FindObjectsOfType(typeof(SkillItem)))
+			if (item.key == key) return item;
+		return null;
+	}
+
+	// progress of a player who has played on this device before (level 1 won): the first boot uploads it to the
+	// backend and starts from it
+	static void Progress(string key, int value)
+	{
+		PlayerPrefs.SetInt("LoadCounter", 1);
+		PlayerPrefs.SetInt("Level1Completed", 1);
+		PlayerPrefs.SetInt(key, value);
+	}
+
+	[Fact]
+	public void SpendingSkillPointsUpgradesTheSkillUntilThePointsRunOut()
+	{
+		Progress("PlayerLevelPoints", 3);
+		Assert.True(host.Boot().done);
+		SkillItem skill = Skill("units.cost");
+
+		skill.buttonObject.SendMessage("OnClick");
+		skill.buttonObject.SendMessage("OnClick");
+		Assert.Equal(2, skill.currentStep);
+		Assert.Equal(1, Skills.getLevelPoints());
+		Assert.Equal(6, PlayerPrefsExt.GetIntSecure("Skills.units.cost.value", 0));
+		Assert.Equal("2 / 10", skill.progressLabel.text);
+		Assert.Equal("2", skill.costLabel.text);
+
+		skill.buttonObject.SendMessage("OnClick");   // the third step costs 2 points: only 1 left
+		Assert.Equal(2, skill.currentStep);
+		Assert.Equal(1, Skills.getLevelPoints());
+		Assert.Equal(6, PlayerPrefsExt.GetIntSecure("Skills.units.cost.value", 0));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// MenuContents' tab click on the upgrades panel (UIPanelController.SetActive), then the unit's 3D model clicked
+	static UpgradesPlatformUnit OpenUpgradesUnit(string uid)
+	{
+		UIPanelController panel = GameObject.Find("/Menu/Upgrades").GetComponent(typeof(UIPanelController)) as UIPanelController;
+		panel.StartCoroutine(panel.SetActive());
+		Engine.RunSeconds(2f);
+		UpgradesPlatformUnit unit = null;
+		foreach (UpgradesPlatformUnit u in UnityEngine.Object.FindObjectsOfType(typeof(UpgradesPlatformUnit)))
+			if (u.item != null && u.item.type == UnitDataBranchType.Unit && u.item.getUniqueId() == uid) unit = u;
+		unit.spawnPoint.GetChild(unit.spawnPoint.childCount - 1).gameObject.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		return unit;
+	}
+
+	static int gold { get { return PlayerInfo.resources.gold; } }
+
+	[Fact]
+	public void BuyingAUnitInTheUpgradesMenuSpendsGoldAndUnlocksIt()
+	{
+		Progress("ResourcesGold", 150);
+		Assert.True(host.Boot().done);
+		int unlocks = 0;
+		GlobalEventsExt.OnUnitMenuUnlockEventHandler count = delegate { unlocks++; };
+		GlobalEventsExt.OnUnitMenuUnlock += count;
+		try
+		{
+			UpgradesPlatformUnit unit = OpenUpgradesUnit("0-1");
+			Assert.Equal("0-1", PlayerPrefsExt.GetString("Upgrades.selected.unit.uid", string.Empty));
+			Assert.Equal(100, PlayerPrefsExt.GetInt("Upgrades.selected.unlockCost", 0));
+			Window window = unit.platform.main.window;
+			Assert.True(window.mainButton.gameObject.activeInHierarchy);
+
+			window.mainButton.gameObject.SendMessage("OnClick");
+			Assert.Equal(1, PlayerPrefsExt.GetInt("Unit_0-1", 0));
+			Assert.Equal(50, gold);
+			Assert.Equal(50, (int)MEService.Service.user.properties.getValue("ResourcesGold"));
+			Assert.Equal(1, unlocks);
+			Assert.False(window.mainButton.gameObject.activeSelf);
+		}
+		finally { GlobalEventsExt.OnUnitMenuUnlock -= count; }
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void AUnitThatCannotBeBoughtTakesNoGold()
+	{
+		Progress("ResourcesGold", 80);
+		Assert.True(host.Boot().done);
+		UpgradesPlatformUnit unit = OpenUpgradesUnit("0-1");
+
+		unit.platform.main.window.mainButton.gameObject.SendMessage("OnClick");   // costs 100
+		Assert.Equal(0, PlayerPrefsExt.GetInt("Unit_0-1", 0));
+		Assert.Equal(80, gold);
+		Assert.NotNull(GameObject.Find("/" + Windows.Type.Shop));                  // the no-money shop window
+
+		UnitDataBranchItem free = GlobalUnitList.getItemData(0, 0, UnitDataBranchType.Unit);   // bought already (free)
+		Assert.False(UpgradesPlatformUnit.BuyUnitDo(free, free.getUpgradeCost(free.type, false)));
+		PlayerResources cost = new PlayerResources();
+		cost.defaultGold = 30;
+		Assert.False(UpgradesPlatformUnit.BuyUnitDo(free, cost));
+		Assert.Equal(80, gold);
+		Assert.Equal(80, (int)MEService.Service.user.properties.getValue("ResourcesGold"));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void AUnitBuysASpecialItemOnceLevel10IsWon()
+	{
+		Progress("ResourcesGold", 100);
+		Progress("Unit_0-1", 1);
+		Progress("Level10Completed", 1);
+		Assert.True(host.Boot().done);
+		UpgradesPlatformUnit unit = OpenUpgradesUnit("0-1");
+		UpgradesSpecial special = unit.platform.main.upgradesSpecial;
+		UpgradesSpecialItem slot = special.uiTable.transform.Find("SpecialItem01").GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
+		Assert.Equal("plus", slot.icon.spriteName);
+
+		slot.gameObject.SendMessage("OnClick");
+		Engine.RunSeconds(0.5f);
+		UpgradesSpecialShop shop = UnityEngine.Object.FindObjectOfType(typeof(UpgradesSpecialShop)) as UpgradesSpecialShop;
+		Transform crit = shop.transform.Find("specialCrit");
+		crit.Find("Buy").gameObject.SendMessage("OnClick");
+		Engine.RunSeconds(0.5f);
+
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Unit0-1.special.item0", 0));
+		Assert.Equal(60, gold);
+		Assert.Equal("specialCrit", slot.icon.spriteName);
+		Assert.False(shop.window.gameObject.transform.GetChild(1).gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void SpecialItemSlotsStayClosedBeforeLevel10()
+	{
+		Progress("ResourcesGold", 100);
+		Progress("Unit_0-1", 1);
+		Assert.True(host.Boot().done);
+		UpgradesPlatformUnit unit = OpenUpgradesUnit("0-1");
+		UpgradesSpecialItem slot = unit.platform.main.upgradesSpecial.uiTable.transform.Find("SpecialItem01").GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
+		Assert.Equal("empty", slot.icon.spriteName);
+
+		slot.gameObject.SendMessage("OnClick");
+		Engine.RunSeconds(0.5f);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(UpgradesSpecialShop)));
+		Assert.Equal(100, gold);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// a player back on a later day: LoadCounter past the first two starts, levels 1-3 won, the server's date known
+	static void LaterDay(int gold)
+	{
+		Progress("ResourcesGold", gold);
+		PlayerPrefs.SetInt("LoadCounter", 5);
+		PlayerPrefs.SetInt("Level2Completed", 1);
+		PlayerPrefs.SetInt("Level3Completed", 1);
+		PlayerPrefs.SetString("System.date", "2024-06-01");
+	}
+
+	static int Maxed()
+	{
+		int count = 0;
+		foreach (string key in MenuProgression.skills) if (Skill(key).currentStep == 10) count++;
+		return count;
+	}
+
+	[Fact]
+	public void SignInSetsThePlayerLevelFromTheGems()
+	{
+		Progress("ResourcesGems", 150);          // levels at 45 and 140 gems
+		Progress("PlayerLevelPoints", 20);       // the points those levels gave, kept by the backend
+		Assert.True(host.Boot().done);
+
+		Assert.Equal(2, PlayerInfo.getLevel());
+		Assert.Equal(2, PlayerInfo.resources.level);
+		Assert.Equal(10, PlayerPrefsExt.GetIntSecure("PlayerSkillPoints", -1));
+		Assert.Equal(PlayerInfo.getLevelGems(3), PlayerPrefsExt.GetIntSecure("PlayerLevelNextGems", -1));
+		Assert.Equal(20, Skills.getLevelPoints());    // no points given twice for levels the backend knows
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheSalesMasterMaxesASkillForGoldOnceADay()
+	{
+		LaterDay(100);
+		Assert.True(host.Boot().done);
+		HeroWindow master = GameObject.Find("/Menu/Skills/SalesMasterSkills").GetComponent(typeof(HeroWindow)) as HeroWindow;
+		Assert.True(master.isSomething);
+		Assert.StartsWith("HeroWindow.Skills.text.", master.textLabel.text);
+		Engine.RunSeconds(2.5f);   // the offer's effect, then its buttons work
+
+		master.okButton.SendMessage("OnClick");
+		Engine.RunSeconds(2f);
+		Assert.Equal(1, Maxed());
+		int cost = 100 - gold;
+		Assert.InRange(cost, 15, 24);
+		Assert.Equal(gold, (int)MEService.Service.user.properties.getValue("ResourcesGold"));
+		Assert.Equal("2024-06-01", PlayerPrefsExt.GetString("System.currentDate." + MenuProgression.skillsTag, string.Empty));
+		Assert.False(master.isSomething);
+
+		master.okButton.SendMessage("OnClick");   // the same day: nothing more
+		Engine.RunSeconds(2f);
+		Assert.Equal(1, Maxed());
+		Assert.Equal(100 - cost, gold);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheSalesMasterWithoutEnoughGoldOpensTheShop()
+	{
+		LaterDay(10);
+		Assert.True(host.Boot().done);
+		HeroWindow master = GameObject.Find("/Menu/Skills/SalesMasterSkills").GetComponent(typeof(HeroWindow)) as HeroWindow;
+		Engine.RunSeconds(2.5f);
+
+		master.okButton.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		Assert.Equal(0, Maxed());
+		Assert.Equal(10, gold);
+		Assert.NotNull(GameObject.Find("/" + Windows.Type.Shop));
+		Assert.Equal(string.Empty, PlayerPrefsExt.GetString("System.currentDate." + MenuProgression.skillsTag, string.Empty));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheFreeResourcesWindowGivesGoldOncePerServerDay()
+	{
+		LaterDay(10);
+		Assert.True(host.Boot().done);
+		UIPanelController panel = GameObject.Find("/Menu/FreeResources").GetComponent(typeof(UIPanelController)) as UIPanelController;
+		panel.StartCoroutine(panel.SetActive());
+		Engine.RunSeconds(1f);
+		GameObject ok = GameObject.Find("/" + Windows.Type.HeroFreeNuts + "/Content/ok");
+		Assert.NotNull(ok);
+
+		ok.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		Assert.Equal(20, gold);
+		Assert.Equal(20, (int)MEService.Service.user.properties.getValue("ResourcesGold"));
+		Assert.Equal("2024-06-01", PlayerPrefsExt.GetString("System.currentDate." + Windows.Type.HeroFreeNuts, string.Empty));
+
+		panel.StartCoroutine(panel.SetActive());   // opened again the same day
+		Engine.RunSeconds(1f);
+		Assert.Null(GameObject.Find("/" + Windows.Type.HeroFreeNuts + "/Content/ok"));
+		Assert.Equal(20, gold);
+		Assert.Empty(Engine.exceptions);
+	}
+}
