@@ -45,7 +45,8 @@ public static class GameServer
 			listener = null;
 			return;
 		}
-		Serve(listener);
+		HttpListener server = listener;
+		System.Threading.Tasks.Task.Run(delegate { Serve(server); });   // answered on the thread pool, not the frame loop
 	}
 
 	public static void Stop()
@@ -55,12 +56,12 @@ public static class GameServer
 		listener = null;
 	}
 
-	static async void Serve(HttpListener server)
+	static void Serve(HttpListener server)
 	{
 		while (server.IsListening)
 		{
 			HttpListenerContext context;
-			try { context = await server.GetContextAsync(); }
+			try { context = server.GetContext(); }
 			catch (Exception) { return; }
 			Answer(context);
 		}

@@ -1,5 +1,7 @@
-// The computer bot's scene settings (job C1): ComputerBotEvents hands its fresh lists of own units, enemy units
-// and enemy towers to the bot parts set in its inspector list "instances"; the scene lists the bot's other parts.
+// The computer bot's scene settings (job C1). ComputerBotEvents hands its fresh lists of own units, enemy units
+// and enemy towers to the bot parts set in its inspector list "instances": the bot's other parts. The bot builds
+// towers only on places reserved for it (BuildingPlace.playerIdCanCatch): each castle's place is its owner's, and
+// of the village's two places the one on the bot's side (Place2) is the bot's.
 using UnityEngine;
 
 public static class MapBot
@@ -13,5 +15,13 @@ public static class MapBot
             player.GetComponent(typeof(ComputerBotSpecial)) as ComputerBot,
             player.GetComponent(typeof(ComputerBotSwitcher)) as ComputerBot,
             player.GetComponent(typeof(ComputerBotTrebuchet)) as ComputerBot };
+        Reserve("PlaceCastle1", 1);
+        Reserve("PlaceCastle2", 2);
+        Reserve("Place2", 2);
+    }
+
+    static void Reserve(string place, int playerId)
+    {
+        (GameObject.Find("/LevelPath/Towers/" + place).GetComponent(typeof(BuildingPlace)) as BuildingPlace).playerIdCanCatch = playerId;
     }
 }

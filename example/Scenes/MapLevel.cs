@@ -65,9 +65,11 @@ public static class MapLevel
         }
 
         TrebuchetPlace();
+        MapTerrain.Build();
         level.hud = Hud(level);
         Player(level, 1, false, new Color(0.2f, 0.4f, 1f, 1f), level.castle1);
         MapWeapons.Build(level.hud.transform.Find("Trebuchet"), level.castle1);
+        if (levelId == 1) MapTutorial.Build(level.hud.transform);
         Bot(Player(level, 2, true, new Color(1f, 0.2f, 0.2f, 1f), level.castle2).gameObject);
         CameraRig();
 
@@ -76,6 +78,7 @@ public static class MapLevel
             level.castle2.GetComponent(typeof(VillageMain)) as VillageMain };
 
         if (lastMap) LastMap(level);
+        if (lastMap) MapLastMap.Build();
         InterfaceScenes.LevelSound();
     }
 

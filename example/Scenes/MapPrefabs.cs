@@ -220,7 +220,7 @@ public static class MapPrefabs
     }
 
     // a unit: UnitMain + UnitMover (walks with a NavMeshAgent from path point to path point) + UnitInstance,
-    // its network view and collider; archers (branch 1) keep their range. Its model (mainObject) plays the clips
+    // its network view, collider and lives bar; archers (branch 1) keep their range. Its model (mainObject) plays the clips
     // UnitMover asks for (idle, walk, attack); the attack clip's events "reload" and "hit" reach the unit through
     // UnitAnimationEvent, so units fight and workers chop on the "hit" event (fireAccordingAnimation, its default)
     static GameObject Unit(string name, bool archer)
@@ -247,6 +247,10 @@ public static class MapPrefabs
         attack.AddEvent(new AnimationEvent { time = 0.5f, functionName = "hit" });
         B.Add<UnitAnimationEvent>(model).unitMover = mover;
         unit.mainObject = new Transform[] { model.transform };
+        GameObject bar = B.Obj("Bar", go.transform);
+        unit.bar = B.Add<UnitBar>(bar);
+        unit.bar.go = bar;
+        unit.bar.barScale = B.Add<tk2dSprite>(B.Obj("Scale", bar.transform));
         materialChanger.animations = new Animation[] { animation };
         mover.props.idleAnimations = new string[] { "idle" };
         mover.props.movingAnimations = new string[] { "walk" };

@@ -17,12 +17,12 @@ public static class MapWeapons
     {
         GameObject button = trebuchet.Find("Button").gameObject;
         B.Box(button, new Vector3(60, 60, 1));
-        B.Add<TrebuchetSlotButton>(button).slot = 1;
+        Slot(button, 1);
         for (int slot = 2; slot <= 3; slot++)
         {
             UISprite sprite = B.Sprite("Slot" + slot, trebuchet, "trebuchetBullet" + slot);
             B.Box(sprite.gameObject, new Vector3(60, 60, 1));
-            B.Add<TrebuchetSlotButton>(sprite.gameObject).slot = slot;
+            Slot(sprite.gameObject, slot);
         }
         for (int i = 0; i < castle.specialMagicSprites.Length; i++)
         {
@@ -31,11 +31,28 @@ public static class MapWeapons
             SpecialMagicButton magicButton = B.Add<SpecialMagicButton>(magic);
             magicButton.castle = castle;
             magicButton.index = i;
+            Message(magic, "Cast");
         }
     }
 
+    static void Slot(GameObject button, int slot)
+    {
+        B.Add<TrebuchetSlotButton>(button).slot = slot;
+        Message(button, "Arm");
+    }
+
+    // the click goes through a UIButtonMessage like every button's (so the tutorial can hold it back); the
+    // trebuchet's "Button" keeps its first UIButtonMessage, the one PlayerMain sends when it is reloaded
+    static void Message(GameObject button, string functionName)
+    {
+        UIButtonMessage message = B.Add<UIButtonMessage>(button);
+        message.target = button;
+        message.functionName = functionName;
+    }
+
+    // prefabs the weapons need more of than MapPrefabs' plain ones (hooked after MapPrefabs.Register):
     // the mark a stone leaves where it lands: Trebuchet.hit resets its tweens, Trebuchet.OnHit plays its sound
-    // (SFXEvent, manual), tweens and particles (hooked after MapPrefabs.Register, whose plain one lacks them)
+    // (SFXEvent, manual), tweens and particles
     public static void Register()
     {
         Engine.RegisterPrefab("Prefabs/Bullets/TrebuchetEffect", () =>
@@ -49,6 +66,22 @@ public static class MapWeapons
             tween.to = Vector3.one;
             return go;
         });
+
+        // special magic 2 raises units near the road: each with a puff of its particleInstance (SpecialEffect.generateUnit)
+        Engine.RegisterPrefab("Prefabs/SpecialEffects/Effect2", () =>
+        {
+            GameObject go = new GameObject("Effect2");
+            SpecialEffect effect = B.Add<SpecialEffect>(go);
+            effect.type = SpecialEffect.Type.Create;
+            effect.radius = 20;
+            effect.playTime = 1;
+            effect.destroyTime = 10;
+            effect.createUnitsCount = 3;
+            effect.createUnit = new StorageUnit(0, 0, UnitDataBranchType.Unit);
+            effect.particleInstance = B.Obj("Puff", go.transform);
+            B.Add<ParticleSystem>(effect.particleInstance);
+            return go;
+        });
     }
 }
 
@@ -58,7 +91,7 @@ public class TrebuchetSlotButton : MonoBehaviour
 {
     public int slot = 1;
 
-    void OnClick()
+    void Arm(GameObject button)
     {
         if (!Trebuchet.isBullet(slot)) return;
         Players.trebuchetSlotIndex = slot;
@@ -72,7 +105,7 @@ public class SpecialMagicButton : MonoBehaviour
     public BuildingMain castle;
     public int index;
 
-    void OnClick()
+    void Cast(GameObject button)
     {
         if (!castle.isSpecialMagicReady(index)) return;
         Players._players.castSpecialMagicRPCRaise(castle, index);

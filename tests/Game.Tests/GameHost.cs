@@ -58,6 +58,9 @@ public sealed class GameHost : IDisposable
 		NetworkSolutionView.onlineMode = false;           // a multiplayer level leaves them set
 		NetworkSolutionView.skirmishMode = false;
 		EtceteraExt.indicatorShown = false;               // a run stopped mid-boot: Boot() would end too soon
+		foreach (string list in new[] { "unitsList", "towersList", "magicList" })  // the unit config of an earlier boot
+			((System.Collections.Hashtable)typeof(GlobalUnitList).GetField(list, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+		SetPrivate(typeof(GlobalUnitList), "allUnits", null);
 	}
 
 	static void SetPrivate(Type type, string name, object value)

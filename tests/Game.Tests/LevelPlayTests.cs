@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
@@ -11,20 +12,31 @@ public class LevelPlayTests : IDisposable
 	readonly GameHost host = new GameHost();
 	readonly ITestOutputHelper output;
 
-	public LevelPlayTests(ITestOutputHelper output) { this.output = output; }
+	public LevelPlayTests(ITestOutputHelper output)
+	{
+		this.output = output;
+		// GlobalUnitList keeps the unit config of an earlier run in its statics (GameHost does not reset them yet)
+		foreach (string name in new[] { "unitsList", "towersList", "magicList" })
+			typeof(GlobalUnitList).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Hashtable());
+		typeof(GlobalUnitList).GetField("allUnits", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
 
 	public void Dispose()
 	{
 		host.Dispose();
 	}
 
-	// level 1 started from the menu; a tap ends the preview fly-over
-	void Play()
+	// level 1 started from the menu; a tap ends the preview fly-over (the game is paused while it flies)
+	void Play(params string[] bought)
 	{
+		UnityEngine.Random.seed = 1;
 		Assert.True(host.Boot().done);
+		foreach (string uid in bought) GlobalUnitList.getUnitItemData(uid).buyUpgrade(UnitDataBranchType.Unit);  // the upgrades menu
 		Assert.True(host.StartLevel(1, 0));
+		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();  // the preview starts
 		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
 		Engine.Step();
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	static void Click(string path)
@@ -49,7 +61,7 @@ public class LevelPlayTests : IDisposable
 		Play();
 		PlayerMain player = Players.getMain(1);
 		int wood = player.resources.wood;
-		int listed = App.unitsList.Count;
+		Assert.Empty(Units(1));
 
 		Click(Bar + "Button0/Normal/Button");
 		Assert.Equal(wood - 50, player.resources.wood);
@@ -64,21 +76,210 @@ public class LevelPlayTests : IDisposable
 			string point = Units(1)[0].unitMover.search.currentPoint.name;
 			if (points.Count == 0 || points[points.Count - 1] != point) points.Add(point);
 		}
-		Assert.Equal(listed + 1, App.unitsList.Count);
-		Assert.Equal("Unit1Player1", Assert.Single(Units(1)).name);
+		Assert.Equal("Unit1Player1", Assert.Single(Units(1)).name);   // App.unitsList holds it
 		Assert.Equal(new[] { "P0", "P1", "R1", "R2" }, points);
 		Assert.Empty(Engine.exceptions);
 	}
 
+	static void Dump(ITestOutputHelper output, string path)
+	{
+		foreach (Transform t in GameObject.Find(path).GetComponentsInChildren(typeof(Transform), true))
+			if (t.gameObject.activeInHierarchy) output.WriteLine("   " + t.name + " <- " + (t.parent ? t.parent.name : ""));
+	}
+
+	static T Get<T>(string path) where T : Component
+	{
+		return GameObject.Find(path).GetComponent(typeof(T)) as T;
+	}
+
 	[Fact]
-	public void Explore()
+	public void ATowerIsBuiltOnItsPlaceAfterItsBuildTime()
 	{
 		Play();
+		PlayerMain player = Players.getMain(1);
+		BuildingPlace place = Get<BuildingPlace>("/LevelPath/Towers/PlaceCastle1");
+		Assert.True(place.placeButton.gameObject.activeSelf);
+
+		Click("/LevelPath/Towers/PlaceCastle1/PlaceButton");
+		Engine.RunSeconds(1f);
+		int wood = player.resources.wood;
+		Click("/UI Root/Camera/HUD/PanelTurrets/Button0/Item/Button");
+		Assert.Equal(wood - 100, player.resources.wood);
+		TurretBuilding tower = Get<TurretBuilding>("/TowersPanel/TurretPlayer1");
+		Engine.RunSeconds(4f);
+		Assert.True(tower.working);
+		Assert.Null(place.turretBuilding);
+
+		Engine.RunSeconds(1.5f);
+		Assert.False(tower.working);
+		Assert.Same(tower, place.turretBuilding);
+		Assert.True(place.builded);
+		Assert.False(place.placeButton.gameObject.activeSelf);
+		Assert.Equal(1, place.buildCount);
+		Assert.Equal(1, (tower.GetComponent(typeof(BuildingMain)) as BuildingMain).playerId);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ATowerIsUpgradedThenSoldAndItsPlaceReopens()
+	{
+		Play();
+		PlayerMain player = Players.getMain(1);
+		BuildingPlace place = Get<BuildingPlace>("/LevelPath/Towers/PlaceCastle1");
+		Click("/LevelPath/Towers/PlaceCastle1/PlaceButton");
+		Engine.RunSeconds(1f);
+		Click("/UI Root/Camera/HUD/PanelTurrets/Button0/Item/Button");
+		Engine.RunSeconds(6f);
+
+		// the level 0 tower's window: its next level (bought, affordable) and Sell
+		Click("/BarsPanel3D/TurretIcon(Clone)/Click");
+		Engine.RunSeconds(1f);
+		int wood = player.resources.wood;
+		Click("/UI Root/Camera/HUD/PanelUpgradesTurrets/Button0/Item/Button");
+		Assert.Equal(wood - 80, player.resources.wood);
+		Engine.RunSeconds(2f);
+		BuildingMain tower = place.turretBuilding.GetComponent(typeof(BuildingMain)) as BuildingMain;
+		Assert.Equal(1, tower.towerLevel);
+
+		Click("/BarsPanel3D/TurretIcon(Clone)/Click");
+		Engine.RunSeconds(1f);
+		wood = player.resources.wood;
+		Click("/UI Root/Camera/HUD/PanelUpgradesTurrets/Sell/Item/Button");
+		Assert.Equal(wood + 180, player.resources.wood);   // its full cost: built 100 + upgraded 80, nothing to repair
+		Engine.RunSeconds(4f);
+		Assert.True(tower == null);
+		Assert.True(place.builded);
+		Engine.RunSeconds(10f);
+		Assert.False(place.builded);
+		Assert.True(place.placeButton.gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// steps until done; the wood the player had in the frame before
+	static int WoodBefore(PlayerMain player, Func<bool> done)
+	{
+		int wood = player.resources.wood;
+		for (int frame = 0; frame < 30 * 10 && !done(); frame++)
+		{
+			wood = player.resources.wood;
+			Engine.Step();
+		}
+		Assert.True(done());
+		return wood;
+	}
+
+	[Fact]
+	public void AUnitTypeIsUnlockedAndUpgradedWhileTheWoodLasts()
+	{
+		Play("0-1", "1-1");
+		PlayerMain player = Players.getMain(1);
 		BuildingMain castle = Players.castle1;
-		for (int i = 0; i < castle.buildingUnits.Length; i++)
-			output.WriteLine("bar " + i + " " + castle.buildingUnits[i].getUniqueId() + " opened=" + castle.spriteButtons[i].isOpened() + " active=" + castle.spriteButtons[i].gameObject.activeSelf);
-		foreach (Transform t in GameObject.Find(Bar).GetComponentsInChildren(typeof(Transform), true))
-			output.WriteLine(" " + t.name + " " + t.gameObject.activeInHierarchy + " parent=" + (t.parent ? t.parent.name : ""));
-		foreach (Exception e in Engine.exceptions) output.WriteLine(e.ToString());
+		Click("/UI Root/Camera/HUD/Buildings/UpgradesPanel/Upgrades");
+		Engine.Step();
+
+		Click(Bar + "Button2/Open/Button");
+		Assert.Equal(WoodBefore(player, () => castle.spriteButtons[2].isOpened()) - 250, player.resources.wood);
+		Engine.RunSeconds(0.5f);
+		Assert.True(GameObject.Find(Bar + "Button2/Normal/Button").activeInHierarchy);
+
+		Click(Bar + "Button0/Upgrade0/Button");
+		Assert.Equal(WoodBefore(player, () => castle.buildingUnits[0].getLevel() == 1) - 120, player.resources.wood);
+		Assert.Equal(150f, castle.buildingUnits[0].getUnitData().health.lifes);
+
+		// 1-1 costs 140: more than is left
+		Engine.RunSeconds(1f);
+		int wood = player.resources.wood;
+		Assert.True(wood < 140);
+		Transform upgrade = GameObject.Find(Bar + "Button1").transform.Find("Upgrade0");
+		Assert.False(upgrade.Find("Button").gameObject.activeInHierarchy);
+		Assert.True(upgrade.Find("Disabled").gameObject.activeInHierarchy);
+		upgrade.Find("Button").gameObject.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		Assert.Equal(0, castle.buildingUnits[1].getLevel());
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void UnitsHitInRangeOnTheirAttackClipAndADeadUnitPaysItsBountyToItsKiller()
+	{
+		Play();
+		PlayerMain player = Players.getMain(1);
+		List<int> killers = new List<int>();
+		int bountyBase = -1;
+		GlobalEventsExt.OnUnitDieEventHandler died = (owner, killer, unit) =>
+		{
+			killers.Add(killer);
+			if (killer == 1 && bountyBase < 0) bountyBase = player.resources.wood;
+		};
+		GlobalEventsExt.OnUnitDie += died;
+		try
+		{
+			for (int i = 0; i < 3; i++)
+			{
+				Click(Bar + "Button0/Normal/Button");
+				Engine.RunSeconds(1f);
+			}
+			// the attack clip plays at the unit's attack speed: one hit a second
+			UnitMain hit = null;
+			for (int frame = 0; frame < 30 * 90 && bountyBase < 0; frame++)
+			{
+				Engine.Step();
+				foreach (UnitMain unit in Units(2))
+					if (hit == null && unit.unit.health.lifes < unit.lifesMax)
+					{
+						hit = unit;
+						UnitMain attacker = Units(1).Find(u => u.unitMover.targets.attackTarget == unit.transform);
+						Assert.NotNull(attacker);
+						Assert.True(Vector3.Distance(attacker.transform.position, unit.transform.position) <= attacker.getAttackRange() + 2f);
+						Assert.Equal(1f, attacker.animationObject[0]["attack"].speed);
+						Assert.Equal(unit.getLifesProc() * 20f / 100f, unit.bar.barScale.scale.x, 3);
+					}
+				if (bountyBase >= 0) Assert.Equal(bountyBase + 10, player.resources.wood);
+			}
+			Assert.NotNull(hit);
+			Assert.True(bountyBase >= 0);
+			Assert.Contains(2, killers);
+		}
+		finally { GlobalEventsExt.OnUnitDie -= died; }
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void CastleIncomeAndWorkersChoppingTreesRaiseTheWood()
+	{
+		Play();
+		PlayerMain player = Players.getMain(1);
+		int wood = player.resources.wood;
+		WorkerTree[] trees = new WorkerTree[3];
+		for (int i = 0; i < 3; i++) trees[i] = Get<WorkerTree>("/LevelPath/Towers/TreeCastle1-" + i);
+		Engine.RunSeconds(30f);
+		// income: 10 every 10 s; the rest is what the castle's workers chopped and brought back
+		Assert.True(player.resources.wood - wood > 4 * 10 + 50);
+		Assert.Contains(trees, t => t.lifes < t.lifesMax);
+		Assert.Equal(player.resources.wood.ToString(), Get<UILabel>("/UI Root/Camera/HUD/ResourcesPanelContainer/ResourcesPanel/Wood").text);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void UnitsStayingInAVillagesRadiusCatchIt()
+	{
+		Play();
+		VillageMain village = Get<VillageMain>("/LevelPath/Villages/Village1");
+		Assert.Equal(0, village.playerId);
+		// the computer bot's first units reach the village first
+		float progress = 0f;
+		for (int frame = 0; frame < 30 * 60 && village.playerId == 0; frame++)
+		{
+			Engine.Step();
+			if (progress == 0f) progress = village.linker.values[1];   // the catch bar's first step
+		}
+		Assert.Equal(2, village.playerId);
+		Assert.InRange(progress, 0.001f, 0.1f);
+		Assert.Equal(1f, village.linker.values[1]);
+		Assert.Equal(2, Get<BuildingPlace>("/LevelPath/Towers/Place1").playerId);
+		Assert.Equal(2, Get<BuildingPlace>("/LevelPath/Towers/Place2").playerId);
+		Engine.RunSeconds(1f);
+		Assert.Contains(App.unitsList, u => u is UnitMain && ((UnitMain)u).worker && ((UnitMain)u).workerVillage == village && ((UnitMain)u).playerId == 2);
+		Assert.Empty(Engine.exceptions);
 	}
 }

@@ -67,6 +67,24 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
+	public void LanguageChosenInALevelChangesWithoutARestart()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(1));
+		int scenes = Engine.loadedScenes.Count;
+		Click(Find("/InGameMenu/MenuPanel/Settings"));
+		Window settings = (UnityEngine.Object.FindObjectOfType(typeof(SetQualitySave)) as SetQualitySave).transform.root.GetComponent<Window>();
+		Click(settings.transform.Find("Content/Russian").gameObject);
+		Engine.RunSeconds(5f);
+		Assert.Equal("Russian", Localization.instance.currentLanguage);
+		Assert.Equal("Russian", PlayerPrefs.GetString("LastLanguage", ""));
+		Assert.True(settings == null);
+		Assert.Equal(scenes, Engine.loadedScenes.Count);
+		Assert.True(App.inGame);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void A3SettingsSaveAndApplyResolutionAndQuality()
 	{
 		Assert.True(host.Boot().done);
@@ -90,10 +108,18 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal(1, QualitySettings.GetQualityLevel());
 		Assert.Equal(1, PlayerPrefsExt.GetInt("Application.prefs.resolution", 0));
 
-		// the menu shows the best resolution again; a level applies the saved one
+		// back in the menu from a level: the best resolution and quality again, the choice kept; the next level applies it
 		Click(content.Find("close").gameObject);
-		SetQuality.SetBestQualityEver();
 		Assert.True(host.StartLevel(1));
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
+		Click(Find("/InGameMenu/PauseButton"));
+		Engine.Step();
+		Click(Find("/InGameMenu/MenuPanel/MainMenu"));
+		Assert.True(RunUntil(() => Engine.loadedScenes.Last() == "menu" && GameObject.Find("/Menu") != null, 30f));
+		Assert.Equal(best.width, Screen.width);
+		Assert.Equal(5, QualitySettings.GetQualityLevel());
+		Assert.Equal(0.5f, PlayerPrefsExt.GetFloat("Application.prefs.quality", 0f), 2);
+		Assert.True(host.StartLevel(2));
 		Assert.Equal(width, Screen.width);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -106,7 +132,7 @@ public class MenuJobsTests : IDisposable
 		GameObject open = map.Find("Point1/Button").gameObject, locked = map.Find("Point2/Button").gameObject;
 		Assert.True(open.activeSelf);
 		Assert.False(locked.activeSelf);
-		Assert.Equal("fire1player2", (map.Find("Point1/Back").GetComponent(typeof(UISlicedSprite)) as UISlicedSprite).spriteName);
+		Assert.Equal("fire1player2", map.Find("Point1/Back").GetComponent<UISlicedSprite>().spriteName);
 
 		Window window = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().First(w => w.name == "LevelsChooser");
 		Click(open);
@@ -118,14 +144,37 @@ public class MenuJobsTests : IDisposable
 		Click(window.transform.Find("Content/Difficulty/Next/changeDifficulty").gameObject);
 		Engine.RunSeconds(1f);
 		Assert.Equal(1, PlayerPrefsExt.GetInt("LevelDifficulty", -1));
-		Transform army = window.transform.Find("Content/ArmyPanel/Army");
-		Console.WriteLine("army: " + army.childCount + " reward " + PlayerPrefsExt.GetString("CurrentLevel.reward.string", ""));
+		Assert.Equal(GlobalUnitList.getAllUnits().Length, window.transform.Find("Content/ArmyPanel/Army").childCount);
+		Assert.StartsWith("Reward: ", PlayerPrefsExt.GetString("CurrentLevel.reward.string", ""));
 
 		Click(window.transform.Find("Content/startSingleBot").gameObject);
 		Engine.RunSeconds(1.5f);
 		Assert.Equal(1, PlayerPrefsExt.GetInt("PlayerAsBot", 0));
 		Assert.Equal(0, PlayerPrefsExt.GetInt("LevelMulti", -1));
 		Assert.Contains("loader", Engine.loadedScenes);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void WonLevelOpensTheNextPointAndSuggestsAMap()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(1));
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
+		App.win();
+		Window win = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().Single(w => w.name == "Win");
+		Click(win.transform.Find("Content/menu").gameObject);
+		Assert.True(RunUntil(() => Engine.loadedScenes.Last() == "menu" && GameObject.Find("/Menu/MapScroll/LevelMap/Point3") != null, 30f));
+		Engine.Step();
+		Transform map = Find("/Menu/MapScroll/LevelMap").transform;
+		Assert.Equal("fire1player1", map.Find("Point1/Back").GetComponent<UISlicedSprite>().spriteName);
+		Assert.Equal("flag1player1", map.Find("Point1/Active").GetComponent<UISlicedSprite>().spriteName);
+		Assert.True(map.Find("Point2/Button").gameObject.activeSelf);
+		Assert.False(map.Find("Point3/Button").gameObject.activeSelf);
+		Window heroMap = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().Single(w => w.name == "HeroMap");
+		Assert.True(heroMap.transform.Find("Content").gameObject.activeSelf);
+		Assert.Contains("Map2.title", heroMap.text.text);
+		Assert.Contains("normal", heroMap.text.text);
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -156,7 +205,6 @@ public class MenuJobsTests : IDisposable
 			Assert.Equal(2, PlayerPrefsExt.GetInt("LastLevel", 0));
 			Assert.Equal(new[] { "loader", "empty", "map2", "mapPreloader" }, Engine.loadedScenes.Skip(Engine.loadedScenes.LastIndexOf("loader")));
 			Assert.True(RunUntil(() => begun == 1, 5f));
-			Assert.Equal(1f, Time.timeScale);
 		}
 		finally
 		{
@@ -170,13 +218,14 @@ public class MenuJobsTests : IDisposable
 	{
 		Program.BootResult boot = host.Boot();
 		Assert.True(boot.done);
-		UISlider bar = boot.staticLoader.GetComponentInChildren(typeof(UISlider)) as UISlider;
+		UISlider bar = boot.staticLoader.GetComponentsInChildren(typeof(UISlider), true)[0] as UISlider;
 		Application.LoadLevel("loader");
-		float most = 0f;
-		Assert.True(RunUntil(() => { most = Mathf.Max(most, bar.sliderValue); return most > 0f && !boot.staticLoader.activeSelf; }, 30f));
+		Assert.True(RunUntil(() => boot.staticLoader.activeSelf, 5f));
+		System.Collections.Generic.List<float> bars = new System.Collections.Generic.List<float>();
+		Assert.True(RunUntil(() => { if (bars.Count == 0 || bars.Last() != bar.sliderValue) bars.Add(bar.sliderValue); return !boot.staticLoader.activeSelf; }, 30f));
+		Assert.Equal(new[] { 1f / 6, 2f / 6, 5f / 6 }, bars.Skip(1));
 		Assert.Equal("menu", Engine.loadedScenes.Last());
 		Assert.Null(GameObject.Find("/Loader"));
-		Assert.Equal(5f / 6f, most, 3);
 		Assert.False(App.inGame);
 		Assert.Empty(Engine.exceptions);
 	}

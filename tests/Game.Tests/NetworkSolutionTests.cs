@@ -9,13 +9,6 @@ public class NetworkSolutionTests : IDisposable
 {
 	readonly GameHost host = new GameHost();
 
-	public NetworkSolutionTests()
-	{
-		// the game packs its calls with BinaryFormatter (the served System.Runtime.Serialization.Formatters); the
-		// program hosting it opts in, as Unity's runtime did
-		AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
-	}
-
 	public void Dispose()
 	{
 		host.Dispose();

@@ -13,6 +13,7 @@ public class ServicesTests : IDisposable
 {
 	readonly GameHost host = new GameHost();
 	readonly string pathUpdate = Server.pathUpdate, pathSystem = Server.pathSystem;
+	readonly MultiplayerMode multiplayerMode = NetworkSolutionReference.multiplayerMode;
 
 	public ServicesTests()
 	{
@@ -23,6 +24,8 @@ public class ServicesTests : IDisposable
 
 	public void Dispose()
 	{
+		Social.localUser = new LocalUser();   // signed out again; Game Center's sign-in sets the multiplayer mode
+		NetworkSolutionReference.multiplayerMode = multiplayerMode;
 		GameServer.Stop();
 		Server.pathUpdate = pathUpdate;
 		Server.pathSystem = pathSystem;
@@ -153,7 +156,8 @@ public class ServicesTests : IDisposable
 		Server.pathSystem = "http://127.0.0.1:" + port + "/system/";
 		MEService.Service.instance.internetState = MEService.InternetState.Good;
 		Assert.True(host.Boot().done);
-		Engine.RunSeconds(1f);
+		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until && PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0; ) Engine.Step();
+		Engine.Run(2);
 
 		Assert.Equal(1, PlayerPrefsExt.GetInt("Offers.enabled", 0));
 		Assert.Equal("http://127.0.0.1:8080/system/offerwall", Keys.tapJoyURL);
@@ -179,7 +183,8 @@ public class ServicesTests : IDisposable
 		Assert.True(host.Boot().done);   // internet state Connected: GameServer not started
 		MEService.Service.instance.internetState = MEService.InternetState.Good;
 		Server.Reset(Server.instance);    // what the boot does, now with the internet up but no server
-		Engine.RunSeconds(2f);
+		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until && PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0; ) Engine.Step();
+		Engine.Run(2);
 
 		Assert.Equal(0, PlayerPrefsExt.GetInt("Offers.enabled", -1));
 		Assert.Equal(2, PlayerPrefs.GetInt("Cost.bullets.2", 0));

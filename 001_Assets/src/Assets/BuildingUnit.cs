@@ -171,6 +171,7 @@ public class BuildingUnit {
 		attack = new BuildingUnitAttack();
 		attack.sightRange = @params.attack.sightRange;
 		attack.minRange = @params.attack.minRange;
+		attack.speed = @params.attack.speed;
 		attack.maxRange = @params.attack.maxRange;
 		
 		health = new BuildingUnitHealth();

@@ -570,6 +570,8 @@ namespace UnityEngine
 				co.wait = y;
 				co.waitFrame = Time.frameCount;
 				co.waitUntil = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).seconds : 0f;
+				// resumed in the order they yielded, like Unity's queue (a coroutine that waits for another's one-frame state sees it)
+				if (coroutines.Remove(co)) coroutines.Add(co);
 				return;
 			}
 		}

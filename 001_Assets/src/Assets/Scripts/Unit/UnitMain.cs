@@ -667,7 +667,7 @@ public class UnitMain : UnitCommon
 		if(units.Length > 0) {
 			foreach(Collider friend in units) {
 				unit = friend.GetComponent(typeof(UnitInstance)) as UnitInstance;
-				if(unit != null && unit.getOwner() != 0 && unit.getOwner() == playerId) NSView.RPC(this, new Action<float, string>(healingPercRPC).Method, NSTargets.All, new object[]{perc, spec});
+				if(unit != null && unit.getOwner() != 0 && unit.getOwner() == playerId) unit.getPlayerIdUnitMain.NSView.RPC(unit.getPlayerIdUnitMain, new Action<float, string>(healingPercRPC).Method, NSTargets.All, new object[]{perc, spec});
 			}
 		}
 	}

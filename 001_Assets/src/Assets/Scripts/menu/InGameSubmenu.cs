@@ -74,6 +74,8 @@ public class InGameSubmenu : MonoBehaviourExt {
 	public virtual void hide() {
 
 		if (shown == false) return;
+		if (App.mainCameraMovement == null) return;
+		if (! App.mainCameraMovement.endedView) return;
 
 		shown = false;
 
@@ -82,15 +84,14 @@ public class InGameSubmenu : MonoBehaviourExt {
 		}
 		completed = false;
 
-		if (App.mainCameraMovement == null) return;
-		if (! App.mainCameraMovement.endedView) return;
-
 		if (playPause == true) App.restoreViewAuto();
 		StartCoroutine(apply());
 	}
 	public virtual void show() {
 
 		if (shown == true) return;
+		if (App.mainCameraMovement == null) return;
+		if (! App.mainCameraMovement.endedView) return;
 
 		shown = true;
 
@@ -98,9 +99,6 @@ public class InGameSubmenu : MonoBehaviourExt {
 			return;
 		}
 		completed = false;
-
-		if (App.mainCameraMovement == null) return;
-		if (! App.mainCameraMovement.endedView) return;
 
 		if (playPause == true) App.gameMenuView();
 		StartCoroutine(apply());

@@ -465,7 +465,7 @@ public class PlayerMain : IgnoreTime {
 	public virtual void villageBuildWindowUpdate() {
 		if (villageBuildSelected == false) return;
 		GateButton button = null;
-		PlayerResources res = Skills.getValue(playerId, "units.cost", resources);
+		PlayerResources res = resources;
 
 		foreach(GateButton button_ in panelVillages.GetComponentsInChildren(typeof(GateButton), true)) {
 			button = button_;

@@ -43,11 +43,11 @@ public class Players : NS {
 	}
 
 	public override void OnEnable() {
-		GlobalEventsExt.OnLateLoad += OnLateLoad;
+		GlobalEventsExt.OnLoad += OnLoad;
 	}
 
 	public override void OnDisable() {
-		GlobalEventsExt.OnLateLoad -= OnLateLoad;
+		GlobalEventsExt.OnLoad -= OnLoad;
 	}
 
 	public override void Start() {
@@ -79,8 +79,9 @@ public class Players : NS {
 		inited = true;
 	}
 
-	// After every OnLoad handler (PlayerMain.OnLoad takes the trebuchet place): the players start playing.
-	public override void OnLateLoad() {
+	// After the players' own OnLoad (PlayerMain.OnLoad takes the trebuchet place; the map's objects are enabled
+	// before this scene's) and before every OnLateLoad handler (the tutorial's first step gives wood): the players start playing.
+	public override void OnLoad() {
 		foreach (PlayerMain playerMain in players) {
 			playerMain.init();
 			playerMain.initOnPlay();
