@@ -21,6 +21,11 @@ public static class MapPrefabs
         Engine.RegisterPrefab("Prefabs/Path/SwitcherSpriteValue", () => Filled("SwitcherSpriteValue"));
         Engine.RegisterPrefab("Prefabs/Path/SwitcherSpriteValueChecked", () => Filled("SwitcherSpriteValueChecked"));
         Engine.RegisterPrefab("Prefabs/Units/Main/IceBlock", () => new GameObject("IceBlock"));
+        foreach (string aura in new[] { "Speed", "Damage", "Shield" })
+        {
+            string name = "Aura" + aura;
+            Engine.RegisterPrefab("Prefabs/Units/Auras/" + name, () => { GameObject go = new GameObject(name); B.Add<UnitAura>(go); return go; });
+        }
         for (int i = 1; i <= 3; i++)
         {
             string name = "TrebuchetBullet" + i;
@@ -256,6 +261,7 @@ public static class MapPrefabs
         mover.props.movingAnimations = new string[] { "walk" };
         mover.props.attackAnimations = new string[] { "attack" };
         mover.props.attackAnimationsSpeed = 1;
+        mover.unitLayerMask = 1 << MapLevel.PlayerLayer; // the units' layer, as the prefab holds it before lastInit (a new unit's auras take it)
         mover.movementType = UnitMover.UnitMoverMovementType.NavMeshAgent;
         mover.pathfindingType = UnitMover.PathfindingType.Native;
         return go;

@@ -1,16 +1,16 @@
 // The menu's level map (job A4), built in code as the menu scene and the window prefab hold it: the main window
 // with the map opener; the level map (MenuPoints) with one point per level (Button with ButtonLevelWindow, Active,
 // Back sprites) and its back button (Actions: targetAll the map, targetMainWindow the main window); HeroMap's map
-// suggestions (kept across scenes); the LevelsChooser window prefab MenuPoints creates: header, text, start buttons, the difficulty
-// chooser (UISliderInner writing prefs LevelDifficulty) and the enemy army (LevelComputerUnits) with its icon prefabs.
+// suggestions (kept across scenes); the LevelsChooser window prefab MenuPoints creates: header, text, start
+// buttons, the difficulty chooser (UISliderInner writing prefs LevelDifficulty) and the enemy army
+// (LevelComputerUnits) with its icon prefabs.
 using UnityEngine;
 
 public static class MenuLevelMap
 {
 	public const string unitsIcons = "Prefabs/UI/UnitsIcons/";
 
-	// builds the map into the menu; returns the map (MenuPoints) for the menu parts that talk to it
-	public static MenuPoints Build(GameObject menu)
+	public static void Build(GameObject menu)
 	{
 		Engine.RegisterPrefab(Windows.path + Windows.Type.LevelsChooser, LevelsChooserWindow);
 		foreach (UnitDataBranchType type in new[] { UnitDataBranchType.Unit, UnitDataBranchType.Tower, UnitDataBranchType.Magic })
@@ -47,7 +47,6 @@ public static class MenuLevelMap
 		mapActions.targetMainWindow = mainWindow;
 		Button(mainWindow, "Map", actions, "show");
 		Button(scroll, "Back", actions, "hide");
-		return points;
 	}
 
 	// HeroMap: after map 1 on easy the map suggests map 2 on normal

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,14 +7,6 @@ using Xunit;
 public class BotTests : IDisposable
 {
 	readonly GameHost host = new GameHost();
-
-	public BotTests()
-	{
-		// GlobalUnitList keeps the unit config of an earlier run in its statics (GameHost does not reset them yet)
-		foreach (string name in new[] { "unitsList", "towersList", "magicList" })
-			typeof(GlobalUnitList).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Hashtable());
-		typeof(GlobalUnitList).GetField("allUnits", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
 
 	public void Dispose()
 	{

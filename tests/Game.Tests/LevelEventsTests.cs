@@ -3,20 +3,13 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs B9-B16 through the example's level scenes, by the player's input: village window, trebuchet and magic
-// buttons (example/Scenes/MapWeapons.cs), gestures, the level's end, its tutorial, fog and the last map.
-// Levels other than the first have no tutorial: the tests of other jobs play level 2.
+// Jobs B9-B14 and B16 through the example's level scenes, by the player's input: village window, trebuchet and
+// magic buttons (example/Scenes/MapWeapons.cs), gestures, the level's end, the first level's tutorial
+// (MapTutorial.cs) and the last map (MapLastMap.cs). Only level 1 has the tutorial: the other jobs play level 2.
 [Collection("Engine")]
 public class LevelEventsTests : IDisposable
 {
 	readonly GameHost host = new GameHost();
-
-	// GlobalUnitList keeps the unit data of an earlier boot in this process (GameHost does not reset it yet)
-	public LevelEventsTests()
-	{
-		foreach (string name in new[] { "unitsList", "towersList", "magicList" })
-			((System.Collections.Hashtable)typeof(GlobalUnitList).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
-	}
 
 	public void Dispose()
 	{
@@ -302,6 +295,31 @@ public class LevelEventsTests : IDisposable
 		Assert.True(Tutorial.instance == null);
 		Assert.Equal(1, PlayerPrefsExt.GetInt("TutorialCompleted", 0));
 		Assert.False(window.tweenObject.gameObject.activeSelf);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void B16LastMapOpensTheStoneWayAndItsBossEndsTheGame()
+	{
+		Handheld.playedMovies.Clear();
+		Play(MapsConfigScene.LevelsCount);
+		// its video played, the stone gone, the camp's way joined to the road, the camp's units out for the bot
+		Assert.Contains("LastMapVideo.mp4", Handheld.playedMovies);
+		Assert.Null(GameObject.Find("/LastMapTrigger/MetaballStone"));
+		Assert.Equal("R2", Find("/LevelPath/Points/N0").GetComponent<PathPoint>().nextPoint.Single().name);
+		UnitMain boss = Assert.Single(Units(2));
+
+		// that unit as the boss (UnitMetaball; the example's units have none): its death completes the game
+		UnitMetaball metaball = MapBuild.Add<UnitMetaball>(boss.gameObject);
+		metaball.unitMain = boss;
+		metaball.unitMover = boss.unitMover;
+		metaball.openAnimation = metaball.closeAnimation = "idle";
+		metaball.openedAnimation = metaball.closedAnimation = "walk";
+		Engine.Step();
+		boss.destroy();
+		Assert.True(RunUntil(() => EndWindow("Win") != null, 10f));
+		Assert.Contains("LastGameVideo.mp4", Handheld.playedMovies);
+		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level" + MapsConfigScene.LevelsCount + "Completed", 0));
 		Assert.Empty(Engine.exceptions);
 	}
 }

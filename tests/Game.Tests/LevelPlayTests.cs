@@ -1,38 +1,29 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Jobs B2-B8 in level 2 of the example (map2 + mapPreloader; level 1 plays its tutorial), from the menu's start
+// of the level, through the player's input: the castle bar's buttons, the road switcher, tower places and windows,
+// the tower icon. Fights and chopping run on the units' attack clip events (reload, hit).
 [Collection("Engine")]
 public class LevelPlayTests : IDisposable
 {
 	const string Bar = "/UI Root/Camera/HUD/Buildings/Units/";
 	readonly GameHost host = new GameHost();
-	readonly ITestOutputHelper output;
-
-	public LevelPlayTests(ITestOutputHelper output)
-	{
-		this.output = output;
-		// GlobalUnitList keeps the unit config of an earlier run in its statics (GameHost does not reset them yet)
-		foreach (string name in new[] { "unitsList", "towersList", "magicList" })
-			typeof(GlobalUnitList).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Hashtable());
-		typeof(GlobalUnitList).GetField("allUnits", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
 
 	public void Dispose()
 	{
 		host.Dispose();
 	}
 
-	// level 1 started from the menu; a tap ends the preview fly-over (the game is paused while it flies)
+	// level 2 started from the menu; a tap ends the preview fly-over (the game is paused while it flies)
 	void Play(params string[] bought)
 	{
 		UnityEngine.Random.seed = 1;
 		Assert.True(host.Boot().done);
 		foreach (string uid in bought) GlobalUnitList.getUnitItemData(uid).buyUpgrade(UnitDataBranchType.Unit);  // the upgrades menu
-		Assert.True(host.StartLevel(1, 0));
+		Assert.True(host.StartLevel(2, 0));
 		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();  // the preview starts
 		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
 		Engine.Step();
@@ -42,6 +33,24 @@ public class LevelPlayTests : IDisposable
 	static void Click(string path)
 	{
 		GameObject.Find(path).SendMessage("OnClick");
+	}
+
+	static T Get<T>(string path) where T : Component
+	{
+		return GameObject.Find(path).GetComponent(typeof(T)) as T;
+	}
+
+	// steps until done; the wood the player had in the frame before
+	static int WoodBefore(PlayerMain player, Func<bool> done)
+	{
+		int wood = player.resources.wood;
+		for (int frame = 0; frame < 30 * 10 && !done(); frame++)
+		{
+			wood = player.resources.wood;
+			Engine.Step();
+		}
+		Assert.True(done());
+		return wood;
 	}
 
 	static List<UnitMain> Units(int playerId)
@@ -79,17 +88,6 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal("Unit1Player1", Assert.Single(Units(1)).name);   // App.unitsList holds it
 		Assert.Equal(new[] { "P0", "P1", "R1", "R2" }, points);
 		Assert.Empty(Engine.exceptions);
-	}
-
-	static void Dump(ITestOutputHelper output, string path)
-	{
-		foreach (Transform t in GameObject.Find(path).GetComponentsInChildren(typeof(Transform), true))
-			if (t.gameObject.activeInHierarchy) output.WriteLine("   " + t.name + " <- " + (t.parent ? t.parent.name : ""));
-	}
-
-	static T Get<T>(string path) where T : Component
-	{
-		return GameObject.Find(path).GetComponent(typeof(T)) as T;
 	}
 
 	[Fact]
@@ -153,19 +151,6 @@ public class LevelPlayTests : IDisposable
 		Assert.False(place.builded);
 		Assert.True(place.placeButton.gameObject.activeSelf);
 		Assert.Empty(Engine.exceptions);
-	}
-
-	// steps until done; the wood the player had in the frame before
-	static int WoodBefore(PlayerMain player, Func<bool> done)
-	{
-		int wood = player.resources.wood;
-		for (int frame = 0; frame < 30 * 10 && !done(); frame++)
-		{
-			wood = player.resources.wood;
-			Engine.Step();
-		}
-		Assert.True(done());
-		return wood;
 	}
 
 	[Fact]

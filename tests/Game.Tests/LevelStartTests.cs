@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job B1 through the example's scenes (map1 + mapPreloader): the menu's prefs, the "loader" scene, Loader,
+// Job B1 through the example's scenes (map2 + mapPreloader; map1 starts with the tutorial, B14): the menu's prefs, the "loader" scene, Loader,
 // GlobalEvents.OnLevelStart (OnFirstLoad / OnLoad / OnLateLoad); then a played minute of the computer bot (C1).
 [Collection("Engine")]
 public class LevelStartTests : IDisposable
@@ -18,12 +18,12 @@ public class LevelStartTests : IDisposable
 	public void LevelStartsFromItsConditionsAndTheBotSendsUnitsDownItsRoad()
 	{
 		Assert.True(host.Boot().done);
-		Assert.True(host.StartLevel(1, 0));
+		Assert.True(host.StartLevel(2, 0));
 
 		Assert.True(App.inGame);
-		Assert.Equal(1, PlayerPrefsExt.GetInt("LastLevel", 0));
+		Assert.Equal(2, PlayerPrefsExt.GetInt("LastLevel", 0));
 		Assert.Equal(0, PlayerPrefsExt.GetInt("Level", -1));
-		Assert.Contains("map1", Engine.loadedScenes);
+		Assert.Contains("map2", Engine.loadedScenes);
 		Assert.Equal("mapPreloader", Engine.loadedScenes[Engine.loadedScenes.Count - 1]);
 		PlayerMain player = Players.getMain(1);
 		PlayerMain bot = Players.getMain(2);

@@ -70,8 +70,10 @@ public class MenuJobsTests : IDisposable
 	public void LanguageChosenInALevelChangesWithoutARestart()
 	{
 		Assert.True(host.Boot().done);
-		Assert.True(host.StartLevel(1));
+		Assert.True(host.StartLevel(2));
+		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 		int scenes = Engine.loadedScenes.Count;
+		Click(Find("/InGameMenu/PauseButton"));
 		Click(Find("/InGameMenu/MenuPanel/Settings"));
 		Window settings = (UnityEngine.Object.FindObjectOfType(typeof(SetQualitySave)) as SetQualitySave).transform.root.GetComponent<Window>();
 		Click(settings.transform.Find("Content/Russian").gameObject);
@@ -110,7 +112,7 @@ public class MenuJobsTests : IDisposable
 
 		// back in the menu from a level: the best resolution and quality again, the choice kept; the next level applies it
 		Click(content.Find("close").gameObject);
-		Assert.True(host.StartLevel(1));
+		Assert.True(host.StartLevel(2));
 		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 		Click(Find("/InGameMenu/PauseButton"));
 		Engine.Step();
@@ -119,7 +121,7 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal(best.width, Screen.width);
 		Assert.Equal(5, QualitySettings.GetQualityLevel());
 		Assert.Equal(0.5f, PlayerPrefsExt.GetFloat("Application.prefs.quality", 0f), 2);
-		Assert.True(host.StartLevel(2));
+		Assert.True(host.StartLevel(3));
 		Assert.Equal(width, Screen.width);
 		Assert.Empty(Engine.exceptions);
 	}
@@ -160,7 +162,6 @@ public class MenuJobsTests : IDisposable
 	{
 		Assert.True(host.Boot().done);
 		Assert.True(host.StartLevel(1));
-		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 		App.win();
 		Window win = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().Single(w => w.name == "Win");
 		Click(win.transform.Find("Content/menu").gameObject);
@@ -234,7 +235,7 @@ public class MenuJobsTests : IDisposable
 	public void A6PauseSpeedRestartAndLeave()
 	{
 		Assert.True(host.Boot().done);
-		Assert.True(host.StartLevel(1));
+		Assert.True(host.StartLevel(2));
 		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 		GameObject pause = Find("/InGameMenu/PauseButton");
 		UISprite pauseSprite = pause.GetComponent<UISprite>(), speedSprite = Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>();
@@ -256,8 +257,8 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal(0f, Time.timeScale);
 
 		Click(Find("/InGameMenu/MenuPanel/Restart"));
-		Assert.True(RunUntil(() => Engine.loadedScenes.FindAll(s => s == "map1").Count == 2 && Players._players != null && Players._players.inited && GameObject.Find("/Loader") == null, 60f));
-		Assert.Equal(1, PlayerPrefsExt.GetInt("LastLevel", 0));
+		Assert.True(RunUntil(() => Engine.loadedScenes.FindAll(s => s == "map2").Count == 2 && Players._players != null && Players._players.inited && GameObject.Find("/Loader") == null, 60f));
+		Assert.Equal(2, PlayerPrefsExt.GetInt("LastLevel", 0));
 		Assert.Equal("x1", Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>().spriteName);
 		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 
@@ -274,7 +275,7 @@ public class MenuJobsTests : IDisposable
 	public void EscapeDuringTheIntroDoesNotLockThePauseMenu()
 	{
 		Assert.True(host.Boot().done);
-		Assert.True(host.StartLevel(1));
+		Assert.True(host.StartLevel(2));
 		Assert.False(App.mainCameraMovement.endedView);
 		Input.ReleaseKey(KeyCode.Escape);
 		Engine.Step();

@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Job B4's specials in level 2: a unit type given a special in the upgrades menu (SpecialConfig item, bought
+// for the type) uses it in the fight: healing its friends, a speed aura on the units around it.
+[Collection("Engine")]
+public class LevelFightTests : IDisposable
+{
+	const string Bar = "/UI Root/Camera/HUD/Buildings/Units/";
+	readonly GameHost host = new GameHost();
+
+	public void Dispose()
+	{
+		host.Dispose();
+	}
+
+	// level 2 with unit type 0-0 given a special (always on, value %, radius) in the menu; the preview skipped
+	void Play(BuildingUnitSpecial.Type type, float value, float radius)
+	{
+		UnityEngine.Random.seed = 1;
+		Assert.True(host.Boot().done);
+		SpecialConfig config = GameObject.Find("/SpecialConfig").GetComponent(typeof(SpecialConfig)) as SpecialConfig;
+		SpecialItemConfig item = new GameObject("special").AddComponent<SpecialItemConfig>();
+		item.transform.parent = config.transform;
+		item.index = 9;
+		item.type = type;
+		item.specialChance = 100f;
+		item.specialValue = value;
+		item.specialRadius = radius;
+		item.units = new StorageUnit[0];
+		item.linkedItems = new SpecialItemConfig[0];
+		config.items = new List<SpecialItemConfig>(config.items) { item }.ToArray();
+		PlayerPrefsExt.SetInt("Unit0-0.special.item0", 9);
+		Assert.True(host.StartLevel(2, 0));
+		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();
+		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
+		Engine.Step();
+	}
+
+	// a unit of type 0-0 (with the special) and an archer (1-0) beside it
+	UnitMain[] Pair()
+	{
+		GameObject.Find(Bar + "Button0/Normal/Button").SendMessage("OnClick");
+		GameObject.Find(Bar + "Button1/Normal/Button").SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		UnitMain[] pair = new UnitMain[2];
+		foreach (UnitCommon unit in App.unitsList)
+		{
+			UnitMain unitMain = unit as UnitMain;
+			if (unitMain == null || unitMain.playerId != 1 || unitMain.worker) continue;
+			pair[unitMain.unit.branch == 0 ? 0 : 1] = unitMain;
+		}
+		Assert.NotNull(pair[0]);
+		Assert.NotNull(pair[1]);
+		return pair;
+	}
+
+	[Fact]
+	public void AHealerHealsTheFriendsAroundItWhenItHits()
+	{
+		Play(BuildingUnitSpecial.Type.HealingFriends, 50f, 40f);
+		UnitMain[] pair = Pair();
+		UnitMain healer = pair[0], friend = pair[1];
+		friend.unit.health.lifes = 20f;
+		float most = 0f;
+		for (int frame = 0; frame < 30 * 60 && most <= 20f && friend != null; frame++)
+		{
+			Engine.Step();
+			if (friend != null) most = Mathf.Max(most, friend.unit.health.lifes);
+		}
+		Assert.Equal(30f, most);   // + 50 % of its 20 lives at the healer's first hit
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void ASpeedAuraStaysOnAFriendThatStaysInItsRadius()
+	{
+		Play(BuildingUnitSpecial.Type.AuraSpeed, 50f, 100f);
+		UnitMain[] pair = Pair();
+		UnitMain friend = pair[1];
+		Engine.RunSeconds(5f);
+		Assert.True(friend.auraSpeed > 0f);
+		int off = 0;
+		for (int frame = 0; frame < 30 * 10; frame++)
+		{
+			Engine.Step();
+			if (friend.auraSpeed == 0f) off++;
+		}
+		Assert.Equal(0, off);
+		Assert.Empty(Engine.exceptions);
+	}
+}
