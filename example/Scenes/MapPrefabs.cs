@@ -252,6 +252,7 @@ public static class MapPrefabs
         attack.AddEvent(new AnimationEvent { time = 0.5f, functionName = "hit" });
         B.Add<UnitAnimationEvent>(model).unitMover = mover;
         unit.mainObject = new Transform[] { model.transform };
+        MapFog.Unit(go, model);
         GameObject bar = B.Obj("Bar", go.transform);
         unit.bar = B.Add<UnitBar>(bar);
         unit.bar.go = bar;
@@ -261,7 +262,7 @@ public static class MapPrefabs
         mover.props.movingAnimations = new string[] { "walk" };
         mover.props.attackAnimations = new string[] { "attack" };
         mover.props.attackAnimationsSpeed = 1;
-        mover.unitLayerMask = 1 << MapLevel.PlayerLayer; // the units' layer, as the prefab holds it before lastInit (a new unit's auras take it)
+        mover.unitLayerMask = (1 << MapLevel.PlayerLayer) | (1 << MapLevel.Player2Layer); // the units' layers, as the prefab holds them before lastInit (a new unit's auras take them; they keep to their owner's units)
         mover.movementType = UnitMover.UnitMoverMovementType.NavMeshAgent;
         mover.pathfindingType = UnitMover.PathfindingType.Native;
         return go;
@@ -305,6 +306,7 @@ public static class MapPrefabs
         mover.main = gun;
         mover.movementType = UnitMover.UnitMoverMovementType.None;
         mover.pathfindingType = UnitMover.PathfindingType.Native;
+        MapFog.Tower(gunObject);
         return go;
     }
 

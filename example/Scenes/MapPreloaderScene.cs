@@ -1,7 +1,7 @@
 // The "mapPreloader" scene, loaded by Loader next to every map<N>: App (the level's layers and camera masks),
 // Players with its NetworkSolutionView (finds both players and castles, then the loader starts the level), the
-// level start, its start conditions and the in-game state (StartLevel, LevelStartConditions, InGameState) and the pause menu (InGameSubmenu with its pause button
-// and menu panel: main menu, restart, settings, speed x1/x2 tagged MenuSpeed).
+// level start and its start conditions (StartLevel, LevelStartConditions), the speed button x1/x2 tagged MenuSpeed and
+// the pause menu (InGameSubmenu with its pause button and menu panel: main menu, restart, settings).
 using UnityEngine;
 using B = MapBuild;
 
@@ -23,7 +23,6 @@ public static class MapPreloaderScene
         settings.switcherLineEndColor = new Color32(255, 255, 255, 0);
         B.Add<StartLevel>(app);
         B.Add<LevelStartConditions>(app);  // reads the map's start conditions (MapsConfig, started with the map)
-        B.Add<InGameState>(app);
 
         GameObject players = B.Obj("Players", null);
         B.View(players);
@@ -42,7 +41,7 @@ public static class MapPreloaderScene
         B.Button("MainMenu", panel.transform, menu, "toMainMenu");
         B.Button("Restart", panel.transform, menu, "restartLevel");
         B.Button("Settings", panel.transform, menu, "showSettings");
-        UIButtonMessage speed = B.Button("Speed", panel.transform, menu, "toggleSpeed");
+        UIButtonMessage speed = B.Button("Speed", menu.transform, menu, "toggleSpeed");
         speed.gameObject.tag = "MenuSpeed";
         (speed.GetComponent(typeof(UISprite)) as UISprite).spriteName = "x1";
         submenu.items = new GameObject[] { pause.gameObject, panel };

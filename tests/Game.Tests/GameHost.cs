@@ -22,6 +22,7 @@ public sealed class GameHost : IDisposable
 		Engine.Reset();
 		ResetGameStatics();
 		Program.RegisterScenes();
+		UnityEngine.Random.seed = 1;   // the same game every run
 	}
 
 	// Job A1 from the first scene; the player answers the Language window with this language.

@@ -19,7 +19,6 @@ public class LevelFightTests : IDisposable
 	// level 2 with unit type 0-0 given a special (always on, value %, radius) in the menu; the preview skipped
 	void Play(BuildingUnitSpecial.Type type, float value, float radius)
 	{
-		UnityEngine.Random.seed = 1;
 		Assert.True(host.Boot().done);
 		SpecialConfig config = GameObject.Find("/SpecialConfig").GetComponent(typeof(SpecialConfig)) as SpecialConfig;
 		SpecialItemConfig item = new GameObject("special").AddComponent<SpecialItemConfig>();

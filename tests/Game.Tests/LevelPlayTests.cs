@@ -20,7 +20,6 @@ public class LevelPlayTests : IDisposable
 	// level 2 started from the menu; a tap ends the preview fly-over (the game is paused while it flies)
 	void Play(params string[] bought)
 	{
-		UnityEngine.Random.seed = 1;
 		Assert.True(host.Boot().done);
 		foreach (string uid in bought) GlobalUnitList.getUnitItemData(uid).buyUpgrade(UnitDataBranchType.Unit);  // the upgrades menu
 		Assert.True(host.StartLevel(2, 0));

@@ -238,9 +238,9 @@ public class MenuJobsTests : IDisposable
 		Assert.True(host.StartLevel(2));
 		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 		GameObject pause = Find("/InGameMenu/PauseButton");
-		UISprite pauseSprite = pause.GetComponent<UISprite>(), speedSprite = Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>();
+		UISprite pauseSprite = pause.GetComponent<UISprite>(), speedSprite = Find("/InGameMenu/Speed").GetComponent<UISprite>();
 
-		Click(Find("/InGameMenu/MenuPanel/Speed"));
+		Click(Find("/InGameMenu/Speed"));
 		Assert.Equal(2f, Time.timeScale);
 		Assert.Equal("x2", speedSprite.spriteName);
 		Click(pause);
@@ -259,7 +259,7 @@ public class MenuJobsTests : IDisposable
 		Click(Find("/InGameMenu/MenuPanel/Restart"));
 		Assert.True(RunUntil(() => Engine.loadedScenes.FindAll(s => s == "map2").Count == 2 && Players._players != null && Players._players.inited && GameObject.Find("/Loader") == null, 60f));
 		Assert.Equal(2, PlayerPrefsExt.GetInt("LastLevel", 0));
-		Assert.Equal("x1", Find("/InGameMenu/MenuPanel/Speed").GetComponent<UISprite>().spriteName);
+		Assert.Equal("x1", Find("/InGameMenu/Speed").GetComponent<UISprite>().spriteName);
 		Assert.True(RunUntil(() => App.mainCameraMovement.endedView, 30f));
 
 		Click(Find("/InGameMenu/PauseButton"));

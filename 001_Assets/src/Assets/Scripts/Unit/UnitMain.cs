@@ -924,6 +924,8 @@ public class UnitMain : UnitCommon
 		if(!ReferenceEquals(mainObject, null) && mainObject.Length > 0 && materialChanger != null) animationObject = materialChanger.animations;
 		
 		captureLast();
+		FOWUnit fowUnit = GetComponent(typeof(FOWUnit)) as FOWUnit;
+		if(fowUnit != null) fowUnit.init();
 		updateLifes();
 		
 		if(NetworkSolutionMain.isMe(playerId) == IsLoop) 

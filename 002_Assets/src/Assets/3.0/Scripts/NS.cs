@@ -6,12 +6,10 @@ using UnityEngine;
 // Base of every networked object of a level (units, buildings, places, switchers, trees, the trebuchet)
 // and of MainLoader. An RPC is sent through the object's NetworkSolutionView: NSView.RPC(this, method, target, args);
 // offline, the targets that include this machine run the method here at once (NetworkSolutionMain.offlineAndMe).
-// The virtual members below are the ones its subclasses override.
+// The virtual members below are the ones its subclasses override. Its view (NSView) comes from NetworkSolution.
 [Serializable]
-public class NS : MonoBehaviourExt
+public class NS : NetworkSolution
 {
-	private NetworkSolutionView _NSView;
-
 	// The two sides of a game.
 	private const int playersCount = 2;
 
@@ -23,19 +21,6 @@ public class NS : MonoBehaviourExt
 
 	[NonSerialized]
 	private static float playersReadyTime;
-
-	public NetworkSolutionView NSView {
-		get{
-			if (_NSView == null)
-			{
-				_NSView = GetComponent<NetworkSolutionView>();
-			}
-			return _NSView;
-		}
-		set{
-			_NSView = value;
-		}
-	}
 
 	// A new view ID of this machine's player, for an object that is about to be created on every machine.
 	public static NetworkSolutionViewID allocateViewID()
