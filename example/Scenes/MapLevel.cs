@@ -10,7 +10,8 @@ using B = MapBuild;
 
 public static class MapLevel
 {
-    public const int PlayerLayer = 8; // "Unit": both players' units; owners tell friends from enemies
+    public const int PlayerLayer = 8;  // "Unit": player 1's units
+    public const int Player2Layer = 9; // "Units": player 2's units (fights still tell friends by owner; the fog by layer)
     public const int BuildingLayer = 11;
 
     // what the builders hand each other
@@ -72,6 +73,7 @@ public static class MapLevel
         if (levelId == 1) MapTutorial.Build(level.hud.transform);
         Bot(Player(level, 2, true, new Color(1f, 0.2f, 0.2f, 1f), level.castle2).gameObject);
         CameraRig();
+        MapFog.Level();
 
         B.Add<LevelInfo>(B.Obj("LevelInfo", null)).castles = new VillageMain[] {
             level.castle1.GetComponent(typeof(VillageMain)) as VillageMain,
@@ -313,12 +315,12 @@ public static class MapLevel
         player.bot = bot;
         player.color = color;
         player.reverse = playerId == 2;
-        player.playerUnitsLayerString = "Unit";
+        player.playerUnitsLayerString = playerId == 1 ? "Unit" : "Units";
         player.playerBuildingsLayerString = "Building";
-        player.playerUnitLayer = 1 << PlayerLayer;
-        player.playerUnitsLayer = 1 << PlayerLayer;
+        player.playerUnitLayer = 1 << (playerId == 1 ? PlayerLayer : Player2Layer);
+        player.playerUnitsLayer = 1 << (playerId == 1 ? PlayerLayer : Player2Layer);
         player.playerBuildingsLayer = 1 << BuildingLayer;
-        player.enemiesLayers = (1 << PlayerLayer) | (1 << BuildingLayer);
+        player.enemiesLayers = (1 << (playerId == 1 ? Player2Layer : PlayerLayer)) | (1 << BuildingLayer);
         player.mainObject = castle.transform;
         castle.playerMain = player;
         if (!bot) PlayerInterface(level, player, castle);

@@ -14,7 +14,7 @@ public static class MapPreloaderScene
         settings._unitLayer = "Unit";
         settings._unitLayerBitMask = 1 << MapLevel.PlayerLayer;
         settings._unitsLayer = "Unit";
-        settings._unitsLayerBitMask = 1 << MapLevel.PlayerLayer;
+        settings._unitsLayerBitMask = (1 << MapLevel.PlayerLayer) | (1 << MapLevel.Player2Layer); // all units (a village counts who is in it)
         settings.environmentLayers = (1 << 12) | (1 << 13); // Terrain, TerrainObjects
         settings._uiCameraCullingMask = 1 << 5;              // UI
         settings._uiCameraCullingMaskBuilding = 1 << 5;

@@ -601,14 +601,17 @@ namespace UnityEngine
 		{
 			List<Collider> live = Collider.Live();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+			// each collider's body and world box once a frame: every pair is looked at
+			Rigidbody[] bodies = live.ConvertAll(c => c.attachedRigidbody).ToArray();
+			Bounds[] bounds = live.ConvertAll(c => c.bounds).ToArray();
 			for (int i = 0; i < live.Count; i++)
 				for (int j = i + 1; j < live.Count; j++)
 				{
 					Collider a = live[i], b = live[j];
 					if (!a.isTrigger && !b.isTrigger) continue;
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody ra = bodies[i], rb = bodies[j];
 					if ((ra == null && rb == null) || (ra != null && ReferenceEquals(ra, rb))) continue;
-					if (Physics.Overlap(a, b)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					if (bounds[i].Intersects(bounds[j]) && Physics.Overlap(a, b)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			foreach (KeyValuePair<Collider, Collider> p in now)
 				SendTrigger(p, contacts.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");

@@ -1,0 +1,75 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Job B15 in level 2: fog of war. A unit of the bot walks hidden (its renderers off) while no unit of the player
+// is near; it shows once one comes within that unit's sight (FOWUnit range) and hides again 3 s after it was last
+// seen.
+[Collection("Engine")]
+public class FogTests : IDisposable
+{
+	readonly GameHost host = new GameHost();
+
+	public void Dispose()
+	{
+		host.Dispose();
+	}
+
+	static bool Shown(UnitMain unit)
+	{
+		return (unit.GetComponentInChildren(typeof(Renderer)) as Renderer).enabled;
+	}
+
+	// the player's unit nearest to the given one (null: none), and its distance
+	static UnitMain Nearest(UnitMain enemy, out float distance)
+	{
+		UnitMain nearest = null;
+		distance = float.MaxValue;
+		foreach (UnitCommon unit in App.unitsList)
+		{
+			UnitMain mine = unit as UnitMain;
+			if (mine == null || mine.playerId != 1 || !mine.gameObject.activeSelf) continue;
+			float d = Vector3.Distance(mine.transform.position, enemy.transform.position);
+			if (d < distance) { distance = d; nearest = mine; }
+		}
+		return nearest;
+	}
+
+	[Fact]
+	public void AnEnemyUnitShowsOnlyWhileAUnitOfThePlayerSeesIt()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(2, 0));
+		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();
+		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
+		Engine.Step();
+		GameObject.Find("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button").SendMessage("OnClick");
+
+		UnitMain enemy = null;
+		float distance = float.MaxValue;
+		for (int frame = 0; frame < 30 * 120 && distance > MapFog.UnitRange - 1f; frame++)
+		{
+			Engine.Step();
+			if (enemy == null)
+				foreach (UnitCommon unit in App.unitsList)
+					if (unit is UnitMain && ((UnitMain)unit).playerId == 2 && !((UnitMain)unit).worker) enemy = (UnitMain)unit;
+			if (enemy == null) continue;
+			Nearest(enemy, out distance);
+			if (distance > MapFog.UnitRange + 3f) Assert.False(Shown(enemy));
+		}
+		Assert.True(distance <= MapFog.UnitRange - 1f);
+		Engine.Step();
+		Engine.Step();
+		Assert.True(Shown(enemy));
+
+		// the units that saw it leave
+		foreach (UnitCommon unit in App.unitsList.ToArray())
+			if (unit is UnitMain && ((UnitMain)unit).playerId == 1 && Vector3.Distance(unit.transform.position, enemy.transform.position) < MapFog.UnitRange + 10f)
+				unit.gameObject.SetActive(false);
+		Engine.RunSeconds(2.5f);
+		Assert.True(Shown(enemy));
+		Engine.RunSeconds(1f);
+		Assert.False(Shown(enemy));
+		Assert.Empty(Engine.exceptions);
+	}
+}
