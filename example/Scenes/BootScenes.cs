@@ -2,6 +2,7 @@
 // game's scripts find or are given, with their inspector fields set. Also the window prefabs the boot shows.
 using System;
 using UnityEngine;
+using static SceneBuild;
 
 public static class BootScenes
 {
@@ -95,37 +96,12 @@ public static class BootScenes
 	{
 		GameObject root = new GameObject("Language");
 		Window window = root.AddComponent<Window>();
-		window.background = Child(root, "Background");
-		UIButtonMessage back = window.background.AddComponent<UIButtonMessage>();
-		back.target = root;
-		back.functionName = "OnBackgroundClick";
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
-		window.header = Child(content, "Header").AddComponent<UILabel>();
-		window.text = Child(content, "Text").AddComponent<UILabel>();
+		window.background = Message(Child(root, "Background"), root, "OnBackgroundClick");
+		GameObject content = Content(window);
+		window.header = Label(content, "Header");
+		window.text = Label(content, "Text");
 		foreach (string language in languages)
-		{
-			GameObject button = Child(content, language);
-			button.AddComponent<BoxCollider>();
-			GameObject sprite = Child(button, "Background");
-			sprite.AddComponent<UISprite>();
-			button.AddComponent<UIButton>().tweenTarget = sprite;
-			UILabel label = Child(button, "Label").AddComponent<UILabel>();
-			label.text = language;
-			UIButtonMessage message = button.AddComponent<UIButtonMessage>();
-			message.functionName = "ChooseLanguage";
-			LocalizationChange change = button.AddComponent<LocalizationChange>();
-			change.language = language;
-			change.languagePostfix = string.Empty;
-			change.langWin = window;
-		}
+			SettingsScene.Language(content, window, language, string.Empty);
 		return root;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

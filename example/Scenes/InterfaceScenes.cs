@@ -2,17 +2,14 @@
 // label bound to prefs "TipText", each scene's music (an SFXPlayer with its AudioSource's clip) and, in a level,
 // SFXMain, which lets SFXEvent sounds play when objects are enabled or disabled.
 using UnityEngine;
+using static SceneBuild;
 
 public static class InterfaceScenes
 {
 	// the loader's tip: Loader publishes a tip into prefs "TipText" and raises OnSetKey
 	public static void LoaderTip(GameObject loader)
 	{
-		GameObject panel = new GameObject("TipPanel");
-		panel.transform.parent = loader.transform;
-		GameObject tip = new GameObject("Tip");
-		tip.transform.parent = panel.transform;
-		tip.AddComponent<UILabel>();
+		GameObject tip = Label(Child(loader, "TipPanel"), "Tip").gameObject;
 		UILabelFromPrefs prefs = tip.AddComponent<UILabelFromPrefs>();
 		prefs.key = "TipText";
 		prefs.text = "##";

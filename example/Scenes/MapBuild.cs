@@ -1,5 +1,5 @@
-// Small helpers the map scene builders share: objects, components with their serialized fields as Unity's
-// serializer leaves them, scene network views, NGUI widgets and buttons.
+// Small helpers the map scene builders (and the config scene's /UnitsList) share: objects, components with their
+// serialized fields as Unity's serializer leaves them, scene network views, NGUI widgets and buttons.
 using System;
 using System.Collections;
 using System.Reflection;
@@ -46,6 +46,18 @@ public static class MapBuild
         return box;
     }
 
+    // a building of that type: BuildingMain with its MaterialChanger, and the UnitInstance that points at it
+    public static BuildingMain Building(GameObject go, BuildingType type)
+    {
+        MaterialChanger materialChanger = Add<MaterialChanger>(go);
+        UnitInstance instance = Add<UnitInstance>(go);
+        BuildingMain building = Add<BuildingMain>(go);
+        instance.getPlayerIdBuildingMain = building;
+        building.buildingType = type;
+        building.materialChanger = materialChanger;
+        return building;
+    }
+
     public static UISprite Sprite(string name, Transform parent, string spriteName)
     {
         UISprite sprite = Add<UISprite>(Obj(name, parent));
@@ -68,7 +80,12 @@ public static class MapBuild
     {
         UISprite sprite = Sprite(name, parent, name);
         Box(sprite.gameObject, new Vector3(60, 60, 1));
-        UIButtonMessage message = Add<UIButtonMessage>(sprite.gameObject);
+        return Message(sprite.gameObject, target, functionName);
+    }
+
+    public static UIButtonMessage Message(GameObject go, GameObject target, string functionName)
+    {
+        UIButtonMessage message = Add<UIButtonMessage>(go);
         message.target = target;
         message.functionName = functionName;
         return message;

@@ -24,7 +24,7 @@ public static class MapLevel
         public GameObject hud;
     }
 
-    // levelId: for what only one level has (the first level's tutorial, job B14, is not built here)
+    // levelId: for what only one level has (the first level's tutorial, MapTutorial)
     public static void Build(int levelId, bool lastMap)
     {
         Level level = new Level();
@@ -162,8 +162,7 @@ public static class MapLevel
         GameObject go = B.Obj("Way" + index, switcher.transform, position);
         B.Box(go, new Vector3(6, 2, 6));
         B.Add<StorageInt>(go).value = index;
-        B.Add<UIButtonMessage>(go).target = switcher;
-        (go.GetComponent(typeof(UIButtonMessage)) as UIButtonMessage).functionName = "switchElement";
+        B.Message(go, switcher, "switchElement");
         return go.transform;
     }
 
@@ -181,16 +180,10 @@ public static class MapLevel
         go.layer = BuildingLayer;
         B.Box(go, new Vector3(20, 20, 10));
         B.View(go);
-        MaterialChanger materialChanger = B.Add<MaterialChanger>(go);
-        UnitInstance instance = B.Add<UnitInstance>(go);
-
-        BuildingMain building = B.Add<BuildingMain>(go);
-        instance.getPlayerIdBuildingMain = building;
-        building.buildingType = BuildingType.Castle;
+        BuildingMain building = B.Building(go, BuildingType.Castle);
         building.playerId = playerId;
         building.lifes = 1000;
         building.level = 1;
-        building.materialChanger = materialChanger;
         building.activeGUI = playerId == 1;
         float towards = playerId == 1 ? 1 : -1;
         building.spawnPoint = B.Obj("SpawnPoint", go.transform, position + new Vector3(0, 0, 10 * towards)).transform;
@@ -201,7 +194,7 @@ public static class MapLevel
         village.text = "Castle";
         village.type = VillageType.Castle;
         village.playerId = playerId;
-        village.materialChanger = materialChanger;
+        village.materialChanger = building.materialChanger;
         village.workersPoint = true;
         village.workersMaxWood = 10;
         village.workersUnit = new StorageUnit(0, 0, UnitDataBranchType.Unit);
@@ -263,9 +256,7 @@ public static class MapLevel
         place.villageMain = village;
         GameObject button = B.Obj("PlaceButton", go.transform, position + new Vector3(0, 5, 0));
         B.Box(button, new Vector3(8, 8, 1));
-        UIButtonMessage message = B.Add<UIButtonMessage>(button);
-        message.target = go;
-        message.functionName = "showTurretWindow";
+        B.Message(button, go, "showTurretWindow");
         place.placeButton = button.transform;
     }
 

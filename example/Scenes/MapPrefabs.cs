@@ -1,7 +1,8 @@
 // The prefabs a level loads through Resources.Load, each with the scripts and inspector links the game uses:
 // the castle bar button (Interface/Prefabs/PanelButton), tower and village window buttons, units and their die
-// prefabs, towers, bullets, path / village / selector widgets and the special magic effects. Their art is left
-// out; paths of units, towers and magic come from the unit configuration (Config/UnitsList).
+// prefabs, towers, bullets and the trebuchet's mark, path / village / selector widgets and the special magic
+// effects. Their art is left out; paths of units, towers and magic come from the unit configuration
+// (Config/UnitsList).
 using System.Text.RegularExpressions;
 using UnityEngine;
 using B = MapBuild;
@@ -32,7 +33,7 @@ public static class MapPrefabs
             Engine.RegisterPrefab("Prefabs/Bullets/" + name, () => Bullet(name, 10));
         }
         Engine.RegisterPrefab("Prefabs/Bullets/TrebuchetAim", () => new GameObject("TrebuchetAim"));
-        Engine.RegisterPrefab("Prefabs/Bullets/TrebuchetEffect", () => new GameObject("TrebuchetEffect"));
+        Engine.RegisterPrefab("Prefabs/Bullets/TrebuchetEffect", TrebuchetEffect);
         for (int i = 0; i < 3; i++)
         {
             int index = i;
@@ -285,12 +286,7 @@ public static class MapPrefabs
         B.Box(go, new Vector3(8, 15, 8));
         B.Add<NetworkSolutionView>(go);
         B.Add<EventSendMessage>(go).functionName = "showTurretUpgradeWindow";
-        MaterialChanger materialChanger = B.Add<MaterialChanger>(go);
-        UnitInstance instance = B.Add<UnitInstance>(go);
-        BuildingMain building = B.Add<BuildingMain>(go);
-        instance.getPlayerIdBuildingMain = building;
-        building.buildingType = BuildingType.Turret;
-        building.materialChanger = materialChanger;
+        B.Building(go, BuildingType.Turret);
         B.Add<TurretBuilding>(go);
 
         GameObject gunObject = B.Obj("Gun", go.transform);
@@ -322,6 +318,26 @@ public static class MapPrefabs
         effect.resources = B.Resources(100, 0);
         effect.createUnitsCount = 3;
         effect.createUnit = new StorageUnit(0, 0, UnitDataBranchType.Unit);
+        if (effect.type == global::SpecialEffect.Type.Create)
+        {
+            // it raises units near the road, each with a puff of its particleInstance (SpecialEffect.generateUnit)
+            effect.particleInstance = B.Obj("Puff", go.transform);
+            B.Add<ParticleSystem>(effect.particleInstance);
+        }
+        return go;
+    }
+
+    // the mark a trebuchet stone leaves where it lands: Trebuchet.hit resets its tweens, Trebuchet.OnHit plays its
+    // sound (SFXEvent, manual), tweens and particles
+    static GameObject TrebuchetEffect()
+    {
+        GameObject go = new GameObject("TrebuchetEffect");
+        B.Add<SFXEvent>(go).onEvent = SFXEventBehaviour.Events.ManualEvent;
+        B.Add<ParticleSystem>(go);
+        TweenScale tween = B.Add<TweenScale>(go);
+        tween.enabled = false;
+        tween.from = Vector3.zero;
+        tween.to = Vector3.one;
         return go;
     }
 }

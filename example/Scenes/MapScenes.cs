@@ -14,6 +14,5 @@ public static class MapScenes
         }
         Engine.RegisterScene("mapPreloader", MapPreloaderScene.Build);
         MapPrefabs.Register();
-        MapWeapons.Register();
     }
 }

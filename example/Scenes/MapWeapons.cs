@@ -1,6 +1,6 @@
 // The player's weapons on his HUD: the trebuchet's ammunition buttons (/UI Root/Camera/HUD/Trebuchet) and the
-// castle's three special magic buttons (/UI Root/Camera/HUD/Buildings/Magic/Magic<i>), plus the mark a trebuchet
-// stone leaves where it lands. No script of the game's first commit takes the player's click on these buttons
+// castle's three special magic buttons (/UI Root/Camera/HUD/Buildings/Magic/Magic<i>) (the mark a trebuchet stone
+// leaves where it lands is MapPrefabs'). No script of the game's first commit takes the player's click on these buttons
 // (the scripts of the original scene's buttons are not in the repo; Players.waitTrebuchetTarget / trebuchetSlotIndex
 // and Trebuchet.isBullet have no caller, the player's castle casts no magic): the two small components below are
 // the host's plain stand-in for that scene wiring, doing what the computer bot does for itself
@@ -31,57 +31,16 @@ public static class MapWeapons
             SpecialMagicButton magicButton = B.Add<SpecialMagicButton>(magic);
             magicButton.castle = castle;
             magicButton.index = i;
-            Message(magic, "Cast");
+            B.Message(magic, magic, "Cast");
         }
-    }
-
-    static void Slot(GameObject button, int slot)
-    {
-        B.Add<TrebuchetSlotButton>(button).slot = slot;
-        Message(button, "Arm");
     }
 
     // the click goes through a UIButtonMessage like every button's (so the tutorial can hold it back); the
     // trebuchet's "Button" keeps its first UIButtonMessage, the one PlayerMain sends when it is reloaded
-    static void Message(GameObject button, string functionName)
+    static void Slot(GameObject button, int slot)
     {
-        UIButtonMessage message = B.Add<UIButtonMessage>(button);
-        message.target = button;
-        message.functionName = functionName;
-    }
-
-    // prefabs the weapons need more of than MapPrefabs' plain ones (hooked after MapPrefabs.Register):
-    // the mark a stone leaves where it lands: Trebuchet.hit resets its tweens, Trebuchet.OnHit plays its sound
-    // (SFXEvent, manual), tweens and particles
-    public static void Register()
-    {
-        Engine.RegisterPrefab("Prefabs/Bullets/TrebuchetEffect", () =>
-        {
-            GameObject go = new GameObject("TrebuchetEffect");
-            B.Add<SFXEvent>(go).onEvent = SFXEventBehaviour.Events.ManualEvent;
-            B.Add<ParticleSystem>(go);
-            TweenScale tween = B.Add<TweenScale>(go);
-            tween.enabled = false;
-            tween.from = Vector3.zero;
-            tween.to = Vector3.one;
-            return go;
-        });
-
-        // special magic 2 raises units near the road: each with a puff of its particleInstance (SpecialEffect.generateUnit)
-        Engine.RegisterPrefab("Prefabs/SpecialEffects/Effect2", () =>
-        {
-            GameObject go = new GameObject("Effect2");
-            SpecialEffect effect = B.Add<SpecialEffect>(go);
-            effect.type = SpecialEffect.Type.Create;
-            effect.radius = 20;
-            effect.playTime = 1;
-            effect.destroyTime = 10;
-            effect.createUnitsCount = 3;
-            effect.createUnit = new StorageUnit(0, 0, UnitDataBranchType.Unit);
-            effect.particleInstance = B.Obj("Puff", go.transform);
-            B.Add<ParticleSystem>(effect.particleInstance);
-            return go;
-        });
+        B.Add<TrebuchetSlotButton>(button).slot = slot;
+        B.Message(button, button, "Arm");
     }
 }
 

@@ -5,6 +5,7 @@
 // buttons, the difficulty chooser (UISliderInner writing prefs LevelDifficulty) and the enemy army
 // (LevelComputerUnits) with its icon prefabs.
 using UnityEngine;
+using static SceneBuild;
 
 public static class MenuLevelMap
 {
@@ -70,10 +71,9 @@ public static class MenuLevelMap
 		GameObject root = new GameObject("LevelsChooser");
 		Window window = root.AddComponent<Window>();
 		window.background = Button(root, "Background", root, "OnBackgroundClick");
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
-		window.header = Child(content, "Header").AddComponent<UILabel>();
-		window.text = Child(content, "Text").AddComponent<UILabel>();
+		GameObject content = Content(window);
+		window.header = Label(content, "Header");
+		window.text = Label(content, "Text");
 		window.mainButton = Button(content, "startSingle", root, "OnButtonClick").transform;
 		window.cancelButton = Button(content, "close", root, "OnButtonClick").transform;
 		Button(content, "startSingleBot", root, "OnButtonClick");
@@ -105,10 +105,7 @@ public static class MenuLevelMap
 
 	static void Arrow(GameObject holder, GameObject inner, string step, GameObject window)
 	{
-		GameObject arrow = Button(holder, "changeDifficulty", inner, step);
-		UIButtonMessage message = arrow.AddComponent<UIButtonMessage>();
-		message.target = window;
-		message.functionName = "OnButtonClick";
+		Message(Button(holder, "changeDifficulty", inner, step), window, "OnButtonClick");
 	}
 
 	// Prefabs/UI/UnitsIcons/<type>: an army icon with its sprite
@@ -117,23 +114,5 @@ public static class MenuLevelMap
 		GameObject root = new GameObject("UnitIcon");
 		Child(root, "Icon").AddComponent<UISprite>();
 		return root;
-	}
-
-	// a clickable NGUI button sending functionName to target (null: to itself)
-	static GameObject Button(GameObject parent, string name, GameObject target, string functionName)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = functionName;
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -4,6 +4,7 @@
 // MultiplayerMatching window prefab (the lobby) that MenuPoints creates, with NetworkSolutionMatching and
 // NetworkSolutionVoice on its content and the labels, wings, ready and voice buttons they are given.
 using UnityEngine;
+using static SceneBuild;
 
 public static class MenuMultiplayer
 {
@@ -21,9 +22,8 @@ public static class MenuMultiplayer
 	{
 		GameObject waiting = Child(main, "WaitingWindow");
 		Window window = waiting.AddComponent<Window>();
-		GameObject content = Child(waiting, "Content");
-		window.tweenObject = content.transform;
-		window.text = Child(content, "Text").AddComponent<UILabel>();
+		GameObject content = Content(window);
+		window.text = Label(content, "Text");
 		content.SetActive(false);
 		(main.GetComponent(typeof(NetworkSolutionMain)) as NetworkSolutionMain).waitingWin = window;
 	}
@@ -44,13 +44,12 @@ public static class MenuMultiplayer
 		slider.tweenObject = Child(root, "Panel").transform;
 		slider.from = Vector3.zero;
 		slider.to = new Vector3(0f, 300f, 0f);
-		slider.playersLabel = Child(slider.tweenObject.gameObject, "Players").AddComponent<UILabel>();
+		slider.playersLabel = Label(slider.tweenObject.gameObject, "Players");
 
 		GameObject message = Child(root, "FifthLevelMessage");
 		Window messageWindow = message.AddComponent<Window>();
-		GameObject messageContent = Child(message, "Content");
-		messageWindow.tweenObject = messageContent.transform;
-		messageWindow.text = Child(messageContent, "Text").AddComponent<UILabel>();
+		GameObject messageContent = Content(messageWindow);
+		messageWindow.text = Label(messageContent, "Text");
 		GameObject ok = Button(messageContent, "ok", message, "OnButtonClick");
 		messageWindow.mainButton = ok.transform;
 		messageContent.SetActive(false);
@@ -64,7 +63,7 @@ public static class MenuMultiplayer
 			GameObject go = Button(slider.tweenObject.gameObject, "Group" + (i + 1), null, "OnShowMultiplayerWindowDo");
 			UIMultiplayerButton button = go.AddComponent<UIMultiplayerButton>();
 			button.icon = Child(go, "Icon").AddComponent<UISprite>();
-			button.label = Child(go, "Label").AddComponent<UILabel>();
+			button.label = Label(go, "Label");
 			button.costGold = groups[i][0];
 			button.awardGold = groups[i][1];
 			button.awardExp = groups[i][2];
@@ -82,10 +81,9 @@ public static class MenuMultiplayer
 	{
 		GameObject root = new GameObject("MultiplayerMatching");
 		Window window = root.AddComponent<Window>();
-		window.background = Message(Child(root, "Background"), root, "OnBackgroundClick");
+		window.background = Button(root, "Background", root, "OnBackgroundClick");
 		// the lobby's scripts sit on the content, enabled while the window is shown
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
+		GameObject content = Content(window);
 		NetworkSolutionView view = content.AddComponent<NetworkSolutionView>();
 		view.viewId = new NetworkSolutionViewID(0, new NetworkSolutionPlayer(-1));
 		NetworkSolutionMatching matching = content.AddComponent<NetworkSolutionMatching>();
@@ -140,32 +138,5 @@ public static class MenuMultiplayer
 		T tween = go.AddComponent<T>();
 		tween.enabled = false;
 		return tween;
-	}
-
-	static UILabel Label(GameObject parent, string name)
-	{
-		return Child(parent, name).AddComponent<UILabel>();
-	}
-
-	// a clickable NGUI button sending functionName to target (null: to itself)
-	static GameObject Button(GameObject parent, string name, GameObject target, string functionName)
-	{
-		return Message(Child(parent, name), target, functionName);
-	}
-
-	static GameObject Message(GameObject go, GameObject target, string functionName)
-	{
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = functionName;
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -5,6 +5,7 @@
 // (SpecialConfig). Only what the scripts find, with their inspector fields set.
 using System;
 using UnityEngine;
+using static SceneBuild;
 
 public static class MenuProgression
 {
@@ -91,9 +92,9 @@ public static class MenuProgression
 		skillWindow.window = window.transform;
 		Child(window, "Back");
 		Child(window, "Button");
-		Child(window, "LabelHeader").AddComponent<UILabel>();
-		Child(window, "LabelText").AddComponent<UILabel>();
-		Child(window, "LabelLevel").AddComponent<UILabel>().text = "## / $$";
+		Label(window, "LabelHeader");
+		Label(window, "LabelText");
+		Label(window, "LabelLevel", "## / $$");
 
 		foreach (string key in skills)
 		{
@@ -113,18 +114,15 @@ public static class MenuProgression
 			item.progressIcon = Child(row, "ProgressIcon");
 			item.progressIconSlide = Child(row, "ProgressIconSlide");
 			item.backIcon = Child(row, "BackIcon");
-			item.buttonObject = Child(row, "Button");
-			item.buttonObject.AddComponent<BoxCollider>();
+			item.buttonObject = Button(row, "Button", row, "upgradeSkill");
 			item.button = Child(item.buttonObject, "Sprite").AddComponent<UISprite>();
-			Message(item.buttonObject, row, "upgradeSkill");
 			Message(row, skillWindow.gameObject, "showWindow");
 		}
 
 		// the sales master: offers to max a little-upgraded skill for gold
 		GameObject hero = Child(panel, "SalesMasterSkills");
 		Window heroWindow = hero.AddComponent<Window>();
-		GameObject content = Child(hero, "Content");
-		heroWindow.tweenObject = content.transform;
+		GameObject content = Content(heroWindow);
 		HeroWindow salesMaster = hero.AddComponent<HeroWindow>();
 		salesMaster.type = HeroWindow.Type.Skills;
 		salesMaster.localizationKey = "Skills";
@@ -261,15 +259,11 @@ public static class MenuProgression
 		GameObject root = new GameObject("UpgradesUnit");
 		Window window = root.AddComponent<Window>();
 		window.background = Child(root, "Background");
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
+		GameObject content = Content(window);
 		window.header = Label(content, "Header", string.Empty);
 		window.text = Label(content, "Text", string.Empty);
 		window.icon = Child(content, "Icon").AddComponent<UISprite>();
-		GameObject buy = Child(content, "buy");
-		buy.AddComponent<BoxCollider>();
-		buy.AddComponent<UIButtonMessage>().functionName = "BuyUnit";
-		window.mainButton = buy.transform;
+		window.mainButton = Button(content, "buy", null, "BuyUnit").transform;
 		window.cancelButton = WindowButton(content, window, "close").transform;
 		Message(window.cancelButton.gameObject, root, "HideAll");   // back to the branch view (UpgradesSpecial)
 		UpgradesSpecial special = root.AddComponent<UpgradesSpecial>();
@@ -293,9 +287,7 @@ public static class MenuProgression
 		item.labelCost = Label(root, "Cost", string.Empty);
 		item.header = Label(root, "Header", string.Empty);
 		if (!shop) return Message(root, root, "OnEvent");
-		GameObject buy = Child(root, "Buy");
-		buy.AddComponent<BoxCollider>();
-		Message(buy, root, "buyItem");
+		Button(root, "Buy", root, "buyItem");
 		return root;
 	}
 
@@ -305,8 +297,7 @@ public static class MenuProgression
 		GameObject root = new GameObject("UpgradesSpecialItems");
 		Window window = root.AddComponent<Window>();
 		window.background = Child(root, "Background");
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
+		GameObject content = Content(window);
 		WindowButton(content, window, "close");
 		UpgradesSpecialShop shop = Child(content, "List").AddComponent<UpgradesSpecialShop>();
 		shop.window = window;
@@ -316,34 +307,9 @@ public static class MenuProgression
 
 	// ---- helpers ----
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static UILabel Label(GameObject parent, string name, string text)
-	{
-		UILabel label = Child(parent, name).AddComponent<UILabel>();
-		label.text = text;
-		return label;
-	}
-
-	static GameObject Message(GameObject button, GameObject target, string functionName)
-	{
-		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = functionName;
-		return button;
-	}
-
 	// a window button: its name is the event Window.OnButtonClick raises
 	static GameObject WindowButton(GameObject parent, Window window, string name)
 	{
-		GameObject button = Child(parent, name);
-		button.AddComponent<BoxCollider>();
-		Message(button, window.gameObject, "OnButtonClick");
-		return button;
+		return Button(parent, name, window.gameObject, "OnButtonClick");
 	}
 }

@@ -3,6 +3,7 @@
 // (AchievementsConfig with an AchievementConfigItem per achievement), and the menu's "more" buttons (OpenSource:
 // Game Center, pages, support mail), the rate-the-app button (OpenSourceExt) and the user-name field (SaveUsername).
 using UnityEngine;
+using static SceneBuild;
 
 public static class MenuServices
 {
@@ -26,9 +27,7 @@ public static class MenuServices
 		root.AddComponent<AchievementsConfig>();
 		foreach (string key in achievements)
 		{
-			GameObject child = new GameObject(key);
-			child.transform.parent = root.transform;
-			AchievementConfigItem item = child.AddComponent<AchievementConfigItem>();
+			AchievementConfigItem item = Child(root, key).AddComponent<AchievementConfigItem>();
 			item.key = key;
 			item.icon = "achievement" + key;
 			item.title = "Achievement." + key + ".title";
@@ -59,7 +58,7 @@ public static class MenuServices
 
 		GameObject name = Child(menu, "UserName");
 		UIInput input = Child(name, "Input").AddComponent<UIInput>();
-		input.label = Child(input.gameObject, "Label").AddComponent<UILabel>();
+		input.label = Label(input.gameObject, "Label");
 		SaveUsername save = name.AddComponent<SaveUsername>();
 		save.label = input;
 		Button(name, "Save", name, "OnSave");
@@ -72,15 +71,10 @@ public static class MenuServices
 		GameObject root = new GameObject("Shop");
 		Window window = root.AddComponent<Window>();
 		window.background = Child(root, "Background");
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
-		window.header = Child(content, "Header").AddComponent<UILabel>();
-		window.text = Child(content, "Text").AddComponent<UILabel>();
-		GameObject close = Child(content, "close");
-		close.AddComponent<BoxCollider>();
-		UIButtonMessage message = close.AddComponent<UIButtonMessage>();
-		message.target = root;
-		message.functionName = "OnButtonClick";
+		GameObject content = Content(window);
+		window.header = Label(content, "Header");
+		window.text = Label(content, "Text");
+		Button(content, "close", root, "OnButtonClick");
 		Bullet(content, 2, 3);
 		Bullet(content, 3, 3);
 		return root;
@@ -94,24 +88,7 @@ public static class MenuServices
 		bullet.count = count;
 		bullet.goldCostKey = "Cost.bullets." + index;
 		bullet.goldLabelLangKey = "Shop.bullet.price";
-		bullet.goldLabel = Child(go, "Price").AddComponent<UILabel>();
+		bullet.goldLabel = Label(go, "Price");
 		bullet.cost = new PlayerResources();
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static GameObject Button(GameObject parent, string name, GameObject target, string functionName)
-	{
-		GameObject button = Child(parent, name);
-		button.AddComponent<BoxCollider>();
-		UIButtonMessage message = button.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = functionName;
-		return button;
 	}
 }

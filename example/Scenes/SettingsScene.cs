@@ -6,6 +6,7 @@
 // SetQualitySave), the "recommended" label, the checkbox of prefs "Application.prefs.resolution", a language
 // button per language (LocalizationChange, langWin the window; Russian with its variant "_ru") and close.
 using UnityEngine;
+using static SceneBuild;
 
 public static class SettingsScene
 {
@@ -23,9 +24,8 @@ public static class SettingsScene
 		GameObject root = new GameObject("Settings");
 		Window window = root.AddComponent<Window>();
 		window.background = Button(root, "Background", root, "OnBackgroundClick");
-		GameObject content = Child(root, "Content");
-		window.tweenObject = content.transform;
-		window.header = Child(content, "Header").AddComponent<UILabel>();
+		GameObject content = Content(window);
+		window.header = Label(content, "Header");
 		window.cancelButton = Button(content, "close", root, "OnButtonClick").transform;
 
 		// the slider's scripts before the slider: it opens at the saved value, then at the screen's (SetQualitySave)
@@ -37,7 +37,7 @@ public static class SettingsScene
 		prefs.slider = slider;
 		save.slider = slider;
 		save.sliderQuality = Slider(Child(content, "Quality"), resolution, "saveQuality");
-		save.recommended = Child(content, "Recommended").AddComponent<UILabel>();
+		save.recommended = Label(content, "Recommended");
 		save.recommendedColorOK = Color.green;
 		save.recommendedColorDown = Color.red;
 		save.recommendedColorUp = new Color(1f, 0.9f, 0f, 1f);
@@ -63,34 +63,17 @@ public static class SettingsScene
 		return slider;
 	}
 
-	static void Language(GameObject content, Window window, string language, string variant)
+	// a language button (also the first-run Language window's): LocalizationChange takes the click
+	public static void Language(GameObject content, Window window, string language, string variant)
 	{
 		GameObject button = Button(content, language, null, "ChooseLanguage");
 		GameObject sprite = Child(button, "Background");
 		sprite.AddComponent<UISprite>();
 		button.AddComponent<UIButton>().tweenTarget = sprite;
-		Child(button, "Label").AddComponent<UILabel>().text = language;
+		Label(button, "Label", language);
 		LocalizationChange change = button.AddComponent<LocalizationChange>();
 		change.language = language;
 		change.languagePostfix = variant;
 		change.langWin = window;
-	}
-
-	// a clickable NGUI button sending functionName to target (null: to itself)
-	static GameObject Button(GameObject parent, string name, GameObject target, string functionName)
-	{
-		GameObject go = Child(parent, name);
-		go.AddComponent<BoxCollider>();
-		UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-		message.target = target;
-		message.functionName = functionName;
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 }

@@ -6,8 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
+using B = MapBuild;
 
 public static class UnitsListScene
 {
@@ -17,9 +17,9 @@ public static class UnitsListScene
 
         GameObject root = new GameObject("UnitsList");
         UnitDataMain main = root.AddComponent(typeof(UnitDataMain)) as UnitDataMain;
-        main.unitsObjectBranches = CreateObject("Units", root.transform).transform;
-        main.towersObjectBranches = CreateObject("Towers", root.transform).transform;
-        main.magicObjectBranches = CreateObject("Magic", root.transform).transform;
+        main.unitsObjectBranches = B.Obj("Units", root.transform).transform;
+        main.towersObjectBranches = B.Obj("Towers", root.transform).transform;
+        main.magicObjectBranches = B.Obj("Magic", root.transform).transform;
 
         Dictionary<string, UnitDataBranch> branches = new Dictionary<string, UnitDataBranch>();
         Component current = null;
@@ -59,9 +59,7 @@ public static class UnitsListScene
 
         if (ids.Length == 2)
         {
-            GameObject branchObject = CreateObject("Branch" + branchId, group);
-            UnitDataBranch branch = branchObject.AddComponent(typeof(UnitDataBranch)) as UnitDataBranch;
-            FillSerialized(branch, typeof(UnitDataBranch));
+            UnitDataBranch branch = B.Add<UnitDataBranch>(B.Obj("Branch" + branchId, group));
             branch.id = branchId;
             branch.type = type;
             branches[branchKey] = branch;
@@ -72,9 +70,7 @@ public static class UnitsListScene
         UnitDataBranch parent;
         if (!branches.TryGetValue(branchKey, out parent))
             throw new FormatException("Config/UnitsList: [" + path + "] comes before its branch [" + branchKey + "]");
-        GameObject itemObject = CreateObject("Level" + level, parent.transform);
-        UnitDataBranchItem item = itemObject.AddComponent(typeof(UnitDataBranchItem)) as UnitDataBranchItem;
-        FillSerialized(item, typeof(UnitDataBranchItem));
+        UnitDataBranchItem item = B.Add<UnitDataBranchItem>(B.Obj("Level" + level, parent.transform));
         item.id = level;
         item.type = type;
 
@@ -98,40 +94,6 @@ public static class UnitsListScene
             item.magicData.level = level;
         }
         return item;
-    }
-
-    static GameObject CreateObject(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        return go;
-    }
-
-    // As Unity's serializer leaves them: serialized fields of [Serializable] classes hold an instance, arrays are
-    // empty, strings empty (references to engine objects stay null).
-    static void FillSerialized(object target, Type declaring)
-    {
-        BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
-        if (declaring != null)
-            flags |= BindingFlags.DeclaredOnly;
-        foreach (FieldInfo field in (declaring ?? target.GetType()).GetFields(flags))
-        {
-            if ((field.Attributes & FieldAttributes.NotSerialized) != 0 || field.GetValue(target) != null)
-                continue;
-            Type type = field.FieldType;
-            if (type == typeof(string))
-                field.SetValue(target, string.Empty);
-            else if (type.IsArray)
-                field.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
-            else if (type.IsClass && (type.Attributes & TypeAttributes.Serializable) != 0 && !typeof(UnityEngine.Object).IsAssignableFrom(type))
-            {
-                object value = type.GetConstructor(Type.EmptyTypes) != null
-                    ? Activator.CreateInstance(type)
-                    : RuntimeHelpers.GetUninitializedObject(type);
-                FillSerialized(value, null);
-                field.SetValue(target, value);
-            }
-        }
     }
 
     // "unitData.health.lifes = 100": walks the dotted fields (or properties, e.g. title) and sets the last one

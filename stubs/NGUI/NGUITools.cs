@@ -1,4 +1,5 @@
-// Stand-in for NGUI's NGUITools: the helper the game calls.
+// Stand-in for NGUI's NGUITools: the helper the game calls, and the children UIGrid and UITable lay out.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class NGUITools
@@ -19,5 +20,18 @@ public static class NGUITools
 		box.center = b.center;
 		box.size = new Vector3(b.size.x, b.size.y, 0f);
 		return box;
+	}
+
+	// the children a UIGrid or UITable lays out: the active ones (all if not hideInactive), by name if sorted
+	static internal List<Transform> LayoutChildren(Transform parent, bool hideInactive, bool sorted)
+	{
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < parent.childCount; ++i)
+		{
+			Transform t = parent.GetChild(i);
+			if (!hideInactive || t.gameObject.activeInHierarchy) list.Add(t);
+		}
+		if (sorted) list.Sort((a, b) => string.Compare(a.name, b.name));
+		return list;
 	}
 }

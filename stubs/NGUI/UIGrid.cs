@@ -38,14 +38,7 @@ public class UIGrid : MonoBehaviour
 			repositionNow = true;
 			return;
 		}
-		Transform myTrans = transform;
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform t = myTrans.GetChild(i);
-			if (!hideInactive || t.gameObject.activeInHierarchy) list.Add(t);
-		}
-		if (sorted) list.Sort((a, b) => string.Compare(a.name, b.name));
+		List<Transform> list = NGUITools.LayoutChildren(transform, hideInactive, sorted);
 
 		int x = 0;
 		int y = 0;

@@ -37,14 +37,7 @@ public class UITable : MonoBehaviour
 			repositionNow = true;
 			return;
 		}
-		Transform myTrans = transform;
-		List<Transform> children = new List<Transform>();
-		for (int i = 0; i < myTrans.childCount; ++i)
-		{
-			Transform child = myTrans.GetChild(i);
-			if (!hideInactive || child.gameObject.activeInHierarchy) children.Add(child);
-		}
-		if (sorted) children.Sort((a, b) => string.Compare(a.name, b.name));
+		List<Transform> children = NGUITools.LayoutChildren(transform, hideInactive, sorted);
 		if (children.Count > 0) RepositionVariableSize(children);
 	}
 

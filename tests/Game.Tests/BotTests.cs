@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Job C1: the computer bot (player 2) plays level 1 of the example's map scene.
 [Collection("Engine")]
@@ -25,11 +26,6 @@ public class BotTests : IDisposable
 		Assert.True(host.StartLevel(1, 0));
 	}
 
-	static T Part<T>(string path) where T : Component
-	{
-		return GameObject.Find(path).GetComponent(typeof(T)) as T;
-	}
-
 	// Given wood, the bot's decisions (ComputerBotDecision.@event) reach their handlers: it builds, upgrades and
 	// unlocks units, catches and upgrades the village, builds and upgrades a tower on its place there, fires its
 	// trebuchet and casts a magic. The player builds a unit, which has the bot look at the armies (ComputerBotEvents).
@@ -39,8 +35,8 @@ public class BotTests : IDisposable
 		Play();
 		PlayerMain bot = Players.getMain(2);
 		BuildingMain castle = Players.getBuildingMain(2);
-		VillageMain village = Part<VillageMain>("/LevelPath/Villages/Village1");
-		BuildingPlace place = Part<BuildingPlace>("/LevelPath/Towers/Place2");
+		VillageMain village = Get<VillageMain>("/LevelPath/Villages/Village1");
+		BuildingPlace place = Get<BuildingPlace>("/LevelPath/Towers/Place2");
 		int built = 0, shots = 0;
 		GlobalEventsExt.OnUnitBuildEventHandler onBuild = delegate(int playerId, UnitCommon unit) { if (playerId == 2) built++; };
 		GlobalEventsExt.OnUnitBuild += onBuild;
@@ -49,7 +45,7 @@ public class BotTests : IDisposable
 		for (float t = 0f; t < 140f; t += Engine.frameTime)
 		{
 			if (bot.resources.wood < 500) bot.resources.wood = 1000;
-			if (t < 20f && t + Engine.frameTime >= 20f) GameObject.Find("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button").SendMessage("OnClick");
+			if (t < 20f && t + Engine.frameTime >= 20f) Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
 			Engine.Step();
 			if (reloaded && !bot.trebuchetIconReloaded) shots++;
 			reloaded = bot.trebuchetIconReloaded;
@@ -76,7 +72,7 @@ public class BotTests : IDisposable
 		ComputerBotMain.instance.Stop();
 		PlayerMain bot = Players.getMain(2);
 		ComputerBotFinance finance = bot.GetComponent(typeof(ComputerBotFinance)) as ComputerBotFinance;
-		VillageMain village = Part<VillageMain>("/LevelPath/Villages/Village1");
+		VillageMain village = Get<VillageMain>("/LevelPath/Villages/Village1");
 		village.setCatchedRPC(2);
 		village.upgradeVillageRPC();
 		VillageMain castle = Players.castle2.GetComponent(typeof(VillageMain)) as VillageMain;
@@ -103,7 +99,7 @@ public class BotTests : IDisposable
 	public void BotRatesEachRoadOfItsForkOnItsOwn()
 	{
 		Play();
-		PathSwitcher switcher = Part<PathSwitcher>("/LevelPath/Switchers/Switcher2");
+		PathSwitcher switcher = Get<PathSwitcher>("/LevelPath/Switchers/Switcher2");
 
 		for (float t = 0f; t < 5f; t += Engine.frameTime)
 		{

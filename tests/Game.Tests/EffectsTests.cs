@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,22 +7,11 @@ using Xunit;
 [Collection("Engine")]
 public class EffectsTests : IDisposable
 {
-	readonly string folder;
-
-	public EffectsTests()
-	{
-		folder = Path.Combine(Path.GetTempPath(), "effects-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-		Engine.Reset();
-		PlayerPrefs.DeleteAll();
-	}
+	readonly PlainEngine engine = new PlainEngine("effects");
 
 	public void Dispose()
 	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-		Directory.Delete(folder, true);
+		engine.Dispose();
 	}
 
 	static GameObject Child(string name, GameObject parent) { return WidgetTests.Child(name, parent); }

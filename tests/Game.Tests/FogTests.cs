@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Job B15 in level 2: fog of war. A unit of the bot walks hidden (its renderers off) while no unit of the player
 // is near; it shows once one comes within that unit's sight (FOWUnit range) and hides again 3 s after it was last
@@ -40,10 +41,8 @@ public class FogTests : IDisposable
 	{
 		Assert.True(host.Boot().done);
 		Assert.True(host.StartLevel(2, 0));
-		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();
-		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
-		Engine.Step();
-		GameObject.Find("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button").SendMessage("OnClick");
+		SkipPreview();
+		Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
 
 		UnitMain enemy = null;
 		float distance = float.MaxValue;
@@ -62,10 +61,8 @@ public class FogTests : IDisposable
 		Engine.Step();
 		Assert.True(Shown(enemy));
 
-		// the units that saw it leave
-		foreach (UnitCommon unit in App.unitsList.ToArray())
-			if (unit is UnitMain && ((UnitMain)unit).playerId == 1 && Vector3.Distance(unit.transform.position, enemy.transform.position) < MapFog.UnitRange + 10f)
-				unit.gameObject.SetActive(false);
+		// it goes out of their sight: back to its castle, where none of the player's units is
+		enemy.transform.position = Players.castle2.spawnPoint.position;
 		Engine.RunSeconds(2.5f);
 		Assert.True(Shown(enemy));
 		Engine.RunSeconds(1f);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // The example host for tests: a fresh save folder (UNITY_PERSISTENT_DATA_PATH), a reset engine and the game's
 // static state of a finished run put back, the scenes registered as the example Program registers them.
@@ -9,17 +10,14 @@ using UnityEngine;
 //   Program.BootResult boot = host.Boot();          // job A1 up to the menu (the first-run Language window answered)
 //   bool started = host.StartLevel(1);              // what the menu does to start level 1, until the level has started
 //   Engine.RunSeconds(30f);                         // play on
+// and what the tests do in the scenes it runs (Find, Click, RunUntil...: `using static GameHost;`).
 // Test classes using it are in [Collection("Engine")]: the engine, the prefs and the game's statics are global.
 public sealed class GameHost : IDisposable
 {
-	public readonly string folder;
+	readonly PlainEngine engine = new PlainEngine("game-host");
 
 	public GameHost()
 	{
-		folder = Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-		Engine.Reset();
 		ResetGameStatics();
 		Program.RegisterScenes();
 		UnityEngine.Random.seed = 1;   // the same game every run
@@ -40,10 +38,57 @@ public sealed class GameHost : IDisposable
 
 	public void Dispose()
 	{
-		Engine.Reset();
+		engine.Dispose();
 		ResetGameStatics();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-		Directory.Delete(folder, true);
+	}
+
+	// progress of a player who has played on this device before (level 1 won): the first boot uploads it to the
+	// backend and starts from it
+	public static void Progress(string key, int value)
+	{
+		PlayerPrefs.SetInt("LoadCounter", 1);
+		PlayerPrefs.SetInt("Level1Completed", 1);
+		PlayerPrefs.SetInt(key, value);
+	}
+
+	// a started level's preview fly-over (the game is paused while it flies) ended by a tap
+	public static void SkipPreview()
+	{
+		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();  // the preview starts
+		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
+		Engine.Step();
+	}
+
+	public static GameObject Find(string path)
+	{
+		GameObject go = GameObject.Find(path);
+		Assert.True(go != null, path);
+		return go;
+	}
+
+	public static T Get<T>(string path) where T : Component
+	{
+		return GameObject.Find(path).GetComponent(typeof(T)) as T;
+	}
+
+	public static void Click(string path)
+	{
+		Find(path).SendMessage("OnClick");
+	}
+
+	// steps frames until done or maxSeconds have passed; whether done
+	public static bool RunUntil(Func<bool> done, float maxSeconds)
+	{
+		for (float t = 0f; t < maxSeconds && !done(); t += Engine.frameTime) Engine.Step();
+		return done();
+	}
+
+	// the window of that type while it is shown (null: none)
+	public static Window Shown(Windows.Type type)
+	{
+		foreach (Window window in UnityEngine.Object.FindObjectsOfType(typeof(Window)))
+			if (window.name == type.ToString() && window.tweenObject.gameObject.activeSelf) return window;
+		return null;
 	}
 
 	// The game's statics that outlive Engine.Reset and change what a following run in this process does
@@ -67,5 +112,29 @@ public sealed class GameHost : IDisposable
 	static void SetPrivate(Type type, string name, object value)
 	{
 		type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, value);
+	}
+}
+
+// The engine alone, for tests that build their own objects as a scene: a fresh save folder
+// (UNITY_PERSISTENT_DATA_PATH), a reset engine and empty prefs; Dispose resets the engine and removes the folder.
+//   readonly PlainEngine engine = new PlainEngine("widgets");   // a field of the test class; engine.Dispose() in Dispose
+public sealed class PlainEngine : IDisposable
+{
+	readonly string folder;
+
+	public PlainEngine(string name)
+	{
+		folder = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+		Directory.Delete(folder, true);
 	}
 }

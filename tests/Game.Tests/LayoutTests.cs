@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -8,23 +7,12 @@ using Xunit;
 [Collection("Engine")]
 public class LayoutTests : IDisposable
 {
-	readonly string folder;
-
-	public LayoutTests()
-	{
-		folder = Path.Combine(Path.GetTempPath(), "layout-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-		Engine.Reset();
-		PlayerPrefs.DeleteAll();
-	}
+	readonly PlainEngine engine = new PlainEngine("layout");
 
 	public void Dispose()
 	{
 		Screen.SetResolution(1024, 768, false);
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-		Directory.Delete(folder, true);
+		engine.Dispose();
 	}
 
 	static GameObject Child(string name, GameObject parent) { return WidgetTests.Child(name, parent); }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Jobs B9-B14 and B16 through the example's level scenes, by the player's input: village window, trebuchet and
 // magic buttons (example/Scenes/MapWeapons.cs), gestures, the level's end, the first level's tutorial
@@ -16,18 +17,6 @@ public class LevelEventsTests : IDisposable
 		host.Dispose();
 	}
 
-	static GameObject Find(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, path);
-		return go;
-	}
-
-	static void Click(string path)
-	{
-		Find(path).SendMessage("OnClick");
-	}
-
 	// the level started from the menu; a tap ends its fly-over (PreviewCamera, 2 s after the loader) at once
 	PlayerMain Play(int level, Action beforeLevel = null)
 	{
@@ -38,12 +27,6 @@ public class LevelEventsTests : IDisposable
 		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
 		Engine.RunSeconds(0.5f);
 		return Players.getMain(1);
-	}
-
-	static bool RunUntil(Func<bool> done, float maxSeconds)
-	{
-		for (float t = 0f; t < maxSeconds && !done(); t += Engine.frameTime) Engine.Step();
-		return done();
 	}
 
 	static UnitMain[] Units(int playerId)
@@ -163,11 +146,6 @@ public class LevelEventsTests : IDisposable
 		Assert.Empty(Engine.exceptions);
 	}
 
-	static Window EndWindow(string name)
-	{
-		return UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().FirstOrDefault(w => w.name == name && w.tweenObject.gameObject.activeSelf);
-	}
-
 	[Fact]
 	public void B12PlayerWinsWhenHisUnitsFillTheEnemyCastle()
 	{
@@ -176,7 +154,7 @@ public class LevelEventsTests : IDisposable
 		// nine of his units are in already; the tenth walks the last metres of the road
 		Players.castle2.castleUnitsInside = Players.castle2.castleUnitsMax - 1;
 		Players.castle1.unitCast(new Vector3(0, 0, 222), new StorageUnit(0, 0, UnitDataBranchType.Unit));
-		Assert.True(RunUntil(() => EndWindow("Win") != null, 20f));
+		Assert.True(RunUntil(() => Shown(Windows.Type.Win) != null, 20f));
 		Assert.True(App.isGameEnds());
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Completed", 0));
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Wins0", 0));
@@ -191,15 +169,15 @@ public class LevelEventsTests : IDisposable
 		Play(2);
 		Players.castle1.castleUnitsInside = Players.castle1.castleUnitsMax - 1;
 		Players.castle2.unitCast(new Vector3(0, 0, 18), new StorageUnit(0, 0, UnitDataBranchType.Unit));
-		Assert.True(RunUntil(() => EndWindow("Defeat") != null, 20f));
+		Assert.True(RunUntil(() => Shown(Windows.Type.Defeat) != null, 20f));
 		Assert.Equal(0, PlayerPrefsExt.GetIntSecure("Level2Completed", 0));
 		Assert.Equal(0, PlayerPrefsExt.GetIntSecure("Level2Wins0", 0));
 
 		// the level again, now with a 40 s timer (Maps: a castle that holds out wins)
 		Find("/MapsConfig/Map2").GetComponent<MapItemConfig>().info.timer.easy = 40;
-		EndWindow("Defeat").OnButtonClick(EndWindow("Defeat").transform.Find("Content/repeat").gameObject);
+		Shown(Windows.Type.Defeat).OnButtonClick(Shown(Windows.Type.Defeat).transform.Find("Content/repeat").gameObject);
 		Assert.True(RunUntil(() => Players._players != null && Players._players.inited && App.inGame && !App.isGameEnds(), 30f));
-		Assert.True(RunUntil(() => EndWindow("Win") != null, 70f));
+		Assert.True(RunUntil(() => Shown(Windows.Type.Win) != null, 70f));
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Completed", 0));
 		Assert.Empty(Engine.exceptions);
 	}
@@ -264,32 +242,32 @@ public class LevelEventsTests : IDisposable
 		Window window = Find("/Tutorial/Window").GetComponent<Window>();
 		string trebuchet = "/UI Root/Camera/HUD/Trebuchet/Button";
 		Assert.True(Tutorial.instance != null);
-		Assert.Equal("Tutorial.step0", window.text.text);
+		Assert.Equal(Localization.instance.Get("Tutorial.step0"), window.text.text);
 		Assert.Equal(400 + 100, player.resources.wood);
 		Click("/Tutorial/Window/Content/ok");
 		Engine.Step();
 
 		// build a unit: only the castle bar's first button answers now
-		Assert.Equal("Tutorial.step1", window.text.text);
+		Assert.Equal(Localization.instance.Get("Tutorial.step1"), window.text.text);
 		Assert.False(window.mainButton.gameObject.activeSelf);
 		Click(trebuchet);
 		Assert.False(Players.waitTrebuchetTarget);
 		Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
 		Engine.RunSeconds(1f);
-		Assert.Equal("Tutorial.step2", window.text.text);
+		Assert.Equal(Localization.instance.Get("Tutorial.step2"), window.text.text);
 		Assert.Equal("TutorialFirstPlayerUnit", Assert.Single(Units(1)).tag);
 		Click("/Tutorial/Window/Content/ok");
 		Engine.Run(3);
 
 		// the trebuchet: reloaded, bullets given, its button taught
-		Assert.Equal("Tutorial.step3", window.text.text);
+		Assert.Equal(Localization.instance.Get("Tutorial.step3"), window.text.text);
 		Assert.Equal(3, PlayerPrefsExt.GetIntSecure("Trebuchet.bullets.2", 0));
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Trebuchet.bullets.3", 0));
 		Assert.True(player.trebuchetIconReloaded);
 		Click(trebuchet);
 		Engine.Step();
 		Assert.True(Players.waitTrebuchetTarget);
-		Assert.Equal("Tutorial.step4", window.text.text);
+		Assert.Equal(Localization.instance.Get("Tutorial.step4"), window.text.text);
 		Click("/Tutorial/Window/Content/ok");
 		Engine.Step();
 		Assert.True(Tutorial.instance == null);
@@ -317,7 +295,7 @@ public class LevelEventsTests : IDisposable
 		metaball.openedAnimation = metaball.closedAnimation = "walk";
 		Engine.Step();
 		boss.destroy();
-		Assert.True(RunUntil(() => EndWindow("Win") != null, 10f));
+		Assert.True(RunUntil(() => Shown(Windows.Type.Win) != null, 10f));
 		Assert.Contains("LastGameVideo.mp4", Handheld.playedMovies);
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level" + MapsConfigScene.LevelsCount + "Completed", 0));
 		Assert.Empty(Engine.exceptions);

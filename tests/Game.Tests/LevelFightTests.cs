@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Job B4's specials in level 2: a unit type given a special in the upgrades menu (SpecialConfig item, bought
 // for the type) uses it in the fight: healing its friends, a speed aura on the units around it.
@@ -20,7 +21,7 @@ public class LevelFightTests : IDisposable
 	void Play(BuildingUnitSpecial.Type type, float value, float radius)
 	{
 		Assert.True(host.Boot().done);
-		SpecialConfig config = GameObject.Find("/SpecialConfig").GetComponent(typeof(SpecialConfig)) as SpecialConfig;
+		SpecialConfig config = Get<SpecialConfig>("/SpecialConfig");
 		SpecialItemConfig item = new GameObject("special").AddComponent<SpecialItemConfig>();
 		item.transform.parent = config.transform;
 		item.index = 9;
@@ -33,16 +34,14 @@ public class LevelFightTests : IDisposable
 		config.items = new List<SpecialItemConfig>(config.items) { item }.ToArray();
 		PlayerPrefsExt.SetInt("Unit0-0.special.item0", 9);
 		Assert.True(host.StartLevel(2, 0));
-		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();
-		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
-		Engine.Step();
+		SkipPreview();
 	}
 
 	// a unit of type 0-0 (with the special) and an archer (1-0) beside it
 	UnitMain[] Pair()
 	{
-		GameObject.Find(Bar + "Button0/Normal/Button").SendMessage("OnClick");
-		GameObject.Find(Bar + "Button1/Normal/Button").SendMessage("OnClick");
+		Click(Bar + "Button0/Normal/Button");
+		Click(Bar + "Button1/Normal/Button");
 		Engine.RunSeconds(1f);
 		UnitMain[] pair = new UnitMain[2];
 		foreach (UnitCommon unit in App.unitsList)

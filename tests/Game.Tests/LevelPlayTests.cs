@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Jobs B2-B8 in level 2 of the example (map2 + mapPreloader; level 1 plays its tutorial), from the menu's start
 // of the level, through the player's input: the castle bar's buttons, the road switcher, tower places and windows,
@@ -23,20 +24,8 @@ public class LevelPlayTests : IDisposable
 		Assert.True(host.Boot().done);
 		foreach (string uid in bought) GlobalUnitList.getUnitItemData(uid).buyUpgrade(UnitDataBranchType.Unit);  // the upgrades menu
 		Assert.True(host.StartLevel(2, 0));
-		for (int frame = 0; frame < 30 * 10 && Time.timeScale > 0f; frame++) Engine.Step();  // the preview starts
-		FingerGestures.RaiseFingerUp(0, Vector2.zero, 0.1f);
-		Engine.Step();
+		SkipPreview();
 		Assert.Equal(1f, Time.timeScale);
-	}
-
-	static void Click(string path)
-	{
-		GameObject.Find(path).SendMessage("OnClick");
-	}
-
-	static T Get<T>(string path) where T : Component
-	{
-		return GameObject.Find(path).GetComponent(typeof(T)) as T;
 	}
 
 	// steps until done; the wood the player had in the frame before

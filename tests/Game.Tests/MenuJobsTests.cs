@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Jobs A2-A6 from the example's scenes: language, settings, level map and window, level loading, pause menu.
 [Collection("Engine")]
@@ -21,23 +22,6 @@ public class MenuJobsTests : IDisposable
 	static void Click(GameObject go)
 	{
 		go.SendMessage("OnClick");
-	}
-
-	static GameObject Find(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		Assert.True(go != null, path);
-		return go;
-	}
-
-	static bool RunUntil(Func<bool> done, float maxSeconds)
-	{
-		for (float t = 0f; t < maxSeconds; t += Engine.frameTime)
-		{
-			if (done()) return true;
-			Engine.Step();
-		}
-		return done();
 	}
 
 	static Window OpenSettings()
@@ -174,7 +158,7 @@ public class MenuJobsTests : IDisposable
 		Assert.False(map.Find("Point3/Button").gameObject.activeSelf);
 		Window heroMap = UnityEngine.Object.FindObjectsOfType(typeof(Window)).Cast<Window>().Single(w => w.name == "HeroMap");
 		Assert.True(heroMap.transform.Find("Content").gameObject.activeSelf);
-		Assert.Contains("Map2.title", heroMap.text.text);
+		Assert.Contains(Localization.instance.Get("Map2.title"), heroMap.text.text);
 		Assert.Contains("normal", heroMap.text.text);
 		Assert.Empty(Engine.exceptions);
 	}

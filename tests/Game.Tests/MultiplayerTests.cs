@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Jobs E1, E2, E4 from the menu: the multiplayer slider and a group's entry-fee button open the lobby, a bot of the
 // local service comes, both are ready and the match level starts; the voice toggles; the entry fee and the prize.
@@ -12,17 +13,6 @@ public class MultiplayerTests : IDisposable
 	public void Dispose()
 	{
 		host.Dispose();
-	}
-
-	static void Click(string path)
-	{
-		GameObject.Find(path).SendMessage("OnClick");
-	}
-
-	static bool RunUntil(Func<bool> done, float maxSeconds)
-	{
-		for (float t = 0f; t < maxSeconds && !done(); t += Engine.frameTime) Engine.Step();
-		return done();
 	}
 
 	// booted, levels 1-5 won (the slider needs level 5), the gold on the user's service account
@@ -86,7 +76,7 @@ public class MultiplayerTests : IDisposable
 		voice.buttonVoiceChat.gameObject.SendMessage("OnClick");
 		Assert.Equal(1, PlayerPrefs.GetInt("Multiplayer.microphone.enabled", 0));
 
-		Window window = GameObject.Find("/MultiplayerMatching").GetComponent(typeof(Window)) as Window;
+		Window window = Get<Window>("/MultiplayerMatching");
 		window.cancelButton.gameObject.SendMessage("OnClick");
 		Assert.False(window.tweenObject.gameObject.activeSelf);
 		Click("/Menu/Multiplayer/Panel/Group1");
@@ -121,7 +111,7 @@ public class MultiplayerTests : IDisposable
 	{
 		Assert.True(host.Boot().done);
 		Click("/Menu/Multiplayer/Toggle");
-		UIMultiplayerSlider slider = GameObject.Find("/Menu/Multiplayer").GetComponent(typeof(UIMultiplayerSlider)) as UIMultiplayerSlider;
+		UIMultiplayerSlider slider = Get<UIMultiplayerSlider>("/Menu/Multiplayer");
 		Assert.True(((Window)slider.fifthLevelMessage).tweenObject.gameObject.activeSelf);
 		Assert.Null(slider.tweenObject.GetComponent(typeof(TweenPosition)));
 
@@ -132,7 +122,7 @@ public class MultiplayerTests : IDisposable
 		Assert.NotNull(slider.tweenObject.GetComponent(typeof(TweenPosition)));
 		Click("/Menu/Multiplayer/Panel/Group3");
 		Engine.Run(2);
-		Assert.False((GameObject.Find("/MultiplayerMatching").GetComponent(typeof(Window)) as Window).tweenObject.gameObject.activeSelf);
+		Assert.False(Get<Window>("/MultiplayerMatching").tweenObject.gameObject.activeSelf);
 		Assert.Equal(-1, PlayerPrefsExt.GetInt("Multiplayer.cost", -1));
 		Assert.Equal(300, PlayerPrefsExt.GetInt("ResourcesGold", 0));
 		Assert.Empty(Engine.exceptions);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,22 +8,11 @@ using Xunit;
 [Collection("Engine")]
 public class OwnClassesTests : IDisposable
 {
-	readonly string folder;
-
-	public OwnClassesTests()
-	{
-		folder = Path.Combine(Path.GetTempPath(), "own-classes-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(folder);
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", folder);
-		Engine.Reset();
-		PlayerPrefs.DeleteAll();
-	}
+	readonly PlainEngine engine = new PlainEngine("own-classes");
 
 	public void Dispose()
 	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-		Directory.Delete(folder, true);
+		engine.Dispose();
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Jobs D1 (skills), D2 (player level), D3 (upgrades menu), D4 (unit special items), D6 (sales master, hero sales,
 // daily free resources) through the example's menu scenes.
@@ -19,15 +20,6 @@ public class ProgressionTests : IDisposable
 		foreach (SkillItem item in UnityEngine.Object.FindObjectsOfType(typeof(SkillItem)))
 			if (item.key == key) return item;
 		return null;
-	}
-
-	// progress of a player who has played on this device before (level 1 won): the first boot uploads it to the
-	// backend and starts from it
-	static void Progress(string key, int value)
-	{
-		PlayerPrefs.SetInt("LoadCounter", 1);
-		PlayerPrefs.SetInt("Level1Completed", 1);
-		PlayerPrefs.SetInt(key, value);
 	}
 
 	[Fact]
@@ -55,7 +47,7 @@ public class ProgressionTests : IDisposable
 	// MenuContents' tab click on the upgrades panel (UIPanelController.SetActive), then the unit's 3D model clicked
 	static UpgradesPlatformUnit OpenUpgradesUnit(string uid)
 	{
-		UIPanelController panel = GameObject.Find("/Menu/Upgrades").GetComponent(typeof(UIPanelController)) as UIPanelController;
+		UIPanelController panel = Get<UIPanelController>("/Menu/Upgrades");
 		panel.StartCoroutine(panel.SetActive());
 		Engine.RunSeconds(2f);
 		UpgradesPlatformUnit unit = null;
@@ -197,9 +189,11 @@ public class ProgressionTests : IDisposable
 	{
 		LaterDay(100);
 		Assert.True(host.Boot().done);
-		HeroWindow master = GameObject.Find("/Menu/Skills/SalesMasterSkills").GetComponent(typeof(HeroWindow)) as HeroWindow;
+		HeroWindow master = Get<HeroWindow>("/Menu/Skills/SalesMasterSkills");
 		Assert.True(master.isSomething);
-		Assert.StartsWith("HeroWindow.Skills.text.", master.textLabel.text);
+		string offer = Localization.instance.Get("HeroWindow.Skills.text.0");   // the offer, its skill (##) and price (%%) filled in
+		Assert.StartsWith(offer.Substring(0, offer.IndexOf("##")), master.textLabel.text);
+		Assert.DoesNotContain("%%", master.textLabel.text);
 		Engine.RunSeconds(2.5f);   // the offer's effect, then its buttons work
 
 		master.okButton.SendMessage("OnClick");
@@ -223,7 +217,7 @@ public class ProgressionTests : IDisposable
 	{
 		LaterDay(10);
 		Assert.True(host.Boot().done);
-		HeroWindow master = GameObject.Find("/Menu/Skills/SalesMasterSkills").GetComponent(typeof(HeroWindow)) as HeroWindow;
+		HeroWindow master = Get<HeroWindow>("/Menu/Skills/SalesMasterSkills");
 		Engine.RunSeconds(2.5f);
 
 		master.okButton.SendMessage("OnClick");
@@ -240,7 +234,7 @@ public class ProgressionTests : IDisposable
 	{
 		LaterDay(10);
 		Assert.True(host.Boot().done);
-		UIPanelController panel = GameObject.Find("/Menu/FreeResources").GetComponent(typeof(UIPanelController)) as UIPanelController;
+		UIPanelController panel = Get<UIPanelController>("/Menu/FreeResources");
 		panel.StartCoroutine(panel.SetActive());
 		Engine.RunSeconds(1f);
 		GameObject ok = GameObject.Find("/" + Windows.Type.HeroFreeNuts + "/Content/ok");

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
+using static GameHost;
 
 // Jobs D7 (achievements), D8 (Game Center), D9 (user name), D10 (offer wall), D11 (the game's server) and D12
 // (links) through the example's scenes and the plug-in stand-ins.
@@ -33,32 +34,12 @@ public class ServicesTests : IDisposable
 		host.Dispose();
 	}
 
-	// a player who has played before (level 1 won) with this progress
-	static void Returning(string key, int value)
-	{
-		PlayerPrefs.SetInt("LoadCounter", 1);
-		PlayerPrefs.SetInt("Level1Completed", 1);
-		PlayerPrefs.SetInt(key, value);
-	}
-
-	static void Click(string path)
-	{
-		GameObject.Find(path).SendMessage("OnClick");
-	}
-
-	static Window Shown(Windows.Type type)
-	{
-		foreach (Window window in UnityEngine.Object.FindObjectsOfType(typeof(Window)))
-			if (window.name == type.ToString() && window.tweenObject.gameObject.activeSelf) return window;
-		return null;
-	}
-
 	[Fact]
 	public void TheGameCenterButtonSignsInAndReportsTheScores()
 	{
-		Returning("ResourcesGold", 30);
-		Returning("ResourcesGems", 70);
-		Returning("Achievement.Get10nuts.1.completed", 1);
+		Progress("ResourcesGold", 30);
+		Progress("ResourcesGems", 70);
+		Progress("Achievement.Get10nuts.1.completed", 1);
 		Assert.True(host.Boot().done);
 
 		Click("/Menu/More/GameCenter");
@@ -76,7 +57,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void GoldEarnedInALevelMakesAnAchievementWithAToastAndAReport()
 	{
-		Returning("ResourcesGold", 5);
+		Progress("ResourcesGold", 5);
 		Assert.True(host.Boot().done);
 		Click("/Menu/More/GameCenter");   // signed in to Game Center
 		Assert.True(host.StartLevel(1));
@@ -100,7 +81,7 @@ public class ServicesTests : IDisposable
 	public void TheUserNameIsSavedAndAnEmptyOneRefused()
 	{
 		Assert.True(host.Boot().done);
-		UIInput input = GameObject.Find("/Menu/UserName/Input").GetComponent(typeof(UIInput)) as UIInput;
+		UIInput input = Get<UIInput>("/Menu/UserName/Input");
 		Assert.Equal(MEService.Service.user.username, input.text);
 
 		input.text = "Arthur";
@@ -123,7 +104,7 @@ public class ServicesTests : IDisposable
 	[Fact]
 	public void OfferWallPointsBecomeGoldWhenTheEarnedWindowCloses()
 	{
-		Returning("ResourcesGold", 5);
+		Progress("ResourcesGold", 5);
 		Assert.True(host.Boot().done);
 
 		TapjoyPlugin.EarnTapPointsForTest(25);

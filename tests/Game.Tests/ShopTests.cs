@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static GameHost;
 
 // Job D5: the shop. Gold is bought from the store (the billing stand-in takes no payment); trebuchet shells are
 // bought with gold.
@@ -17,17 +18,8 @@ public class ShopTests : IDisposable
 
 	static void Boot(GameHost host, int gold)
 	{
-		PlayerPrefs.SetInt("LoadCounter", 1);   // a player who has played before (level 1 won)
-		PlayerPrefs.SetInt("Level1Completed", 1);
-		PlayerPrefs.SetInt("ResourcesGold", gold);
+		Progress("ResourcesGold", gold);   // a player who has played before (level 1 won)
 		Assert.True(host.Boot().done);
-	}
-
-	static Window Shown(Windows.Type type)
-	{
-		foreach (Window window in UnityEngine.Object.FindObjectsOfType(typeof(Window)))
-			if (window.name == type.ToString() && window.tweenObject.gameObject.activeSelf) return window;
-		return null;
 	}
 
 	// a gold pack's button in the shop: the pack's value and type, then ShopMain.BuyItem
