@@ -104,8 +104,8 @@ public static class MenuProgression
 			item.key = key;
 			item.value = skillValue;
 			item.skillsContainer = skillsContainer;
-			item.headerLabel = Label(row, "Header", "Skills." + key + ".title");
-			item.descrLabel = Label(row, "Description", "Skills." + key + ".text");
+			item.headerLabel = Label(row, "Header", Localization.instance.Get("Skills." + key + ".title"));   // the label's localized text
+			item.descrLabel = Label(row, "Description", Localization.instance.Get("Skills." + key + ".text"));
 			item.progressLabel = Label(row, "Progress", "## / $$");
 			item.costLabel = Label(row, "Cost", string.Empty);
 			item.backAll = Child(row, "Back").AddComponent<UISprite>();

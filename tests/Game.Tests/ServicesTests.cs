@@ -137,7 +137,10 @@ public class ServicesTests : IDisposable
 		Server.pathSystem = "http://127.0.0.1:" + port + "/system/";
 		MEService.Service.instance.internetState = MEService.InternetState.Good;
 		Assert.True(host.Boot().done);
-		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until && PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0; ) Engine.Step();
+		// the answers come over this machine's network, in real time: wait for the last of them
+		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until && (PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0
+			|| PlayerPrefsExt.GetInt("Offers.enabled", 0) == 0 || PlayerPrefsExt.GetInt("Sales.productIdentifierNewValue", 0) == 0
+			|| PlayerPrefsExt.GetString("System.date", string.Empty) == string.Empty); ) Engine.Step();
 		Engine.Run(2);
 
 		Assert.Equal(1, PlayerPrefsExt.GetInt("Offers.enabled", 0));
@@ -164,7 +167,8 @@ public class ServicesTests : IDisposable
 		Assert.True(host.Boot().done);   // internet state Connected: GameServer not started
 		MEService.Service.instance.internetState = MEService.InternetState.Good;
 		Server.Reset(Server.instance);    // what the boot does, now with the internet up but no server
-		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until && PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0; ) Engine.Step();
+		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until
+			&& (PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0 || PlayerPrefsExt.GetInt("Offers.enabled", -1) == -1); ) Engine.Step();
 		Engine.Run(2);
 
 		Assert.Equal(0, PlayerPrefsExt.GetInt("Offers.enabled", -1));
