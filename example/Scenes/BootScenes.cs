@@ -76,6 +76,7 @@ public static class BootScenes
 		MenuProgression.Menu(menu);
 		MenuServices.Menu(menu);
 		MenuLevelMap.Build(menu);
+		MenuHeroSales.Menu(menu);
 		InterfaceScenes.Music("Sounds/Music/Menu");
 		MenuMultiplayer.Menu(menu);
 	}

@@ -1,8 +1,8 @@
 // The menu's progression panels (jobs D1, D3, D4, D6), built in code as the menu scene holds them: the skills
 // screen (SkillsContainer with a SkillItem row per skill, SkillWindow), the sales master over it (HeroWindow),
 // the daily free-resources pop-up (HeroWindows), the upgrades 3D menu (UpgradesMain with its units and towers
-// columns and cameras); the prefabs these load from Resources; and, in the config scene, the units' special items
-// (SpecialConfig). Only what the scripts find, with their inspector fields set.
+// columns and cameras) and the sales master in its panel; the prefabs these load from Resources; and, in the
+// config scene, the units' special items (SpecialConfig). Only what the scripts find, with their inspector fields set.
 using System;
 using UnityEngine;
 using static SceneBuild;
@@ -120,13 +120,19 @@ public static class MenuProgression
 		}
 
 		// the sales master: offers to max a little-upgraded skill for gold
-		GameObject hero = Child(panel, "SalesMasterSkills");
+		SalesMaster(panel, "SalesMasterSkills", HeroWindow.Type.Skills, skillsTag);
+	}
+
+	// a sales master (HeroWindow of that type over the container with that tag): its offer text, yes / no buttons
+	static void SalesMaster(GameObject parent, string name, HeroWindow.Type type, string containerTag)
+	{
+		GameObject hero = Child(parent, name);
 		Window heroWindow = hero.AddComponent<Window>();
 		GameObject content = Content(heroWindow);
 		HeroWindow salesMaster = hero.AddComponent<HeroWindow>();
-		salesMaster.type = HeroWindow.Type.Skills;
-		salesMaster.localizationKey = "Skills";
-		salesMaster.containerTag = skillsTag;
+		salesMaster.type = type;
+		salesMaster.localizationKey = type.ToString();
+		salesMaster.containerTag = containerTag;
 		salesMaster.window = heroWindow;
 		salesMaster.textLabel = Label(content, "Text", string.Empty);
 		salesMaster.okButton = WindowButton(content, heroWindow, "yes");
@@ -162,6 +168,9 @@ public static class MenuProgression
 		GameObject panel = Child(menu, "Upgrades");
 		UIPanelController controller = panel.AddComponent<UIPanelController>();
 		controller.mainObject = Child(panel, "Main");
+		controller.mainObject.SetActive(false);   // saved closed: the sales master in it starts when the panel opens
+		// the sales master of the upgrades: offers a unit or tower the player's level doesn't allow yet, for gold
+		SalesMaster(controller.mainObject, "SalesMasterUpgrades", HeroWindow.Type.Upgrades, upgradesTag);
 
 		GameObject root = Child(menu, "Upgrades3D");
 		root.tag = upgradesTag;

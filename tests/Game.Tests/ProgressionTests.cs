@@ -230,6 +230,60 @@ public class ProgressionTests : IDisposable
 	}
 
 	[Fact]
+	public void TheUpgradesSalesMasterSellsATowerAboveThePlayersLevelAfterTheShop()
+	{
+		Progress("ResourcesGems", 800);          // player level 5, the knights and the ballista bought:
+		Progress("Unit_2-1", 1);                 // only ballista II (tower 3-1, level 6, 700 gold) is offered
+		Progress("Unit_2-2", 1);
+		Progress("Tower_3-0", 1);
+		LaterDay(700);
+		Assert.True(host.Boot().done);
+		UIPanelController panel = Get<UIPanelController>("/Menu/Upgrades");
+		panel.StartCoroutine(panel.SetActive());
+		Engine.RunSeconds(2f);
+		HeroWindow master = Get<HeroWindow>("/Menu/Upgrades/Main/SalesMasterUpgrades");
+		Assert.True(master.isSomething);
+		string offer = master.textLabel.text;
+		Assert.Contains(Localization.instance.Get("Tower_3-1.title"), offer);
+
+		master.okButton.SendMessage("OnClick");   // 700 gold: less than his price
+		Engine.RunSeconds(1f);
+		Assert.NotNull(GameObject.Find("/" + Windows.Type.Shop));
+		TapjoyPlugin.EarnTapPointsForTest(10);    // gold from the offer wall
+		Engine.Run(3);
+		Click("/" + Windows.Type.EarnedNuts + "/Content/ok");
+		Engine.Run(2);
+
+		master.okButton.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Tower_3-1", 0));
+		Assert.Equal(5, PlayerInfo.getLevel());
+		Assert.InRange(710 - gold, 705, 706);     // 700 and 5-6 gold for the level he skips
+		Assert.Contains("for " + (710 - gold) + " gold", offer);
+		Assert.Equal("2024-06-01", PlayerPrefsExt.GetString("System.currentDate." + MenuProgression.upgradesTag, string.Empty));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheLevelWindowSellsTheRecommendedUnit()
+	{
+		Progress("ResourcesGold", 300);
+		Progress("ResourcesGems", 300);          // player level 3: unit 1-1 (200 gold) may be bought
+		Assert.True(host.Boot().done);
+		Click("/Menu/MapScroll/LevelMap/Point1/Button");   // map 1, never won
+		Engine.RunSeconds(1f);
+		Window sale = Shown(Windows.Type.HeroSalesUnit);
+		Assert.Equal(Localization.instance.Get("Menu65").Replace("##", "200"), (sale.GetComponent(typeof(HeroSales)) as HeroSales).costOld.text);
+
+		sale.mainButton.gameObject.SendMessage("OnClick");
+		Engine.Run(2);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Unit_1-1", 0));
+		Assert.Equal(100, gold);
+		Assert.Null(Shown(Windows.Type.HeroSalesUnit));
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
 	public void TheFreeResourcesWindowGivesGoldOncePerServerDay()
 	{
 		LaterDay(10);
