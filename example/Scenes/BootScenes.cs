@@ -42,7 +42,7 @@ public static class BootScenes
 		main.AddComponent<FPS>();
 		main.AddComponent<PlayerInfo>();
 		main.AddComponent<ShopMain>();
-		SettingsScene.Main(main);
+		SettingsScene.MainScene(main);
 		Garbage garbage = main.AddComponent<Garbage>();
 		garbage.clearReferences = new Texture[0];
 		garbage.clearOnMenu = new Texture[0];

@@ -23,10 +23,8 @@ public static class MenuHeroSales
 	// Windows.Type.HeroSalesUnit: the unit's old price (costOld), buy (HeroSales.buyItem) and close
 	static GameObject UnitSaleWindow()
 	{
-		GameObject root = new GameObject("HeroSalesUnit");
-		Window window = root.AddComponent<Window>();
-		window.background = Child(root, "Background");
-		GameObject content = Content(window);
+		Window window = NewWindow("HeroSalesUnit", out GameObject content);
+		GameObject root = window.gameObject;
 		window.header = Label(content, "Header");
 		window.text = Label(content, "Text");
 		HeroSales sales = root.AddComponent<HeroSales>();

@@ -265,10 +265,8 @@ public static class MenuProgression
 	// Windows.Type.UpgradesUnit: the unit's window (buy / close) with its special item slots (UpgradesSpecial)
 	static GameObject UpgradesUnitWindow()
 	{
-		GameObject root = new GameObject("UpgradesUnit");
-		Window window = root.AddComponent<Window>();
-		window.background = Child(root, "Background");
-		GameObject content = Content(window);
+		Window window = NewWindow("UpgradesUnit", out GameObject content);
+		GameObject root = window.gameObject;
 		window.header = Label(content, "Header", string.Empty);
 		window.text = Label(content, "Text", string.Empty);
 		window.icon = Child(content, "Icon").AddComponent<UISprite>();
@@ -303,10 +301,8 @@ public static class MenuProgression
 	// Windows.Type.UpgradesSpecialItems: the list of items a unit can buy (UpgradesSpecialShop fills it on show)
 	static GameObject SpecialItemsWindow()
 	{
-		GameObject root = new GameObject("UpgradesSpecialItems");
-		Window window = root.AddComponent<Window>();
-		window.background = Child(root, "Background");
-		GameObject content = Content(window);
+		Window window = NewWindow("UpgradesSpecialItems", out GameObject content);
+		GameObject root = window.gameObject;
 		WindowButton(content, window, "close");
 		UpgradesSpecialShop shop = Child(content, "List").AddComponent<UpgradesSpecialShop>();
 		shop.window = window;

@@ -68,10 +68,8 @@ public static class MenuServices
 	// gold packs are the store's (ShopMain.BuyItem)
 	static GameObject ShopWindow()
 	{
-		GameObject root = new GameObject("Shop");
-		Window window = root.AddComponent<Window>();
-		window.background = Child(root, "Background");
-		GameObject content = Content(window);
+		Window window = NewWindow("Shop", out GameObject content);
+		GameObject root = window.gameObject;
 		window.header = Label(content, "Header");
 		window.text = Label(content, "Text");
 		Button(content, "close", root, "OnButtonClick");

@@ -46,4 +46,13 @@ public static class SceneBuild
 		window.tweenObject = content.transform;
 		return content;
 	}
+
+	// a window prefab's root: its Window, background and content (the window's tweenObject)
+	public static Window NewWindow(string name, out GameObject content)
+	{
+		Window window = new GameObject(name).AddComponent<Window>();
+		window.background = Child(window.gameObject, "Background");
+		content = Content(window);
+		return window;
+	}
 }

@@ -12,7 +12,7 @@ public static class SettingsScene
 {
 	public const string russianVariant = "_ru";
 
-	public static void Main(GameObject main)
+	public static void MainScene(GameObject main)
 	{
 		main.AddComponent<SetQuality>();
 		main.AddComponent<InGameState>();
