@@ -168,7 +168,8 @@ public class ServicesTests : IDisposable
 		MEService.Service.instance.internetState = MEService.InternetState.Good;
 		Server.Reset(Server.instance);    // what the boot does, now with the internet up but no server
 		for (DateTime until = DateTime.UtcNow.AddSeconds(10); DateTime.UtcNow < until
-			&& (PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0 || PlayerPrefsExt.GetInt("Offers.enabled", -1) == -1); ) Engine.Step();
+			&& (PlayerPrefs.GetInt("Cost.bullets.3", 0) == 0 || PlayerPrefsExt.GetInt("Offers.enabled", -1) == -1
+			|| PlayerPrefsExt.GetString("System.date", "unset") == "unset"); ) Engine.Step();
 		Engine.Run(2);
 
 		Assert.Equal(0, PlayerPrefsExt.GetInt("Offers.enabled", -1));
