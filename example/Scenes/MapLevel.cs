@@ -1,5 +1,5 @@
 // A level scene "map<N>", built in code the way its Unity scene holds it: the level data (LevelInfo), the road
-// (/LevelPath with its points, switchers, villages, tower places and trees), both castles with their trebuchets, both players (PlayerMain; player 2 is the computer bot), the player's
+// (/LevelPath with its points, switchers, villages, tower places and trees), both castles with their trebuchets, both players (PlayerMain; player 2 is the computer bot, player 1 too when played as bot), the player's
 // interface (castle units bar, tower and village windows, top bar, trebuchet button), the world panels found by
 // tag, the units pool and the camera rig. Every level has the same plain layout; the last one adds its
 // LastMapTrigger. Player 1 sits at z = 0, player 2 at z = 240; the road forks after each castle into a left way
@@ -68,10 +68,10 @@ public static class MapLevel
         TrebuchetPlace();
         MapTerrain.Build();
         level.hud = Hud(level);
-        Player(level, 1, false, new Color(0.2f, 0.4f, 1f, 1f), level.castle1);
+        Bot(Player(level, 1, false, new Color(0.2f, 0.4f, 1f, 1f), level.castle1).gameObject, false);
         MapWeapons.Build(level.hud.transform.Find("Trebuchet"), level.castle1);
         if (levelId == 1) MapTutorial.Build(level.hud.transform);
-        Bot(Player(level, 2, true, new Color(1f, 0.2f, 0.2f, 1f), level.castle2).gameObject);
+        Bot(Player(level, 2, true, new Color(1f, 0.2f, 0.2f, 1f), level.castle2).gameObject, true);
         CameraRig();
         MapFog.Level();
 
@@ -391,10 +391,11 @@ public static class MapLevel
         B.Sprite("Icon", go.transform, "castle" + playerId);
     }
 
-    // the computer bot on player 2: its brain and parts
-    static void Bot(GameObject player)
+    // the computer bot's brain and parts: on for player 2; on player 1 for "play as bot", its brain off until
+    // Players switches it on
+    static void Bot(GameObject player, bool on)
     {
-        B.Add<ComputerBotMain>(player);
+        B.Add<ComputerBotMain>(player).enabled = on;
         B.Add<ComputerBotEvents>(player);
         B.Add<ComputerBotArmy>(player);
         B.Add<ComputerBotFinance>(player);
@@ -449,7 +450,7 @@ public static class MapLevel
     }
 
     // the last map: a stone blocks the neutral way of a camp (from N0 to the right way) until LastMapTrigger.Do
-    // (Players.afterLastMapVideo) removes it, links N0 to R2 and sends the camp's units out for player 2
+    // (Players.afterLastMapVideo) removes it, links N0 to R2 and sends the camp's boss out for player 2
     static void LastMap(Level level)
     {
         PathPoint n0 = Point(level, "N0", new Vector3(60, 0, 120));
@@ -467,7 +468,7 @@ public static class MapLevel
         trigger.trigger = B.Add<NeutralBotTrigger>(B.Obj("NeutralBotTrigger", go.transform));
         NeutralBot camp = B.Add<NeutralBot>(B.Obj("NeutralCamp", go.transform, n0.transform.position));
         camp.playerId = 2;
-        camp.units = new StorageUnit[] { new StorageUnit(2, 1, UnitDataBranchType.Unit) };
+        camp.units = new StorageUnit[] { new StorageUnit(16, 0, UnitDataBranchType.Unit) };   // its boss
         trigger.trigger.bots = new NeutralBot[] { camp };
     }
 }

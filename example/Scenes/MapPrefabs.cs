@@ -49,7 +49,7 @@ public static class MapPrefabs
             int index = int.Parse(m.Groups[3].Value);
             if (kind == "unit")
             {
-                Engine.RegisterPrefab("Prefabs/Units/Branch" + branch + "/Unit" + index, () => Unit("Unit", branch == 1));
+                Engine.RegisterPrefab("Prefabs/Units/Branch" + branch + "/Unit" + index, () => branch == 16 ? Boss() : Unit("Unit", branch == 1));
                 Engine.RegisterPrefab("Prefabs/Units/UnitsDie/DieBranch." + branch + "." + index, () => new GameObject("Die"));
             }
             if (kind == "tower")
@@ -93,6 +93,7 @@ public static class MapPrefabs
         {
             unitButton.upgrades[i] = Links(go.transform, "Upgrade" + i, go, "upgradeUnit");
             (unitButton.upgrades[i].button.GetComponent(typeof(StorageInt)) as StorageInt).value = i + 1;
+            unitButton.upgrades[i].container.gameObject.SetActive(false);   // shown by the Upgrades panel (UnitButton.showUpgrades)
         }
         unitButton.downgrade = new ButtonLinks[] { Links(go.transform, "Downgrade", go, "downgradeUnit") };
         return go;
@@ -266,6 +267,25 @@ public static class MapPrefabs
         mover.unitLayerMask = (1 << MapLevel.PlayerLayer) | (1 << MapLevel.Player2Layer); // the units' layers, as the prefab holds them before lastInit (a new unit's auras take them; they keep to their owner's units)
         mover.movementType = UnitMover.UnitMoverMovementType.NavMeshAgent;
         mover.pathfindingType = UnitMover.PathfindingType.Native;
+        return go;
+    }
+
+    // the last map's boss (units/16/0): a unit rolling closed (slow, crushing the player's units in its way) and
+    // opening (fast, fighting) in turns (UnitMetaball); its end completes the game
+    static GameObject Boss()
+    {
+        GameObject go = Unit("Boss", false);
+        UnitMetaball metaball = B.Add<UnitMetaball>(go);
+        metaball.unitMain = go.GetComponent(typeof(UnitMain)) as UnitMain;
+        metaball.unitMover = metaball.unitMain.unitMover;
+        metaball.openAnimation = metaball.closeAnimation = "idle";
+        metaball.openedAnimation = metaball.closedAnimation = "walk";
+        metaball.attackAnimations = new string[] { "attack" };
+        metaball.openedAnimationSpeed = metaball.closedAnimationSpeed = 1;
+        metaball.openedMovingSpeed = 4;
+        metaball.closedMovingSpeed = 2;
+        metaball.killLayer = 1 << MapLevel.PlayerLayer;
+        metaball.killInRadiusOnClosed = 3;
         return go;
     }
 

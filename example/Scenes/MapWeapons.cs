@@ -1,10 +1,6 @@
 // The player's weapons on his HUD: the trebuchet's ammunition buttons (/UI Root/Camera/HUD/Trebuchet) and the
 // castle's three special magic buttons (/UI Root/Camera/HUD/Buildings/Magic/Magic<i>) (the mark a trebuchet stone
-// leaves where it lands is MapPrefabs'). No script of the game's first commit takes the player's click on these buttons
-// (the scripts of the original scene's buttons are not in the repo; Players.waitTrebuchetTarget / trebuchetSlotIndex
-// and Trebuchet.isBullet have no caller, the player's castle casts no magic): the two small components below are
-// the host's plain stand-in for that scene wiring, doing what the computer bot does for itself
-// (ComputerBotTrebuchet, ComputerBotSpecial).
+// leaves where it lands is MapPrefabs'), with their scripts (the game's TrebuchetSlotButton and SpecialMagicButton).
 using UnityEngine;
 using B = MapBuild;
 
@@ -41,32 +37,5 @@ public static class MapWeapons
     {
         B.Add<TrebuchetSlotButton>(button).slot = slot;
         B.Message(button, button, "Arm");
-    }
-}
-
-// A click on an ammunition button: the trebuchet waits for its target with this slot (a paid slot only while the
-// player has its bullets).
-public class TrebuchetSlotButton : MonoBehaviour
-{
-    public int slot = 1;
-
-    void Arm(GameObject button)
-    {
-        if (!Trebuchet.isBullet(slot)) return;
-        Players.trebuchetSlotIndex = slot;
-        Players.waitTrebuchetTarget = true;
-    }
-}
-
-// A click on a special magic button: the castle casts it once it is ready (its cool-down over).
-public class SpecialMagicButton : MonoBehaviour
-{
-    public BuildingMain castle;
-    public int index;
-
-    void Cast(GameObject button)
-    {
-        if (!castle.isSpecialMagicReady(index)) return;
-        Players._players.castSpecialMagicRPCRaise(castle, index);
     }
 }

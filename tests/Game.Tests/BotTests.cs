@@ -28,7 +28,8 @@ public class BotTests : IDisposable
 
 	// Given wood, the bot's decisions (ComputerBotDecision.@event) reach their handlers: it builds, upgrades and
 	// unlocks units, catches and upgrades the village, builds and upgrades a tower on its place there, fires its
-	// trebuchet and casts a magic. The player builds a unit, which has the bot look at the armies (ComputerBotEvents).
+	// trebuchet and casts a magic. The player builds a unit, which has the bot look at the armies (ComputerBotEvents),
+	// and opens his third unit type: the bot opens its own to keep up (it upgrades while the player's are stronger).
 	[Fact]
 	public void BotGivenWoodMakesAndCarriesOutItsDecisions()
 	{
@@ -45,7 +46,11 @@ public class BotTests : IDisposable
 		for (float t = 0f; t < 140f; t += Engine.frameTime)
 		{
 			if (bot.resources.wood < 500) bot.resources.wood = 1000;
-			if (t < 20f && t + Engine.frameTime >= 20f) Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
+			if (t < 20f && t + Engine.frameTime >= 20f)
+			{
+				Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
+				Click("/UI Root/Camera/HUD/Buildings/Units/Button2/Open/Button");
+			}
 			Engine.Step();
 			if (reloaded && !bot.trebuchetIconReloaded) shots++;
 			reloaded = bot.trebuchetIconReloaded;
@@ -54,6 +59,7 @@ public class BotTests : IDisposable
 
 		Assert.True(built > 5);
 		Assert.Contains(castle.buildingUnits, item => item.getLevel() > 0);
+		Assert.All(Players.castle1.buildingUnits, item => Assert.Equal(0, item.getLevel()));   // the player's bar as it was
 		Assert.DoesNotContain(castle.buildingUnits, item => item.isUnitLocked());
 		Assert.Equal(2, village.playerId);
 		Assert.True(village.level > 1);

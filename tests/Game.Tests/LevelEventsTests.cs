@@ -5,7 +5,7 @@ using Xunit;
 using static GameHost;
 
 // Jobs B9-B14 and B16 through the example's level scenes, by the player's input: village window, trebuchet and
-// magic buttons (example/Scenes/MapWeapons.cs), gestures, the level's end, the first level's tutorial
+// magic buttons (TrebuchetSlotButton, SpecialMagicButton), gestures, the level's end, the first level's tutorial
 // (MapTutorial.cs) and the last map (MapLastMap.cs). Only level 1 has the tutorial: the other jobs play level 2.
 [Collection("Engine")]
 public class LevelEventsTests : IDisposable
@@ -160,6 +160,9 @@ public class LevelEventsTests : IDisposable
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Wins0", 0));
 		Assert.Equal(30, PlayerPrefsExt.GetIntSecure("CurrentLevel.gained.gold", 0)); // the map's gold for a first win
 		Assert.Equal(gold + 30, PlayerPrefsExt.GetInt("ResourcesGold", 0));
+		// and its 50 gems: the player's level 1 (45 gems), 5 towards the next
+		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("PlayerLevel", 0));
+		Assert.Equal(5, PlayerPrefsExt.GetIntSecure("PlayerSkillPoints", 0));
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -287,13 +290,8 @@ public class LevelEventsTests : IDisposable
 		Assert.Equal("R2", Find("/LevelPath/Points/N0").GetComponent<PathPoint>().nextPoint.Single().name);
 		UnitMain boss = Assert.Single(Units(2));
 
-		// that unit as the boss (UnitMetaball; the example's units have none): its death completes the game
-		UnitMetaball metaball = MapBuild.Add<UnitMetaball>(boss.gameObject);
-		metaball.unitMain = boss;
-		metaball.unitMover = boss.unitMover;
-		metaball.openAnimation = metaball.closeAnimation = "idle";
-		metaball.openedAnimation = metaball.closedAnimation = "walk";
-		Engine.Step();
+		// the camp's boss (UnitMetaball): its death completes the game
+		Assert.Same(boss.GetComponent<UnitMetaball>(), boss.metaball);
 		boss.destroy();
 		Assert.True(RunUntil(() => Shown(Windows.Type.Win) != null, 10f));
 		Assert.Contains("LastGameVideo.mp4", Handheld.playedMovies);

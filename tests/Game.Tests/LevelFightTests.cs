@@ -73,18 +73,25 @@ public class LevelFightTests : IDisposable
 	}
 
 	[Fact]
-	public void ASpeedAuraStaysOnAFriendThatStaysInItsRadius()
+	public void ASpeedAuraStaysOnItsHolderAndTheFriendsInItsRadius()
 	{
 		Play(BuildingUnitSpecial.Type.AuraSpeed, 50f, 100f);
-		UnitMain[] pair = Pair();
-		UnitMain friend = pair[1];
+		// the holder (0-0) and two archers out at other times: each unit checks its auras every 2 s on its own time
+		Click(Bar + "Button0/Normal/Button");
+		Engine.RunSeconds(1.3f);
+		Click(Bar + "Button1/Normal/Button");
+		Engine.RunSeconds(0.7f);
+		Click(Bar + "Button1/Normal/Button");
 		Engine.RunSeconds(5f);
-		Assert.True(friend.auraSpeed > 0f);
+		List<UnitMain> units = new List<UnitMain>();
+		foreach (UnitCommon unit in App.unitsList)
+			if (unit is UnitMain unitMain && unitMain.playerId == 1 && !unitMain.worker) units.Add(unitMain);
+		Assert.Equal(3, units.Count);
 		int off = 0;
 		for (int frame = 0; frame < 30 * 10; frame++)
 		{
 			Engine.Step();
-			if (friend.auraSpeed == 0f) off++;
+			foreach (UnitMain unit in units) if (unit.auraSpeed == 0f) off++;
 		}
 		Assert.Equal(0, off);
 		Assert.Empty(Engine.exceptions);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static GameHost;
@@ -59,6 +60,7 @@ public class LevelPlayTests : IDisposable
 		PlayerMain player = Players.getMain(1);
 		int wood = player.resources.wood;
 		Assert.Empty(Units(1));
+		Assert.False(GameObject.Find(Bar + "Button1").transform.Find("Upgrade0").gameObject.activeSelf);   // no upgrade bought, none to click
 
 		Click(Bar + "Button0/Normal/Button");
 		Assert.Equal(wood - 50, player.resources.wood);
@@ -117,12 +119,17 @@ public class LevelPlayTests : IDisposable
 		Click("/UI Root/Camera/HUD/PanelTurrets/Button0/Item/Button");
 		Engine.RunSeconds(6f);
 
-		// the level 0 tower's window: its next level (bought, affordable) and Sell
+		// the level 0 tower, hit (82 % of its lives): its window shows its next level (bought, affordable) at 80
+		// and the repair, and Sell; the upgrade costs what its button shows
+		BuildingMain hit = place.turretBuilding.GetComponent(typeof(BuildingMain)) as BuildingMain;
+		hit.lifes = hit.lifesMax * 0.82f;
 		Click("/BarsPanel3D/TurretIcon(Clone)/Click");
 		Engine.RunSeconds(1f);
 		int wood = player.resources.wood;
+		int shown = Get<GateButton>("/UI Root/Camera/HUD/PanelUpgradesTurrets/Button0").getCost();
+		Assert.Equal(80 + 18, shown);
 		Click("/UI Root/Camera/HUD/PanelUpgradesTurrets/Button0/Item/Button");
-		Assert.Equal(wood - 80, player.resources.wood);
+		Assert.Equal(wood - shown, player.resources.wood);
 		Engine.RunSeconds(2f);
 		BuildingMain tower = place.turretBuilding.GetComponent(typeof(BuildingMain)) as BuildingMain;
 		Assert.Equal(1, tower.towerLevel);
@@ -187,30 +194,33 @@ public class LevelPlayTests : IDisposable
 		GlobalEventsExt.OnUnitDie += died;
 		try
 		{
-			for (int i = 0; i < 3; i++)
+			for (int i = 0; i < 4; i++)   // four units: a match for the bot's first ones
 			{
 				Click(Bar + "Button0/Normal/Button");
 				Engine.RunSeconds(1f);
 			}
 			// the attack clip plays at the unit's attack speed: one hit a second
 			UnitMain hit = null;
-			for (int frame = 0; frame < 30 * 90 && bountyBase < 0; frame++)
+			int bounty = -1;
+			for (int frame = 0; frame < 30 * 180 && (bounty < 0 || !killers.Contains(2)); frame++)
 			{
 				Engine.Step();
 				foreach (UnitMain unit in Units(2))
 					if (hit == null && unit.unit.health.lifes < unit.lifesMax)
 					{
 						hit = unit;
-						UnitMain attacker = Units(1).Find(u => u.unitMover.targets.attackTarget == unit.transform);
+						// of the player's units that target it, the nearest hit it
+						UnitMain attacker = Units(1).FindAll(u => u.unitMover.targets.attackTarget == unit.transform)
+							.OrderBy(u => Vector3.Distance(u.transform.position, unit.transform.position)).FirstOrDefault();
 						Assert.NotNull(attacker);
 						Assert.True(Vector3.Distance(attacker.transform.position, unit.transform.position) <= attacker.getAttackRange() + 2f);
 						Assert.Equal(1f, attacker.animationObject[0]["attack"].speed);
 						Assert.Equal(unit.getLifesProc() * 20f / 100f, unit.bar.barScale.scale.x, 3);
 					}
-				if (bountyBase >= 0) Assert.Equal(bountyBase + 10, player.resources.wood);
+				if (bountyBase >= 0 && bounty < 0) bounty = player.resources.wood - bountyBase;
 			}
 			Assert.NotNull(hit);
-			Assert.True(bountyBase >= 0);
+			Assert.Equal(10, bounty);
 			Assert.Contains(2, killers);
 		}
 		finally { GlobalEventsExt.OnUnitDie -= died; }

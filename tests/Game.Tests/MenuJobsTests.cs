@@ -138,6 +138,12 @@ public class MenuJobsTests : IDisposable
 		Assert.Equal(1, PlayerPrefsExt.GetInt("PlayerAsBot", 0));
 		Assert.Equal(0, PlayerPrefsExt.GetInt("LevelMulti", -1));
 		Assert.Contains("loader", Engine.loadedScenes);
+
+		// level 1 with the computer bot playing player 1: it builds his units
+		Assert.True(RunUntil(() => Players._players != null && Players._players.inited && GameObject.Find("/Loader") == null, 60f));
+		Assert.True(Players.isBot(1));
+		SkipPreview();
+		Assert.True(RunUntil(() => App.unitsList.Any(unit => unit is UnitMain main && main.playerId == 1 && !main.worker), 60f));
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -68,7 +68,7 @@ public class UnitInstance : UnitMainBridge {
 					float whenAura;
 					foreach (DictionaryEntry item in aurasTime){
 						float.TryParse(item.Value.ToString(),out whenAura);
-						if(whenAura+1<Time.time){
+						if(whenAura+3<Time.time){ // UnitAura refreshes it every 2 s: it lasts until its next refresh
 							hideAura((string)item.Key);
 							auras.Remove(item.Key);
 							aurasTime.Remove(item.Key);

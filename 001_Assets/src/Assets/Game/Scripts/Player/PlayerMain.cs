@@ -780,7 +780,7 @@ public class PlayerMain : IgnoreTime {
 				PlayerResources cost = turretUpgradeObject.getUpgradeCost(UnitDataBranchType.Tower, true);
 				TurretInfo towerDataNew = turretUpgradeObject.getTowerData();
 
-				TurretInfo towerDataOld = turretCurrentObject.getTowerData();
+				TurretInfo towerDataOld = turretCurrentInfo;
 				cost.wood += towerDataOld.getRepairCost();
 
 				if (resources.canSpent(Skills.getValue(playerId, "towers.upgrade.cost", cost)) == true) {

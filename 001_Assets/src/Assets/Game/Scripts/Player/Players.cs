@@ -66,6 +66,14 @@ public class Players : NS {
 			}
 		}
 
+		// "Play as bot" (the level window's startSingleBot): the computer bot plays player 1, with the bot's parts his
+		// object holds (its ComputerBotMain, off until then, starts them on OnLoad)
+		PlayerMain first = getMain(1);
+		if (first != null && PlayerPrefsExt.GetInt("PlayerAsBot", 0) == 1) {
+			first.bot = true;
+			(first.GetComponent(typeof(ComputerBotMain)) as ComputerBotMain).enabled = true;
+		}
+
 		foreach (PlayerMain playerMain in players) {
 			playerMain.setBuildingMain(playerMain.playerId == 1 ? castle1 : castle2);
 			if (playerMain.playerId == App.playerId) App.playerMain = playerMain;
@@ -109,7 +117,7 @@ public class Players : NS {
 		if (castle2 != null) castle2.castleUnitsMax = castleUnits2;
 
 		foreach (PlayerMain playerMain in _players.players) {
-			if (isBot(playerMain.playerId) == true) {
+			if (isBot(playerMain.playerId) == true && App.isMe(playerMain.playerId) == false) {
 				playerMain.resources.start(LevelStartConditions.getBotResources(difficulty));
 			} else {
 				playerMain.resources.start(LevelStartConditions.getPlayerResources(difficulty));
@@ -117,9 +125,10 @@ public class Players : NS {
 
 			BuildingMain buildingMain = playerMain.getBuildingMain();
 			if (buildingMain != null) {
-				buildingMain.buildingUnits = units;
-				buildingMain.buildingMagic = magic;
-				buildingMain.buildingTowers = towers;
+				// each castle its own lists: a castle's upgrade replaces an item of its own (BuildingMain.upgradeUnitDo)
+				buildingMain.buildingUnits = (UnitDataBranchItem[])units.Clone();
+				buildingMain.buildingMagic = (UnitDataBranchItem[])magic.Clone();
+				buildingMain.buildingTowers = (UnitDataBranchItem[])towers.Clone();
 			}
 		}
 	}
