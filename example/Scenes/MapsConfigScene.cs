@@ -1,6 +1,6 @@
 // The maps holder of the "config" scene (MapsConfig, kept across scenes) with one MapItemConfig per level: its
-// start conditions (players' and bot's wood per difficulty, castle unit limits, level timer, bot army), the last
-// level marked lastMap. Every level has the same plain data; the map scenes (MapScenes) read it through Maps.
+// start conditions (players' and bot's wood per difficulty, castle unit limits, level timer, bot army), the win's
+// gold and gems, the last level marked lastMap. Every level has the same plain data; the map scenes (MapScenes) read it through Maps.
 using UnityEngine;
 
 public static class MapsConfigScene
@@ -29,11 +29,11 @@ public static class MapsConfigScene
         item.lastMap = level == LevelsCount;
         item.music = new string[0];
 
-        item.resources = Empty();
-        item.resources.easy = MapBuild.Resources(0, 30);
-        item.resources.normal = MapBuild.Resources(0, 40);
-        item.resources.hard = MapBuild.Resources(0, 50);
-        item.resources.nightMare = MapBuild.Resources(0, 60);
+        item.resources = Empty();   // a won level's reward: gold, and gems (the player's experience)
+        item.resources.easy = Reward(30, 50);
+        item.resources.normal = Reward(40, 60);
+        item.resources.hard = Reward(50, 70);
+        item.resources.nightMare = Reward(60, 80);
 
         item.maxUnitsCastle1 = Units(15, 12, 10, 8);
         item.maxUnitsCastle2 = Units(10, 10, 10, 10);
@@ -59,6 +59,13 @@ public static class MapsConfigScene
     static MapResources Empty()
     {
         return (MapResources)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MapResources));
+    }
+
+    static PlayerResources Reward(int gold, int gems)
+    {
+        PlayerResources reward = MapBuild.Resources(0, gold);
+        reward.defaultGems = gems;
+        return reward;
     }
 
     static MapCastleUnits Units(int easy, int normal, int hard, int nightMare)

@@ -279,6 +279,7 @@ public static class MenuProgression
 		special.unlockButton = Child(content, "Unlock");
 		special.lockBack = Child(root, "LockBack");
 		special.back = special.lockBack.AddComponent<BoxCollider>();
+		Message(special.lockBack, root, "HideAll");   // an owned unit's window has no close button: a click beside it
 		return root;
 	}
 

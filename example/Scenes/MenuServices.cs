@@ -12,7 +12,7 @@ public static class MenuServices
 	{
 		"Build100Units", "Build10Towers", "UpgradeTowerTo5Level", "Win500wood", "WinForSeconds", "Lose5times",
 		"WinFirst3Levels", "Attack10Crit", "Kill50melee", "Build50melee", "Trebuchet5Shoot", "Buy20nuts",
-		"5skillsUpTo10", "Get10nuts", "Get100nuts", "LevelUp5", "LevelUp10",
+		"5skillsUpTo10", "Get10nuts", "Get50nuts", "Get100nuts", "LevelUp5", "LevelUp10",
 	};
 
 	public static void Register()

@@ -35,6 +35,7 @@ public class DevToolsTests : IDisposable
 		Assert.True(host.StartLevel(1));
 		TestUnitRun run = null;
 		TestUnitSpeed speed = null;
+		TestNavMesh navMesh = null;
 		GameObject spawn1 = null;
 		WidgetTests.LoadScene("devtools", () =>
 		{
@@ -49,7 +50,7 @@ public class DevToolsTests : IDisposable
 			speed = tools.AddComponent<TestUnitSpeed>();
 			speed.speedFrom = speed.speedTo = 10f;
 			speed.lifes = 50f;
-			tools.AddComponent<TestNavMesh>();
+			navMesh = tools.AddComponent<TestNavMesh>();
 			tools.AddComponent<CheatCastleIn>().cheatCastleIn(tools);
 			tools.AddComponent<Dynamic>();
 			tools.AddComponent<ObjectsLoader>();
@@ -58,9 +59,16 @@ public class DevToolsTests : IDisposable
 		TextWriter console = Console.Out;
 		StringWriter log = new StringWriter();
 		Console.SetOut(log);
-		try { Engine.Run(5); }
+		try
+		{
+			Engine.Run(5);
+			Assert.Contains("FOUND", log.ToString());   // on the map's ground
+			navMesh.transform.position = new Vector3(0f, 500f, 0f);
+			log.GetStringBuilder().Clear();
+			Engine.Run(5);
+			Assert.DoesNotContain("FOUND", log.ToString());   // high above it
+		}
 		finally { Console.SetOut(console); }
-		Assert.Contains("FOUND", log.ToString());
 		// speed 10, +20 % skill = 12; at half life the lifeless half is slowed by 50 %: 6 + (6 - 3)
 		Assert.Equal(9f, speed.currentSpeed);
 

@@ -45,6 +45,9 @@ public class MultiplayerTests : IDisposable
 		Boot(0);
 		Assert.True(OpenLobby(1));
 		NetworkSolutionMatching lobby = NetworkSolutionMatching.instance;
+		// players online in the group: the local service's bots of levels 1-4, the group of a player of level 0
+		Assert.Equal("Players online: 4", Get<UILabel>("/Menu/Multiplayer/Panel/Players").text);
+		Assert.False(NetworkSolutionMatching.activityFindInProgress);
 
 		Assert.Equal(new[] { 0, 50, 5, 1, 1 }, new[] { PlayerPrefsExt.GetInt("Multiplayer.cost", -1), PlayerPrefsExt.GetInt("Multiplayer.awardCost", -1),
 			PlayerPrefsExt.GetInt("Multiplayer.awardExp", -1), PlayerPrefsExt.GetInt("Multiplayer.group", -1), PlayerPrefsExt.GetInt("LevelMulti", -1) });

@@ -132,6 +132,13 @@ public class ProgressionTests : IDisposable
 		Assert.Equal(60, gold);
 		Assert.Equal("specialCrit", slot.icon.spriteName);
 		Assert.False(shop.window.gameObject.transform.GetChild(1).gameObject.activeSelf);
+
+		// the owned unit's window has no close button: a click beside it (LockBack) leaves it
+		Window window = unit.platform.main.window;
+		Assert.False(window.cancelButton.gameObject.activeSelf);
+		special.lockBack.SendMessage("OnClick");
+		Engine.RunSeconds(1f);
+		Assert.False(window.tweenObject.gameObject.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
 

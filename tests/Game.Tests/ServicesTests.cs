@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -74,6 +75,12 @@ public class ServicesTests : IDisposable
 		Assert.Equal("achievementGet10nuts", toast.icon.spriteName);
 		Engine.RunSeconds(4f);
 		Assert.Null(Shown(Windows.Type.Achievement));
+
+		TapjoyPlugin.EarnTapPointsForTest(40);
+		Engine.Run(3);
+		Click("/" + Windows.Type.EarnedNuts + "/Content/ok");   // gold 15 -> 55: "Get50nuts"
+		Engine.Run(2);
+		Assert.Equal(1, PlayerPrefsExt.GetInt("Achievement.Get50nuts.1.completed", 0));
 		Assert.Empty(Engine.exceptions);
 	}
 
@@ -188,7 +195,7 @@ public class ServicesTests : IDisposable
 		Assert.Equal("http://facebook.com/ExampleGamePage", Application.lastOpenedURL);
 		Assert.True(GameObject.Find("/Menu/More/CloseWeb").activeSelf);
 		Click("/Menu/More/Mail");
-		Assert.StartsWith("mailto:", Application.lastOpenedURL);
+		Assert.StartsWith("mailto:" + LanguageFile("Support.email") + "?", Application.lastOpenedURL);
 		Assert.Contains(Uri.EscapeDataString(Localization.instance.Get("Support.header")), Application.lastOpenedURL);
 
 		Click("/Menu/Rate/Button");
@@ -203,7 +210,15 @@ public class ServicesTests : IDisposable
 		Click("/Menu/Rate/Button");
 		EtceteraAndroid.ClickAlertButton(true);              // rate now
 		Assert.Equal(1, PlayerPrefsExt.GetInt("askForReview.value", 0));
-		Assert.Equal(App.getAppStoreLink(), Application.lastOpenedURL);
+		Assert.Equal(LanguageFile("askForReview.link").Replace("##", Keys.appId), Application.lastOpenedURL);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	// what the game's English language file holds for a key (null: nothing)
+	static string LanguageFile(string key)
+	{
+		foreach (string line in File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Localization", "English.txt")))
+			if (line.StartsWith(key + " = ")) return line.Substring(key.Length + 3);
+		return null;
 	}
 }

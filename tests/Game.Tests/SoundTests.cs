@@ -40,6 +40,8 @@ public class SoundTests : IDisposable
 		Assert.Equal(SFXPlayer.instance.onPause, music.clip);
 		App.playGame();
 		Assert.Equal("Sounds/Music/Level", music.clip.name);
+		Assert.True(host.StartLevel(2));   // the level's own player beside the one kept across scenes, no more
+		Assert.Equal(2, UnityEngine.Object.FindObjectsOfType(typeof(SFXPlayer)).Length);
 
 		// a button, a panel that sounds when it opens in a level, a unit's animation event
 		GameObject button = null, panel = null, unit = null;

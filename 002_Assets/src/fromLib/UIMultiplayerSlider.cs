@@ -74,6 +74,7 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 			return;
 		}
 
+		activePlayers = activity;
 		groupsButtons[currentCheckGroup - 1].updateActivity(activity);
 		NetworkSolutionMatching.activityFindInProgress = false;
 
@@ -105,6 +106,7 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 			}
 
 			NetworkSolutionMatching.activityFindInProgress = true;
+			MEService.Service.instance.findActivityForGroup(getCurrentGroupId(), findActivityForGroupFinished, findActivityForGroupFailed);
 		}
 	}
 

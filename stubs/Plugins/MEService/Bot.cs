@@ -40,6 +40,18 @@ namespace MEService
 		internal static string winsKey(uint id) { return "MEService.bot." + id + ".wins"; }
 		internal static string defeatsKey(uint id) { return "MEService.bot." + id + ".defeats"; }
 
+		// How many bots play in a match group: a group key is the game's version * 1000 + the group (below 5) + the
+		// player's level rounded down to 5, at most 10 (NetworkSolutionMatching.getGroupKey); a bot plays in the
+		// groups of its own level.
+		internal static int inGroup(uint groupKey)
+		{
+			int levels = (int)(groupKey % 1000) / 5 * 5;
+			int count = 0;
+			foreach (Bot b in table)
+				if (Mathf.Min((int)b.level / 5 * 5, 10) == levels) count++;
+			return count;
+		}
+
 		// A bot near the player's level (within 2 levels, else the nearest ones), picked at random, with its record.
 		internal static Bot pick(int playerLevel)
 		{

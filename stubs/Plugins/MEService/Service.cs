@@ -138,6 +138,19 @@ namespace MEService
 			});
 		}
 
+		// Players online in a match group: the service's bots of the group's level range (Bot.inGroup); no answer
+		// but the failure without a connection.
+		public void findActivityForGroup(uint groupKey, Action<int> finished, Action<string> failed)
+		{
+			if (internetState == InternetState.NotReachable)
+			{
+				PluginCallbacks.Later(delegate { failed("Not reachable"); });
+				return;
+			}
+			int activity = Bot.inGroup(groupKey);
+			PluginCallbacks.Later(delegate { finished(activity); });
+		}
+
 		private static void answer(Action<WWW.ResponseState, User> callback, WWW.ResponseState result, User u)
 		{
 			PluginCallbacks.Later(delegate { callback(result, u); });

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.NavMesh, NavMeshHit, NavMeshAgent, NavMeshPathStatus and ObstacleAvoidanceType: no baked mesh, the whole world is walkable and an agent walks straight to its destination.
+// Stand-in for UnityEngine.NavMesh, NavMeshHit, NavMeshAgent, NavMeshPathStatus and ObstacleAvoidanceType: no baked mesh; the walkable area is the top of the scene's ground (its "Terrain" layer) and an agent walks straight to its destination.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,11 +18,22 @@ namespace UnityEngine
 	{
 		public const int AllAreas = -1;
 
-		// Every point is on the mesh: the nearest mesh point is the point itself.
+		// The walkable area is the top of the scene's ground, the colliders on the "Terrain" layer (where a baked mesh
+		// would lie): its nearest point within maxDistance, if there is one.
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = true };
-			return true;
+			hit = new NavMeshHit();
+			int terrain = LayerMask.NameToLayer("Terrain");
+			foreach (Collider ground in Collider.Live())
+			{
+				if (ground.gameObjectValue.layer != terrain) continue;
+				Bounds b = ground.bounds;
+				Vector3 point = new Vector3(Mathf.Clamp(sourcePosition.x, b.min.x, b.max.x), b.max.y, Mathf.Clamp(sourcePosition.z, b.min.z, b.max.z));
+				float distance = Vector3.Distance(point, sourcePosition);
+				if (distance <= maxDistance && (!hit.hit || distance < hit.distance))
+					hit = new NavMeshHit { position = point, distance = distance, hit = true };
+			}
+			return hit.hit;
 		}
 	}
 

@@ -144,7 +144,7 @@ using UnityEngine;
         Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"20skillsUpTo10",20);
 
         Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"Get10nuts",1);
-        Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"Get30nuts",1);
+        Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"Get50nuts",1);
         Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"Get100nuts",1);
         Achievements.register (Achievements.Type.Global, Achievements.RepeatType.Once, Achievements.CounterType.Normal,"Get300nuts",1);
 

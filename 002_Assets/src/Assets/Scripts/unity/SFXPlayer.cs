@@ -7,6 +7,8 @@ using UnityEngine;
 public class SFXPlayer : MonoBehaviour
 {
 	private static SFXPlayer _instance;
+	// the one kept across scenes, playing while no scene has its own
+	private static SFXPlayer kept;
 
 	// music played while the game is paused
 	public AudioClip onPause;
@@ -18,12 +20,13 @@ public class SFXPlayer : MonoBehaviour
 	{
 		get
 		{
-			if (_instance == null)
+			if (_instance == null && kept == null)
 			{
 				GameObject go = new GameObject("SFXPlayer");
 				DontDestroyOnLoad(go);
-				_instance = go.AddComponent(typeof(SFXPlayer)) as SFXPlayer;
+				kept = go.AddComponent(typeof(SFXPlayer)) as SFXPlayer;
 			}
+			if (_instance == null) _instance = kept;
 			return _instance;
 		}
 	}
