@@ -1,6 +1,7 @@
 // The maps holder of the "config" scene (MapsConfig, kept across scenes) with one MapItemConfig per level: its
 // start conditions (players' and bot's wood per difficulty, castle unit limits, level timer, bot army), the win's
-// gold and gems, the last level marked lastMap. Every level has the same plain data; the map scenes (MapScenes) read it through Maps.
+// gold and gems, the last level marked lastMap. Every level has the same plain data; the map scenes (MapScenes)
+// read it through Maps.
 using UnityEngine;
 
 public static class MapsConfigScene
