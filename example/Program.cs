@@ -62,7 +62,8 @@ public static class Program
 			int units = App.unitsList.FindAll(u => u is UnitMain && ((UnitMain)u).playerId == playerId).Count;
 			Console.WriteLine("player " + playerId + (player.bot ? " (computer bot)" : " (idle player)")
 				+ ": wood " + player.resources.wood + ", mana " + player.resources.mana + ", gold " + player.resources.gold
-				+ ", units alive " + units);
+				+ ", units alive " + units + ", places left in his castle (top bar) "
+				+ GameObject.Find("/UI Root/Camera/HUD/TopPanel/Castle" + playerId + "/Label").GetComponent<UILabel>().text);
 		}
 		Console.WriteLine("result: " + LevelResult());
 		Console.WriteLine("script exceptions: " + Engine.exceptions.Count);

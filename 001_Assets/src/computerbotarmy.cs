@@ -252,7 +252,7 @@ public class ComputerBotArmy : ComputerBot
 		BuildingMain bm = this.playerMainEnemy.getBuildingMain();
 		for(int i=0; i < bm.buildingUnits.Length; i++)
 		{
-			if(bm.spriteButtons[i].isOpened() == false)
+			if(Players.isBot(bm.playerId) ? bm.buildingUnits[i].isUnitLocked() : bm.spriteButtons[i].isOpened() == false) // a bot's castle has no buttons
 				continue;
 			countOpenedUnits += bm.buildingUnits[i].getUnitData().unitK;
 		}

@@ -315,6 +315,7 @@ public static class MapLevel
         player.mainObject = castle.transform;
         castle.playerMain = player;
         if (!bot) PlayerInterface(level, player, castle);
+        else player.topPanel = level.hud.transform.Find("TopPanel"); // his castle icon's panel
         return player;
     }
 

@@ -151,11 +151,15 @@ public class LevelEventsTests : IDisposable
 	{
 		Play(2);
 		int gold = PlayerPrefsExt.GetInt("ResourcesGold", 0);
+		// the top bar's enemy castle icon counts the places left in it
+		UILabel enemyCastle = Players.getMain(2).linkerCastleIcon.uiLabel;
+		Assert.Equal(Players.castle2.castleUnitsMax.ToString(), enemyCastle.text);
 		// nine of his units are in already; the tenth walks the last metres of the road
 		Players.castle2.castleUnitsInside = Players.castle2.castleUnitsMax - 1;
 		Players.castle1.unitCast(new Vector3(0, 0, 222), new StorageUnit(0, 0, UnitDataBranchType.Unit));
 		Assert.True(RunUntil(() => Shown(Windows.Type.Win) != null, 20f));
 		Assert.True(App.isGameEnds());
+		Assert.Equal("0", enemyCastle.text);
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Completed", 0));
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level2Wins0", 0));
 		Assert.Equal(30, PlayerPrefsExt.GetIntSecure("CurrentLevel.gained.gold", 0)); // the map's gold for a first win

@@ -144,6 +144,9 @@ public class MenuJobsTests : IDisposable
 		Assert.True(Players.isBot(1));
 		SkipPreview();
 		Assert.True(RunUntil(() => App.unitsList.Any(unit => unit is UnitMain main && main.playerId == 1 && !main.worker), 60f));
+		// and with wood, upgrades them: it weighs the other bot's army by that castle's unit locks, as it has no buttons
+		Players.getMain(1).resources.wood = 1000;
+		Assert.True(RunUntil(() => Players.castle1.buildingUnits.Any(item => item.getLevel() > 0), 60f));
 		Assert.Empty(Engine.exceptions);
 	}
 
