@@ -63,7 +63,7 @@ public static class Program
 			Console.WriteLine("player " + playerId + (player.bot ? " (computer bot)" : " (idle player)")
 				+ ": wood " + player.resources.wood + ", mana " + player.resources.mana + ", gold " + player.resources.gold
 				+ ", units alive " + units + ", places left in his castle (top bar) "
-				+ GameObject.Find("/UI Root/Camera/HUD/TopPanel/Castle" + playerId + "/Label").GetComponent<UILabel>().text);
+				+ player.linkerCastleIcon.uiLabel.text);
 		}
 		Console.WriteLine("result: " + LevelResult());
 		Console.WriteLine("script exceptions: " + Engine.exceptions.Count);
