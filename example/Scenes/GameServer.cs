@@ -63,18 +63,19 @@ public static class GameServer
 			HttpListenerContext context;
 			try { context = server.GetContext(); }
 			catch (Exception) { return; }
-			Answer(context);
+			try { Answer(context); }
+			catch (Exception) { context.Response.Abort(); }   // a client gone mid-answer: the next request is still served
 		}
 	}
 
 	static void Answer(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath;
-		string file = Path.Combine(folder, path.TrimStart('/'));
+		string file = Path.GetFullPath(Path.Combine(folder, path.TrimStart('/')));
 		byte[] body = null;
 		if (path == new Uri(Server.pathSystem + Keys.serverDateController).AbsolutePath)
 			body = Encoding.UTF8.GetBytes(DateTime.UtcNow.ToString("yyyy-MM-dd"));
-		else if (File.Exists(file))
+		else if (file.StartsWith(folder + Path.DirectorySeparatorChar) && File.Exists(file))   // only files in the served folder
 			body = File.ReadAllBytes(file);
 		if (body == null) context.Response.StatusCode = 404;
 		else context.Response.OutputStream.Write(body, 0, body.Length);

@@ -293,7 +293,7 @@ public static class MapPrefabs
     {
         AnimationClip clip = new AnimationClip();
         clip.name = name;
-        clip.length = length;
+        clip.SetCurve("", typeof(Animation), "m_Enabled", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(length, 1f)));
         animation.AddClip(clip, name);
         return clip;
     }

@@ -233,7 +233,7 @@ public static class MenuProgression
 			Animation animation = place.AddComponent<Animation>();
 			AnimationClip work = new AnimationClip();
 			work.name = "Work";
-			work.length = 0.5f;
+			work.SetCurve("", typeof(Animation), "m_Enabled", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 1f)));
 			animation.AddClip(work, "Work");
 			UpgradesPlatformUnit unit = place.AddComponent<UpgradesPlatformUnit>();
 			unit.type = type;

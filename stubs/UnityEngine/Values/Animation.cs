@@ -20,8 +20,26 @@ namespace UnityEngine
 
 	public class AnimationClip : Object
 	{
-		public float length;
+		readonly List<AnimationCurve> curves = new List<AnimationCurve>();
 		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+		// as in Unity, read-only: where the clip's last curve ends
+		public float length
+		{
+			get
+			{
+				float end = 0f;
+				foreach (AnimationCurve curve in curves)
+					if (curve.keys.Length > 0) end = Mathf.Max(end, curve.keys[curve.keys.Length - 1].time);
+				return end;
+			}
+		}
+
+		// the curve only gives the clip its length (no pose is computed)
+		public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(curve);
+		}
 
 		public void AddEvent(AnimationEvent evt)
 		{
