@@ -265,4 +265,37 @@ public class LevelPlayTests : IDisposable
 		Assert.Contains(App.unitsList, u => u is UnitMain && ((UnitMain)u).worker && ((UnitMain)u).workerVillage == village && ((UnitMain)u).playerId == 2);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// a tower's selector (MapPrefabs.BuildingSelector) hidden while its bars panel was off still shows and hides after
+	[Fact]
+	public void ATowersSelectorShowsAndHidesAfterAHideWhileItWasOff()
+	{
+		GameObject go = new GameObject("BuildingSelector");
+		BuildingSelector selector = go.AddComponent<BuildingSelector>();
+		selector.selector = new GameObject("Selector");
+		selector.selector.transform.parent = go.transform;
+		selector.panel = selector.selector.AddComponent<UIPanel>();
+		selector.init();
+		go.SetActive(false);
+		selector.hide();
+		go.SetActive(true);
+
+		selector.show();
+		Assert.True(RunUntil(() => selector.panel.alpha == 0.5f, 1f));
+		selector.hide();
+		Assert.True(RunUntil(() => !selector.selector.activeSelf, 1f));
+		Assert.Equal(0f, selector.panel.alpha);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// with the upgrades panel open, a castle bar button reports a change of its active upgrades only once
+	[Fact]
+	public void AUnitButtonReportsAChangeOfItsActiveUpgradesOnce()
+	{
+		Play("0-1");
+		Click("/UI Root/Camera/HUD/Buildings/UpgradesPanel/Upgrades");
+		Assert.True(RunUntil(() => GameObject.Find(Bar + "Button0/Upgrade0/Button") != null, 1f));   // 0-1 shown, affordable
+		Assert.False(Players.castle1.spriteButtons[0].showUpgrades());
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -31,6 +31,7 @@ public class BuildingSelector : MonoBehaviourExt {
 	}
 	
 	public virtual void show() {
+		selector.SetActive(true);
 		TweenAlpha.Begin(selector, 0.3f, toAlpha);
 	}
 	
@@ -43,9 +44,8 @@ public class BuildingSelector : MonoBehaviourExt {
 	public virtual void hide(bool imm) {
 		if(hiding == true) return;
 		hiding = true;
-		if(imm == false) {
-			if(gameObject.activeInHierarchy == true)
-				StartCoroutine(hideYield());
+		if(imm == false && gameObject.activeInHierarchy == true) {
+			StartCoroutine(hideYield());
 		} else {
 			if(selector != null)
 				selector.SetActive(false);

@@ -217,9 +217,10 @@ public class UnitButton : MonoBehaviourExt {
 				hide();
 			endUpgrade();
 		}
-		if(oldSumm != summ)
+		if(oldSumm != summ) {
+			oldSumm = summ;
 			return true;
-		else {
+		} else {
 			oldSumm = summ;
 			return false;
 		}
