@@ -184,4 +184,22 @@ public class EffectsTests : IDisposable
 		Assert.True(other == null);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// a transition's widget goes through its colours, one step each, over the duration
+	[Fact]
+	public void TransitionItemGoesThroughItsColoursOverTheDuration()
+	{
+		UISprite sprite = null;
+		TransitionItem item = null;
+		WidgetTests.LoadScene("transition", () =>
+		{
+			GameObject go = new GameObject("TransitionItem");
+			sprite = go.AddComponent<UISprite>();
+			item = go.AddComponent<TransitionItem>();
+			item.colorOverTime = new[] { Color.black, Color.white, Color.red };
+		});
+		item.StartCoroutine(item.start(6f));
+		Assert.True(GameHost.RunUntil(() => sprite.color == Color.red, 7f));
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -25,8 +25,8 @@ public class TransitionItem : MonoBehaviourExt
             while (timer < 1f)
             {
                 timer += (UnityEngine.Time.deltaTime / this.duration);
-                stepTimer += (UnityEngine.Time.deltaTime / this.duration);
-                if (stepTimer > step)
+                stepTimer += (UnityEngine.Time.deltaTime / step);
+                if (stepTimer > 1f)
                 {
                     from++;
                     to++;
