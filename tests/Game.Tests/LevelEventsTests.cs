@@ -302,4 +302,53 @@ public class LevelEventsTests : IDisposable
 		Assert.Equal(1, PlayerPrefsExt.GetIntSecure("Level" + MapsConfigScene.LevelsCount + "Completed", 0));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// the village window's info (MapPrefabs.VillageInfoButton) filled in right after it is made, before its Start
+	[Fact]
+	public void B9VillageInfoIsFilledInBeforeItsStart()
+	{
+		GameObject go = new GameObject("Info");
+		LinkerVillageInfo info = go.AddComponent<LinkerVillageInfo>();
+		info.title = go.AddComponent<UILabel>();
+		info.setTitle("Village 2");
+		Assert.Equal("Village 2", info.title.text);
+		Assert.Equal(-300f, go.transform.localPosition.x);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// the camera's vignetting fades in to its intensity, on
+	[Fact]
+	public void B13VignettingFadesInOn()
+	{
+		GameObject go = new GameObject("Main Camera");
+		go.AddComponent<Camera>();
+		Vignetting vignetting = go.AddComponent<Vignetting>();
+		vignetting.enabled = false;
+		CameraEffect effect = go.AddComponent<CameraEffect>();
+		effect.StartCoroutine(effect.play(CameraEffectList.Vignetting, 0.5f, 0f, 1f));
+		Assert.True(RunUntil(() => vignetting.intensity == 1f, 1f));
+		Assert.True(vignetting.enabled);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	// an event for a later tutorial step, fired early, waits for its step: it ends that step when it fires again
+	[Fact]
+	public void B14ATutorialEventEndsOnlyItsOwnStep()
+	{
+		Play(1);
+		Tutorial.FindItem(2).videoTagsVideo = true;   // step 2 (follow the unit) ends on its event
+		TutorialTriggerEvent trigger = new GameObject("TutorialEvent").AddComponent<TutorialTriggerEvent>();
+		trigger.index = 2;
+		trigger.hit();
+		Engine.RunSeconds(1f);
+		Assert.Equal(0, Tutorial.lastItem.index);
+
+		Click("/Tutorial/Window/Content/ok");
+		Engine.Step();
+		Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
+		Assert.True(RunUntil(() => Tutorial.lastItem.index == 2, 2f));
+		trigger.hit();
+		Assert.True(RunUntil(() => Tutorial.lastItem.index == 3, 2f));
+		Assert.Empty(Engine.exceptions);
+	}
 }

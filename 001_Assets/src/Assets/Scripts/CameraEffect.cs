@@ -114,7 +114,7 @@ public class CameraEffect : MonoBehaviourExt {
                 if(effect == CameraEffectList.Vignetting) {
                         Vignetting vEff =  GetComponent(typeof(Vignetting)) as Vignetting;
                         if(vEff!=null) {
-                                if(to>0) vEff.enabled = false;
+                                if(to>0) vEff.enabled = true;
 
                                 timer = 0;
                                 while(timer<1) {

@@ -109,6 +109,7 @@ public bool canCorrectPosition = true;
 private void correctPosition (  )
 {
 	if ( !( canCorrectPosition ) ) return;
+	if ( tr == null ) tr = transform;
 	Bounds b = NGUIMath.CalculateRelativeWidgetBounds(tr);
 	tr.localPosition =   new Vector3( -300,  tr.localPosition.y,  tr.localPosition.z ) ;
 	float y = b.size.y/2;

@@ -375,6 +375,7 @@ public class TutorialTriggerEvent : MonoBehaviourExt {
         var self = this;
         
         if (worked) return;
+        if (Tutorial.lastItem == null || Tutorial.lastItem.index != index) return;
         
         worked = true;
         TutorialItem item = Tutorial.FindItem(index) as TutorialItem;
