@@ -166,7 +166,7 @@ public class CameraEffect : MonoBehaviourExt {
         }
 
         public virtual IEnumerator stop(CameraEffectList effect) {
-                if(currentEffect!=effect) yield break;
+                if(currentEffect!=effect || current.state==CameraEffectState.Idle) yield break;
                 yield return StartCoroutine(waitStarted());
                 current.state = CameraEffectState.Ended;
                 yield return StartCoroutine(waitEnded());

@@ -81,7 +81,7 @@ public class CameraMovement : IgnoreTime {
 		bool bVal = true;
 		if(jiggle==bVal) {
 			Vector3 vector	= new Vector3(UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt);
-			cameraShake.localPosition += vector;
+			cameraShake.localPosition = vector;
 		}
 	}
 	

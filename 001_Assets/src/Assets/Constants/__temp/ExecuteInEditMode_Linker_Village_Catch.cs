@@ -92,7 +92,7 @@ public override void Update (  )
 	
 	rotation.eulerAngles =   new Vector3( rotation.eulerAngles.x,  val,  rotation.eulerAngles.z ) ;
 	rotationTr.localRotation = rotation;
-	rotationParticle.Emit( 1 );
+	if ( rotationParticle ) rotationParticle.Emit( 1 );
 	
 	if ( !( rotTimer <= 1 ) ) rotTimer = 0;
 	if ( !( rotTimer >= 0 ) ) rotTimer = 1;

@@ -42,7 +42,7 @@ public override void Start (  )
 
 public virtual void onEvent ( GameObject castObject  )
 {
-	if ( !( OnEvent == null ) ) OnEvent.Call(new object[0]);
+	if ( !( OnEvent == null ) ) OnEvent();
 	correctPosition();
 }
 

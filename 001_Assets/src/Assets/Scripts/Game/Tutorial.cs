@@ -286,11 +286,17 @@ public class TutorialItem : IgnoreTime {
                     Color col = Color.white;
                     col.a = 0;
                     wig.color = Color.white;
-                    TweenColor.Begin(wig.gameObject, 1f, col);
-                }
-                go.SetActive(false);
+                    TweenColor tween = TweenColor.Begin(wig.gameObject, 1f, col);
+                    tween.eventReceiver = gameObject;
+                    tween.callWhenFinished = "OnFadedOut";
+                } else
+                    go.SetActive(false);
             }
         }
+    }
+
+    void OnFadedOut(UITweener tween) {
+        tween.gameObject.SetActive(false);
     }
 }
 

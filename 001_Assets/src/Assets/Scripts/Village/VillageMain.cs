@@ -437,7 +437,7 @@ public class VillageMain : LocalizationSystem {
             }
         }
 
-        if (workers.Length > j) {
+        for (; workers.Length > j; j++) {
             workers[j] = new VillageWorker();
         }
 

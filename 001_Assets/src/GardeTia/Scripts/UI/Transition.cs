@@ -70,7 +70,7 @@ public class Transition : IgnoreTime
         yield return this.StartCoroutine(this.WaitForSecondsIgnore((duration / 2f)));
         if (!(Transition.@event == null))
         {
-            Transition.@event.Call(new object[0]);
+            Transition.@event();
         }
         Transition.@event = null;
         yield return this.StartCoroutine(this.WaitForSecondsIgnore((duration / 2f)));

@@ -769,8 +769,6 @@ public class BuildingMain : UnitCommon
 				{
 					spriteButtons[i].hideUpgrades();
 				}
-
-				forceCheckUpgradesPanel = false;
 			}
 
 			spriteButtons[i].startDowngrade(0);
@@ -802,6 +800,8 @@ public class BuildingMain : UnitCommon
 
 			spriteButtons[i].endDowngrade();
 		}
+
+		forceCheckUpgradesPanel = false;
 	}
 
 	public virtual bool checkUpgradeUnit(int wood)

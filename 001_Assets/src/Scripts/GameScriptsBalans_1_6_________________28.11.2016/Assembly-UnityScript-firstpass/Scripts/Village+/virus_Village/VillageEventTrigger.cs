@@ -50,10 +50,11 @@ public class VillageEventTrigger : MonoBehaviourExt
 
         if (timer <= 1f)
         {
-            transform.localEulerAngles = Vector3.Lerp(from, to, timer);
+            transform.localRotation = Quaternion.Lerp(Quaternion.Euler(from), Quaternion.Euler(to), timer);
         }
         else
         {
+            transform.localEulerAngles = to;
             timer = 0;
             start = false;
         }
