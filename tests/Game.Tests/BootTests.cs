@@ -35,4 +35,24 @@ public class BootTests : IDisposable
 		Assert.False(boot.staticLoader.activeSelf);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void ANewGameThatTheServiceRefusesKeepsTheSavedSlotsLevel()
+	{
+		Assert.True(host.Boot().done);
+		PlayerPrefsExt.SetIntSecure("PlayerLevel", 3);
+		MEService.Service.user.properties.setValue(MEService.Misc.GetSlotKey(0, "PlayerLevel"), 3);
+		MEService.Service.instance.internetState = MEService.InternetState.NotReachable;
+
+		GameHost.Click("/Menu/More/SavedGames");
+		GameHost.Shown(Windows.Type.SavedGames).transform.Find("Content/StartNewGame").gameObject.SendMessage("OnClick");
+		bool refused = GameHost.RunUntil(() => GameHost.Shown(Windows.Type.MessageBox) != null, 10f);   // "need internet"
+		MEService.Service.instance.internetState = MEService.InternetState.Connected;
+
+		Assert.True(refused);
+		Assert.Equal(1, MEService.Service.user.slots.count);
+		Assert.Equal(3, PlayerPrefsExt.GetIntSecure("PlayerLevel", 0));
+		Assert.Equal(3, Convert.ToInt32(MEService.Service.user.properties.getValue(MEService.Misc.GetSlotKey(0, "PlayerLevel"))));
+		Assert.Empty(Engine.exceptions);
+	}
 }

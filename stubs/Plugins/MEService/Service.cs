@@ -99,8 +99,14 @@ namespace MEService
 			});
 		}
 
+		// Without a connection the service makes no slot and answers an error.
 		public static void CreateSlot(string name, Action<WWW.ResponseState, User.Slot> callback)
 		{
+			if (instance.internetState == InternetState.NotReachable)
+			{
+				PluginCallbacks.Later(delegate { callback(WWW.ResponseState.Error, null); });
+				return;
+			}
 			User.Slot slot = addSlot(name);
 			save();
 			PluginCallbacks.Later(delegate { callback(WWW.ResponseState.Success, slot); });

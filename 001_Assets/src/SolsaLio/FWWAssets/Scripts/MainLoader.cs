@@ -402,11 +402,11 @@ public class MainLoader : NS{
 
 	private void onSlotCreated (MEService.WWW.ResponseState state, MEService.User.Slot slot) {
 		var _this = this;
-		MEService.Service.user.properties.setValue(MEService.Misc.GetSlotKey((uint)(MEService.Service.user.slots.count - 1), "PlayerLevel"), 0);
-		var playerLevelKey = "SaveLoad.currentSlot." + (MEService.Service.user.slots.count - 1) + "PlayerLevel";
-		PlayerPrefsExt.SetInt(playerLevelKey, 0, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
-		PlayerPrefs.Save();
 		if(state == MEService.WWW.ResponseState.Success) {
+			MEService.Service.user.properties.setValue(MEService.Misc.GetSlotKey((uint)(MEService.Service.user.slots.count - 1), "PlayerLevel"), 0);
+			var playerLevelKey = "SaveLoad.currentSlot." + (MEService.Service.user.slots.count - 1) + "PlayerLevel";
+			PlayerPrefsExt.SetInt(playerLevelKey, 0, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
+			PlayerPrefs.Save();
 			PlayerPrefsExt.SetInt("CurrentGameTimer", 0);
 			PlayerPrefsExt.SetInt("SaveLoad.currentSlot", MEService.Service.user.slots.count - 1, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
 			PlayerPrefsExt.SetInt("SlotsCount", MEService.Service.user.slots.count, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
