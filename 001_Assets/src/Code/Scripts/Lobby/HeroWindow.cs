@@ -28,6 +28,7 @@ public class HeroWindow : MonoBehaviourExt
 	private int cost;
 	private UnitDataBranchItem currentUpgradeItem;
 	private SkillItem currentSkillItem;
+	private Hashtable heroCosts = new Hashtable();
 	private bool _shown;
 	public bool isSomething;
 	public bool inited;
@@ -96,6 +97,7 @@ public class HeroWindow : MonoBehaviourExt
 	{
 		inited = false;
 		isSomething = false;
+		heroCosts.Clear();
 		var counter = 0;
 		var currentSkillCost = 0;
 		int.TryParse(Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".count")), out counter);
@@ -223,6 +225,7 @@ public class HeroWindow : MonoBehaviourExt
 
 	private int getHeroCost(UnitDataBranchItem item)
 	{
+		if (heroCosts.ContainsKey(item)) return (int) heroCosts[item];
 		PlayerResources upgradeCost = item.getUpgradeCost(item.type, false);
 		int heroCost = upgradeCost.gold;
 		if (upgradeCost.level <= PlayerInfo.resources.level)
@@ -231,6 +234,7 @@ public class HeroWindow : MonoBehaviourExt
 			if (heroCost <= 2) heroCost = 2;
 		}
 		else heroCost += UnityEngine.Random.Range(5, 7) * (upgradeCost.level - PlayerInfo.resources.level);
+		heroCosts[item] = heroCost;
 		return heroCost;
 	}
 

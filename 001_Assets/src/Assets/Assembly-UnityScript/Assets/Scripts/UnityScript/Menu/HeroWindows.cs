@@ -54,7 +54,7 @@ public class HeroWindows : MonoBehaviourExt
 			HeroWindows.Event event2 = this.@event;
 			if (event2 == HeroWindows.Event.EveryDay)
 			{
-				if (true != heroWindows.userWasToday())
+				if (PlayerPrefsExt.GetInt("Level3Completed", 0) != 0 && true != heroWindows.userWasToday())
 				{
 					setActive = true;
 				}
