@@ -18,7 +18,7 @@ public class ResolutionsExt{
 	public static int minWidth = 900;
 	
 	public static int GetHeight(int thisWidth, int width, int height){
-		return Mathf.RoundToInt( height*thisWidth / width );
+		return Mathf.RoundToInt( (float)height*thisWidth / width );
 	}
 	
 }
@@ -80,7 +80,7 @@ public class SetQuality : MonoBehaviourExt {
 		float r = (Screen.currentResolution.width-ResolutionsExt.minWidth)+0;
  		float r2 = (instance.bestQuality.width-ResolutionsExt.minWidth)+0;
 		float diff = r/r2;
-		if(diff != 1){
+		if(r2 > 0 && diff != 1){
 			PlayerPrefsExt.SetFloat("Application.prefs.quality", diff);
 			SetBestQualityEver();
 		}

@@ -33,6 +33,7 @@ public class SetQualitySave : IgnoreTime
     }
     public virtual void OnLocalize(Localization loc)
     {
+        this.lastIndex = 0;
         this.updateRecommended();
         return;
     }
@@ -202,6 +203,10 @@ public class SetQualitySave : IgnoreTime
             return;
         }
         float value = ((float)((UnityEngine.Screen.currentResolution.width - ResolutionsExt.minWidth) + 0)) / ((float)((SetQuality.instance.bestQuality.width - ResolutionsExt.minWidth) + 0));
+        if (SetQuality.instance.bestQuality.width <= ResolutionsExt.minWidth)
+        {
+            value = 1f;
+        }
         this.slider.sliderValue = value;
         if (this.sliderQuality == null)
         {
