@@ -66,7 +66,7 @@ public class Loader : MonoBehaviourExt
 		
 		GameObject _go = GameObject.Find("/StaticLoader") as GameObject;
 		if(_go != null)
-			go.SetActive(false);
+			_go.SetActive(false);
 	}
 
 	public static void hideStaticLoaderGO()
