@@ -34,6 +34,7 @@ public class Server : MonoBehaviourExt {
         Server.instance.timeChecked = false;
 		Server.instance.salesChecked = false;
 		Server.instance.offersChecked = false;
+		Server.instance.bulletsChecked = false;
 		Server.instance.checkTime();
 		Server.instance.checkOffers();
 		Server.instance.checkSales();
@@ -128,6 +129,7 @@ public class Server : MonoBehaviourExt {
 		ServerDebug.Log("[ config ] Check version: " + ver);
 		ServerDebug.Log("[ config ] Loading file: "+url);
 		
+		time = 0;
 		var config = new WWW (url);
 		config.threadPriority = ThreadPriority.High;
 		while(!config.isDone){ // waiting...
@@ -149,6 +151,7 @@ public class Server : MonoBehaviourExt {
 			if(ver == 0) yield break;
 			
             if(!loadFromCache){
+                time = 0;
                 var configForCache = new WWW (url+"?r="+Random.Range(0,999999));
     			configForCache.threadPriority = ThreadPriority.High;
     			while(!configForCache.isDone){ // waiting...
