@@ -59,6 +59,7 @@ public class LocalizationChange : IgnoreTime
         Time.timeScale = lastTimeScale;
         PlayerPrefs.SetString("LastLanguage", language);
         PlayerPrefs.SetString("LastLanguagePrefix", languagePostfix);
+        PlayerPrefs.Save();
         langWin.hide();
         if (App.inGame == false && LoadMenu.firstLoadMenu == false)
             MainLoader.restartGame();

@@ -58,10 +58,10 @@ public class LocalizationSystem : NS
 
     static public string getDeclination(int count, string one, string two, string many) {
         if (Localization.instance.currentLanguage == "Russian") {
-            if (count == 1) {
+            if (count % 10 == 1 && count % 100 != 11) {
                 return one+getPostfix();
             } else {
-                if (count <= 4)
+                if (count % 10 >= 2 && count % 10 <= 4 && (count % 100 < 12 || count % 100 > 14))
                     return two+getPostfix();
                 else
                     return many+getPostfix();
