@@ -58,6 +58,11 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
         this.mat = new Material(Shader.Find("Unlit/Transparent Colored"));
     }
 
+    public override void OnDestroy()
+    {
+        UnityEngine.Object.Destroy(this.mat);
+    }
+
     public override void UpdateHalf()
     {
         UISpriteNameFromPrefs uISpriteNameFromPrefs = this;
