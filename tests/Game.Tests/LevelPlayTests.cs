@@ -298,4 +298,28 @@ public class LevelPlayTests : IDisposable
 		Assert.False(Players.castle1.spriteButtons[0].showUpgrades());
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// The look two road points ahead (PathPoints.getNextPoint2, a unit's next path on the way) on level 2's road:
+	// each of the two points picks among its own ways: a road id past them takes the first, and a neutral units'
+	// switch at the second point counts the second point's ways.
+	[Fact]
+	public void TwoPointsAheadEachPointPicksAmongItsOwnWays()
+	{
+		Play();
+		Func<string, Transform> point = name => Find("/LevelPath/Points/" + name).transform;
+		Assert.Equal(new[] { "R2", "L2", "R2", "L2" }, new[] { PathPoints.getNextPoint2(point("P1"), false, 2, 1).name,
+			PathPoints.getNextPoint2(point("P1"), false, 3, 1).name, PathPoints.getNextPoint2(point("P2"), true, 2, 1).name,
+			PathPoints.getNextPoint2(point("P2"), true, 3, 1).name });
+
+		foreach (string fork in new[] { "P1", "P2" })
+		{
+			PathPoint pathPoint = point(fork).GetComponent<PathPoint>();
+			pathPoint.switchNPC = true;
+			pathPoint.npcSwitcher = new GameObject("NpcSwitch" + fork).transform;
+			pathPoint.npcSwitcher.gameObject.AddComponent<NeutralBotSwitcher>().value = 1;   // the second way
+		}
+		Assert.Equal("R1", PathPoints.getNextPoint2(point("P0"), false, 0, 1).name);
+		Assert.Equal("R3", PathPoints.getNextPoint2(point("P3"), true, 0, 1).name);
+		Assert.Empty(Engine.exceptions);
+	}
 }

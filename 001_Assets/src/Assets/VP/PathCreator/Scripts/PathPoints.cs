@@ -395,7 +395,7 @@ public class PathPoints : MonoBehaviourExt
 				{
 					value = UnityEngine.Random.Range(0, currentPoint.prevPoint.Length);
 				}
-				if (currentPoint.prevPoint.Length < value)
+				if (currentPoint.prevPoint.Length <= value)
 				{
 					value = 0;
 				}
@@ -406,7 +406,7 @@ public class PathPoints : MonoBehaviourExt
 				}
 				if (pp.prevPoint.Length > 0)
 				{
-					if (playerId != 2 && (currentPoint.switcher != null || roadId > 0))
+					if (playerId != 2 && (pp.switcher != null || roadId > 0))
 					{
 						if (roadId > 0)
 						{
@@ -414,14 +414,14 @@ public class PathPoints : MonoBehaviourExt
 						}
 						else
 						{
-							value = pp.getSwitcherValue( currentPoint.prevPoint.Length );
+							value = pp.getSwitcherValue( pp.prevPoint.Length );
 						}
 					}
 					else
 					{
 						value = Random.Range(0, pp.prevPoint.Length);
 					}
-					if (currentPoint.prevPoint.Length < value)
+					if (pp.prevPoint.Length <= value)
 					{
 						value = 0;
 					}
@@ -446,7 +446,7 @@ public class PathPoints : MonoBehaviourExt
 			{
 				value = Random.Range(0, currentPoint.nextPoint.Length);
 			}
-			if (currentPoint.nextPoint.Length < value)
+			if (currentPoint.nextPoint.Length <= value)
 			{
 				value = 0;
 			}
@@ -465,14 +465,14 @@ public class PathPoints : MonoBehaviourExt
 					}
 					else
 					{
-						value = p.getSwitcherValue( currentPoint.nextPoint.Length );
+						value = p.getSwitcherValue( p.nextPoint.Length );
 					}
 				}
 				else
 				{
 					value = Random.Range(0, p.nextPoint.Length);
 				}
-				if (currentPoint.nextPoint.Length < value)
+				if (p.nextPoint.Length <= value)
 				{
 					value = 0;
 				}
