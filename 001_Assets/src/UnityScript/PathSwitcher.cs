@@ -117,7 +117,7 @@ public class PathSwitcher : NS{
 	float calcSwitcherWay(VillageMain myCastle,List<UnitCommon> enemyUnits,List<UnitCommon> myUnits,int wayIndex){
 		PathSwitcher iw=this;
 		float calcDamage=0;
-		calcSwitcherWayTime+=Time.deltaTime;
+		if(wayIndex==0)calcSwitcherWayTime+=Time.deltaTime;
 		if(calcSwitcherWayTime>calcSwitcherWayCheckTime){
 			if(wayIndex==switcherPaths.Length-1)calcSwitcherWayTime=0;
 			PathSwitcher switcher=null;
