@@ -123,7 +123,7 @@ public class PathPoint : MonoBehaviourExt
 				foreach(int i in ps.switcherPathsPrior) {
 					prior += i;
 				}
-				int rnd = Random.Range(0, prior+1);
+				int rnd = Random.Range(1, prior+1);
 				int n = 0;
 				deepSwitcherValue = 0;
 				foreach(int i in ps.switcherPathsPrior) {
