@@ -62,7 +62,7 @@ public class Misc{
  
 	public static void randomizeArray(object[] arr) {
 		for (var i = arr.Length - 1; i > 0; i--) {
-			var r = UnityEngine.Random.Range(0,i);
+			var r = UnityEngine.Random.Range(0,i+1);
 			var tmp = arr[i];
 			arr[i] = arr[r];
 			arr[r] = tmp;
