@@ -313,4 +313,19 @@ public class ProgressionTests : IDisposable
 		Assert.Equal(20, gold);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// the resources' arithmetic under D2 and the level's costs: a cost canSpent approves is spent whole, gems
+	// included, and a difference of two costs keeps their mana though it has no mana cap
+	[Fact]
+	public void AnApprovedCostIsSpentWholeAndADifferenceKeepsEachResource()
+	{
+		PlayerResources cost = new PlayerResources(50, 10, 30, 45, 0);
+		PlayerResources purse = new PlayerResources(100, 40, 100, 100, 0);
+		Assert.True(purse.canSpent(cost));
+		purse.spent(cost);
+		Assert.Equal(new[] { 50, 30, 70, 55 }, new[] { purse.wood, purse.mana, purse.gold, purse.gems });
+
+		PlayerResources left = PlayerResources.difference(new PlayerResources(100, 40, 100, 100, 0), cost);
+		Assert.Equal(new[] { 50, 30, 70, 55 }, new[] { left.wood, left.mana, left.gold, left.gems });
+	}
 }

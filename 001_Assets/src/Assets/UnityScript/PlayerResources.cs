@@ -324,6 +324,7 @@ public class PlayerResources
 		}
 		wood -= cost.wood;
 		gold -= cost.gold;
+		gems -= cost.gems;
 		mana -= cost.mana;
 		update();
 	}
@@ -343,7 +344,7 @@ public class PlayerResources
 		gold = (int)(gold + cost.gold * k);
 		gems = (int)(gems + cost.gems * k);
 		mana = (int)(mana + cost.mana * k);
-		if (mana > manaMax)
+		if (manaMax > 0 && mana > manaMax)
 		{
 			mana = manaMax;
 		}
@@ -366,7 +367,7 @@ public class PlayerResources
 		{
 			wood += cost.wood;
 			mana += cost.mana;
-			if (mana > manaMax)
+			if (manaMax > 0 && mana > manaMax)
 			{
 				mana = manaMax;
 			}
