@@ -315,7 +315,7 @@ public class ComputerBotArmy : ComputerBot
 			selectors.push (selector);
 			acc += texAcc;
 		}
-		if (uiIndex == 1) {
+		if (selectors.length == 0) {
 			lastSelectedCount = 0;
 		}
 			

@@ -116,4 +116,34 @@ public class BotTests : IDisposable
 		}
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// A level whose bot may build the first unit only (its army in MapsConfig): once it weighs the armies (the player
+	// builds a unit), its decisions go on building that unit past the five picks in a row that have it look for
+	// another type first (one decision in seven waits).
+	[Fact]
+	public void BotWithOneUnitTypeKeepsBuildingIt()
+	{
+		Assert.True(host.Boot().done);
+		ComputerBotStart start = Find("/MapsConfig/Map1").GetComponent<MapItemConfig>().info.bot.easy;
+		start.armyDefaultCanBuild = false;
+		start.army = new[] { new StorageUnit(0, 0, UnitDataBranchType.Unit) };
+		PlayerPrefsExt.SetInt("TutorialCompleted", 1);
+		Assert.True(host.StartLevel(1, 0));
+		SkipPreview();
+		PlayerMain bot = Players.getMain(2);
+		ComputerBotArmy army = bot.GetComponent(typeof(ComputerBotArmy)) as ComputerBotArmy;
+		Click("/UI Root/Camera/HUD/Buildings/Units/Button0/Normal/Button");
+		Assert.True(RunUntil(() => army.myUnits.Count > 0, 10f));
+		ComputerBotMain.instance.Stop();
+
+		int built = 0;
+		for (int decision = 0; decision < 10; decision++)
+		{
+			bot.resources.wood = 50;   // one unit's cost
+			army.GetDecisionPrior();
+			if (RunUntil(() => { army.DoDecision(); return bot.resources.wood == 0; }, 2f)) built++;
+		}
+		Assert.True(built >= 8, "units built: " + built);
+		Assert.Empty(Engine.exceptions);
+	}
 }
