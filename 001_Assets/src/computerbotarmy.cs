@@ -169,11 +169,12 @@ public class ComputerBotArmy : ComputerBot
 				{
 					if(actionsTest.myVillages[i].type == VillageType.Village)
 						villageCount++;
-					if(actionsTest.myVillages[i].level > lessLevel)
+					if(lessLevelVillage == null || actionsTest.myVillages[i].level < lessLevel)
 					if(actionsTest.myVillages[i].canUpgrade == cansBuy)
 					if(actionsTest.myVillages[i].level < actionsTest.myVillages[i].maxUpgrade || actionsTest.myVillages[i].maxUpgrade == 0)
 					{
 						lessLevelVillage = actionsTest.myVillages[i];
+						lessLevel = lessLevelVillage.level;
 					}
 				}
 				if(lessLevelVillage == null)
@@ -361,7 +362,7 @@ public class ComputerBotArmy : ComputerBot
 					continue;
 				if(a.checkUnitRestrictions(item) == false)
 					continue;
-				float texAcc = (1.0f/(item.unitData.getRelevance()) * skirmishCosts[uiIndex]);
+				float texAcc = (1.0f/(item.unitData.getRelevance() * skirmishCosts[uiIndex]));
 				selector = new ItemSelector ();
 				selector.item = item;
 				selector.upgradeIndex = -1; 
@@ -381,7 +382,7 @@ public class ComputerBotArmy : ComputerBot
 				var refUnitItemX = item.upgrade.nodes[uiBuildIndex] as UnitDataBranchItem;
 				if(a.checkUnitRestrictions(refUnitItemX) == false)
 					continue;
-				float texAcc = (1.0f/(refUnitItemX.unitData.getRelevance()) * skirmishCosts[uiIndex]);
+				float texAcc = (1.0f/(refUnitItemX.unitData.getRelevance() * skirmishCosts[uiIndex]));
 				
 				selector = new ItemSelector ();
 				selector.item = item;
