@@ -77,6 +77,7 @@ public class GlobalEvents
 		GlobalEventsExt.OnLateLoadEvent();
 		GlobalEvents.levelId = levelId;
 		levelStartTime = UnityEngine.Time.time;
+		timeFromLevelStart = 0;
 		Achievements.playerId = 1;
 		Achievements.OnLevelStart(levelId);
 		AchievementsConfigEvents.OnLevelStart();

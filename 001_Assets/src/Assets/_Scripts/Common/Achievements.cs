@@ -206,6 +206,7 @@ public class Achievements : MonoBehaviourExt
 			return;
 		}
 	
+		playerId = 1;
 		var current = getInt(key,"group."+groupId+".count."+playerId+".current")+1;
 		setInt(key,"group."+groupId+".count."+playerId+".current",current);
 	}

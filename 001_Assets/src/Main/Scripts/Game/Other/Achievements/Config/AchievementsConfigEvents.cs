@@ -53,6 +53,10 @@ public class AchievementsConfigEvents : object
             Achievements.make(Achievements.playerId, "DoNotBuildHunters");
         if (getCounter("BuildSiege") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildSiege") == flag)
             Achievements.make(Achievements.playerId, "DoNotBuildSiege");
+        if (getCounter("GateBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildGates") == flag)
+            Achievements.make(Achievements.playerId, "DoNotBuildGates");
+        if (getCounter("TrebuchetShoot") == 0 && Achievements.check(Achievements.playerId, "DoNotUseTrebuchet") == flag)
+            Achievements.make(Achievements.playerId, "DoNotUseTrebuchet");
         if (Achievements.currentLevelId == 3 && Achievements.check(Achievements.playerId, "WinFirst3Levels") == flag)
             Achievements.make(Achievements.playerId, "WinFirst3Levels");
         if (Achievements.currentLevelId == 5 && Achievements.check(Achievements.playerId, "WinFirst5Levels") == flag)
@@ -310,8 +314,7 @@ public class AchievementsConfigEvents : object
     public static void OnGateBuild(TurretInfo gate)
     {
         bool flag = true;
-        if (getCounter("GateBuild") == 0 && Achievements.check(Achievements.playerId, "DoNotBuildGates") == flag)
-            Achievements.make(Achievements.playerId, "DoNotBuildGates");
+        addCounter("GateBuild");
         if (Achievements.check(Achievements.playerId, "Build10Towers") == flag)
             Achievements.make(Achievements.playerId, "Build10Towers");
         if (Achievements.check(Achievements.playerId, "Build20Towers") == flag)
@@ -343,8 +346,7 @@ public class AchievementsConfigEvents : object
     public static void OnTrebuchetFire()
     {
         bool flag = true;
-        if (getCounter("TrebuchetShoot") == 0 && Achievements.check(Achievements.playerId, "DoNotUseTrebuchet") == flag)
-            Achievements.make(Achievements.playerId, "DoNotUseTrebuchet");
+        addCounter("TrebuchetShoot");
         if (Achievements.check(Achievements.playerId, "Trebuchet5Shoot") == flag)
             Achievements.make(Achievements.playerId, "Trebuchet5Shoot");
         if (Achievements.check(Achievements.playerId, "Trebuchet25Shoot") == flag)
