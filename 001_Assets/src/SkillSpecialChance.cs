@@ -12,7 +12,7 @@ public class SkillSpecialChance
 
     public virtual void setValue(string name, bool value)
     {
-        hash.Add(name, value);
+        hash[name] = value;
     }
 
     public virtual object getValue(string name)
