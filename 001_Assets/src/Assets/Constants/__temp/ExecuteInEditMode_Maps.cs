@@ -260,7 +260,7 @@ public static MapItem getMapInfo ( int level  )
 	item.playerHard = mapInfo.info.playerHard;
 	item.playerNightMare = mapInfo.info.playerNightMare;
 	
-	item.botSkills = mapInfo.info.botSkills;
+	item.botSkills = new MapItemBotSkills();
 	item.botSkills.easy = mapInfo.info.botSkills.easy;
 	item.botSkills.normal = mapInfo.info.botSkills.normal;
 	item.botSkills.hard = mapInfo.info.botSkills.hard;
