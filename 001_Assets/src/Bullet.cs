@@ -75,6 +75,7 @@ public class Bullet : MonoBehaviourExt {
 		gameObject.tag = string.Empty;
 		
 		if (timed <= 2) timed = 2;		
+		CancelInvoke("destroyYield");
 		Invoke("destroyYield", timed);
 	}
 	
@@ -84,6 +85,7 @@ public class Bullet : MonoBehaviourExt {
 
 	public virtual void Reset(string bulletKey) {
 		StopAllCoroutines();
+		CancelInvoke();
 		gameObject.SetActive(true);
 		fired = false;
 		started = false;
@@ -301,7 +303,7 @@ public class Bullet : MonoBehaviourExt {
 
 		this.destroyRadius = destroyRadius/2;
 		this.OnHitEvent = OnHitEvent;
-		if (destroyTime != 0) destroy(destroyTime);
+		if (destroyTime != 0) Invoke("destroyYield", destroyTime);
 		started = true;
 		
 		return target;
@@ -364,7 +366,7 @@ public class Bullet : MonoBehaviourExt {
 		fullTime = Mathf.PI * (distance/2)/speed;
 		startLocalPosition = transform.localPosition;
 
-		if (destroyTime != 0) destroy(destroyTime);
+		if (destroyTime != 0) Invoke("destroyYield", destroyTime);
 		
 		this.bulletWithoutPhisics = bulletWithoutPhisics;
 		this.attackTarget = attackTarget;

@@ -351,4 +351,26 @@ public class LevelEventsTests : IDisposable
 		Assert.True(RunUntil(() => Tutorial.lastItem.index == 3, 2f));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// the trebuchet's stones with a lifetime (Trebuchet.destroyTime; a Bullet's own default is 12 s) and a pool
+	// (UnitsPull): each stone flies and hits; the first stone, back in the pool, is thrown again after the 25 s
+	// reload and is not taken back mid-flight by its first throw's 28 s timer
+	[Fact]
+	public void B10TrebuchetStonesWithALifetimeHitAndComeBackFromThePool()
+	{
+		PlayerMain player = Play(2);
+		EventSendMessage place = Find("/TrebuchetPlace").GetComponent<EventSendMessage>();
+		BuildingMain castle2 = Players.castle2;
+		Players.castle1.trebuchet.destroyTime = 28f;
+		UnitsPull.instance.items = new[] { new UnitsPull.UnitsPullItem("bulletTrebuchetBullet1", 0, "Prefabs/Bullets/TrebuchetBullet1", false) };
+		for (int shot = 0; shot < 2; shot++)
+		{
+			Assert.True(RunUntil(() => player.trebuchetIconReloaded, 30f));
+			float lifes = castle2.lifes;
+			Click("/UI Root/Camera/HUD/Trebuchet/Button");
+			place.call(castle2.transform.position);
+			Assert.True(RunUntil(() => castle2.lifes < lifes, 15f));
+		}
+		Assert.Empty(Engine.exceptions);
+	}
 }
