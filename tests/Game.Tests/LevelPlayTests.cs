@@ -322,4 +322,17 @@ public class LevelPlayTests : IDisposable
 		Assert.Equal("R3", PathPoints.getNextPoint2(point("P3"), true, 0, 1).name);
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// a hero skill on the units' speed (+50 %) counts once: unit type 0-0 (speed 4 to 5, fixed at its slowest when it
+	// is made) walks at 6
+	[Fact]
+	public void TheUnitsSpeedSkillCountsOnce()
+	{
+		Play();
+		PlayerPrefsExt.SetIntSecure("Skills.units.movement.speed.value", 50);
+		Click(Bar + "Button0/Normal/Button");
+		Assert.True(RunUntil(() => Units(1).Count == 1 && Units(1)[0].unitMover.props.speed > 0f, 5f));
+		Assert.Equal(6f, Units(1)[0].unitMover.props.speed, 3);
+		Assert.Empty(Engine.exceptions);
+	}
 }

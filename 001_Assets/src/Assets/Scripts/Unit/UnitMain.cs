@@ -366,13 +366,6 @@ public class UnitMain : UnitCommon
 		
 		currentSpeed = UnityEngine.Random.Range(unit.movement.speedFrom, unit.movement.speedTo);
 		
-		int playerIdReal = 0;
-		if(worker == IsLoop) {
-			playerIdReal = playerId;
-			if(Players.isBot(playerId) == IsLoop) playerIdReal = 1;
-			currentSpeed = Skills.getValue(playerIdReal, "workers.movement.speed", currentSpeed, SkillType.Plus);
-		} else currentSpeed = Skills.getValue(playerId, "units.movement.speed", currentSpeed, SkillType.Plus);
-		
 		float currentSpeedLocal = currentSpeed;
 		float currentSpeedLocalProc = (currentSpeedLocal * getLifesProc() / 100);
 		float currentSpeedLocalProcBase = currentSpeedLocal - currentSpeedLocalProc;
