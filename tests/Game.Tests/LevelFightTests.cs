@@ -5,7 +5,7 @@ using Xunit;
 using static GameHost;
 
 // Job B4's specials in level 2: a unit type given a special in the upgrades menu (SpecialConfig item, bought
-// for the type) uses it in the fight: healing its friends, a speed aura on the units around it.
+// for the type) uses it in the fight: healing its friends, a speed aura on the units around it. And the hit roll.
 [Collection("Engine")]
 public class LevelFightTests : IDisposable
 {
@@ -95,5 +95,14 @@ public class LevelFightTests : IDisposable
 		}
 		Assert.Equal(0, off);
 		Assert.Empty(Engine.exceptions);
+	}
+
+	// the hit roll (App.isMiss): at agility 1 a roll of 1 in 1..9 misses, one roll in nine
+	[Fact]
+	public void AHitRollMissesOneRollInNineAtAgilityOne()
+	{
+		int misses = 0;
+		for (int roll = 0; roll < 900; roll++) if (App.isMiss(1)) misses++;
+		Assert.InRange(misses, 50, 150);
 	}
 }

@@ -802,7 +802,7 @@ public class App : IgnoreTime
 
     public static bool isMiss(int agility)
     {
-        return UnityEngine.Random.Range(1, (10 * agility)) != 1;
+        return UnityEngine.Random.Range(1, (10 * agility)) == 1;
     }
 
     public static float getHitDamage(int level, float damage)
