@@ -1,6 +1,5 @@
 // Fog of war (job B15): what a level and its prefabs carry for it. The level's switch is a FOW object with
-// _isEnabled (FOW.Start sets the static FOW.isEnabled); a FOWUnit is a FOW too and its Start sets the same static
-// from its own _isEnabled, so the prefabs' FOWUnits carry it on like every level's switch: fog is on in every level.
+// _isEnabled (FOW.Start sets the static FOW.isEnabled; a FOWUnit, a FOW too, leaves it): fog is on in every level.
 // A unit's FOWUnit (Dynamic, on its root with its collider) and a tower gun's (Static) see `range` around them;
 // UnitMain.onCreate starts each (FOWUnit.init) once its owner's unit layer is set. The castles carry none: they sit on
 // the one "Building" layer of both players, which FOWUnit.check (the player's unit layer mask) can't place.
@@ -32,7 +31,6 @@ public static class MapFog
     static void Add(GameObject go, float range, FOWType type)
     {
         FOWUnit fowUnit = B.Add<FOWUnit>(go);
-        fowUnit._isEnabled = true;
         fowUnit.range = range;
         fowUnit.type = type;
     }

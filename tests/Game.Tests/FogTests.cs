@@ -69,4 +69,17 @@ public class FogTests : IDisposable
 		Assert.False(Shown(enemy));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	// the level's FOW object switches the fog on; the FOWUnits of the units out (the castles' workers: their own
+	// _isEnabled unset) leave it so
+	[Fact]
+	public void TheUnitsOutLeaveTheLevelsFogSwitchOn()
+	{
+		Assert.True(host.Boot().done);
+		Assert.True(host.StartLevel(2, 0));
+		SkipPreview();
+		Assert.Contains(App.unitsList, unit => unit is UnitMain && ((UnitMain)unit).worker && unit.GetComponent(typeof(FOWUnit)) != null);
+		Assert.True(FOW.isEnabled);
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -109,5 +109,7 @@ public class FOWUnit : FOW {
 		lastUpdate = Time.time;
 	}
 
+	public override void Start () {} // FOW.Start is the level's switch: a unit's FOWUnit leaves FOW.isEnabled to it
+
 	public override void Main () {}
 }
