@@ -259,7 +259,7 @@ public class UnitMain : UnitCommon
 			animationObject[i][animationName].wrapMode = WrapMode.Once;
 		}
 		animationSpeed(animationName, speedDefault);
-		return animationObject[0].clip.length;
+		return animationObject[0][animationName].length;
 	}
 	
 	public virtual float playAnimationLoop (string animationName, float speedDefault) 
@@ -273,7 +273,7 @@ public class UnitMain : UnitCommon
 			animationObject[i][animationName].wrapMode = WrapMode.Loop;
 		}
 		animationSpeed(animationName, speedDefault);
-		return animationObject[0].clip.length;
+		return animationObject[0][animationName].length;
 	}
 	
 	public virtual bool stopAnimation () 
@@ -536,13 +536,13 @@ public class UnitMain : UnitCommon
 					if(unitTrebuchet != null) {
 						if(unitMover.targets.attackTarget != null) {
 							unitTrebuchet.playerId = playerId;
-							unitTrebuchet.bulletPoint = unitBulletInstantiate[i];
+							unitTrebuchet.bulletPoint = unitBulletInstantiate[unitMover.reloadSlot > 0 ? unitMover.reloadSlot - 1 : i];
 							unitTrebuchet.initUnit();
 							unitTrebuchet.unitFire(unitMover.targets.attackTarget.position, 2, hitDamage);
 							unitTrebuchet.reload();
 						}
 						unitTrebuchet.hit();
-					} else {
+					} else if(unitMover.targets.attackTarget != null) {
 						
 						bullet[i].init();
 						bullet[i].isFake = isFake;
@@ -769,8 +769,8 @@ public class UnitMain : UnitCommon
 	override public void Awake () 
 	{
 		bool IsLoop = true;
-		if(neutral == IsLoop) onUnitInit();
 		unitMover = GetComponent(typeof(UnitMover)) as UnitMover;
+		if(neutral == IsLoop) onUnitInit();
 	}
 
 	virtual public void onUnitInit ()
