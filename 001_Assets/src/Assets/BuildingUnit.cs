@@ -127,6 +127,7 @@ public class BuildingUnit {
 		
 	   this.attack = new BuildingUnitAttack();
 	   this.attack.sightRange = attack.sightRange;
+	   this.attack.speed = attack.speed;
 	   this.attack.minRange = attack.minRange;
 	   this.attack.maxRange = attack.maxRange;
 

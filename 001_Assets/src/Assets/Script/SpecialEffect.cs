@@ -109,7 +109,7 @@ public class SpecialEffect : MonoBehaviourExt
 			}
 		}
 
-		yield return new WaitForSeconds(destroyTime);
+		yield return new WaitForSeconds(Mathf.Max(destroyTime, 5f)); // the units come up to 5 s after the effect
 		Destroy(gameObject);
 	}
 	

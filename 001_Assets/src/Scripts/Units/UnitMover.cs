@@ -934,6 +934,7 @@ public class UnitMover : MonoBehaviourExt
                     specialIceBlock.animation.CrossFade("Out");
                     specialIceBlock.animation.wrapMode = WrapMode.Once;
                     Destroy(specialIceBlock, 1);
+                    specialIceBlock = null;
                 }
             }
         }

@@ -53,7 +53,7 @@ public class UnitInstance : UnitMainBridge {
 			auras.Add(type,value);
 			aurasTime.Add(type,Time.time);
 		}
-		else aurasTime[type]=Time.time;
+		else { auras[type]=value; aurasTime[type]=Time.time; }
 	}
 	float checkAuraTime;
 	public override void Update () {
