@@ -58,4 +58,12 @@ public class NetworkSolutionTests : IDisposable
 		NetworkSolutionViewID viewId = (NetworkSolutionViewID)got.data[6];
 		Assert.Equal(new[] { 7, 1, 2 }, new[] { viewId.id, viewId.player.id, ((NetworkSolutionPlayer)got.data[7]).id });
 	}
+
+	[Fact]
+	public void ReceivedPackageOfATypeNoCallCarriesIsRefused()
+	{
+		NetworkSolutionViewID id = new NetworkSolutionViewID(12, new NetworkSolutionPlayer(3));
+		NetworkPackage sent = new NetworkPackage(id, NSTargets.All, new NetworkSolutionPlayer(2), "slowRPC", new object[] { new System.Collections.Generic.List<int> { 1 } });
+		Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new NetworkPackage(sent.ToByteArray()));
+	}
 }

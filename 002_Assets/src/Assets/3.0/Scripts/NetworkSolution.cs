@@ -151,6 +151,7 @@ public class NetworkPackage {
 	public NetworkPackage(byte[] data){
 		MemoryStream memStream = new MemoryStream(data);
 		BinaryFormatter binForm = new BinaryFormatter();
+		binForm.Binder = new PackageBinder();
 		package = (NetworkPackageStruct) binForm.Deserialize(memStream);
 
 		unserializeData();
@@ -169,6 +170,16 @@ public class NetworkPackage {
 			BinaryFormatter binForm = new BinaryFormatter();
 			binForm.Serialize(memStream, package);
 			return memStream.GetBuffer();
+	}
+
+	// A received package is read into the types a package carries only: NetworkPackageStruct and the argument
+	// holders of NetworkSerializator (numbers, strings and their arrays need no type); any other type is refused.
+	class PackageBinder : SerializationBinder {
+		public override Type BindToType(string assemblyName, string typeName){
+			Type type = typeof(NetworkPackageStruct).Assembly.GetType(typeName);
+			if (type != null && (type == typeof(NetworkPackageStruct) || type.DeclaringType == typeof(NetworkSerializator))) return type;
+			throw new SerializationException("Not a network package type: " + typeName);
+		}
 	}
 
 	void unserializeData()
