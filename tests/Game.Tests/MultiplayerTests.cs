@@ -130,4 +130,31 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(300, PlayerPrefsExt.GetInt("ResourcesGold", 0));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void ANewOpponentMustBeReadyBeforeTheMatchLoads()
+	{
+		Boot(0);
+		Assert.True(OpenLobby(1));
+		NetworkSolutionMatching lobby = NetworkSolutionMatching.instance;
+		// the first bot is ready, leaves as the player is not, and the next bot comes
+		Assert.True(RunUntil(() => lobby.buttonReadyOther.color == NetworkSolutionMatching.enabledColor, 12f));
+		Assert.True(RunUntil(() => NetworkSolutionMatching.otherPlayerId == string.Empty, 20f));
+		Assert.True(RunUntil(() => NetworkSolutionMatching.otherPlayerId != string.Empty, 12f));
+
+		bool otherReadyAtLoad = false;
+		GlobalEventsExt.OnNetworkSolutionLoadEventHandler onLoad = () => otherReadyAtLoad = lobby.buttonReadyOther.color == NetworkSolutionMatching.enabledColor;
+		GlobalEventsExt.OnNetworkSolutionLoad += onLoad;
+		try
+		{
+			lobby.gameObject.SendMessage("OnReady");
+			Assert.True(RunUntil(() => Engine.loadedScenes.Contains("loader"), 15f));
+			Assert.True(otherReadyAtLoad);
+		}
+		finally
+		{
+			GlobalEventsExt.OnNetworkSolutionLoad -= onLoad;
+		}
+		Assert.Empty(Engine.exceptions);
+	}
 }

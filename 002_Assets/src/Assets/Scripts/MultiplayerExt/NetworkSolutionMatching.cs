@@ -156,6 +156,7 @@ public class NetworkSolutionMatching : NetworkSolution
 		otherPlayerId = string.Empty;
 		playerSlot = 0;
 		currentPlayerReady = false;
+		otherPlayerReady = false;
 
 		if (NetworkSolutionView.skirmishMode)
 		{
