@@ -202,4 +202,28 @@ public class EffectsTests : IDisposable
 		Assert.True(GameHost.RunUntil(() => sprite.color == Color.red, 7f));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void PooledObjectWithItsOwnTimerGoesBackEachTimeItIsHandedOut()
+	{
+		Engine.RegisterPrefab("Prefabs/Units/Die/TestBones", () =>
+		{
+			GameObject bones = new GameObject("TestBones");
+			UnitsPullDestroyTimed timed = bones.AddComponent<UnitsPullDestroyTimed>();
+			timed.uid = "dieTestBones";
+			timed.destroyTime = 1f;
+			return bones;
+		});
+		WidgetTests.LoadScene("pool", () =>
+		{
+			new GameObject("UnitsPull").AddComponent<UnitsPull>().items =
+				new[] { new UnitsPull.UnitsPullItem("dieTestBones", 1, "Prefabs/Units/Die/TestBones", false) };
+		});
+		GameObject bones = UnitsPull.Instantiate("dieTestBones", "Prefabs/Units/Die/TestBones");
+		Assert.True(GameHost.RunUntil(() => !bones.activeSelf, 3f));
+		Assert.Same(bones, UnitsPull.Instantiate("dieTestBones", "Prefabs/Units/Die/TestBones"));
+		Assert.True(bones.activeSelf);
+		Assert.True(GameHost.RunUntil(() => !bones.activeSelf, 3f));
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -209,9 +209,14 @@ public class UnitsPullDestroyTimed : MonoBehaviour {
     public float destroyTime = 5f;
     public bool autoDestruct = true;
 
-    public void Start() {
+    // each time the pool hands it out; back in the pool, its pending return is dropped
+    public void OnEnable() {
         if (!autoDestruct) return;
         destroy(destroyTime);
+    }
+
+    public void OnDisable() {
+        this.CancelInvoke("_destroy");
     }
 
     void _destroy() {
