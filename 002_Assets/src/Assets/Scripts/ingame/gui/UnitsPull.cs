@@ -107,7 +107,7 @@ public class UnitsPull : MonoBehaviourExt
         }
 
         public void SetItem(GameObject g) {
-            g.tag = string.Empty;
+            g.tag = "Untagged";
             GameObjectItem item;
             for (int i = 0, l = items.Count; i < l; i ++) {
                 item = items[i];
