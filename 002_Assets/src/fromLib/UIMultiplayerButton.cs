@@ -70,7 +70,7 @@ public class UIMultiplayerButton : MonoBehaviourExt
 	public void updateState()
 	{
 		var color = icon.color;
-		enableButton();
+		onInternetStateChanged(MEService.Service.instance.internetState);
 	}
 
 	void onInternetStateChanged(MEService.InternetState state)
