@@ -157,4 +157,41 @@ public class MultiplayerTests : IDisposable
 		}
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void OfflineTheGroupButtonsStayDisabled()
+	{
+		Boot(0);
+		UIMultiplayerButton button = Get<UIMultiplayerButton>("/Menu/Multiplayer/Panel/Group1");
+		try
+		{
+			MEService.Service.instance.internetState = MEService.InternetState.NotReachable;
+			Assert.True(button.disabled);
+			// past the button's state checks, every two seconds
+			Assert.False(RunUntil(() => !button.disabled, 5f));
+			MEService.Service.instance.internetState = MEService.InternetState.Connected;
+			Assert.False(button.disabled);
+		}
+		finally
+		{
+			MEService.Service.instance.internetState = MEService.InternetState.Connected;
+		}
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheSliderClosesWhenItIsDisabled()
+	{
+		Boot(0);
+		UIMultiplayerSlider slider = Get<UIMultiplayerSlider>("/Menu/Multiplayer");
+		Click("/Menu/Multiplayer/Toggle");
+		TweenPosition tween = slider.tweenObject.GetComponent(typeof(TweenPosition)) as TweenPosition;
+		Assert.Equal(slider.to, tween.to);
+		slider.enabled = false;
+		Assert.Equal(slider.from, tween.to);
+		slider.enabled = true;
+		Click("/Menu/Multiplayer/Toggle");
+		Assert.Equal(slider.to, tween.to);
+		Assert.Empty(Engine.exceptions);
+	}
 }

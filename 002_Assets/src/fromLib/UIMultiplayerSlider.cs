@@ -45,7 +45,7 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 
 		if(shown)
 		{
-			OnToggleDo();
+			OnCloseWin();
 		}
 	}
 
