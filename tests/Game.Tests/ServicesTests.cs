@@ -85,6 +85,16 @@ public class ServicesTests : IDisposable
 	}
 
 	[Fact]
+	public void ARemotePlayerWithNoProfileIsAnsweredWithNoImageAndNoName()
+	{
+		bool imageAnswered = false;
+		string name = null;
+		GameCenter.remotePlayer("G:1000", image => imageAnswered = image == null, userName => name = userName);
+		Assert.True(imageAnswered);
+		Assert.Equal(string.Empty, name);
+	}
+
+	[Fact]
 	public void TheUserNameIsSavedAndAnEmptyOneRefused()
 	{
 		Assert.True(host.Boot().done);

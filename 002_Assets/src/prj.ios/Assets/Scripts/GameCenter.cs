@@ -42,8 +42,8 @@ public static class GameCenter
     {
         UnityEngine.Social.LoadUsers(new string[] { userId }, (UnityEngine.SocialPlatforms.IUserProfile[] result ) =>
         {
-            callback(result[0].image);
-            callbackName(result[0].userName);
+            callback(result.Length > 0 ? result[0].image : null);
+            callbackName(result.Length > 0 ? result[0].userName : string.Empty);
         });
 
         return;
