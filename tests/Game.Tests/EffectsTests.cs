@@ -226,4 +226,30 @@ public class EffectsTests : IDisposable
 		Assert.True(GameHost.RunUntil(() => !bones.activeSelf, 3f));
 		Assert.Empty(Engine.exceptions);
 	}
+
+	[Fact]
+	public void FireworkHiddenDuringItsDelayPutsItsTargetBack()
+	{
+		GameObject content = null, star = null;
+		WidgetTests.LoadScene("firework", () =>
+		{
+			content = new GameObject("Content");
+			content.SetActive(false);
+			star = Child("Star", content);
+			star.AddComponent<UISprite>();
+			star.transform.localScale = new Vector3(40f, 40f, 1f);
+			content.AddComponent<Firework>().items = new[] { new Firework.Item { target = star, type = Firework.Item.Type.Zoom, delay = 0.5f } };
+		});
+		content.SetActive(true);
+		Assert.Equal(new Vector3(80f, 80f, 2f), star.transform.localScale);
+		content.SetActive(false);
+		Assert.Equal(new Vector3(40f, 40f, 1f), star.transform.localScale);
+		Assert.Equal(1f, star.GetComponent<UISprite>().color.a);
+
+		// shown again, it zooms from the target's own size and ends there
+		content.SetActive(true);
+		Assert.Equal(new Vector3(80f, 80f, 2f), star.transform.localScale);
+		Assert.True(GameHost.RunUntil(() => star.transform.localScale == new Vector3(40f, 40f, 1f), 3f));
+		Assert.Empty(Engine.exceptions);
+	}
 }

@@ -16,6 +16,8 @@ public class Firework : MonoBehaviourExt
 		SFXEvent					sfx = null;
 		Firework					parent = null;
 		UIWidget					targetWidget = null;
+		Vector3						startScale;
+		bool						zoomed = false;
 
 		public enum Type
 		{
@@ -38,12 +40,13 @@ public class Firework : MonoBehaviourExt
 
 		IEnumerator startPlay()
 		{
-			var startScale = target.transform.localScale;
+			startScale = target.transform.localScale;
 			var color = Color.white;
 
 			if(type == Type.Zoom || type == Type.ParticleSystemAndZoom)
 			{
 				target.transform.localScale = startScale * zoomFactor;
+				zoomed = true;
 
 				if(targetWidget != null)
 				{
@@ -74,6 +77,7 @@ public class Firework : MonoBehaviourExt
 
 				yield return false;
 			}
+			zoomed = false;
 
 			if(type == Type.ParticleSystem || type == Type.ParticleSystemAndZoom)
 			{
@@ -100,6 +104,22 @@ public class Firework : MonoBehaviourExt
 			if(sfx != null)
 			{
 				sfx.OnManual();
+			}
+		}
+
+		// the firework was disabled during the delay, which stops startPlay: the target gets its size and colour back
+		public void Restore()
+		{
+			if(!zoomed)
+				return;
+
+			zoomed = false;
+			target.transform.localScale = startScale;
+			if(targetWidget != null)
+			{
+				var color = targetWidget.color;
+				color.a = 1f;
+				targetWidget.color = color;
 			}
 		}
 	}
@@ -165,6 +185,17 @@ public class Firework : MonoBehaviourExt
 		if(onEvent == Event.OnStart)
 		{
 			init();
+		}
+	}
+
+	public void OnDisable()
+	{
+		if(items != null)
+		{
+			foreach(var item in items)
+			{
+				item.Restore();
+			}
 		}
 	}
 }
