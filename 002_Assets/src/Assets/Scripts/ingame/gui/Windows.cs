@@ -36,7 +36,8 @@ public static class Windows
 
 	public static Window createWindow(Windows.Type type, params object[] args)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(Resources.Load(path + type)) as GameObject;
+		UnityEngine.Object prefab = Resources.Load(path + type);
+		GameObject go = (prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject()) as GameObject;
 		go.name = type.ToString();
 		go.SetActive(true);
 		Window window = go.GetComponent(typeof(Window)) as Window;
