@@ -71,8 +71,8 @@ public class SFXPlayer : MonoBehaviour
 			return;
 		}
 		AudioClip clip = instance.last;
-		instance.last = null;
 		PlayMusic(clip, true);
+		instance.last = null;
 	}
 
 	public static void StopMusic()
