@@ -287,6 +287,7 @@ public class NetworkSolutionMatching : NetworkSolution
 
 		if (levelFound && currentPlayerReady && otherPlayerReady)
 		{
+			levelFound = false; // the other waiting check of the same ready players loads nothing more
 			GlobalEventsExt.OnNetworkSolutionLoadEvent ();
 		}
 	}
