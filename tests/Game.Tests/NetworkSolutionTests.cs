@@ -29,8 +29,10 @@ public class NetworkSolutionTests : IDisposable
 		PathSwitcher switcher = PlayerSwitcher();
 		int way = switcher.switcherValue == 1 ? 0 : 1;
 
-		// the player's path switch: sent to EveryButMe, run here at once
+		// the player's path switch: run here at once, and sent to the others (EveryButMe), which does not run it here
 		switcher.transform.Find("Way" + way).gameObject.SendMessage("OnClick");
+		Assert.Equal(way, switcher.switcherValue);
+		switcher.NSView.RPC(switcher, typeof(PathSwitcher).GetMethod("switchElementRPC"), NSTargets.EveryButMe, new object[] { 1 - way });
 		Assert.Equal(way, switcher.switcherValue);
 
 		// the other machine's switch back, as the bytes of its package come in (GameCenter match data)

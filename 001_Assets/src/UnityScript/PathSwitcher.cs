@@ -215,6 +215,7 @@ public class PathSwitcher : NS{
 		if(switcherValue==wayIndex)return;
 		
 		NSView.RPC(this, new Action<int>(switchElementRPC).Method, NSTargets.EveryButMe, new object[]{wayIndex});
+		switchElementRPC(wayIndex);
 	}
 	[RPC]
 	public override void switchElementRPC(int value)

@@ -17,7 +17,7 @@ public enum NSTargets
 
 	me = All,
 	Everyone = All,
-	EveryButMe = All,
+	EveryButMe = Others,
 	AllInCurrentGame = All,
 	Other = Others
 }
