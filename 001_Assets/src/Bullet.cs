@@ -72,7 +72,7 @@ public class Bullet : MonoBehaviourExt {
 		transform.parent = null;
 		if (rotPoint != null && rotPoint.gameObject != null) Destroy(rotPoint.gameObject, timed);
 		transform.position = Misc.Vector3Max;
-		gameObject.tag = string.Empty;
+		gameObject.tag = "Untagged";
 		
 		if (timed <= 2) timed = 2;		
 		CancelInvoke("destroyYield");

@@ -112,7 +112,7 @@ public class TutorialItem : IgnoreTime {
         if (followObject == rs) {
             if (followGO != null) {
                 if (!followGO.activeSelf) {
-                    followGO.tag = "";
+                    followGO.tag = "Untagged";
                     followGO = null;
                 }
             }
