@@ -289,7 +289,7 @@ public static class MapPrefabs
         return go;
     }
 
-    static AnimationClip Clip(Animation animation, string name, float length)
+    public static AnimationClip Clip(Animation animation, string name, float length)
     {
         AnimationClip clip = new AnimationClip();
         clip.name = name;

@@ -231,10 +231,7 @@ public static class MenuProgression
 			GameObject place = Child(root, "Place" + i);
 			place.transform.localPosition = new Vector3(60f * i, 0f, 0f);
 			Animation animation = place.AddComponent<Animation>();
-			AnimationClip work = new AnimationClip();
-			work.name = "Work";
-			work.SetCurve("", typeof(Animation), "m_Enabled", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 1f)));
-			animation.AddClip(work, "Work");
+			AnimationClip work = MapPrefabs.Clip(animation, "Work", 0.5f);
 			UpgradesPlatformUnit unit = place.AddComponent<UpgradesPlatformUnit>();
 			unit.type = type;
 			unit.clip = work;
