@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using P31RestKit.Lib;
-using GARVOVO.MultiLibs;
 
 public class NetworkSolution : MonoBehaviourExt
 {
