@@ -46,27 +46,25 @@ public class HeroWindows : MonoBehaviourExt
 
 	public virtual bool setActive()
 	{
-		bool result = true;
-		HeroWindows heroWindows = this;
 		if (this.window != null)
 		{
-			bool setActive = false;
-			HeroWindows.Event event2 = this.@event;
-			if (event2 == HeroWindows.Event.EveryDay)
+			bool canShow = false;
+			HeroWindows.Event showOn = this.@event;
+			if (showOn == HeroWindows.Event.EveryDay)
 			{
-				if (PlayerPrefsExt.GetInt("Level3Completed", 0) != 0 && true != heroWindows.userWasToday())
+				if (PlayerPrefsExt.GetInt("Level3Completed", 0) != 0 && !this.userWasToday())
 				{
-					setActive = true;
+					canShow = true;
 				}
 			}
 			else
 			{
-				if (event2 == HeroWindows.Event.Always)
+				if (showOn == HeroWindows.Event.Always)
 				{
-					setActive = true;
+					canShow = true;
 				}
 			}
-			if (!setActive)
+			if (!canShow)
 			{
 				return false;
 			}
@@ -75,7 +73,7 @@ public class HeroWindows : MonoBehaviourExt
 				this.window.hideAll();
 				return false;
 			}
-			if (this.lockBack == result)
+			if (this.lockBack)
 			{
 				this.window.lockBackground();
 				this.window.setBackgroundInactive();
@@ -94,8 +92,7 @@ public class HeroWindows : MonoBehaviourExt
 
 	private void onHide()
 	{
-		bool result = true;
-		if (this.giveRes == result)
+		if (this.giveRes)
 		{
 			PlayerInfo.resources.mining(this.giveResources);
 			this.giveRes = false;
@@ -141,25 +138,25 @@ public class HeroWindows : MonoBehaviourExt
 				}
 				else
 				{
-					string @string =
+					string date =
 					PlayerPrefsExt.GetString
 					(
 						"System.date",
 						string.Empty
 					)
 					;
-					if (@string == string.Empty)
+					if (date == string.Empty)
 					{
 						return true;
 					}
 					else
 					{
-						if (PlayerPrefsExt.GetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), string.Empty) == @string)
+						if (PlayerPrefsExt.GetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), string.Empty) == date)
 						{
 							return true;
 						}
 					}
-					PlayerPrefsExt.SetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), @string);
+					PlayerPrefsExt.SetString(RuntimeServices.op_Addition("System.currentDate.", this.windowType.ToString()), date);
 					return false;
 				}
 			}
