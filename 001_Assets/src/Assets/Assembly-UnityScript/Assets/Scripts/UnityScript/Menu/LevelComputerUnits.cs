@@ -15,7 +15,7 @@ public class LevelComputerUnits : MonoBehaviourExt
 
 	public Vector3 openedVector;
 
-	private Window rUnitWin;
+	private Window recommendedUnitWindow;
 
 	private int iteration = 0;
 
@@ -30,8 +30,7 @@ public class LevelComputerUnits : MonoBehaviourExt
 
 	public virtual void onEvent(GameObject obj)
 	{
-		LevelComputerUnits levelComputerUnits = this;
-		StartCoroutine(levelComputerUnits.updateItems());
+		StartCoroutine(this.updateItems());
 	}
 
 	public virtual void OnShow()
@@ -65,25 +64,25 @@ public class LevelComputerUnits : MonoBehaviourExt
 			StorageUnit recommendedUnit = HeroMap.SearchUnit(levelId, levelDif);
 			if (!RuntimeServices.EqualityOperator(recommendedUnit, null))
 			{
-				if (this.rUnitWin != null)
+				if (this.recommendedUnitWindow != null)
 				{
-					this.rUnitWin.hide();
+					this.recommendedUnitWindow.hide();
 				}
-				this.rUnitWin = Windows.createWindow(Windows.Type.HeroSalesUnit, new object[] {});
-				HeroSales hSales = this.rUnitWin.GetComponent(typeof(HeroSales)) as HeroSales;
-				hSales.ShowUnit(recommendedUnit);
-				this.rUnitWin.lockBackground();
-				this.rUnitWin.setBackgroundInactive();
-				this.rUnitWin.show();
-				hSales = null;
+				this.recommendedUnitWindow = Windows.createWindow(Windows.Type.HeroSalesUnit, new object[] {});
+				HeroSales heroSales = this.recommendedUnitWindow.GetComponent(typeof(HeroSales)) as HeroSales;
+				heroSales.ShowUnit(recommendedUnit);
+				this.recommendedUnitWindow.lockBackground();
+				this.recommendedUnitWindow.setBackgroundInactive();
+				this.recommendedUnitWindow.show();
+				heroSales = null;
 				recommendedUnit = null;
 			}
 		}
 		TweenPosition.Begin(slider.gameObject, 0.2f, closedVector);
 		iteration = (iteration + 1);
-		int _iteration = iteration;
+		int startedIteration = iteration;
 		yield return new WaitForSeconds(0.5f);
-		if (iteration != _iteration)
+		if (iteration != startedIteration)
 		{
 			yield break;
 		}
@@ -93,7 +92,7 @@ public class LevelComputerUnits : MonoBehaviourExt
 			UnityEngine.Component child = children[i];
 			if ((((Transform)child).parent == this.transform))
 			{
-				UnityEngine.Object.Destroy(((Component)((Transform)child)).gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}
 		yield return null;
@@ -121,23 +120,22 @@ public class LevelComputerUnits : MonoBehaviourExt
 		foreach (StorageUnit unit in units)
 		{
 			j++;
-			GameObject _go =
+			GameObject prefab =
 			Resources.Load(RuntimeServices.op_Addition("Prefabs/UI/UnitsIcons/", unit.type.ToString()))
 			as GameObject;
-			if (_go == null)
+			if (prefab == null)
 			{
 				continue;
 			}
-			go = UnityEngine.Object.Instantiate(_go) as GameObject;
+			go = UnityEngine.Object.Instantiate(prefab) as GameObject;
 			if (go == null)
 			{
 				continue;
 			}
 			go.transform.parent = this.transform;
 			go.transform.localScale = Vector3.one;
-			float z = (float)0;
 			Vector3 localPosition = go.transform.localPosition;
-			localPosition.z = z;
+			localPosition.z = 0f;
 			go.transform.localPosition = localPosition;
 			go.name = RuntimeServices.op_Addition(unit.type.ToString(), j.ToString("00"));
 			icon = go.GetComponentInChildren(typeof(UISprite)) as UISprite;
