@@ -21,11 +21,11 @@ public class LevelInfo : MonoBehaviourExt
 
 	public LevelInfo()
 	{
-		this.fogColor = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
-		this.fogDistanceStart = (float)50;
-		this.fogDistanceEnd = (float)80;
-		this.fogDensity = (float)56;
-		this.ambientLight = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+		this.fogColor = new Color32(255, 255, 255, 255);
+		this.fogDistanceStart = 50f;
+		this.fogDistanceEnd = 80f;
+		this.fogDensity = 56f;
+		this.ambientLight = new Color32(255, 255, 255, 255);
 	}
 
 	public override void Awake()
@@ -61,26 +61,26 @@ public class LevelInfo : MonoBehaviourExt
 	{
 		setFogProperties();
 		GlobalUnitList.unitDataConfig.OnLoad();
-		int intDif =
+		int difficulty =
 		PlayerPrefsExt.GetInt
 		(
 			"LevelDifficulty",
 			0
 		)
 		;
-		int intMap =
+		int levelId =
 		PlayerPrefsExt.GetInt
 		(
 			"LastLevel",
 			0
 		)
 		;
-		PlayerResources levelResources = Maps.getLevelResources(intDif, intMap);
-		int castleUnits1 = Maps.getLevelCastleUnits(1, intDif, intMap);
-		int castleUnits2 = Maps.getLevelCastleUnits(2, intDif, intMap);
-		int levelTimer = Maps.getLevelTimer(intDif, intMap);
-		bool lastMap = Maps.isLastMap(intMap);
-		Players.setLevelInfo(intDif, lastMap, levelTimer, levelResources, castleUnits1, castleUnits2, GlobalUnitList.getFirstUnit(), GlobalUnitList.getFirstMagic(), GlobalUnitList.getFirstTower());
+		PlayerResources levelResources = Maps.getLevelResources(difficulty, levelId);
+		int castleUnits1 = Maps.getLevelCastleUnits(1, difficulty, levelId);
+		int castleUnits2 = Maps.getLevelCastleUnits(2, difficulty, levelId);
+		int levelTimer = Maps.getLevelTimer(difficulty, levelId);
+		bool isLastMap = Maps.isLastMap(levelId);
+		Players.setLevelInfo(difficulty, isLastMap, levelTimer, levelResources, castleUnits1, castleUnits2, GlobalUnitList.getFirstUnit(), GlobalUnitList.getFirstMagic(), GlobalUnitList.getFirstTower());
 	}
 
 	public virtual void OnLoad()

@@ -19,15 +19,15 @@ public class LevelStartConditions : MonoBehaviourExt
 	public override void Awake()
 	{
 		LevelStartConditions.instance = this;
-		int intMap =
+		int lastLevel =
 		PlayerPrefsExt.GetInt
 		(
 			"LastLevel",
 			1
 		)
 		;
-		levelId = intMap;
-		mapInfo = Maps.getMapInfo(intMap);
+		levelId = lastLevel;
+		mapInfo = Maps.getMapInfo(lastLevel);
 	}
 
 	public static int getBotSkillValue(string key, int dif)
