@@ -25,14 +25,13 @@ public class LinkerCastleIcon : MonoBehaviourExt
 
 	public virtual void setCenter()
 	{
-		float x = (float)0;
 		Vector3 localPosition = this.transform.localPosition;
-		localPosition.x = x;
+		localPosition.x = 0f;
 		this.transform.localPosition = localPosition;
-		((Component)this.transform.parent.Find("Road")).gameObject.SetActive(false);
-		((Component)((Component)this.uiPoint).transform).gameObject.SetActive(false);
-		this.transform.Find("Icon").localScale = new Vector3((float)45, (float)55, (float)1);
-		((Component)this.uiLabel).transform.localScale = new Vector3((float)30, (float)30, (float)1);
+		this.transform.parent.Find("Road").gameObject.SetActive(false);
+		this.uiPoint.transform.gameObject.SetActive(false);
+		this.transform.Find("Icon").localScale = new Vector3(45f, 55f, 1f);
+		this.uiLabel.transform.localScale = new Vector3(30f, 30f, 1f);
 	}
 
 	public virtual void disable()
@@ -58,7 +57,7 @@ public class LinkerCastleIcon : MonoBehaviourExt
 	{
 		float proc = (value * 100 / maxValue);
 		procValue = proc;
-		float width = (float)((Component)road).transform.localScale.x;
+		float width = road.transform.localScale.x;
 		float axis = (width / 100 * proc);
 		if (playerId == 1)
 		{
@@ -68,10 +67,9 @@ public class LinkerCastleIcon : MonoBehaviourExt
 		{
 			newValue = -axis;
 		}
-		float x = (float)newValue;
-		Vector3 pointPosition = ((Component)uiPoint).transform.localPosition;
-		pointPosition.x = x;
-		((Component)uiPoint).transform.localPosition = pointPosition;
+		Vector3 pointPosition = uiPoint.transform.localPosition;
+		pointPosition.x = newValue;
+		uiPoint.transform.localPosition = pointPosition;
 	}
 
 	public virtual void setTimer(string val)

@@ -28,15 +28,15 @@ public class LinkerTurretIcon : MonoBehaviourExt
 	public LinkerTurretIcon()
 	{
 		this._scale = Vector3.zero;
-		this.scaleFactorBig = (float)2;
-		this.scaleFactorNormal = (float)1;
+		this.scaleFactorBig = 2f;
+		this.scaleFactorNormal = 1f;
 		this.lastLevelId = -1;
 	}
 
 	public virtual void init()
 	{
 		this._scale = Vector3.one;
-		this.panel = ((Component)App.barsPanel3D).gameObject;
+		this.panel = App.barsPanel3D.gameObject;
 	}
 
 	public virtual void setReceiverTag(string tag)
@@ -59,7 +59,7 @@ public class LinkerTurretIcon : MonoBehaviourExt
 	{
 		if (lifes != null)
 		{
-			((UISprite)lifes).fillAmount = proc / 100;
+			lifes.fillAmount = proc / 100;
 		}
 	}
 
@@ -75,18 +75,18 @@ public class LinkerTurretIcon : MonoBehaviourExt
 	{
 		if (lvlLabel != null)
 		{
-			((Component)lvlLabel).gameObject.SetActive(false);
+			lvlLabel.gameObject.SetActive(false);
 		}
-		TweenAlpha.Begin(panel, 0.5f, (float)0);
+		TweenAlpha.Begin(panel, 0.5f, 0f);
 	}
 
 	public virtual void show()
 	{
 		if (lvlLabel != null)
 		{
-			((Component)lvlLabel).gameObject.SetActive(true);
+			lvlLabel.gameObject.SetActive(true);
 		}
-		TweenAlpha.Begin(panel, 0.5f, (float)1);
+		TweenAlpha.Begin(panel, 0.5f, 1f);
 	}
 
 	public virtual void setPlayer(int playerId)
@@ -97,24 +97,23 @@ public class LinkerTurretIcon : MonoBehaviourExt
 			{
 				if (playersIcons[i] != null)
 				{
-					((Component)playersIcons[i]).gameObject.SetActive(false);
+					playersIcons[i].gameObject.SetActive(false);
 				}
 			}
 			if (playersIcons[playerId - 1] != null)
 			{
-				((Component)playersIcons[playerId - 1]).gameObject.SetActive(true);
+				playersIcons[playerId - 1].gameObject.SetActive(true);
 			}
 		}
 	}
 
 	public virtual void setLevel(int level)
 	{
-		LinkerTurretIcon turretIcon = this;
 		if (lvlLabel != null)
 		{
 			lvlLabel.text = (level + 1).ToString();
 		}
-		turretIcon.tweenScale(level);
+		this.tweenScale(level);
 	}
 
 	private void tweenScale(int levelId)
