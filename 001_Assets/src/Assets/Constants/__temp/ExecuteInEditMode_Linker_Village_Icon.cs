@@ -104,8 +104,7 @@ public virtual void hide (  )
 
 public virtual void show ( float miningTime  )
 {
-	bool isTrue = true;
-	if ( lvlLabel != null ) if ( ( canUpgrade == isTrue ) ) lvlLabel.gameObject.SetActive( true ); else lvlLabel.gameObject.SetActive( false );
+	if ( lvlLabel != null ) if ( canUpgrade ) lvlLabel.gameObject.SetActive( true ); else lvlLabel.gameObject.SetActive( false );
 	if ( miningTime == 0 ) miningIcon.gameObject.SetActive(false);
 }
 
@@ -200,18 +199,16 @@ private void tweenScale ( int playerId  )
 public virtual void checkProgress ( float timeToCatch  )
 {
 	
-	bool isTrue = true;
-	
 	int i = 0;
-	int j = 0;
-	for (i=0; i<progressSpritePlayer.Length; i++) if ( players[i] == isTrue ) j++;
-	if ( j == 0 ) return;
+	int catchers = 0;
+	for (i=0; i<progressSpritePlayer.Length; i++) if ( players[i] ) catchers++;
+	if ( catchers == 0 ) return;
 	
 	float sum = 0;
 	for (i=0; i<values.Length; i++) sum += values[i];
 	for (i=0; i<progressSpritePlayer.Length; i++)
 	{
-		if ( players[i] == isTrue ) {
+		if ( players[i] ) {
 			if ( !( sum >= 1f ) ) values[i] = values[i]+Time.deltaTime/timeToCatch;
 		}
 		else

@@ -48,10 +48,9 @@ public virtual void onEvent ( GameObject castObject  )
 
 public virtual void setUpgrade ( bool state  )
 {
-	bool isTrue = true;
 	if ( upgradeContainer != null ) upgradeContainer.SetActive(state);
 	if ( buttonEnabled != null && buttonDisabled != null) 
-	if ( state == isTrue ) upgradeButtonLabelContent.target = buttonEnabled.transform; else upgradeButtonLabelContent.target = buttonDisabled.transform;
+	if ( state ) upgradeButtonLabelContent.target = buttonEnabled.transform; else upgradeButtonLabelContent.target = buttonDisabled.transform;
 	correctPosition();
 }
 
@@ -92,17 +91,17 @@ public virtual void setUpgradeDescription ( string text  )
 	correctPosition();
 }
 
-public virtual void onShow (  ) { correctPositionBool = true; }
+public virtual void onShow (  ) { correctingPosition = true; }
 
-public virtual void onHide (  ) { correctPositionBool = false; }
+public virtual void onHide (  ) { correctingPosition = false; }
 
 public override void Update (  )
 {
-	if ( !correctPositionBool ) return;
+	if ( !correctingPosition ) return;
 	correctPosition();
 }
 
-private bool correctPositionBool;
+private bool correctingPosition;
 
 public bool canCorrectPosition = true;
 
