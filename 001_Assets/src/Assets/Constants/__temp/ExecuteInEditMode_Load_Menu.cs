@@ -46,14 +46,13 @@ public virtual System.Collections.IEnumerator startMenuYield (  )
 
 private System.Collections.IEnumerator LoadedMenuCallback (  )
 {
-	bool isTrue = true;
-	if ( firstLoadMenu == isTrue ) Loader.addProgressValue();
+	if ( firstLoadMenu ) Loader.addProgressValue();
 	GlobalEventsExt.OnLoadMenuAfterEvent();
-	if ( firstLoadMenu == isTrue ) Loader.addProgressValue();
+	if ( firstLoadMenu ) Loader.addProgressValue();
 	GlobalEventsExt.OnLoadMenuAfterLastEvent();
-	if ( firstLoadMenu == isTrue ) Loader.addProgressValue();
+	if ( firstLoadMenu ) Loader.addProgressValue();
 	yield return null;
-	if ( firstLoadMenu == isTrue ) {
+	if ( firstLoadMenu ) {
 		Transition.@event =  hideLoaderYield;
 		Transition.play( TransitionStyle.Fade, 2, true );
 	}
@@ -84,11 +83,10 @@ public static void hideLoaderYield (  ) { Loader.hideStaticLoaderGO(); }
 
 public virtual void loadMenu (  )
 {
-	LoadMenu menu =  this;
-	this.StartCoroutine( menu._loadMenu() );
+	this.StartCoroutine( this.loadMenuYield() );
 }
 
-private System.Collections.IEnumerator _loadMenu (  )
+private System.Collections.IEnumerator loadMenuYield (  )
 {
 	yield return null;
    	startMenu();

@@ -89,20 +89,20 @@ public string key;
 public int percent;
 
 public MapItemBotSkill() {
-if (!qc) { qc = true;
+if (!keyInitialized) { keyInitialized = true;
 key = string.Empty;
 }
 }
 
 public MapItemBotSkill( string key,  int percent ) {
-if (!qc) { qc = true;
+if (!keyInitialized) { keyInitialized = true;
 this.key = string.Empty;
 }
 this.key = key;
 this.percent = percent;
 }
 
-private bool qc;
+private bool keyInitialized;
 
 }
 
@@ -238,7 +238,6 @@ public class Maps  : MonoBehaviourExt {
 
 public static MapItem getMapInfo ( int level  )
 {
-	bool isTrue = true;
 	MapItem item = new MapItem();
 	MapItemConfig mapInfo = MapsConfig.getMapInfo( level ) as MapItemConfig;
 	item.lastMap = mapInfo.info.lastMap;
@@ -264,7 +263,7 @@ public static MapItem getMapInfo ( int level  )
 	item.botSkills.easy = mapInfo.info.botSkills.easy;
 	item.botSkills.normal = mapInfo.info.botSkills.normal;
 	item.botSkills.hard = mapInfo.info.botSkills.hard;
-	item.botSkills.nightMare = mapInfo.info.botSkills.nmDefaultSkills!=isTrue ? mapInfo.info.botSkills.nightMare : DefaultConfig.nmSkills;
+	item.botSkills.nightMare = !mapInfo.info.botSkills.nmDefaultSkills ? mapInfo.info.botSkills.nightMare : DefaultConfig.nmSkills;
 	
 	item.timer = mapInfo.info.timer;
 	item.timer.easy = mapInfo.info.timer.easy;
@@ -300,7 +299,6 @@ public static int getLevelCastleUnits ( int castle,  int difficulty,  int level 
 
 public static PlayerResources getLevelResources ( int difficulty,  int level  )
 {
-	bool isTrue = true;
 	int time = Skills.getPlayTime( level, difficulty );
 	
 	MapItem item = getMapInfo(level);
@@ -310,28 +308,28 @@ public static PlayerResources getLevelResources ( int difficulty,  int level  )
 	if ( difficulty == 3 ) {
 	if ( (time) > ( 0 ) ) {
 	item.resources.nightMare.gold = 0;
-	if ( item.resources.nightMareSave1Gold == isTrue ) item.resources.nightMare.gold = 1;
+	if ( item.resources.nightMareSave1Gold ) item.resources.nightMare.gold = 1;
 	}
 	item.resources.nightMare.delimiter( time );
 	result = item.resources.nightMare;
 	} else if ( difficulty == 2 ) {
 	if ( (time) > ( 0 ) ) {
 	item.resources.hard.gold = 0;
-	if ( item.resources.hardSave1Gold == isTrue ) item.resources.hard.gold = 1;
+	if ( item.resources.hardSave1Gold ) item.resources.hard.gold = 1;
 	}
 	item.resources.hard.delimiter( time );
 	result = item.resources.hard;
 	} else if ( difficulty == 1 ) {
 	if ( (time) > ( 0 ) ) {
 	item.resources.normal.gold = 0;
-	if ( item.resources.normalSave1Gold == isTrue ) item.resources.normal.gold = 1;
+	if ( item.resources.normalSave1Gold ) item.resources.normal.gold = 1;
 	}
 	item.resources.normal.delimiter( time );
 	result = item.resources.normal;
 	} else {
 	if ( (time) > ( 0 ) ) {
 	item.resources.easy.gold = 0;
-	if ( item.resources.easySave1Gold == isTrue ) item.resources.easy.gold = 1;
+	if ( item.resources.easySave1Gold ) item.resources.easy.gold = 1;
 	}
 	item.resources.easy.delimiter( time );
 	result = item.resources.easy;

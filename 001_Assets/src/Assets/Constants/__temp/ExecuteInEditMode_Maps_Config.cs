@@ -18,14 +18,14 @@ public override void Start (  )
 
 public override void _getAndPublishMap ( int level  )
 {
-	MapItem item = Maps.getMapInfo( level ) as MapItem;
+	MapItem item = Maps.getMapInfo( level );
 	item.publish();
 }
 
 public static MapItemConfig getMapInfo ( int level  )
 {
-	foreach( MapItemConfig _i  in _mapsConfig.GetComponentsInChildren<MapItemConfig>() ) { if ( _i.info.levelId == level ) return _i; }
-	return ( _mapsConfig.GetComponent<MapItemConfig>() as MapItemConfig );
+	foreach( MapItemConfig config  in _mapsConfig.GetComponentsInChildren<MapItemConfig>() ) { if ( config.info.levelId == level ) return config; }
+	return ( _mapsConfig.GetComponent<MapItemConfig>() );
 }
 
 public override void copyInfo ( LevelStartConditions cond  )
