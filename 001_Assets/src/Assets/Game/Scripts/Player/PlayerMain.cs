@@ -159,12 +159,12 @@ public class PlayerMain : IgnoreTime {
 			return;
 		}
 
-		AchievementConfigItem aci = AchievementsConfig._achievements.getItem(key);
-		if (aci != null) {
+		AchievementConfigItem achievement = AchievementsConfig._achievements.getItem(key);
+		if (achievement != null) {
 			Window window = Windows.createWindow(Windows.Type.Achievement, new UnityScript.Lang.Array());
-			window.setHeader(aci.getTitle());
-			window.setText(aci.getDescription());
-			window.setIcon(aci.getIcon());
+			window.setHeader(achievement.getTitle());
+			window.setText(achievement.getDescription());
+			window.setIcon(achievement.getIcon());
 			window.show(3);
 		}
 	}
@@ -220,23 +220,18 @@ public class PlayerMain : IgnoreTime {
 			App.playerMain.OnPlayGame();
 		}
 		if (manaObject) {
-			EmptyFlag2 ef2 = null;
-			ef2 = ((EmptyFlag2)resourcesPanel.GetComponentInChildren(typeof(EmptyFlag2)));
-			woodLabel = (UILabel)ef2.GetComponent(typeof(UILabel));
+			EmptyFlag2 woodMark = ((EmptyFlag2)resourcesPanel.GetComponentInChildren(typeof(EmptyFlag2)));
+			woodLabel = (UILabel)woodMark.GetComponent(typeof(UILabel));
 
-			EventSendMessage esm = null;
-			foreach(EventSendMessage esm_ in trebuchetPlace.GetComponentsInChildren(typeof(EventSendMessage))) {
-				esm = esm_;
+			foreach(EventSendMessage esm in trebuchetPlace.GetComponentsInChildren(typeof(EventSendMessage))) {
 				esm.receiver = gameObject;
 			}
 
-			foreach(EventSendMessage esm_ in panelTurrets.GetComponentsInChildren(typeof(EventSendMessage))) {
-				esm = esm_;
+			foreach(EventSendMessage esm in panelTurrets.GetComponentsInChildren(typeof(EventSendMessage))) {
 				esm.receiver = gameObject;
 			}
 
-			foreach(EventSendMessage esm_ in panelUpgradesTurrets.GetComponentsInChildren(typeof(EventSendMessage))) {
-				esm = esm_;
+			foreach(EventSendMessage esm in panelUpgradesTurrets.GetComponentsInChildren(typeof(EventSendMessage))) {
 				esm.receiver = gameObject;
 			}	
 
@@ -417,7 +412,7 @@ public class PlayerMain : IgnoreTime {
 			turretInfo.place = buildingPlace;
 			turretInfo.villageMain = buildingPlace.villageMain;
 		} else {
-			VillageMain villageMain = (VillageMain)(obj.GetComponent(typeof(VillageMain)) as VillageMain);
+			VillageMain villageMain = obj.GetComponent(typeof(VillageMain)) as VillageMain;
 			if (villageMain != null) {
 				if (villageMain.buildingPlaces != null) {
 					foreach(BuildingPlace bp in villageMain.buildingPlaces) {
@@ -444,7 +439,7 @@ public class PlayerMain : IgnoreTime {
 					return true;
 				}
 			} else {
-				VillageMain villageMain = (VillageMain)(view.GetComponent(typeof(VillageMain)) as VillageMain);
+				VillageMain villageMain = view.GetComponent(typeof(VillageMain)) as VillageMain;
 				if (villageMain != null) {
 					if (villageMain.buildingPlaces != null) {
 						foreach(BuildingPlace bp in villageMain.buildingPlaces) {
@@ -464,11 +459,9 @@ public class PlayerMain : IgnoreTime {
 
 	public virtual void villageBuildWindowUpdate() {
 		if (villageBuildSelected == false) return;
-		GateButton button = null;
 		PlayerResources res = resources;
 
-		foreach(GateButton button_ in panelVillages.GetComponentsInChildren(typeof(GateButton), true)) {
-			button = button_;
+		foreach(GateButton button in panelVillages.GetComponentsInChildren(typeof(GateButton), true)) {
 			if (button.index >= 0) {
 				if (res.wood >= button.getCost() && linkerVillageCurrent.playerId == this.playerId) {
 					button.setActive();
@@ -538,7 +531,7 @@ public class PlayerMain : IgnoreTime {
 					panelButton.transform.parent = panelVillages.transform;
 					Destroy(panelButton.GetComponent(typeof(UIPanel)) as UIPanel);
 					panelButton.name = "Button" + i;
-					gb = (GateButton)panelButton.GetComponent(typeof(GateButton)) as GateButton;
+					gb = panelButton.GetComponent(typeof(GateButton)) as GateButton;
 					if (gb) {
 						(gb.GetComponent(typeof(ItemWindow)) as ItemWindow).init();
 						gb.index = i;
@@ -546,8 +539,8 @@ public class PlayerMain : IgnoreTime {
 
 						gb.setCost(Skills.getValue(playerId, "units.cost", unitData.cost.wood));
 						gb.setIcon(unitData.icon(playerId));
-						gb.setTitle(((LocalizationSystem)ud).title);
-						gb.setDescription(((LocalizationSystem)ud).text);
+						gb.setTitle(ud.title);
+						gb.setDescription(ud.text);
 						gb.setInactive();
 					}
 					panelButton.transform.localPosition = Vector3.zero;
@@ -562,7 +555,7 @@ public class PlayerMain : IgnoreTime {
 		infoButton.transform.localScale = Vector3.one;
 
 		linkerVillageCurrent = villageMain;
-		linkerVillageWindow = (LinkerVillageInfo)infoButton.GetComponent(typeof(LinkerVillageInfo)) as LinkerVillageInfo;
+		linkerVillageWindow = infoButton.GetComponent(typeof(LinkerVillageInfo)) as LinkerVillageInfo;
 		if (linkerVillageWindow != null) {
 			infoButton.init(-1, null);
 			updateVillageInfo(villageMain);
@@ -605,8 +598,8 @@ public class PlayerMain : IgnoreTime {
 		linkerVillageWindow.setActiveUpgrade(villageMain.checkUpgradeVillage());
 
 		linkerVillageWindow.setIcon(villageMain.villageIconBig);
-		linkerVillageWindow.setTitle(((LocalizationSystem)villageMain).title.Replace("##", villageMain.level.ToString()));
-		linkerVillageWindow.setDescription(((LocalizationSystem)villageMain).text);
+		linkerVillageWindow.setTitle(villageMain.title.Replace("##", villageMain.level.ToString()));
+		linkerVillageWindow.setDescription(villageMain.text);
 
 		linkerVillageWindow.setUpgradeTitle(Localization.instance.Get("Village.upgrade.button").Replace("##", villageMain.getUpgradeCost().ToString()));
 		linkerVillageWindow.setUpgradeDescription(Localization.instance.Get("Village.upgrade.description").Replace("##", villageMain.getUpgradeValue(villageMain.level + 1).ToString()));
@@ -821,16 +814,13 @@ public class PlayerMain : IgnoreTime {
 
 	public virtual void turretUpgradeWindowUpdate() {
 		if (turretUpgradeSelected == false) return;
-		GateButton button = null;
-
 		PlayerResources res = resources;
 		TurretInfo towerData = null;
 		UnitDataBranchItem ud = null;
 
 		bool canUpgrade = turretCurrentObject.canUpgrade(UnitDataBranchType.Tower, null);
 
-		foreach(GateButton button_ in panelUpgradesTurrets.GetComponentsInChildren(typeof(GateButton), true)) {
-			button = button_;
+		foreach(GateButton button in panelUpgradesTurrets.GetComponentsInChildren(typeof(GateButton), true)) {
 			if (button != null) {
 				if (button.index >= 0) {
 					if (turretCurrentObject != null && turretCurrentObject.upgrade != null && turretCurrentObject.upgrade.nodes.Length > button.index) {
@@ -894,24 +884,24 @@ public class PlayerMain : IgnoreTime {
 		if (!bm) {
 			yield break;
 		}
-		TurretBuilding tInfo = (TurretBuilding)(bm.GetComponent(typeof(TurretBuilding)) as TurretBuilding);
-		if (!tInfo) {
+		TurretBuilding turret = bm.GetComponent(typeof(TurretBuilding)) as TurretBuilding;
+		if (!turret) {
 			yield break;
 		}
 
 		bm.showSelector();
 
-		string uid = tInfo.turretInfo.getUniqueId();
+		string uid = turret.turretInfo.getUniqueId();
 		turretCurrentObject = GlobalUnitList.getTowerItemData(uid);
-		turretCurrentInfo = tInfo.turretInfo;
-		currentTurretFullCost = tInfo.turretInfo.getFullCost();
-		currentTurretRepairCost = tInfo.turretInfo.getRepairCost();
+		turretCurrentInfo = turret.turretInfo;
+		currentTurretFullCost = turret.turretInfo.getFullCost();
+		currentTurretRepairCost = turret.turretInfo.getRepairCost();
 
 		turretBuildSelected = false;
 		turretUpgradeSelected = true;
 		currentTurretObject = turretObj;
 		turretObject = bm;
-		turretBuildingObjectViewID = tInfo.turretInfo.place.NSView.getViewID();
+		turretBuildingObjectViewID = turret.turretInfo.place.NSView.getViewID();
 		App.pauseCamera();
 
 		App.Hide3DPanel();
@@ -942,7 +932,7 @@ public class PlayerMain : IgnoreTime {
 			panelButton.transform.parent = panelUpgradesTurrets.transform;
 			Destroy(panelButton.GetComponent(typeof(UIPanel)) as UIPanel);
 			panelButton.name = "Button" + i;
-			gb = (GateButton)panelButton.GetComponent(typeof(GateButton)) as GateButton;
+			gb = panelButton.GetComponent(typeof(GateButton)) as GateButton;
 			if (gb) {
 				(gb.GetComponent(typeof(ItemWindow)) as ItemWindow).init();
 				gb.index = i;
@@ -954,7 +944,7 @@ public class PlayerMain : IgnoreTime {
 				gb.setCost(Skills.getValue(playerId, "towers.upgrade.cost", towerData.upgradeCost.wood) + Skills.getValue(playerId, "towers.upgrade.cost", currentTurretRepairCost));
 				gb.setIcon(towerData.icon(playerId));
 				gb.setTitle(Localization.instance.Get("Upgrade.towers.header"));
-				gb.setDescription(Localization.instance.Get("Upgrade.towers.text").Replace("##", ((LocalizationSystem)ud).title));
+				gb.setDescription(Localization.instance.Get("Upgrade.towers.text").Replace("##", ud.title));
 				gb.setInactive();
 			}
 			panelButton.transform.localPosition = Vector3.zero;
