@@ -43,13 +43,13 @@ public static class EtceteraExt
 		reviewAnswered(2);
 	}
 
-	private static void reviewAnswered(int type)
+	private static void reviewAnswered(int answer)
 	{
 		EtceteraAndroidManager.alertButtonClickedEvent -= reviewButtonClicked;
 		EtceteraAndroidManager.alertCancelledEvent -= reviewCancelled;
 		Action<int> callback = reviewCallback;
 		reviewCallback = null;
-		if (callback != null) callback(type);
+		if (callback != null) callback(answer);
 	}
 
 	public static void inlineWebViewShow(int x, int y, int width, int height)

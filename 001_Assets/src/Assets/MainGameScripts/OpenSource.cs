@@ -118,18 +118,16 @@ public class OpenSource : MonoBehaviourExt
 
 	private void showPage(string page)
 	{		
-		float w = ScreenExt.uiWidth;
-		float h = ScreenExt.uiHeight;
+		float width = ScreenExt.uiWidth;
+		float height = ScreenExt.uiHeight;
 
 		float x1 = 4f, y1 = 8f;
-		float width = w;
-		float height = h;
 		int x = Mathf.RoundToInt(width / x1);
 		int y = Mathf.RoundToInt(height / y1);
-		int wid = Mathf.RoundToInt(width - ((width / x1) * 2));
-		int hei = Mathf.RoundToInt(height - ((height / y1) * 2));
+		int webWidth = Mathf.RoundToInt(width - ((width / x1) * 2));
+		int webHeight = Mathf.RoundToInt(height - ((height / y1) * 2));
 
-		EtceteraExt.inlineWebViewShow(x, y, wid, hei);
+		EtceteraExt.inlineWebViewShow(x, y, webWidth, webHeight);
 
 		EtceteraExt.inlineWebViewSetUrl(page);
 		closeButton.SetActive(true);

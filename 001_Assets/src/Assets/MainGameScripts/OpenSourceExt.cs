@@ -6,25 +6,25 @@ public class OpenSourceExt : MonoBehaviourExt
 	[System.NonSerialized]
 	public static int currentLevel;
 	public int level;
-	private void askedForReview(int type)
+	private void askedForReview(int answer)
 	{
 		if(currentLevel != level)
 			return;
 
-		if(type == 1)
+		if(answer == 1)
 		{
 			PlayerPrefsExt.SetInt("askForReview.value", 1);
 			Application.OpenURL(App.getAppStoreLink());
 		}
 		else
 		{
-			if(type == 2)
+			if(answer == 2)
 				PlayerPrefsExt.SetInt("askForReview.value", 2);
 			
-			if(type == 3)
+			if(answer == 3)
 				PlayerPrefsExt.SetInt("askForReview.value", 3);
 			
-			if(type==2||type==3)
+			if(answer==2||answer==3)
 				PlayerPrefsExt.SetInt("askForReview.asked" + (level), 1);
 
 		}
