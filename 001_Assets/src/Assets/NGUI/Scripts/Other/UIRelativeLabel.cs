@@ -5,7 +5,7 @@ using UnityEngine;
 public class UIRelativeLabel : UIRelative
 {
     private UILabel uiLabel;
-    private global::UnityEngine.Transform tr;
+    private Transform tr;
     public UIRelativeLabel()
     {
     }
@@ -13,27 +13,26 @@ public class UIRelativeLabel : UIRelative
     public override void Start()
     {
         this.tr = this.transform;
-        this.uiLabel = (UILabel)((UILabel)base.GetComponent(typeof(UILabel)));
+        this.uiLabel = (UILabel)base.GetComponent(typeof(UILabel));
     }
 	
     public override void UpdateHalf()
     {
-        bool flag = true;
         if (this.target != null && this.uiLabel != null)
         {
-            global::UnityEngine.Vector3 localScale = this.target.localScale;
-            int num = global::UnityEngine.Mathf.CeilToInt((localScale.y - this.padding.y) / this.tr.localScale.y);
-            if (num < 1)
+            Vector3 localScale = this.target.localScale;
+            int lineCount = Mathf.CeilToInt((localScale.y - this.padding.y) / this.tr.localScale.y);
+            if (lineCount < 1)
             {
-                num = 1;
+                lineCount = 1;
             }
-            if ((float)this.uiLabel.lineWidth != localScale.x - this.padding.x && this.change.x == flag)
+            if ((float)this.uiLabel.lineWidth != localScale.x - this.padding.x && this.change.x)
             {
 				this.uiLabel.lineWidth = (int)(localScale.x - this.padding.x);
             }
-            if ((float)this.uiLabel.maxLineCount != (float)num && this.change.y == flag)
+            if ((float)this.uiLabel.maxLineCount != (float)lineCount && this.change.y)
             {
-				this.uiLabel.maxLineCount = (int)num;
+				this.uiLabel.maxLineCount = lineCount;
             }
         }
     }

@@ -4,7 +4,7 @@ using UnityEngine;
 [ExecuteInEditMode]
 public class UIRelativeScale : UIRelative
 {
-    private global::UnityEngine.Transform tr;
+    private Transform tr;
     public UIRelativeScale()
     {
     }
@@ -16,30 +16,26 @@ public class UIRelativeScale : UIRelative
 	
     public override void UpdateHalf()
     {
-        bool flag = true;
         if (this.target != null)
         {
-            global::UnityEngine.Vector3 localScale = this.target.localScale;
-            if (this.tr.localScale.x != localScale.x && this.change.x == flag)
+            Vector3 targetScale = this.target.localScale;
+            if (this.tr.localScale.x != targetScale.x && this.change.x)
             {
-                float num = localScale.x + this.padding.x;
-                global::UnityEngine.Vector3 localScale2 = this.tr.localScale;
-                localScale2.x = num;
-                global::UnityEngine.Vector3 vector = this.tr.localScale = localScale2;
+                Vector3 localScale = this.tr.localScale;
+                localScale.x = targetScale.x + this.padding.x;
+                this.tr.localScale = localScale;
             }
-            if (this.tr.localScale.y != localScale.y && this.change.y == flag)
+            if (this.tr.localScale.y != targetScale.y && this.change.y)
             {
-                float num2 = localScale.y + this.padding.y;
-                global::UnityEngine.Vector3 localScale3 = this.tr.localScale;
-                localScale3.y = num2;
-                global::UnityEngine.Vector3 vector2 = this.tr.localScale = localScale3;
+                Vector3 localScale = this.tr.localScale;
+                localScale.y = targetScale.y + this.padding.y;
+                this.tr.localScale = localScale;
             }
-            if (this.tr.localScale.z != localScale.z && this.change.z == flag)
+            if (this.tr.localScale.z != targetScale.z && this.change.z)
             {
-                float num3 = localScale.z;
-                global::UnityEngine.Vector3 localScale4 = this.tr.localScale;
-                localScale4.z = num3;
-                global::UnityEngine.Vector3 vector3 = this.tr.localScale = localScale4;
+                Vector3 localScale = this.tr.localScale;
+                localScale.z = targetScale.z;
+                this.tr.localScale = localScale;
             }
         }
     }
