@@ -7,8 +7,8 @@ public class UIShowObjectsByPrefs : UIPrefs
 {
     public string key;
     public int reqValue;
-    public global::UnityEngine.GameObject[] showObjects;
-    public global::UnityEngine.GameObject requireClickOn;
+    public GameObject[] showObjects;
+    public GameObject requireClickOn;
     public string requireClickOnTag;
     public string findTagPath;
     public bool makeObjectsChild;
@@ -27,56 +27,55 @@ public class UIShowObjectsByPrefs : UIPrefs
 	
     protected override void OnPrefsUpdate()
     {
-        bool flag = true;
-        if (string.IsNullOrEmpty(this.key) != flag)
+        if (!string.IsNullOrEmpty(this.key))
         {
-            global::UnityEngine.GameObject gameObject = null;
+            GameObject shownObject = null;
             if (!string.IsNullOrEmpty(this.requireClickOnTag))
             {
-                this.requireClickOn = global::UnityEngine.GameObject.FindWithTag(this.requireClickOnTag);
+                this.requireClickOn = GameObject.FindWithTag(this.requireClickOnTag);
                 if (this.requireClickOn != null)
                 {
                     this.requireClickOnTag = string.Empty;
                 }
-                if (this.makeObjectsChild == flag && this.requireClickOn != null)
+                if (this.makeObjectsChild && this.requireClickOn != null)
                 {
-                    global::UnityEngine.GameObject gameObject2 = this.requireClickOn;
+                    GameObject clickTarget = this.requireClickOn;
                     if (!string.IsNullOrEmpty(this.findTagPath))
                     {
-                        global::UnityEngine.Transform transform = gameObject2.transform.Find(this.findTagPath);
-                        if (transform != null)
+                        Transform tagged = clickTarget.transform.Find(this.findTagPath);
+                        if (tagged != null)
                         {
-                            MenuTutorialTrigger menuTutorialTrigger = (MenuTutorialTrigger)((MenuTutorialTrigger)gameObject2.GetComponent(typeof(MenuTutorialTrigger)));
+                            MenuTutorialTrigger menuTutorialTrigger = (MenuTutorialTrigger)clickTarget.GetComponent(typeof(MenuTutorialTrigger));
                             if (menuTutorialTrigger != null)
                             {
-                                MenuTutorialTrigger menuTutorialTrigger2 = (MenuTutorialTrigger)((MenuTutorialTrigger)transform.gameObject.AddComponent(typeof(MenuTutorialTrigger)));
-                                menuTutorialTrigger2.keys = menuTutorialTrigger.keys;
-                                menuTutorialTrigger2.values = menuTutorialTrigger.values;
-                                EventSendMessage eventSendMessage = (EventSendMessage)((EventSendMessage)transform.gameObject.GetComponent(typeof(EventSendMessage)));
+                                MenuTutorialTrigger movedTrigger = (MenuTutorialTrigger)tagged.gameObject.AddComponent(typeof(MenuTutorialTrigger));
+                                movedTrigger.keys = menuTutorialTrigger.keys;
+                                movedTrigger.values = menuTutorialTrigger.values;
+                                EventSendMessage eventSendMessage = (EventSendMessage)tagged.gameObject.GetComponent(typeof(EventSendMessage));
                                 if (eventSendMessage != null)
                                 {
                                     eventSendMessage.InitMenuTutorial();
                                 }
-                                global::UnityEngine.Object.Destroy(menuTutorialTrigger);
+                                UnityEngine.Object.Destroy(menuTutorialTrigger);
                             }
-                            gameObject2 = transform.gameObject;
+                            clickTarget = tagged.gameObject;
                         }
                     }
                     IEnumerator enumerator = this.showObjects.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
                         object obj = enumerator.Current;
-                        gameObject = ((global::UnityEngine.GameObject)RuntimeServices.Coerce(obj, typeof(global::UnityEngine.GameObject)));
-                        if (gameObject != null)
+                        shownObject = ((GameObject)RuntimeServices.Coerce(obj, typeof(GameObject)));
+                        if (shownObject != null)
                         {
-                            global::UnityEngine.Vector3 localPosition = gameObject.transform.localPosition;
-                            global::UnityEngine.Quaternion localRotation = gameObject.transform.localRotation;
-                            gameObject.transform.parent = gameObject2.transform.parent;
-                            gameObject.transform.localPosition = localPosition;
-                            gameObject.transform.localRotation = localRotation;
+                            Vector3 localPosition = shownObject.transform.localPosition;
+                            Quaternion localRotation = shownObject.transform.localRotation;
+                            shownObject.transform.parent = clickTarget.transform.parent;
+                            shownObject.transform.localPosition = localPosition;
+                            shownObject.transform.localRotation = localRotation;
                         }
                     }
-                    this.requireClickOn = gameObject2;
+                    this.requireClickOn = clickTarget;
                     this.clickSetup = false;
                 }
             }
@@ -84,21 +83,21 @@ public class UIShowObjectsByPrefs : UIPrefs
             while (enumerator2.MoveNext())
             {
                 object obj2 = enumerator2.Current;
-                gameObject = ((global::UnityEngine.GameObject)RuntimeServices.Coerce(obj2, typeof(global::UnityEngine.GameObject)));
-                if (gameObject != null)
+                shownObject = ((GameObject)RuntimeServices.Coerce(obj2, typeof(GameObject)));
+                if (shownObject != null)
                 {
                     if (PlayerPrefsExt.GetInt(this.key, 0) == this.reqValue)
                     {
-                        if (gameObject.activeSelf != flag)
+                        if (!shownObject.activeSelf)
                         {
-                            gameObject.SetActive(flag);
+                            shownObject.SetActive(true);
                         }
                         if (this.requireClickOn != null)
                         {
-                            if (this.clickSetup != flag)
+                            if (!this.clickSetup)
                             {
                                 UIButtonMessage.tutorialWaitForClickOn = this.requireClickOn;
-                                this.clickSetup = flag;
+                                this.clickSetup = true;
                             }
                             else if (UIButtonMessage.tutorialWaitForClickOn == null)
                             {
@@ -106,9 +105,9 @@ public class UIShowObjectsByPrefs : UIPrefs
                             }
                         }
                     }
-                    else if (gameObject.activeSelf)
+                    else if (shownObject.activeSelf)
                     {
-                        gameObject.SetActive(false);
+                        shownObject.SetActive(false);
                     }
                 }
             }
