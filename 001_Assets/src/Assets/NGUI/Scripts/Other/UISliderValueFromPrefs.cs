@@ -14,13 +14,13 @@ public class UISliderValueFromPrefs : MonoBehaviourExt
     {
         if (this.slider == null)
         {
-            this.slider = (UISlider)((UISlider)base.GetComponent(typeof(UISlider)));
+            this.slider = (UISlider)base.GetComponent(typeof(UISlider));
         }
     }
 	
     public override void Start()
     {
-        if (!global::UnityEngine.Application.isPlaying)
+        if (!Application.isPlaying)
         {
             return;
         }
@@ -42,7 +42,7 @@ public class UISliderValueFromPrefs : MonoBehaviourExt
         {
             return;
         }
-        this.slider.sliderValue = PlayerPrefsExt.GetFloat(this.key, (float)0);
+        this.slider.sliderValue = PlayerPrefsExt.GetFloat(this.key, 0f);
     }
 	
     public override void Main()

@@ -21,21 +21,20 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
         oldValue = -1;
     }
 
-    private string replace()
+    private string changedSpriteName()
     {
-        bool flag = true;
-        int @int = PlayerPrefsExt.GetInt(this.key, 0);
+        int prefValue = PlayerPrefsExt.GetInt(this.key, 0);
         string result;
-        if (this.oldValue != @int)
+        if (this.oldValue != prefValue)
         {
             if (this.uiTexture != null)
             {
                 this.uiTexture.material.mainTexture = null;
             }
-            this.oldValue = @int;
-            if (@int != 0 || this.canBeNull == flag)
+            this.oldValue = prefValue;
+            if (prefValue != 0 || this.canBeNull)
             {
-                result = this.spriteName.Replace("##", @int.ToString());
+                result = this.spriteName.Replace("##", prefValue.ToString());
                 return result;
             }
             if (this.uiTexture != null)
@@ -49,8 +48,8 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
 
     public override void Start()
     {
-        this.uiSprite = (UISprite)((UISprite)base.GetComponent(typeof(UISprite)));
-        this.uiTexture = (UITexture)((UITexture)base.GetComponent(typeof(UITexture)));
+        this.uiSprite = (UISprite)base.GetComponent(typeof(UISprite));
+        this.uiTexture = (UITexture)base.GetComponent(typeof(UITexture));
         if (this.uiTexture != null)
         {
             this.uiTexture.color = Color.black;
@@ -65,13 +64,12 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
 
     public override void UpdateHalf()
     {
-        UISpriteNameFromPrefs uISpriteNameFromPrefs = this;
-        string text = uISpriteNameFromPrefs.replace();	
-        if (!string.IsNullOrEmpty(this.key) && text != string.Empty)
+        string newName = this.changedSpriteName();	
+        if (!string.IsNullOrEmpty(this.key) && newName != string.Empty)
         {
             if (this.uiTexture != null)
             {
-				this.mat.mainTexture = Resources.Load(text) as Texture;
+				this.mat.mainTexture = Resources.Load(newName) as Texture;
                 this.uiTexture.material = null;
                 this.uiTexture.material = this.mat;
                 this.uiTexture.material.mainTexture = this.mat.mainTexture;
@@ -79,7 +77,7 @@ public class UISpriteNameFromPrefs : MonoBehaviourExtHalf
             }
             else
             {
-                this.uiSprite.spriteName = text;
+                this.uiSprite.spriteName = newName;
             }
         }
     }

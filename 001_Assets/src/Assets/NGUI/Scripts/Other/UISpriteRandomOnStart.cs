@@ -15,7 +15,7 @@ public class UISpriteRandomOnStart : MonoBehaviourExt
     public override void Start()
     {
 
-        ((UISprite)((UISprite)base.GetComponent(typeof(UISprite))))
+        ((UISprite)base.GetComponent(typeof(UISprite)))
             .spriteName = RuntimeServices.op_Addition(this.spriteBase, UnityEngine.Random.Range(this.startValue, this.endValue + 1));
     }
 }

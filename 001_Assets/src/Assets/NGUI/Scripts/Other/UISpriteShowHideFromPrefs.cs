@@ -12,17 +12,16 @@ public class UISpriteShowHideFromPrefs : MonoBehaviourExtHalf
         this.key = string.Empty;
     }
 	
-    private IEnumerator replace()
+    private IEnumerator showOrHide()
     {
-        bool flag = true;
-        global::UnityEngine.Color color = global::UnityEngine.Color.white;
+        Color color = Color.white;
         int val = PlayerPrefsExt.GetInt(this.key, 0);
         if (val > 0)
         {
-            if (this.uiSprite.enabled != flag)
+            if (!this.uiSprite.enabled)
             {
-                this.uiSprite.enabled = flag;
-                if (this.softShowHide == flag)
+                this.uiSprite.enabled = true;
+                if (this.softShowHide)
                 {
                     color.a = 1f;
                     TweenColor.Begin(base.gameObject, 0.5f, color);
@@ -32,9 +31,9 @@ public class UISpriteShowHideFromPrefs : MonoBehaviourExtHalf
         }
         else
         {
-            if (this.uiSprite.enabled == flag)
+            if (this.uiSprite.enabled)
             {
-                if (this.softShowHide == flag)
+                if (this.softShowHide)
                 {
                     color.a = 0;
                     TweenColor.Begin(base.gameObject, 0.5f, color);
@@ -48,12 +47,11 @@ public class UISpriteShowHideFromPrefs : MonoBehaviourExtHalf
 	
     public override void Start()
     {
-        this.uiSprite = (UISprite)((UISprite)base.GetComponent(typeof(UISprite)));
+        this.uiSprite = (UISprite)base.GetComponent(typeof(UISprite));
     }
 	
     public override void UpdateHalf()
     {
-        UISpriteShowHideFromPrefs uISpriteShowHideFromPrefs = this;
-        base.StartCoroutine(uISpriteShowHideFromPrefs.replace());
+        base.StartCoroutine(this.showOrHide());
     }
 }
