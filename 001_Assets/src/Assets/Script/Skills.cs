@@ -42,7 +42,7 @@ public class Skills : MonoBehaviourExt
 	
 	public static float calcSpecialValue(int playerId, float value)
 	{
-		return (float)getValue(playerId, "units.special.value", value, SkillType.Plus);
+		return getValue(playerId, "units.special.value", value, SkillType.Plus);
 	}
 	
 	public static bool calcSpecialChance(int playerId, float value)
@@ -60,9 +60,7 @@ public class Skills : MonoBehaviourExt
 	
 	public static void addValue(int playerId, SkillItem skillItem, int value)
 	{
-		bool defVal = true;
-		
-		if (canSpentLevelPoints(value) == defVal && skillItem.addValue() == defVal)
+		if (canSpentLevelPoints(value) && skillItem.addValue())
 		{
 			spentLevelPoints(value);
 			skillItem.save();
@@ -190,9 +188,8 @@ public class Skills : MonoBehaviourExt
 	private static int getValueLocal(int playerId, string key)
 	{
 		int val;
-		bool defVal = true;
 		
-		if (NetworkSolutionView.skirmishMode == false && Players.isBot(playerId) == defVal)
+		if (NetworkSolutionView.skirmishMode == false && Players.isBot(playerId))
 		{
 			val = LevelStartConditions.getBotSkillValue(key, PlayerPrefsExt.GetInt("LevelDifficulty", 0));
 		} 
@@ -328,10 +325,9 @@ public class Skills : MonoBehaviourExt
 	
 	public static void OnLevelStart(PlayerResources resources)
 	{
-		bool defVal = true;
 		Skills.resources = new PlayerResources();
 
-		if (NetworkSolutionView.onlineMode == defVal)
+		if (NetworkSolutionView.onlineMode)
 		{
 			miningOnLevel = new PlayerResources();
 			

@@ -27,7 +27,6 @@ public class SpecialConfig : MonoBehaviourExt
 	
 	public static SpecialItemConfig[] getItems(UnitDataBranchItem unit, List<SpecialItemConfig> unitSpecial)
 	{
-		bool defVal = true;
 		List<SpecialItemConfig> items = new List<SpecialItemConfig>();
 		
 		if (unit.type == UnitDataBranchType.Unit)
@@ -37,7 +36,7 @@ public class SpecialConfig : MonoBehaviourExt
 			int length = buildingUnit.special.canBuyList.Length;
 			for (int i = 0; i < length; i++)
 			{
-				if (buildingUnit.special.canBuyList[i].checkLinked(unitSpecial) == defVal)
+				if (buildingUnit.special.canBuyList[i].checkLinked(unitSpecial))
 				{
 					items.Add(buildingUnit.special.canBuyList[i]);
 				}

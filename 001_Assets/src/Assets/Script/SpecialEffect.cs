@@ -32,14 +32,13 @@ public class SpecialEffect : MonoBehaviourExt
 
 	public virtual void Play(BuildingMain buildingMain, Vector3 position, int index, int playerId)
 	{
-		bool defVal = true;
 		transform.position = position;
 		
 		transform.position = new Vector3(transform.position.x, transform.position.y + deltaY, transform.position.z);
 		
-		if (createEnemyUnit == defVal)
+		if (createEnemyUnit)
 		{
-			playerId = createEnemyUnit == defVal ? Players.getOtherPlayerId(playerId) : playerId;
+			playerId = createEnemyUnit ? Players.getOtherPlayerId(playerId) : playerId;
 			this.buildingMain = Players.getBuildingMain(playerId);
 		} 
 		else
@@ -47,7 +46,7 @@ public class SpecialEffect : MonoBehaviourExt
 			this.buildingMain = buildingMain;
 		}
 		
-		if (createUnitFromPlayer == defVal)
+		if (createUnitFromPlayer)
 		{
 			createUnit = this.buildingMain.buildingUnits[0].unitData.branchLevel;
 		}
@@ -59,8 +58,6 @@ public class SpecialEffect : MonoBehaviourExt
 	
 	private IEnumerator DoEffect(int playerId)
 	{
-		bool defVal = true;
-		
 		yield return new WaitForSeconds(playTime);
 		
 		if (type == Type.Destroy)
@@ -78,12 +75,12 @@ public class SpecialEffect : MonoBehaviourExt
 			cols = null;
 		}
 				
-		if (type == Type.Mining && buildingMain != null && resources != null && NetworkSolutionMain.isMe(playerId) == defVal)
+		if (type == Type.Mining && buildingMain != null && resources != null && NetworkSolutionMain.isMe(playerId))
 		{
 			buildingMain.playerMain.resources.mining(resources);
 		}
 
-		if (type == Type.Create && buildingMain != null && NetworkSolutionMain.isMe(playerId) == defVal)
+		if (type == Type.Create && buildingMain != null && NetworkSolutionMain.isMe(playerId))
 		{
 			Transform[] points = PathPoints.getPointsInRadius(transform.position, radius);
 
@@ -96,7 +93,7 @@ public class SpecialEffect : MonoBehaviourExt
 					randomOffset = new Vector3(0 + Random.Range(-3f, 3f), 0, 0 + Random.Range(-3f, 3f));
 					
 					NavMeshHit hit = new NavMeshHit();
-					if (NavMesh.SamplePosition(point.transform.position + randomOffset, out hit, 10f, NavMesh.AllAreas) == defVal)
+					if (NavMesh.SamplePosition(point.transform.position + randomOffset, out hit, 10f, NavMesh.AllAreas))
 					{
 						randomOffset = hit.position - point.transform.position;
 					} else

@@ -26,7 +26,7 @@ public class SpecialItemConfig : LocalizationSystem
 	public PlayerResources actionResources;
 	
 	private bool calcSpecialResultChance = false;
-	private int calcUnit = -1;
+	private int unitIndex = -1;
 
 	private bool calcResultChance = false;
 	
@@ -37,17 +37,17 @@ public class SpecialItemConfig : LocalizationSystem
 	
 	public virtual StorageUnit getUnit()
 	{
-		if (calcUnit < 0)
+		if (unitIndex < 0)
 		{
-			calcUnit = 0;
+			unitIndex = 0;
 		}
 		
-		if (calcUnit >= units.Length)
+		if (unitIndex >= units.Length)
 		{
-			calcUnit = units.Length;
+			unitIndex = units.Length;
 		}
 		
-		return units[calcUnit];
+		return units[unitIndex];
 	}
 	
 	public virtual float getValue()
@@ -97,14 +97,13 @@ public class SpecialItemConfig : LocalizationSystem
 	
 	public virtual void calcSpecial(BuildingUnit currentUnit, StorageUnit enemyUnit)
 	{
-		bool defVal = true;
 		bool isChance = false;
 
 		switch (type)
 		{
 		case BuildingUnitSpecial.Type.Block:
 		case BuildingUnitSpecial.Type.Hit:
-			if (UnitSpecial.filterUnit(enemyUnit, units, unitFilter) == defVal)
+			if (UnitSpecial.filterUnit(enemyUnit, units, unitFilter))
 			{
 				isChance = true;
 			}
@@ -139,23 +138,22 @@ public class SpecialItemConfig : LocalizationSystem
 	
 	public virtual void calc(BuildingUnit unit)
 	{
-		bool defVal = true;
 		bool isChance = UnitSpecial.chance(specialChance);
 		
 		switch (type)
 		{
 		case BuildingUnitSpecial.Type.CreateUnit:
-			if (isChance == defVal)
+			if (isChance)
 			{
-				if (randomUnit == defVal)
+				if (randomUnit)
 				{
-					calcUnit = Random.Range(0, units.Length);
+					unitIndex = Random.Range(0, units.Length);
 				} else
 				{
-					calcUnit++;
-					if (calcUnit >= units.Length)
+					unitIndex++;
+					if (unitIndex >= units.Length)
 					{
-						calcUnit = 0;
+						unitIndex = 0;
 					}
 				}
 			}
