@@ -21,17 +21,13 @@ public class ComputerBotEvents : ComputerBot {
 	}
 
 	public virtual void OnUnitDie (int playerId, int killerId, UnitCommon unitCommon) {
-		bool valueBoo = true;
-
-		if (playerMain != null && Players.isBot(this.playerId) == valueBoo) {
+		if (playerMain != null && Players.isBot(this.playerId)) {
 			StartCoroutine(refreshUnitsList(playerId));
 		}
 	}
 
 	public virtual void OnUnitBuild (int playerId, UnitCommon unitCommon) {
-		bool valueBoo = true;
-
-		if (playerMain != null && Players.isBot(playerId) == false && Players.isBot(this.playerId) == valueBoo) {
+		if (playerMain != null && Players.isBot(playerId) == false && Players.isBot(this.playerId)) {
 			StartCoroutine(refreshUnitsList(playerId));
 		}
 	}
@@ -50,16 +46,13 @@ public class ComputerBotEvents : ComputerBot {
 		yield return new WaitForSeconds(2f);
 		if (iteration != refreshListIteration) yield break;
 
-		UnitCommon item;
 		UnitMain unit;
 		BuildingMain tower;
-		List<UnitCommon> list = App.unitsList;
 		List<UnitMain> myUnits = new List<UnitMain>();
 		List<UnitMain> enemyUnits = new List<UnitMain>();
 		List<BuildingMain> enemyTowers = new List<BuildingMain>();
 
-		foreach (UnitCommon element in list) {
-			item = element;
+		foreach (UnitCommon item in App.unitsList) {
 			unit = item as UnitMain;
 
 			if (unit != null) {

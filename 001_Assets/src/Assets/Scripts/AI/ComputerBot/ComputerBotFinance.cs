@@ -9,9 +9,8 @@ public class ComputerBotFinance : ComputerBot {
 	public ComputerBotFinance () {}
 
 	public override int GetDecisionPrior () {
-		bool valueBoo = true;
 		int k = 0;
-		int counter = 0;
+		int priority = 0;
 		int p = 0;
 		collectVillages();
 
@@ -22,11 +21,11 @@ public class ComputerBotFinance : ComputerBot {
 			while (k < myVillages.Length) {
 				if (myVillages[k].level > maxLevel) {
 					if (myVillages[k].level < myVillages[k].maxUpgrade || myVillages[k].maxUpgrade == 0) {
-						if (myVillages[k].canUpgrade == valueBoo) {
+						if (myVillages[k].canUpgrade) {
 							VillageMain chosenVillage = myVillages[k];
 							maxLevel = chosenVillage.level;
 							cost = myVillages[k].getUpgradeCost();
-							counter = UnityEngine.Random.Range(70, 95);
+							priority = UnityEngine.Random.Range(70, 95);
 							currentVillage = chosenVillage;
 
 							if (chosenVillage != null && myVillages != null) {
@@ -37,7 +36,7 @@ public class ComputerBotFinance : ComputerBot {
 
 									while (p < buildingPlaces.Length) {
 										BuildingPlace buildingPlace = buildingPlaces[p];
-										if (buildingPlace.playerId == playerId && buildingPlace.canBuild(playerId) == false) counter = UnityEngine.Random.Range(85, 95);
+										if (buildingPlace.playerId == playerId && buildingPlace.canBuild(playerId) == false) priority = UnityEngine.Random.Range(85, 95);
 										p++;
 									}
 								}
@@ -50,13 +49,11 @@ public class ComputerBotFinance : ComputerBot {
 			}
 		}
 
-		return counter;
+		return priority;
 	}
 
 	public override bool DoDecision () {
-		bool valueBoo = true;
-
-		if (currentVillage != null && currentVillage.playerId == playerId && (currentVillage.upgradeVillage() == valueBoo || currentVillage.level >= currentVillage.maxUpgrade && currentVillage.maxUpgrade > 0)) return true;
+		if (currentVillage != null && currentVillage.playerId == playerId && (currentVillage.upgradeVillage() || currentVillage.level >= currentVillage.maxUpgrade && currentVillage.maxUpgrade > 0)) return true;
 		return false;
 	}
 }

@@ -22,7 +22,7 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 	bool trebuchetEnabled;
 	bool specialEnabled;
 	float nextCheckTime;
-	Component[] pointsToBuildCols;
+	Component[] buildPoints;
 
 	public ComputerBotMain () {}
 
@@ -75,11 +75,10 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 	}
 
 	public override void UpdateHalf () {
-		bool valueBoo = true;
-		if (stopped == valueBoo) return;
+		if (stopped) return;
 		if (activated == false) return;
 		if (Time.timeScale == 0) return;
-		bool check = false;
+		bool priorsChecked = false;
 		int armyDecision = 0;
 		int financeDecision = 0;
 		checkTime = false;
@@ -89,37 +88,35 @@ public class ComputerBotMain : MonoBehaviourExtHalf {
 			checkTime = true;
 		}
 
-		if (checkTime == valueBoo) {
+		if (checkTime) {
 			armyDecision = computerBotArmy.GetDecisionPrior();
 			financeDecision = computerBotFinance.GetDecisionPrior();
-			check = true;
+			priorsChecked = true;
 		}
 
-		checkDecision(armyDecision, financeDecision, check);
+		checkDecision(armyDecision, financeDecision, priorsChecked);
 		checkTime = false;
 	}
 
 	public virtual void onCatchPoint (VillageMain villageMain) {}
 
-	public virtual void pointsToBuild (Component[] bps) {
-		pointsToBuildCols = bps;
+	public virtual void pointsToBuild (Component[] points) {
+		buildPoints = points;
 	}
 
-	void checkDecision (int armyDecision, int financeDecision, bool check) {
-		bool valueBoo = true;
+	void checkDecision (int armyDecision, int financeDecision, bool priorsChecked) {
+		if (trebuchetEnabled) if (computerBotTrebuchet.DoDecision()) {}
 
-		if (trebuchetEnabled == valueBoo) if (computerBotTrebuchet.DoDecision() == valueBoo) {}
+		if (computerBotSwitcher.DoDecision()) {}
+		if (specialEnabled) if (computerBotSpecial.DoDecision()) {}
+		int topPrior = 0;
 
-		if (computerBotSwitcher.DoDecision() == valueBoo) {}
-		if (specialEnabled == valueBoo) if (computerBotSpecial.DoDecision() == valueBoo) {}
-		int current = 0;
-
-		if (check == valueBoo) {
-			current = Mathf.Max(financeDecision, armyDecision);
-			if (current == 0) return;
+		if (priorsChecked) {
+			topPrior = Mathf.Max(financeDecision, armyDecision);
+			if (topPrior == 0) return;
 		}
 
-		if (current == financeDecision && computerBotFinance.DoDecision() == valueBoo) current = armyDecision;
-		if (current == armyDecision && computerBotArmy.DoDecision() == valueBoo) {}
+		if (topPrior == financeDecision && computerBotFinance.DoDecision()) topPrior = armyDecision;
+		if (topPrior == armyDecision && computerBotArmy.DoDecision()) {}
 	}
 }

@@ -17,13 +17,12 @@ public class ComputerBotSpecial : ComputerBot {
 	}
 
 	public override void Start () {
-		bool valueBoo = true;
 		woodProc = 80f;
 		magicProc = 85f;
 		autoWin = false;
 		castResources = false;
 
-		if (NetworkSolutionView.skirmishMode == valueBoo) {
+		if (NetworkSolutionView.skirmishMode) {
 			woodProc = UnityEngine.Random.Range(0f, 70f);
 			magicProc = UnityEngine.Random.Range(70f, 90f);
 			autoWin = false;
@@ -33,21 +32,20 @@ public class ComputerBotSpecial : ComputerBot {
 	}
 
 	public override bool DoDecision () {
-		bool valueBoo = true;
-		if (buildingMain.isSpecialMagicReady(1) == valueBoo) Players._players.castSpecialMagicRPCRaise(buildingMain, 1);
-		if (playerMainEnemy.linkerCastleIcon.procValue >= woodProc || castResources == valueBoo) woodChecked = true;
-		if (buildingMain.isSpecialMagicReady(2) == valueBoo && woodChecked == valueBoo && playerMain.resources.wood < 100) Players._players.castSpecialMagicRPCRaise(buildingMain, 2);
+		if (buildingMain.isSpecialMagicReady(1)) Players._players.castSpecialMagicRPCRaise(buildingMain, 1);
+		if (playerMainEnemy.linkerCastleIcon.procValue >= woodProc || castResources) woodChecked = true;
+		if (buildingMain.isSpecialMagicReady(2) && woodChecked && playerMain.resources.wood < 100) Players._players.castSpecialMagicRPCRaise(buildingMain, 2);
 
-		if (buildingMain.isSpecialMagicReady(0) == valueBoo && playerMainEnemy.linkerCastleIcon.procValue >= magicProc) {
+		if (buildingMain.isSpecialMagicReady(0) && playerMainEnemy.linkerCastleIcon.procValue >= magicProc) {
 			Players._players.castSpecialMagicRPCRaise(buildingMain, 0);
 			return true;
 		}
 
-		if (buildingMain.isSpecialMagicUsed(0) == valueBoo && buildingMain.isSpecialMagicUsed(1) == valueBoo && buildingMain.isSpecialMagicUsed(2) == valueBoo && autoWin == valueBoo) {
+		if (buildingMain.isSpecialMagicUsed(0) && buildingMain.isSpecialMagicUsed(1) && buildingMain.isSpecialMagicUsed(2) && autoWin) {
 			if (playerMainEnemy.linkerCastleIcon.procValue >= 90f) {
 				if (timeElapsed == false && timeElapsedValue == 0) timeElapsedValue = Time.time + 10f;
 				if (timeElapsedValue > 0 && Time.time > timeElapsedValue) timeElapsed = true;
-				if (timeElapsed == valueBoo) App.win();
+				if (timeElapsed) App.win();
 			}
 
 			return true;

@@ -11,24 +11,22 @@ public class ComputerBotSwitcher : ComputerBot {
 		currentSwitchers = mySwitchers;
 
 		if (currentSwitchers != null && currentSwitchers.Length > 0) {
-			float bot = 0;
 			int k = 0;
 			int p = 0;
-			float[] list = null;
+			float[] pathPriors = null;
 			k = 0;
 
 			while (k < currentSwitchers.Length) {
-				list = new float[currentSwitchers[k].switcherPaths.Length];
+				pathPriors = new float[currentSwitchers[k].switcherPaths.Length];
 				p = 0;
 
 				while (p < currentSwitchers[k].switcherPaths.Length) {
 					currentSwitchers[k].recalcSwitcherK(castle, new System.Collections.Generic.List<UnitCommon>(enemyUnits), new System.Collections.Generic.List<UnitCommon>(myUnits));
-					bot = currentSwitchers[k].switcherPathsBotK[p];
-					list[p] = bot;
+					pathPriors[p] = currentSwitchers[k].switcherPathsBotK[p];
 					p++;
 				}
 
-				currentSwitchers[k].convertToPrior(list);
+				currentSwitchers[k].convertToPrior(pathPriors);
 				k++;
 			}
 

@@ -11,12 +11,11 @@ public class ComputerBotTrebuchet : ComputerBot {
 	public ComputerBotTrebuchet () {}
 
 	public override void Awake () {
-		bool valueBoo = true;
 		current = new int[3];
 		limits = new int[3];
 		limits[0] = 0;
 
-		if (NetworkSolutionView.skirmishMode == valueBoo) {
+		if (NetworkSolutionView.skirmishMode) {
 			limits[1] = UnityEngine.Random.Range(0, 10);
 			limits[2] = UnityEngine.Random.Range(0, 10);
 		} else {
@@ -30,8 +29,6 @@ public class ComputerBotTrebuchet : ComputerBot {
 	}
 
 	public override bool DoDecision () {
-		bool valueBoo = true;
-
 		if (timeout <= Time.time) if (playerMain.trebuchetIconReloaded) {
 			UnitMain item = null;
 			BuildingMain tower = null;
@@ -45,7 +42,7 @@ public class ComputerBotTrebuchet : ComputerBot {
 			while (i < length) {
 				item = enemyUnits[i];
 
-				if (item != null && item != null) if (item.unitMover.state == UnitMover.UnitMoverState.Attack) if (item.worker == valueBoo && item.workerVillage != null && item.workerVillage.getWorkerCurrentWood(item) <= 10f || item.worker == false) if (Physics.CheckSphere(item.transform.position, 10f, App.getTrebuchetPlaceLayer(true)) == valueBoo) {
+				if (item != null) if (item.unitMover.state == UnitMover.UnitMoverState.Attack) if (item.worker && item.workerVillage != null && item.workerVillage.getWorkerCurrentWood(item) <= 10f || item.worker == false) if (Physics.CheckSphere(item.transform.position, 10f, App.getTrebuchetPlaceLayer(true))) {
 					circles.Add(item.transform.position);
 				}
 
@@ -57,7 +54,7 @@ public class ComputerBotTrebuchet : ComputerBot {
 
 			while (i < length) {
 				tower = enemyTowers[i];
-				if (tower != null && Physics.CheckSphere(tower.transform.position, 2f, App.getTrebuchetPlaceLayer(true)) == valueBoo) circles.Add(tower.transform.position);
+				if (tower != null && Physics.CheckSphere(tower.transform.position, 2f, App.getTrebuchetPlaceLayer(true))) circles.Add(tower.transform.position);
 				i++;
 			}
 

@@ -61,8 +61,7 @@ public class MagicEffect {
 	}
 
 	float getValue () {
-		bool valueBoo = true;
-		return isEnemyTerritory != valueBoo ? value : value / 2;
+		return !isEnemyTerritory ? value : value / 2;
 	}
 
 	public virtual void start (UnitMain unitMain) {

@@ -24,7 +24,7 @@ public class FOWUnit : FOW {
 			fowGameObject.transform.parent = transform;
 			fowGameObject.transform.localPosition = Vector3.zero;
 			fowGameObject.transform.localRotation = Quaternion.identity;
-			((FOWScan)fowGameObject.AddComponent(typeof(FOWScan)) as FOWScan).fowUnit = this;
+			(fowGameObject.AddComponent(typeof(FOWScan)) as FOWScan).fowUnit = this;
 			sphereCollider = fowGameObject.AddComponent(typeof(SphereCollider)) as SphereCollider;
 			sphereCollider.isTrigger = true;
 			refresh();
@@ -55,29 +55,27 @@ public class FOWUnit : FOW {
 	}
 
 	public virtual void onTriggerStay (Collider other) {
-		bool valueBoo = true;
 		if (FOW.isEnabled == false) return;
 		FOWUnit fowUnit = null;
 
 		if (type == FOWType.Static) {
 			if (isEnemy == false) {
-				fowUnit = (FOWUnit)other.GetComponent(typeof(FOWUnit)) as FOWUnit;
-				if (fowUnit && fowUnit.isEnemy == valueBoo) fowUnit.show();
+				fowUnit = other.GetComponent(typeof(FOWUnit)) as FOWUnit;
+				if (fowUnit && fowUnit.isEnemy) fowUnit.show();
 			}
 
 			return;
 		}
 
 		if (isEnemy == false) {
-			fowUnit = (FOWUnit)other.GetComponent(typeof(FOWUnit)) as FOWUnit;
-			if (fowUnit && fowUnit.isEnemy == valueBoo) fowUnit.show();
+			fowUnit = other.GetComponent(typeof(FOWUnit)) as FOWUnit;
+			if (fowUnit && fowUnit.isEnemy) fowUnit.show();
 		}
 	}
 
 	public override void Update () {
-		bool valueBoo = true;
 		if (FOW.isEnabled == false) return;
-		if (isEnemy == valueBoo && Time.time > lastUpdate + 3 && hidden == false) hide();
+		if (isEnemy && Time.time > lastUpdate + 3 && hidden == false) hide();
 	}
 
 	public virtual void hide () {
