@@ -158,8 +158,8 @@ public class App : IgnoreTime
         object[] textMeshes = barsPanel3D.gameObject.GetComponentsInChildren(typeof(TextMesh), true);
         for (int i = 0; i < textMeshes.Length; i++)
         {
-            TextMesh ui = (TextMesh)textMeshes[i];
-            ui.gameObject.SetActive(true);
+            TextMesh textMesh = (TextMesh)textMeshes[i];
+            textMesh.gameObject.SetActive(true);
         }
     }
 
@@ -169,8 +169,8 @@ public class App : IgnoreTime
         object[] textMeshes = barsPanel3D.gameObject.GetComponentsInChildren(typeof(TextMesh), true);
         for (int i = 0; i < textMeshes.Length; i++)
         {
-            TextMesh ui = (TextMesh)textMeshes[i];
-            ui.gameObject.SetActive(false);
+            TextMesh textMesh = (TextMesh)textMeshes[i];
+            textMesh.gameObject.SetActive(false);
         }
     }
 
@@ -219,11 +219,10 @@ public class App : IgnoreTime
 
     public virtual IEnumerator onLoadBeginYield(int level, float time)
     {
-        bool iTrue = true;
         yield return StartCoroutine(WaitForSecondsIgnore(time));
         GlobalEvents.OnLevelBegin(level);
         yield return StartCoroutine(WaitForSecondsIgnore(5));
-        if (NetworkSolutionView.onlineMode == iTrue)
+        if (NetworkSolutionView.onlineMode)
         {
             payForMultiplayer();
         }
@@ -237,8 +236,7 @@ public class App : IgnoreTime
 
     public static bool isPaused()
     {
-        int pauseValue = Time.timeScale == 0 ? 1 : 0;
-        return pauseValue == 1;
+        return Time.timeScale == 0;
     }
 
     public static void setCameraViewTo(Vector3 position)
@@ -246,12 +244,12 @@ public class App : IgnoreTime
         setCameraViewTo(position, true);
     }
 
-    public static void setCameraViewTo(Vector3 position, bool imm)
+    public static void setCameraViewTo(Vector3 position, bool immediately)
     {
         Vector3 pos = mainCameraObject.position;
         pos.x = position.x;
         pos.z = position.z;
-        mainCameraMovement.cameraPath.setPosition(mainCameraObject, pos, imm);
+        mainCameraMovement.cameraPath.setPosition(mainCameraObject, pos, immediately);
     }
 
     public static void showPauseScreen()
@@ -300,12 +298,12 @@ public class App : IgnoreTime
             return;
         }
 
-        string name = "gameMenuView";
-        if (lastView != name)
+        string viewName = "gameMenuView";
+        if (lastView != viewName)
         {
             saveView();
         }
-        lastView = name;
+        lastView = viewName;
         savedCullingMaskGameMenu = uiCamera.cullingMask;
         savedControlActiveGameMenu = mainCameraMovement.controlActive;
         uiCamera.cullingMask = uiCameraCullingMaskGameMenu;
@@ -317,22 +315,22 @@ public class App : IgnoreTime
         uiCamera.cullingMask = uiCameraCullingMaskBuilding;
         uiCamera.enabled = true;
         mainCameraMovement.controlActive = false;
-        string name = "videoBuildingView";
-        if (lastView != name)
+        string viewName = "videoBuildingView";
+        if (lastView != viewName)
         {
             saveView();
         }
-        lastView = name;
+        lastView = viewName;
     }
 
     public static void fullVideoView()
     {
-        string name = "fullVideoView";
-        if (lastView != name)
+        string viewName = "fullVideoView";
+        if (lastView != viewName)
         {
             saveView();
         }
-        lastView = name;
+        lastView = viewName;
         uiCamera.cullingMask = new LayerMask();
         uiCamera.enabled = true;
         mainCameraMovement.controlActive = false;
@@ -343,12 +341,12 @@ public class App : IgnoreTime
         uiCamera.cullingMask = uiCameraCullingMaskGameMenu;
         uiCamera.enabled = true;
         mainCameraMovement.controlActive = false;
-        string name = "videoView";
-        if (lastView != name)
+        string viewName = "videoView";
+        if (lastView != viewName)
         {
             saveView();
         }
-        lastView = name;
+        lastView = viewName;
     }
 
     public static void normalView()
@@ -361,12 +359,12 @@ public class App : IgnoreTime
         uiCamera.cullingMask = uiCameraCullingMask;
         uiCamera.enabled = true;
         mainCameraMovement.controlActive = true;
-        string name = "normalView";
-        if (lastView != name)
+        string viewName = "normalView";
+        if (lastView != viewName)
         {
             saveView();
         }
-        lastView = name;
+        lastView = viewName;
     }
 
     public static void playGame()
@@ -377,8 +375,7 @@ public class App : IgnoreTime
 
     public static void playGame(bool inMultiplayer)
     {
-        bool iTrue = true;
-        if (NetworkSolutionView.onlineMode == iTrue && inMultiplayer == false)
+        if (NetworkSolutionView.onlineMode && inMultiplayer == false)
         {
             return;
         }
@@ -397,16 +394,15 @@ public class App : IgnoreTime
 
     public static void pauseGame(bool cameraStop, bool inMultiplayer)
     {
-        bool iTrue = true;
-        if (NetworkSolutionView.onlineMode == iTrue && inMultiplayer == false)
+        if (NetworkSolutionView.onlineMode && inMultiplayer == false)
         {
             return;
         }
-        if (cameraStop == iTrue && mainCameraMovement)
+        if (cameraStop && mainCameraMovement)
         {
             mainCameraMovement.controlActive = false;
         }
-        if (inMultiplayer == iTrue)
+        if (inMultiplayer)
         {
             Time.timeScale = 1f;
         }
@@ -426,9 +422,8 @@ public class App : IgnoreTime
 
     public static void toggleSpeed()
     {
-        bool iTrue = true;
         currentGameSpeedUp = !currentGameSpeedUp;
-        if (currentGameSpeedUp == iTrue)
+        if (currentGameSpeedUp)
         {
             currentGameSpeed = 2f;
         }
@@ -486,7 +481,6 @@ public class App : IgnoreTime
 
     public static void awardMultiplayer()
     {
-        bool iTrue = true;
         int gold = PlayerPrefsExt.GetIntSecure("Multiplayer.awardCost", 0);
         int gems = PlayerPrefsExt.GetIntSecure("Multiplayer.awardExp", 0);
         PlayerPrefsExt.SetIntSecure("CurrentLevel.gained.gems", gems);
@@ -495,7 +489,7 @@ public class App : IgnoreTime
         MEService.Service.user.properties.addValue("ResourcesGems", gems);
         MEService.Service.RegisterUser(MainLoader.updateUserResources);
         PlayerPrefsExt.SetIntSecure("Multiplayer.awardCost.global", PlayerPrefsExt.GetIntSecure("Multiplayer.awardCost.global", 0) + PlayerPrefsExt.GetIntSecure("Multiplayer.awardCost", 0));
-        if (GameCenter.isPlayerAuthenticated() == iTrue)
+        if (GameCenter.isPlayerAuthenticated())
         {
             GameCenter.reportScore(PlayerPrefsExt.GetIntSecure("Multiplayer.awardCost.global", 0), "fww.lb.nuts");
         }
@@ -532,8 +526,7 @@ public class App : IgnoreTime
 
     public static void defeat()
     {
-        bool iTrue = true;
-        if (gameEnds == iTrue)
+        if (gameEnds)
         {
             return;
         }
@@ -545,7 +538,7 @@ public class App : IgnoreTime
         }
         else
         {
-            if (NetworkSolutionView.skirmishMode == iTrue)
+            if (NetworkSolutionView.skirmishMode)
             {
                 MEService.InstanceExtension.updateWin(MEService.Service.instance, MEService.InstanceExtension.bot.id, MEService.Service.user.id, true, false, true);
             }
@@ -555,7 +548,7 @@ public class App : IgnoreTime
             }
             Analytics.logEvent("Multiplayer", new Hash { { "Type", PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) <= 0 ? "Free" : "Payed" }, { "Level", "Level: " + PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) }, { "Type and Level", "Type: " + (PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) <= 0 ? "Free" : "Payed") + "; " + "Level: " + PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) } });
             PlayerPrefsExt.SetInt("Multiplayer.defeat", PlayerPrefsExt.GetInt("Multiplayer.defeat", 0) + 1);
-            if (GameCenter.isPlayerAuthenticated() == iTrue)
+            if (GameCenter.isPlayerAuthenticated())
             {
                 GameCenter.reportScore(PlayerPrefsExt.GetInt("Multiplayer.defeat", 0), "fww.lb.exp");
             }
@@ -572,17 +565,16 @@ public class App : IgnoreTime
 
     public static void win()
     {
-        bool iTrue = true;
-        if (gameEnds == iTrue)
+        if (gameEnds)
         {
             return;
         }
         OnLevelEnd();
-        if (NetworkSolutionView.onlineMode == iTrue || NetworkSolutionView.skirmishMode == iTrue)
+        if (NetworkSolutionView.onlineMode || NetworkSolutionView.skirmishMode)
         {
             Analytics.logEvent("Multiplayer", new Hash { { "Type", PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) <= 0 ? "Free" : "Payed" }, { "Level", "Level: " + PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) }, { "Type and Level", "Type: " + (PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) <= 0 ? "Free" : "Payed") + "; " + "Level: " + PlayerPrefsExt.GetInt("Multiplayer.awardCost", 0) } });
             awardMultiplayer();
-            if (NetworkSolutionView.skirmishMode == iTrue)
+            if (NetworkSolutionView.skirmishMode)
             {
                 MEService.InstanceExtension.updateWin(MEService.Service.instance, MEService.InstanceExtension.bot.id, MEService.Service.user.id, false, true, true);
             }
@@ -591,7 +583,7 @@ public class App : IgnoreTime
                 MEService.InstanceExtension.updateWin(MEService.Service.instance, 0, MEService.Service.user.id, false, true, true);
             }
             PlayerPrefsExt.SetInt("Multiplayer.win", PlayerPrefsExt.GetInt("Multiplayer.win", 0) + 1);
-            if (GameCenter.isPlayerAuthenticated() == iTrue)
+            if (GameCenter.isPlayerAuthenticated())
             {
                 GameCenter.reportScore(PlayerPrefsExt.GetInt("Multiplayer.win", 0), "fww.lb.new.mpwin");
             }
@@ -629,10 +621,9 @@ public class App : IgnoreTime
 
     public static void OnWindowEvent(Window window, string buttonName)
     {
-        bool iTrue = true;
         GlobalEvents.OnLevelEnd();
         playGame();
-        if (GameCenter.isPlayerAuthenticated() == iTrue)
+        if (GameCenter.isPlayerAuthenticated())
         {
             GameCenter.reportScore(PlayerPrefsExt.GetInt("ResourcesGems", 0), "fww.lb.new.exp");
             GameCenter.reportScore(PlayerPrefsExt.GetInt("ResourcesGold", 0), "fww.lb.new.nuts");
@@ -776,21 +767,19 @@ public class App : IgnoreTime
 
     public virtual void OnFirstLoad()
     {
-        App self_ = this;
         unitsList = new List<UnitCommon>();
         gameEnds = false;
         inGame = true;
-        (self_).putLayers();
-        mainCamera = (GameObject.FindWithTag("MainCamera") as GameObject).camera;
-        GameObject _uiCameraGO = GameObject.FindWithTag("UICamera");
-        if (_uiCameraGO != null)
+        putLayers();
+        mainCamera = GameObject.FindWithTag("MainCamera").camera;
+        GameObject uiCameraGO = GameObject.FindWithTag("UICamera");
+        if (uiCameraGO != null)
         {
-            uiCamera = _uiCameraGO.camera;
+            uiCamera = uiCameraGO.camera;
         }
         _switcherLineStartColor = switcherLineStartColor;
         _switcherLineEndColor = switcherLineEndColor;
-        object _camera = FindObjectOfType(typeof(CameraMovement));
-        CameraMovement mainMoveCamera = _camera as CameraMovement;
+        CameraMovement mainMoveCamera = FindObjectOfType(typeof(CameraMovement)) as CameraMovement;
         if (mainMoveCamera != null)
         {
             mainCameraObject = mainMoveCamera.transform;
@@ -812,8 +801,7 @@ public class App : IgnoreTime
 
     public static int getTerrainPointLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? terrainPointLayer : getTerrainPointLayer();
+        return !bitMask ? terrainPointLayer : getTerrainPointLayer();
     }
 
     public static int getTerrainPointLayer()
@@ -823,8 +811,7 @@ public class App : IgnoreTime
 
     public static int getTerrainObjectsLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? terrainObjectsLayer : getTerrainObjectsLayer();
+        return !bitMask ? terrainObjectsLayer : getTerrainObjectsLayer();
     }
 
     public static int getTerrainObjectsLayer()
@@ -834,8 +821,7 @@ public class App : IgnoreTime
 
     public static int getTerrainLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? terrainLayer : getTerrainLayer();
+        return !bitMask ? terrainLayer : getTerrainLayer();
     }
 
     public static int getTerrainLayer()
@@ -845,8 +831,7 @@ public class App : IgnoreTime
 
     public static int getTerrainDragLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? terrainDragLayer : getTerrainDragLayer();
+        return !bitMask ? terrainDragLayer : getTerrainDragLayer();
     }
 
     public static int getTerrainDragLayer()
@@ -856,8 +841,7 @@ public class App : IgnoreTime
 
     public static int getPathLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? pathLayer : getPathLayer();
+        return !bitMask ? pathLayer : getPathLayer();
     }
 
     public static int getPathLayer()
@@ -867,8 +851,7 @@ public class App : IgnoreTime
 
     public static int getUnitsLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? unitsLayer : getUnitsLayer();
+        return !bitMask ? unitsLayer : getUnitsLayer();
     }
 
     public static int getUnitsLayer()
@@ -878,8 +861,7 @@ public class App : IgnoreTime
 
     public static int getUnitLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? unitLayer : getUnitLayer();
+        return !bitMask ? unitLayer : getUnitLayer();
     }
 
     public static int getUnitLayer()
@@ -889,8 +871,7 @@ public class App : IgnoreTime
 
     public static int getBuildingLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? buildingLayer : getBuildingLayer();
+        return !bitMask ? buildingLayer : getBuildingLayer();
     }
 
     public static int getBuildingLayer()
@@ -900,8 +881,7 @@ public class App : IgnoreTime
 
     public static int getTrebuchetPlaceLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? trebuchetPlaceLayer : getTrebuchetPlaceLayer();
+        return !bitMask ? trebuchetPlaceLayer : getTrebuchetPlaceLayer();
     }
 
     public static int getTrebuchetPlaceLayer()
@@ -916,8 +896,7 @@ public class App : IgnoreTime
 
     public static int getWorkerTreeLayer(bool bitMask)
     {
-        bool iTrue = true;
-        return bitMask != iTrue ? workerTreeLayer : getWorkerTreeLayer();
+        return !bitMask ? workerTreeLayer : getWorkerTreeLayer();
     }
 
     public static int getWorkerTreeLayer()
@@ -927,8 +906,7 @@ public class App : IgnoreTime
 
     public static bool isMine(int pid)
     {
-        int mine = playerId == pid ? 1 : 0;
-        return mine == 1;
+        return playerId == pid;
     }
 
     public static int getPlayerId()
