@@ -81,49 +81,48 @@ public class CameraEffect : MonoBehaviourExt {
 
         public virtual void setEffectValue(CameraEffectList effect, float from, float to, float timer) {
                 if(effect == CameraEffectList.Vignetting) {
-                        Vignetting vEff =  GetComponent(typeof(Vignetting)) as Vignetting;
-                        if(vEff!=null) {
-                                vEff.intensity = Mathf.Lerp(from, to, timer);
+                        Vignetting vignetting =  GetComponent(typeof(Vignetting)) as Vignetting;
+                        if(vignetting!=null) {
+                                vignetting.intensity = Mathf.Lerp(from, to, timer);
 
-                                if(vEff.intensity==0) vEff.enabled = false;
-                                if(vEff.intensity>0) vEff.enabled = true;
+                                if(vignetting.intensity==0) vignetting.enabled = false;
+                                if(vignetting.intensity>0) vignetting.enabled = true;
                         }
                 }
         }
 
         public virtual IEnumerator play(CameraEffectList effect, float duration, float from, float to) {
-                bool bVal = true;
                 float timer = 0;
 
                 if(effect == CameraEffectList.SmoothGrayscale) {
-                        GrayscaleSaturationEffect gEff =  GetComponent(typeof(GrayscaleSaturationEffect)) as GrayscaleSaturationEffect;
-                        if(gEff!=null) {
-                                if(to==0) gEff.enabled = true;
+                        GrayscaleSaturationEffect grayscale =  GetComponent(typeof(GrayscaleSaturationEffect)) as GrayscaleSaturationEffect;
+                        if(grayscale!=null) {
+                                if(to==0) grayscale.enabled = true;
 
                                 timer = 0;
                                 while(timer<1) {
                                         timer += 0.1f/duration;
-                                        gEff.saturation = Mathf.Lerp(from, to, timer);
+                                        grayscale.saturation = Mathf.Lerp(from, to, timer);
                                         yield return null;
                                 }
 
-                                if(to>0 && Device.isSlow()==bVal) gEff.enabled = false;
+                                if(to>0 && Device.isSlow()) grayscale.enabled = false;
                         }
                 }
 
                 if(effect == CameraEffectList.Vignetting) {
-                        Vignetting vEff =  GetComponent(typeof(Vignetting)) as Vignetting;
-                        if(vEff!=null) {
-                                if(to>0) vEff.enabled = true;
+                        Vignetting vignetting =  GetComponent(typeof(Vignetting)) as Vignetting;
+                        if(vignetting!=null) {
+                                if(to>0) vignetting.enabled = true;
 
                                 timer = 0;
                                 while(timer<1) {
                                         timer += 0.1f/duration;
-                                        vEff.intensity = Mathf.Lerp(from, to, timer);
+                                        vignetting.intensity = Mathf.Lerp(from, to, timer);
                                         yield return null;
                                 }
 
-                                if(to==0) vEff.enabled = false;
+                                if(to==0) vignetting.enabled = false;
                         }
                 }
         }
@@ -279,7 +278,6 @@ public class CameraEffect : MonoBehaviourExt {
         }
 
         private IEnumerator start(Transform tr) {
-                bool bVal = true;
                 Vector3 objPos = tr.position;
                 _fogColor = new Color32(0,0,0,1);
                 float speed = 0.3f;
@@ -289,7 +287,7 @@ public class CameraEffect : MonoBehaviourExt {
                 float timer = 0;
                 Vector3 pos = Vector3.zero;
 
-                if(PathCamera.instance!=null && PathCamera.isZoom()==bVal) {
+                if(PathCamera.instance!=null && PathCamera.isZoom()) {
                         pos = (objPos + cameraPosition)/2;
                         pos.y = cameraPosition.y;
                 } else

@@ -71,17 +71,14 @@ public class CameraMovement : IgnoreTime {
 	}
 	
 	public override void Awake() {
-		bool bVal = true;
-		if(initAuto==bVal && App.mainCamera==null) App.initialize();
-		GameObject obj	= GameObject.FindGameObjectWithTag("CameraPathContainer");
-		if(obj!=null) cameraPath	= obj.GetComponent(typeof(PathCamera)) as PathCamera;
+		if(initAuto && App.mainCamera==null) App.initialize();
+		GameObject container	= GameObject.FindGameObjectWithTag("CameraPathContainer");
+		if(container!=null) cameraPath	= container.GetComponent(typeof(PathCamera)) as PathCamera;
 	}
 	
 	public override void Update() {
-		bool bVal = true;
-		if(jiggle==bVal) {
-			Vector3 vector	= new Vector3(UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt);
-			cameraShake.localPosition = vector;
+		if(jiggle) {
+			cameraShake.localPosition = new Vector3(UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt, UnityEngine.Random.value * jiggleAmt * 2 - jiggleAmt);
 		}
 	}
 	
@@ -111,11 +108,10 @@ public class CameraMovement : IgnoreTime {
 	}
 
 	public virtual void OnPinchMove (Vector2 fingerPos1, Vector2 fingerPos2, float delta) {
-		bool bVal = true;
 		if(controlActive==false) return;
 
-		if(delta > 0 && cameraPath.setZoomPath()==bVal) cameraPath.setPosition(transform, transform.position, false);
-		if(delta < 0 && cameraPath.setMainPath()==bVal) cameraPath.setPosition(transform, transform.position, false);
+		if(delta > 0 && cameraPath.setZoomPath()) cameraPath.setPosition(transform, transform.position, false);
+		if(delta < 0 && cameraPath.setMainPath()) cameraPath.setPosition(transform, transform.position, false);
 	} 
 	
 	public virtual void OnPinchEnd(Vector2 fingerPos1, Vector2 fingerPos2) {
@@ -128,8 +124,7 @@ public class CameraMovement : IgnoreTime {
 	}
 	
 	public virtual void OnFingerUp (int fingerId, Vector2 fingerPos, float delta) {
-		bool bVal = true;
-		if(videoViewInProgress==bVal) PreviewCamera.instance.stop();
+		if(videoViewInProgress) PreviewCamera.instance.stop();
 	}
 	
 	public virtual void OnLateLoad() {
@@ -137,13 +132,12 @@ public class CameraMovement : IgnoreTime {
 	}
 	
 	public virtual void OnLoadBegin() {
-		bool bVal = true;
 		if(NetworkSolutionView.onlineMode==false) {
 			if(Tutorial.instance!=null) return;
 			
 			videoView();
 		} else {
-				if(NetworkSolution.isServer()==bVal) cameraPath.setPosition(transform, cameraPath.getEndPoint());
+				if(NetworkSolution.isServer()) cameraPath.setPosition(transform, cameraPath.getEndPoint());
 					else cameraPath.setPosition(transform, cameraPath.getStartPoint());
 
 				activeCameras();
@@ -188,7 +182,6 @@ public class CameraMovement : IgnoreTime {
 	}
 	
 	public virtual void OnDragBegin (Vector2 fingerPos, Vector2 startPos) {
-		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;
 		
@@ -199,34 +192,32 @@ public class CameraMovement : IgnoreTime {
                 if(!App.mainCamera)
                         App.mainCamera = Camera.main;
 
-		if(cameraPath.isZooming()==bVal) return;
+		if(cameraPath.isZooming()) return;
 		
 			startPositionVector = Vector3.zero;
 			
 			if(PlayerPrefsExt.GetInt("Application.prefs.cameraMovement", 0)==0) {
 				Ray ray = App.mainCamera.ScreenPointToRay(startPos);
 				RaycastHit hit = new RaycastHit();
-				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))==bVal) startPositionVector = hit.point;
+				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))) startPositionVector = hit.point;
 			} else startPositionVector	= new Vector3(startPos.x, 0, startPos.y);
 
 			cameraPath.onDragBegin();
 	}
 	
 	public virtual void OnDragEnd(Vector2 fingerPos) {
-		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;
 
 		// camera control is deactivated
 		if(controlActive==false) return;
 		
-		if(cameraPath.isZooming()==bVal) return;
+		if(cameraPath.isZooming()) return;
 		
 			startPositionVector = Vector3.zero;
 	}
 	
 	public virtual void OnDragMove (Vector2 fingerPos, Vector2 delta) {
-		bool bVal = true;
 		// if tutorial is opend
 		if(Tutorial.instance!=null) return;
 
@@ -239,13 +230,13 @@ public class CameraMovement : IgnoreTime {
                 if(!App.mainCamera)
                         App.mainCamera = Camera.main;
 
-		if(cameraPath.isZooming()==bVal) return;
+		if(cameraPath.isZooming()) return;
 			Vector3 pos;
 			if(PlayerPrefsExt.GetInt("Application.prefs.cameraMovement", 0)==0) {
 				Ray ray					= App.mainCamera.ScreenPointToRay(fingerPos);
 				RaycastHit hit;
 				pos							= Vector3.zero;
-				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))==bVal) pos	= startPositionVector - hit.point;
+				if (Physics.Raycast(ray, out hit, 1000f, App.getTerrainLayer(true))) pos	= startPositionVector - hit.point;
 			} else {
 				pos							= new Vector3(delta.x, 0, delta.y)/5f;
 				pos = -pos;
