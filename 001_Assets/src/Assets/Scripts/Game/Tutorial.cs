@@ -61,8 +61,6 @@ public class TutorialItem : IgnoreTime {
 
     public virtual void OnClickWaitTarget() {
 
-        var self = this;
-
         TutorialMessage.waitTargetCompleted = false;
 
         repeatTimesCurrent++;
@@ -70,15 +68,13 @@ public class TutorialItem : IgnoreTime {
             waitForClickOnTag = "";
             Tutorial.ShowNextItem();
         } else {
-            StartCoroutine(self._show());
+            StartCoroutine(_show());
         }
     }
 
     public virtual void OnTrigger() {
 
-        var rs = true;
-
-        if (videoView == rs && followObject == rs) {
+        if (videoView && followObject) {
             videoView = false;
         } else if (videoTagsVideo) {
             TutorialVideoViewItem.currentTag = "";
@@ -91,8 +87,6 @@ public class TutorialItem : IgnoreTime {
     }
 
     public override void Update() {
-
-        var rs = true;
 
         if (Tutorial.instance == null)
         {
@@ -109,7 +103,7 @@ public class TutorialItem : IgnoreTime {
             return;   
         }
 
-        if (followObject == rs) {
+        if (followObject) {
             if (followGO != null) {
                 if (!followGO.activeSelf) {
                     followGO.tag = "Untagged";
@@ -123,27 +117,24 @@ public class TutorialItem : IgnoreTime {
         }
 
         if (waitForClickOnTag != "") {
-            if (waitForClickOnTag == TutorialMessage.waitTargetTag && TutorialMessage.waitTargetCompleted == rs) {
+            if (waitForClickOnTag == TutorialMessage.waitTargetTag && TutorialMessage.waitTargetCompleted) {
                 OnClickWaitTarget();
             }
         }
     }
 
     public virtual void show() {
-        var self = this;
-        StartCoroutine (self._show ());
+        StartCoroutine (_show ());
     }
 
     IEnumerator _show() {
 
-        var rs = true;
-            
         if (Tutorial.instance == null)
         {
             yield break;   
         }
 
-        if (speedX2 == rs) {
+        if (speedX2) {
             Time.timeScale = 2.0f;
         }
         else
@@ -152,14 +143,14 @@ public class TutorialItem : IgnoreTime {
         UIButtonMessage.tutorialWaitForClickOn = null;
 
         Window win = Tutorial.mainWindow;
-        if (showBackground == rs) win.showBackground();
+        if (showBackground) win.showBackground();
         else
             win.hideBackground();
 
-        if (setSpecialMagicReady == rs) {
-            BuildingMain bMain = Players.getBuildingMain(1) as BuildingMain;
-            bMain.specialMagicReady[specialMagicIndex] = true;
-            bMain.specialMagicUsed[specialMagicIndex] = 0;
+        if (setSpecialMagicReady) {
+            BuildingMain buildingMain = Players.getBuildingMain(1);
+            buildingMain.specialMagicReady[specialMagicIndex] = true;
+            buildingMain.specialMagicUsed[specialMagicIndex] = 0;
         }
 
         win.show();
@@ -177,11 +168,11 @@ public class TutorialItem : IgnoreTime {
             }
         }
 
-        if (objectWithButton == rs) Tutorial.mainWindow.mainButton.gameObject.SetActive(true);
+        if (objectWithButton) Tutorial.mainWindow.mainButton.gameObject.SetActive(true);
         else
             Tutorial.mainWindow.mainButton.gameObject.SetActive(false);
 
-        if (objectWithCancelButton == rs) Tutorial.mainWindow.cancelButton.gameObject.SetActive(true);
+        if (objectWithCancelButton) Tutorial.mainWindow.cancelButton.gameObject.SetActive(true);
         else
             Tutorial.mainWindow.cancelButton.gameObject.SetActive(false);
 
@@ -191,15 +182,15 @@ public class TutorialItem : IgnoreTime {
 
         foreach (GameObject go in enableObjects) {
             if (go != null) {
-                go.SetActive(rs);
-                UIWidget wig = go.GetComponent(typeof(UIWidget)) as UIWidget;
-                if (wig != null) {
+                go.SetActive(true);
+                UIWidget widget = go.GetComponent(typeof(UIWidget)) as UIWidget;
+                if (widget != null) {
                     Color col = Color.white;
                     col.a = 0;
-                    wig.color = col;
-                    TweenColor.Begin(wig.gameObject, 1f, Color.white);
+                    widget.color = col;
+                    TweenColor.Begin(widget.gameObject, 1f, Color.white);
                 }
-                wig = null;
+                widget = null;
             }
         }
 
@@ -212,9 +203,9 @@ public class TutorialItem : IgnoreTime {
 
         App.godMode = godMode;
 
-        if (castUnit == rs) {
-            GameObject tCast = GameObject.FindWithTag(castTag);
-            Vector3 pos = tCast.transform.position;
+        if (castUnit) {
+            GameObject castTarget = GameObject.FindWithTag(castTag);
+            Vector3 pos = castTarget.transform.position;
             for (int i = 0; i < unitsCount; i++) {
                 if (castUnitPlayer == 1)
                     Tutorial.buildingMain.unitCast(pos, castObject);
@@ -229,7 +220,7 @@ public class TutorialItem : IgnoreTime {
             TutorialMessage.waitTargetTag = waitForClickOnTag;
             GameObject foundGO = null;
             while (foundGO == null) {
-                foundGO = GameObject.FindWithTag(waitForClickOnTag) as GameObject;
+                foundGO = GameObject.FindWithTag(waitForClickOnTag);
                 yield return null;
             }
             UIButtonMessage.tutorialWaitForClickOn = foundGO;
@@ -239,29 +230,29 @@ public class TutorialItem : IgnoreTime {
         if (centerOnTag != "") {
 
             while (centerOnTagGO == null) {
-                centerOnTagGO = GameObject.FindWithTag(centerOnTag) as GameObject;
+                centerOnTagGO = GameObject.FindWithTag(centerOnTag);
                 yield return null;
             }
         }
 
-        if (setTrebuchetReady == rs) {
+        if (setTrebuchetReady) {
             Tutorial.playerMain.trebuchetIconReloaded = false;
             Tutorial.playerMain.trebuchetIconValue = 0;
         }
 
-        if (disableAllClicks == rs) {
+        if (disableAllClicks) {
             TutorialMessage.waitTargetCompleted = false;
             TutorialMessage.waitTargetTag = "NoTag";
             UIButtonMessage.tutorialWaitForClickOn = gameObject;
         }
             
-        if (videoView == rs) {
+        if (videoView) {
             App.videoBuildingView();
         } else {
             App.normalView();
         }
 
-        if (objectIs3D == rs) {
+        if (objectIs3D) {
             if (centerOnTagGO != null)
                 App.setCameraViewTo(centerOnTagGO.transform.position, false);
             else if (UIButtonMessage.tutorialWaitForClickOn != null) {
@@ -271,7 +262,7 @@ public class TutorialItem : IgnoreTime {
         }
         App.pauseCamera();
 
-        if (hide3DBars == rs) App.barsPanel3D.gameObject.SetActive(false);
+        if (hide3DBars) App.barsPanel3D.gameObject.SetActive(false);
         else
             App.barsPanel3D.gameObject.SetActive(true);
 
@@ -281,12 +272,12 @@ public class TutorialItem : IgnoreTime {
         if (Tutorial.instance == null) return;
         foreach (GameObject go in enableObjects) {
             if (go != null) {
-                UIWidget wig = go.GetComponent(typeof(UIWidget)) as UIWidget;
-                if (wig != null) {
+                UIWidget widget = go.GetComponent(typeof(UIWidget)) as UIWidget;
+                if (widget != null) {
                     Color col = Color.white;
                     col.a = 0;
-                    wig.color = Color.white;
-                    TweenColor tween = TweenColor.Begin(wig.gameObject, 1f, col);
+                    widget.color = Color.white;
+                    TweenColor tween = TweenColor.Begin(widget.gameObject, 1f, col);
                     tween.eventReceiver = gameObject;
                     tween.callWhenFinished = "OnFadedOut";
                 } else
@@ -312,26 +303,22 @@ public class TutorialTrigger : MonoBehaviourExt {
 
     public override void Update() {
 
-        var rs = true;
-
         if (Tutorial.instance == null)
         {
             return;   
         }
 
-        if (worked == rs)
+        if (worked)
         {
             return;   
         }
         
-        if (Physics.CheckSphere(transform.position, radius, mask) == rs) {
+        if (Physics.CheckSphere(transform.position, radius, mask)) {
             hit();
         }
     }
 
     public virtual void hit() {
-
-        var self = this;
 
         if (Tutorial.lastItem == null)
         {
@@ -346,18 +333,18 @@ public class TutorialTrigger : MonoBehaviourExt {
         worked = true;
 
         if (triggerVideoView != null) {
-            Collider[] colls = Physics.OverlapSphere(transform.position, radius, mask);
-            foreach (Collider coll in colls) {
-                UnitMain um = coll.GetComponent(typeof(UnitMain))as UnitMain;
-                if (um != null && !um.worker) {
-                    triggerVideoView.Show(um.transform);
+            Collider[] colliders = Physics.OverlapSphere(transform.position, radius, mask);
+            foreach (Collider coll in colliders) {
+                UnitMain unit = coll.GetComponent(typeof(UnitMain))as UnitMain;
+                if (unit != null && !unit.worker) {
+                    triggerVideoView.Show(unit.transform);
                     break;
                 }
             }
         } else {
             var item = Tutorial.FindItem(index) as TutorialItem;
             if (item != null) {
-                StartCoroutine(self._hit(item));
+                StartCoroutine(_hit(item));
             }
         }
     }
@@ -378,15 +365,13 @@ public class TutorialTriggerEvent : MonoBehaviourExt {
 
     public virtual void hit() {
 
-        var self = this;
-        
         if (worked) return;
         if (Tutorial.lastItem == null || Tutorial.lastItem.index != index) return;
         
         worked = true;
         TutorialItem item = Tutorial.FindItem(index) as TutorialItem;
         if (item != null) {
-            StartCoroutine(self._hit(item));
+            StartCoroutine(_hit(item));
         }
 
     }
@@ -404,23 +389,21 @@ public class TutorialVideoViewItem : MonoBehaviourExt {
     [NonSerialized]
     public static string currentTag;
     public string tagItem = "";
-    Transform obj;
+    Transform target;
 
     public virtual void Show(Transform tr) {
-        obj = tr;
+        target = tr;
         currentTag = tagItem;
     }
 
     public override void Update() {
 
-        var rs = true;
-
-        if (App.mainCameraMovement == null || App.mainCameraMovement.controlActive == rs) return;
+        if (App.mainCameraMovement == null || App.mainCameraMovement.controlActive) return;
 
         if (currentTag != tagItem) return;
 
         App.mainCameraMovement.transform.position = transform.position;
-        App.mainCameraMovement.transform.LookAt(obj);
+        App.mainCameraMovement.transform.LookAt(target);
     }
 
     public virtual void OnDrawGizmos() {
