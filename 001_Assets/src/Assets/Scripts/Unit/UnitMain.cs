@@ -154,12 +154,11 @@ public class UnitMain : UnitCommon
 	
 	public virtual void applyMagicRPC (string effectUID, bool isEnemyTerritory) 
 	{
-		bool showFX = true;
 		magicEffect.Add(new MagicEffect(GlobalUnitList.getMagic(effectUID), isEnemyTerritory));
 		GameObject magicFX = (GameObject)Instantiate(Resources.Load(GlobalUnitList.getMagic(effectUID).prefabPath) as GameObject, transform.position, transform.rotation);
 		magicFX.transform.parent = transform;
 		magicFX = null;
-		if(playerId == App.playerId || Players.isBot(playerId) == showFX) magicEffect[magicEffectIndex].start(this);
+		if(playerId == App.playerId || Players.isBot(playerId)) magicEffect[magicEffectIndex].start(this);
 		magicEffectIndex++;
 	}
 	
@@ -167,10 +166,8 @@ public class UnitMain : UnitCommon
 	{
 		if(magicEffect != null && magicEffect.Count > 0) 
 		{
-			MagicEffect effect;
-			foreach(object effectObj in magicEffect) 
+			foreach(MagicEffect effect in magicEffect) 
 			{
-				effect = (MagicEffect)effectObj;
 				effect.update();
 			}
 		}
@@ -214,8 +211,7 @@ public class UnitMain : UnitCommon
 	
 	public virtual bool playAnimation (string[] animationName, string animationGroup, float speedDefault) 
 	{
-		bool IsLoop = true;
-		if(destroing == IsLoop) return false;
+		if(destroing) return false;
 		if(animationName == null) return false;
 		if(animationName.Length == 0) return false;
 		if(animationObject == null || animationObject.Length == 0) return false;
@@ -236,7 +232,7 @@ public class UnitMain : UnitCommon
 						animationObject[i].animateOnlyIfVisible = false;
 						animationObject[i].cullingType = AnimationCullingType.AlwaysAnimate;
 					} else {
-						animationObject[i].animateOnlyIfVisible = IsLoop;
+						animationObject[i].animateOnlyIfVisible = true;
 						animationObject[i].cullingType = AnimationCullingType.BasedOnRenderers;
 					}
 				}
@@ -304,8 +300,7 @@ public class UnitMain : UnitCommon
 	
 	public virtual float getSightRange ()
 	{
-		bool IsLoop = true;
-		if(worker == IsLoop) return unit.attack.sightRange; else {
+		if(worker) return unit.attack.sightRange; else {
 			float range = Skills.getValue(playerId, "units.attack.range", unit.attack.sightRange, SkillType.Plus);
 			if(isArcher) {
 				float maxAttackRange = getAttackRange();
@@ -317,8 +312,7 @@ public class UnitMain : UnitCommon
 	
 	public virtual float getAttackRange ()
 	{
-		bool IsLoop = true;
-		return (worker == IsLoop) ? unit.attack.maxRange : 
+		return (worker) ? unit.attack.maxRange : 
 		((isArcher == false) ? unit.attack.maxRange : Skills.getValue(playerId, "units.attack.range", unit.attack.maxRange, SkillType.Plus));
 	}
 	
@@ -329,24 +323,22 @@ public class UnitMain : UnitCommon
 	
 	public virtual float getDamage ()
 	{
-		bool IsLoop = true;
+		var damage = UnityEngine.Random.Range(unit.damage.from, unit.damage.to);
 		
-		var returnFloat = UnityEngine.Random.Range(unit.damage.from, unit.damage.to);
-		
-		float specQuick = playerMain.getVillage(VillageMain.SpecialKey.Damage);
-		returnFloat += Math.pc(returnFloat, specQuick); 
+		float villageBonus = playerMain.getVillage(VillageMain.SpecialKey.Damage);
+		damage += Math.pc(damage, villageBonus); 
 
-		if(worker == IsLoop) 
+		if(worker) 
 		{
 			var playerIdReal = playerId;
-			if(Players.isBot(playerId) == IsLoop) playerIdReal = 1;
-			returnFloat = Skills.getValue(playerIdReal, "workers.attack.damage", returnFloat, SkillType.Plus);
+			if(Players.isBot(playerId)) playerIdReal = 1;
+			damage = Skills.getValue(playerIdReal, "workers.attack.damage", damage, SkillType.Plus);
 		} 
 		else
 		{
-		 	returnFloat = Skills.getValue(playerId, "units.damage.range", returnFloat, SkillType.Plus);
+		 	damage = Skills.getValue(playerId, "units.damage.range", damage, SkillType.Plus);
 		}
-		return returnFloat;
+		return damage;
 	}
 	
 	public virtual float getAngularSpeed ()
@@ -361,7 +353,6 @@ public class UnitMain : UnitCommon
 	
 	public virtual float getSpeed ()
 	{
-		bool IsLoop = true;
 		if(unit.movement == null) return 0;
 		
 		currentSpeed = UnityEngine.Random.Range(unit.movement.speedFrom, unit.movement.speedTo);
@@ -383,11 +374,11 @@ public class UnitMain : UnitCommon
 		
 		if(currentSpeed < 3) currentSpeed = 3;
 		if(auraSpeed > 0) currentSpeed += auraSpeed;
-		if(slowSpeed == IsLoop) currentSpeed = slowValue;
+		if(slowSpeed) currentSpeed = slowValue;
 		if(playerMain != null) 
 		{	
-			var specQuick = playerMain.getVillage(VillageMain.SpecialKey.Speed);
-			currentSpeed += Math.pc(currentSpeed, specQuick);
+			var villageBonus = playerMain.getVillage(VillageMain.SpecialKey.Speed);
+			currentSpeed += Math.pc(currentSpeed, villageBonus);
 		}
 		return currentSpeed;
 	}
@@ -399,16 +390,15 @@ public class UnitMain : UnitCommon
 	
 	private void initBullet () 
 	{
-		bool IsLoop = true;
-		if(isArcher == IsLoop && !string.IsNullOrEmpty(unitBullet)) 
+		if(isArcher && !string.IsNullOrEmpty(unitBullet)) 
 		{
 			var a = 0;
-			var check = false;
-			if(unitMover.reloadSlot > 0) check = IsLoop;
+			var onlyReloadSlot = false;
+			if(unitMover.reloadSlot > 0) onlyReloadSlot = true;
 			
 			var k = 0;
 			for(a = 0; a < unitBulletInstantiate.Length; ++a) {
-				if(check == IsLoop && a != unitMover.reloadSlot - 1) continue;
+				if(onlyReloadSlot && a != unitMover.reloadSlot - 1) continue;
 				k++;
 			}
 			
@@ -418,7 +408,7 @@ public class UnitMain : UnitCommon
 			GameObject bulletObj = null;
 			k = 0;
 			for(a = 0; a < unitBulletInstantiate.Length; ++a) {
-				if(check == IsLoop && a != unitMover.reloadSlot - 1) continue;
+				if(onlyReloadSlot && a != unitMover.reloadSlot - 1) continue;
 				
 				bulletObj = UnitsPull.Instantiate("bullet" + unitBullet, "Prefabs/Bullets/" + unitBullet);
 				bulletObj.transform.position = unitBulletInstantiate[a].position;
@@ -441,8 +431,7 @@ public class UnitMain : UnitCommon
 	
 	public virtual void stopHit () 
 	{
-		bool IsLoop = true;
-		if(unitParticleFire == IsLoop) {
+		if(unitParticleFire) {
 			for(int i = 0, k = unitBulletInstantiate.Length; i < k; i++) unitBulletInstantiate[i].particleSystem.Stop();
 			if(unitParticleObject != null) StartCoroutine_Auto(unitParticleObject.close());
 		}
@@ -450,7 +439,6 @@ public class UnitMain : UnitCommon
 	
 	public override void hit ()
 	{
-		bool IsLoop = true;
 		if(App.godMode == App.GodMode.All || App.godMode == App.GodMode.AllWithoutTrebuchet) return;
 		
 		bool isFake = false;
@@ -462,7 +450,7 @@ public class UnitMain : UnitCommon
 			if(Time.time < shootTime) return;
 			shootTime = Time.time + fireSpeed;
 
-			if(unitParticleFire == IsLoop) 
+			if(unitParticleFire) 
 			{
 				if(unitParticleObject != null) StartCoroutine_Auto(unitParticleObject.open());
 				for(int i = 0, k = unitBulletInstantiate.Length; i < k; i++) {
@@ -489,16 +477,16 @@ public class UnitMain : UnitCommon
 			
 			
 			itemConfig = UnitSpecial.getHitDamage(unit, branchLevel);
-			if(itemConfig != null && itemConfig.getSpecialResultChance() == IsLoop) { specString = UnitSpecial.critPrefab; hitDamage += itemConfig.getValue(hitDamage); }
+			if(itemConfig != null && itemConfig.getSpecialResultChance()) { specString = UnitSpecial.critPrefab; hitDamage += itemConfig.getValue(hitDamage); }
 		
 			itemConfig = UnitSpecial.getHealing(unit, hitDamage, unitInstance.lifes);
-			if(itemConfig != null && itemConfig.getSpecialResultChance() == IsLoop) healing(itemConfig.getValue(unit.health.lifes), UnitSpecial.healingPrefab);
+			if(itemConfig != null && itemConfig.getSpecialResultChance()) healing(itemConfig.getValue(unit.health.lifes), UnitSpecial.healingPrefab);
 			
 			itemConfig = UnitSpecial.getHealingFriends(unit);
 			if(itemConfig != null) healingRadius(itemConfig.getValue(), itemConfig.getRadius(), UnitSpecial.healingRadiusPrefab);
 			
 			itemConfig = UnitSpecial.getCastUnit(unit);
-			if(itemConfig != null) if(Players._players.test == IsLoop) TestUnitRun.instance.unitCast(transform, itemConfig.getUnit(), playerId); else playerMain.getBuildingMain().unitCast(transform, itemConfig.getUnit());
+			if(itemConfig != null) if(Players._players.test) TestUnitRun.instance.unitCast(transform, itemConfig.getUnit(), playerId); else playerMain.getBuildingMain().unitCast(transform, itemConfig.getUnit());
 			
 			if(!unitInstance.isBuilding()) {
 				itemConfig = UnitSpecial.getCaptureUnit(unit);
@@ -511,10 +499,10 @@ public class UnitMain : UnitCommon
 			}
 			
 			itemConfig = UnitSpecial.getRageDamage(unit, lifesMax);
-			if(itemConfig != null && itemConfig.getSpecialResultChance() == IsLoop) { specString = UnitSpecial.rageDamagePrefab; hitDamage += itemConfig.getValue(hitDamage); }
+			if(itemConfig != null && itemConfig.getSpecialResultChance()) { specString = UnitSpecial.rageDamagePrefab; hitDamage += itemConfig.getValue(hitDamage); }
 			
 			itemConfig = UnitSpecial.getResourcesOnKill(unit, hitDamage, unitInstance.lifes);
-			if(itemConfig != null && itemConfig.getSpecialResultChance() == IsLoop) 
+			if(itemConfig != null && itemConfig.getSpecialResultChance()) 
 			{
 				specString = UnitSpecial.resourcesOnKillPrefab;
 				playerMain.resources.mining(itemConfig.getResources()); 
@@ -555,16 +543,16 @@ public class UnitMain : UnitCommon
 			
 			if(unitMover.targets.attackTarget == null) return;
 			
-			if(unitMover.targets.unitInstance != null && unitMover.targets.unitInstance.isUnit() == IsLoop) {
-				if(specString == UnitSpecial.captureUnitPrefab && unitMover.targets.unitInstance.getPlayerIdUnitMain.worker == IsLoop) specString = string.Empty;
+			if(unitMover.targets.unitInstance != null && unitMover.targets.unitInstance.isUnit()) {
+				if(specString == UnitSpecial.captureUnitPrefab && unitMover.targets.unitInstance.getPlayerIdUnitMain.worker) specString = string.Empty;
 				unitMover.targets.unitInstance.getPlayerIdUnitMain.hit(this, unit.branchLevel, hitDamage, specString, specValue);
-			} else if(unitMover.targets.unitInstance != null && unitMover.targets.unitInstance.isBuilding() == IsLoop) unitMover.targets.unitInstance.getPlayerIdBuildingMain.hit(this, unit.branchLevel, hitDamage, specString, specValue); 
+			} else if(unitMover.targets.unitInstance != null && unitMover.targets.unitInstance.isBuilding()) unitMover.targets.unitInstance.getPlayerIdBuildingMain.hit(this, unit.branchLevel, hitDamage, specString, specValue); 
 			else {
 				var tree = unitMover.targets.attackTarget.GetComponent(typeof(WorkerTree)) as WorkerTree;
 				if(tree != null) {
-					var getAdd = tree.hit(hitDamage);
-					if(getAdd > 0) {
-						if(workerVillage != null && !workerVillage.workerHit(this, getAdd)) unitMover.orders.moveToVillage();
+					var woodGained = tree.hit(hitDamage);
+					if(woodGained > 0) {
+						if(workerVillage != null && !workerVillage.workerHit(this, woodGained)) unitMover.orders.moveToVillage();
 					} else if(!tree.canHit(this))unitMover.orders.moveToVillage();
 				}
 			}
@@ -574,23 +562,22 @@ public class UnitMain : UnitCommon
 	
 	protected override void OnHit (StorageUnit branchLevel, float hitDamage, string spec, float specValue) 
 	{
-		bool IsLoop = true;
 		if(this == null) return;
-		if(destroing == IsLoop) return;
-		if(markedToDestroy == IsLoop) return;
+		if(destroing) return;
+		if(markedToDestroy) return;
 		if(!gameObject.activeSelf) return;
-		Transform pos = transform;
+		Transform tr = transform;
 		
 		if(branchLevel != null) 
 		{
-			SpecialItemConfig getSpecial = UnitSpecial.getBlockDamage(unit, branchLevel);
-			if(getSpecial != null && getSpecial.getSpecialResultChance() == IsLoop) 
+			SpecialItemConfig special = UnitSpecial.getBlockDamage(unit, branchLevel);
+			if(special != null && special.getSpecialResultChance()) 
 			{
-				UnitSpecial.showSpecial(UnitSpecial.blockDamagePrefab, pos);
-				hitDamage -= getSpecial.getValue(hitDamage);
+				UnitSpecial.showSpecial(UnitSpecial.blockDamagePrefab, tr);
+				hitDamage -= special.getValue(hitDamage);
 				if(hitDamage < 0) hitDamage = 0;
-			} else showSpecial(spec, pos, false);
-		} else showSpecial(spec, pos, false);
+			} else showSpecial(spec, tr, false);
+		} else showSpecial(spec, tr, false);
 		
 		if(spec == UnitSpecial.freezePrefab) 
 		{
@@ -602,7 +589,7 @@ public class UnitMain : UnitCommon
 		if(unit.health.lifes > lifesMax) unit.health.lifes = lifesMax;
 		updateLifes();
 		unitMover.applyProperties();
-		if(NetworkSolutionMain.isMe(playerId) == IsLoop && unit.health.lifes <= 0) 
+		if(NetworkSolutionMain.isMe(playerId) && unit.health.lifes <= 0) 
 		{
 			destroy();
 		}
@@ -653,14 +640,14 @@ public class UnitMain : UnitCommon
 	
 	public virtual void healingRadius (float perc, float radius, string spec) 
 	{
-		Collider[] units = null;
-		UnitInstance unit = null;
+		Collider[] colliders = null;
+		UnitInstance unitInstance = null;
 		
-		units = Physics.OverlapSphere(transform.position, radius, unitMover.unitLayerMask);
-		if(units.Length > 0) {
-			foreach(Collider friend in units) {
-				unit = friend.GetComponent(typeof(UnitInstance)) as UnitInstance;
-				if(unit != null && unit.getOwner() != 0 && unit.getOwner() == playerId) unit.getPlayerIdUnitMain.NSView.RPC(unit.getPlayerIdUnitMain, new Action<float, string>(healingPercRPC).Method, NSTargets.All, new object[]{perc, spec});
+		colliders = Physics.OverlapSphere(transform.position, radius, unitMover.unitLayerMask);
+		if(colliders.Length > 0) {
+			foreach(Collider friend in colliders) {
+				unitInstance = friend.GetComponent(typeof(UnitInstance)) as UnitInstance;
+				if(unitInstance != null && unitInstance.getOwner() != 0 && unitInstance.getOwner() == playerId) unitInstance.getPlayerIdUnitMain.NSView.RPC(unitInstance.getPlayerIdUnitMain, new Action<float, string>(healingPercRPC).Method, NSTargets.All, new object[]{perc, spec});
 			}
 		}
 	}
@@ -701,11 +688,9 @@ public class UnitMain : UnitCommon
 	
 	public override void destroy (bool withBonus) 
 	{
-		bool IsLoop = true;
-		UnitMain self = this;
-		if(NetworkSolutionMain.isMe(playerId) == IsLoop) 
+		if(NetworkSolutionMain.isMe(playerId)) 
 		{	
-			self.destroyGlobalRPC(withBonus);
+			destroyGlobalRPC(withBonus);
 		}
 	}
 	
@@ -717,10 +702,9 @@ public class UnitMain : UnitCommon
 	[RPC]
 	public override void destroyRPC (bool withBonus) 
 	{
-		bool IsLoop = true;
-		if(markedToDestroy == IsLoop) return;
+		if(markedToDestroy) return;
 		
-		markedToDestroy = IsLoop;
+		markedToDestroy = true;
 		
 		if(metaball != null) metaball.OnDestroy();
 		if(destroing == false && Players._players.test == false) {
@@ -730,53 +714,52 @@ public class UnitMain : UnitCommon
 			GlobalEvents.OnUnitDie(playerId, lastHitOwnerId, this as UnitCommon);
 		}
 		
-		if(Players._players.test == false && withBonus == IsLoop)
-			if(playerId != lastHitOwnerId || Players.isBot(lastHitOwnerId) == IsLoop)
+		if(Players._players.test == false && withBonus)
+			if(playerId != lastHitOwnerId || Players.isBot(lastHitOwnerId))
 				Players.addBonus(lastHitOwnerId, unit.dieCost);
 	
-		bool Regeneration = (unit.health.regenerateCount <= 0) ? false : true;
+		bool regenerates = (unit.health.regenerateCount <= 0) ? false : true;
 
 		if(gameObject != null) {
 			if(bar != null) bar.hide();
-			if(Regeneration == true) 
+			if(regenerates == true) 
 			{
 				BuildingMain buildingMain = playerMain.getBuildingMain();
 				if(buildingMain != null) buildingMain.unitCast(transform.position, new StorageUnit(unit.branch, unit.level, UnitDataBranchType.Unit), unit.health.regenerateTime);
 			
 			}
-			GameObject prefabClon = UnitsPull.Instantiate("die" + unit.prefabDieBranchIndex + "-" + unit.prefabDieUnitIndex, unit.diePrefabPath);
-			if(prefabClon != null) 
+			GameObject dieObject = UnitsPull.Instantiate("die" + unit.prefabDieBranchIndex + "-" + unit.prefabDieUnitIndex, unit.diePrefabPath);
+			if(dieObject != null) 
 			{
-				UnitsPullDestroyTimed prefabClonTimeD = null;
-				prefabClonTimeD = prefabClon.GetComponent(typeof(UnitsPullDestroyTimed)) as UnitsPullDestroyTimed;
-				if(prefabClonTimeD != null) prefabClonTimeD.destroy(unit.health.regenerateTime + 2.5f);
-				prefabClonTimeD = null;
+				UnitsPullDestroyTimed dieObjectTimer = null;
+				dieObjectTimer = dieObject.GetComponent(typeof(UnitsPullDestroyTimed)) as UnitsPullDestroyTimed;
+				if(dieObjectTimer != null) dieObjectTimer.destroy(unit.health.regenerateTime + 2.5f);
+				dieObjectTimer = null;
 				
-				prefabClon.transform.position = transform.position;
-				prefabClon.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360f), 0);
+				dieObject.transform.position = transform.position;
+				dieObject.transform.rotation = Quaternion.Euler(0, UnityEngine.Random.Range(0, 360f), 0);
 			}
-			prefabClon = null;
+			dieObject = null;
 			
-			if(worker == IsLoop && workerVillage != null) workerVillage.onWorkerDie(this);
+			if(worker && workerVillage != null) workerVillage.onWorkerDie(this);
 			
 			UnitsPull.Destroy(unit.uniqueId, gameObject);
 		}
-		destroing = IsLoop;
+		destroing = true;
 		
-		if(worker == IsLoop && workerVillage != null && workerVillage.playerId == playerId) workerVillage.updateWorkers();
+		if(worker && workerVillage != null && workerVillage.playerId == playerId) workerVillage.updateWorkers();
 	}
 	
 	override public void Awake () 
 	{
-		bool IsLoop = true;
 		unitMover = GetComponent(typeof(UnitMover)) as UnitMover;
-		if(neutral == IsLoop) onUnitInit();
+		if(neutral) onUnitInit();
 	}
 
 	virtual public void onUnitInit ()
 	{
-		BuildingUnit v = new BuildingUnit(unit);
-		onCreate(playerId, v);
+		BuildingUnit buildingUnit = new BuildingUnit(unit);
+		onCreate(playerId, buildingUnit);
 	}
 	
 	virtual public void onUnitInit (TurretInfo turretInfo) 
@@ -792,8 +775,7 @@ public class UnitMain : UnitCommon
 	
 	virtual public void setupMaterial (int playerId, bool bump) 
 	{
-		bool IsLoop = true;
-		if(setupMaterialsAuto == IsLoop && materialChanger != null) materialChanger.changeUnit(playerId);
+		if(setupMaterialsAuto && materialChanger != null) materialChanger.changeUnit(playerId);
 	}
 	
 	override protected void OnCapture (int newPlayerId) 
@@ -826,7 +808,6 @@ public class UnitMain : UnitCommon
 	
 	virtual public void reset (Boo.Lang.ICallable callback, UnitMain unitMain, UnitInstance unitInstance, int playerId, BuildingUnit buildingUnit, VillageMain villageMain, Transform startPoint) 
 	{
-		UnitMain self = this;
 		this.playerId = 0;
 		destroing = false;
 		markedToDestroy = false;
@@ -837,7 +818,7 @@ public class UnitMain : UnitCommon
 
 		if(bar != null) bar.setValue(100);
 		
-		StartCoroutine(self._reset(callback, unitMain, unitInstance, playerId, buildingUnit, villageMain, startPoint));
+		StartCoroutine(_reset(callback, unitMain, unitInstance, playerId, buildingUnit, villageMain, startPoint));
 		
 	}
 	
@@ -851,7 +832,6 @@ public class UnitMain : UnitCommon
 	
 	virtual public void onCreate (int pid, BuildingUnit buildingUnit) 
 	{
-		bool IsLoop = true;
 		unit = buildingUnit;
 		if(unit.health != null) lifesMax = unit.health.lifes;
 		
@@ -866,41 +846,41 @@ public class UnitMain : UnitCommon
 		if(type == Type.Unit) {
 			
 			//Params
-			if(isArcher == IsLoop) {
-				var getChaseDistance = Skills.getValue(playerId, "units.attack.range", unit.attack.maxRange, SkillType.Plus);
-				var getSightRange = Skills.getValue(playerId, "units.attack.range", unit.attack.sightRange, SkillType.Plus);
-				var getDamage = Skills.getValue(playerId, "units.damage.range", unit.damage.from, SkillType.Plus);
+			if(isArcher) {
+				var chaseDistance = Skills.getValue(playerId, "units.attack.range", unit.attack.maxRange, SkillType.Plus);
+				var sightRange = Skills.getValue(playerId, "units.attack.range", unit.attack.sightRange, SkillType.Plus);
+				var damage = Skills.getValue(playerId, "units.damage.range", unit.damage.from, SkillType.Plus);
 				
-				if(getSightRange > getChaseDistance) getSightRange = getChaseDistance;
+				if(sightRange > chaseDistance) sightRange = chaseDistance;
 				
-				unit.attack.maxRange = getChaseDistance;
-				unit.attack.sightRange = getSightRange;
-				unit.damage.from = getDamage;
-				unit.damage.to = getDamage;
+				unit.attack.maxRange = chaseDistance;
+				unit.attack.sightRange = sightRange;
+				unit.damage.from = damage;
+				unit.damage.to = damage;
 			}
 			
-			float getSpeed = 0;
-			float getLifes = 0;
-			if(worker == IsLoop) {
+			float speed = 0;
+			float lifes = 0;
+			if(worker) {
 				var playerIdReal = playerId;
-				if(Players.isBot(playerId) == IsLoop) playerIdReal = 1;
+				if(Players.isBot(playerId)) playerIdReal = 1;
 				
-				getSpeed = Skills.getValue(playerIdReal, "workers.movement.speed", unit.movement.speedFrom, SkillType.Plus);
-				getLifes = unit.health.lifes;
+				speed = Skills.getValue(playerIdReal, "workers.movement.speed", unit.movement.speedFrom, SkillType.Plus);
+				lifes = unit.health.lifes;
 			} else {
-				getSpeed = Skills.getValue(playerId, "units.movement.speed", unit.movement.speedFrom, SkillType.Plus);
-				getLifes = Skills.getValue(playerId, "units.health.lifes", unit.health.lifes, SkillType.Plus);
+				speed = Skills.getValue(playerId, "units.movement.speed", unit.movement.speedFrom, SkillType.Plus);
+				lifes = Skills.getValue(playerId, "units.health.lifes", unit.health.lifes, SkillType.Plus);
 			} 
 			if(playerMain != null) {
-				var specQuick = playerMain.getVillage(VillageMain.SpecialKey.Lifes);
-				getLifes += Math.pc(getLifes, specQuick);
+				var villageBonus = playerMain.getVillage(VillageMain.SpecialKey.Lifes);
+				lifes += Math.pc(lifes, villageBonus);
 			}
 			
-			unit.health.lifes = getLifes;
-			lifesMax = getLifes;
+			unit.health.lifes = lifes;
+			lifesMax = lifes;
 			
-			unit.movement.speedFrom = getSpeed;
-			unit.movement.speedTo = getSpeed;
+			unit.movement.speedFrom = speed;
+			unit.movement.speedTo = speed;
 		} else {
 			//Params
 			var unitAttackRange = Skills.getValue(playerId, "towers.attack.range", unit.attack.maxRange, SkillType.Plus);
@@ -921,16 +901,16 @@ public class UnitMain : UnitCommon
 		if(fowUnit != null) fowUnit.init();
 		updateLifes();
 		
-		if(NetworkSolutionMain.isMe(playerId) == IsLoop) 
+		if(NetworkSolutionMain.isMe(playerId)) 
 		{
-			SpecialItemConfig getSpecial = UnitSpecial.getAuraSpeed(unit);
-			if(getSpecial != null) setAura(Aura.Speed, getSpecial.getRadius(), getSpecial.getValue());
+			SpecialItemConfig special = UnitSpecial.getAuraSpeed(unit);
+			if(special != null) setAura(Aura.Speed, special.getRadius(), special.getValue());
 			
-			getSpecial = UnitSpecial.getAuraDamage(unit);
-			if(getSpecial != null) setAura(Aura.Damage, getSpecial.getRadius(), getSpecial.getValue());
+			special = UnitSpecial.getAuraDamage(unit);
+			if(special != null) setAura(Aura.Damage, special.getRadius(), special.getValue());
 			
-			getSpecial = UnitSpecial.getAuraShield(unit);
-			if(getSpecial != null) setAura(Aura.Shield, getSpecial.getRadius(), getSpecial.getValue());
+			special = UnitSpecial.getAuraShield(unit);
+			if(special != null) setAura(Aura.Shield, special.getRadius(), special.getValue());
 		}
 	}
 
