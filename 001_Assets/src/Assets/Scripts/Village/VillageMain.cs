@@ -91,21 +91,20 @@ public class VillageMain : LocalizationSystem {
     #region Private methods
 
     private WorkerTree getGoodWorkerTreeRandom(UnitMain unitMain) {
-        bool truemain  = true;
         int  countGood = 0;
         for (int i = 0; i < workerPlaces.Length; i++)
-            if (workerPlaces[i] != null && workerPlaces[i].canCatch(unitMain) == truemain)
+            if (workerPlaces[i] != null && workerPlaces[i].canCatch(unitMain))
                 countGood++;
 
         if (countGood == 0)return null;
 
-        int k = Random.Range(0, countGood);
+        int chosen = Random.Range(0, countGood);
         countGood = 0;
 
         for (int i = 0; i < workerPlaces.Length; i++) {
             if (workerPlaces[i] == null) continue;
-            if (workerPlaces[i].canCatch(unitMain) == truemain) {
-                if (k == countGood) {
+            if (workerPlaces[i].canCatch(unitMain)) {
+                if (chosen == countGood) {
                     return workerPlaces[i];
                 }
                 countGood++;
@@ -117,8 +116,8 @@ public class VillageMain : LocalizationSystem {
 
     public virtual WorkerTree getWorkerPoint(UnitMain unitMain) {
         if (workerPlaces != null) {
-            WorkerTree wt = getGoodWorkerTreeRandom(unitMain);
-            if (wt != null) return wt;
+            WorkerTree tree = getGoodWorkerTreeRandom(unitMain);
+            if (tree != null) return tree;
         }
         return null;
     }
@@ -155,12 +154,11 @@ public class VillageMain : LocalizationSystem {
     }
 
     public virtual void onWorkerSet(UnitMain unitMain) {
-        bool truemain = true;
         if (workers == null || (workers != null && workers.Length == 0)) resetWorkers();
 
         foreach (VillageWorker vw in workers) {
             if (vw.unitMain == unitMain) {
-                if (NetworkSolutionView.skirmishMode == truemain && Players.isBot(playerId) == truemain && MEService.InstanceExtension.bot.bonusk > 0)
+                if (NetworkSolutionView.skirmishMode && Players.isBot(playerId) && MEService.InstanceExtension.bot.bonusk > 0)
                     playerMain.resources.mining(new PlayerResources((int)(vw.woodCurrent * MEService.InstanceExtension.bot.bonusk), 0, 0, 0, 0));
                 else
                     playerMain.resources.mining(new PlayerResources((int)vw.woodCurrent, 0, 0, 0, 0));
@@ -175,7 +173,6 @@ public class VillageMain : LocalizationSystem {
     #region updateWorkers/addWorker
 
     public virtual void updateWorkers(){
-        bool truemain = true;
         if (workers == null || (workers != null && workers.Length == 0)) resetWorkers();
 
         if (playerMain == null || playerMain.getBuildingMain() == null) return;
@@ -186,7 +183,7 @@ public class VillageMain : LocalizationSystem {
 
             if (!vw.creating) {
                 if (vw.unitMain == null ||
-                    vw.unitMain != null && vw.unitMain.destroing == truemain
+                    vw.unitMain != null && vw.unitMain.destroing
                    ) {
 
                     vw.unitMain = null;
@@ -230,8 +227,7 @@ public class VillageMain : LocalizationSystem {
     }
 
     private void resetWorkersDo() {
-        bool truemain = true;
-        if (workersPoint == truemain) {
+        if (workersPoint) {
             if (playerId > 0 && unitPosition != null && playerMain != null && playerMain.getBuildingMain() != null) {
                 int i = 0;
 
@@ -272,13 +268,12 @@ public class VillageMain : LocalizationSystem {
     }
 
     public override void OnLateLoad() {
-        bool truemain = true;
-        if (Device.isSlow() == truemain) {
+        if (Device.isSlow()) {
             foreach (ParticleSystem ps in GetComponentsInChildren(typeof(ParticleSystem)))
                 ps.gameObject.SetActive(false);
         }
 
-        if (NetworkSolutionView.onlineMode == truemain) {
+        if (NetworkSolutionView.onlineMode) {
             level = 1;
             workersCount = 1;
             if (type == VillageType.Castle) workersCount = 5;
@@ -286,7 +281,7 @@ public class VillageMain : LocalizationSystem {
                 playerId = 0;
                 lastPlayerId = 0;
                 playerIdToCatch = 0;
-                if (workersPoint == truemain) timeToCatch = 5;
+                if (workersPoint) timeToCatch = 5;
             }
         }
 
@@ -294,29 +289,29 @@ public class VillageMain : LocalizationSystem {
 
         if (type != VillageType.Castle) {
             // local object effect catch on line
-            GameObject v = null;
-            v = (GameObject)Instantiate(Resources.Load("Prefabs/Effect/VillagePoint") as GameObject,
+            GameObject go = null;
+            go = (GameObject)Instantiate(Resources.Load("Prefabs/Effect/VillagePoint") as GameObject,
                               transform.position, Quaternion.identity);
-            v.transform.parent = transform;
-            v.transform.localPosition = Vector3.zero;
-            v.transform.localPosition = new Vector3(v.transform.localPosition.x,
+            go.transform.parent = transform;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localPosition = new Vector3(go.transform.localPosition.x,
                           -transform.localPosition.y + 0.1f,
-                          v.transform.localPosition.z);
+                          go.transform.localPosition.z);
 
-            v.transform.localScale = Vector3.one;
+            go.transform.localScale = Vector3.one;
 
-            linkerPoint = v.GetComponent(typeof(LinkerVillageCatch)) as LinkerVillageCatch;
+            linkerPoint = go.GetComponent(typeof(LinkerVillageCatch)) as LinkerVillageCatch;
             linkerPoint.setSize(platformSize);
 
             // local object on panel
-            v = (GameObject)Instantiate(Resources.Load("Prefabs/Path/VillageIcon") as GameObject,
+            go = (GameObject)Instantiate(Resources.Load("Prefabs/Path/VillageIcon") as GameObject,
                               transform.position, Quaternion.Euler(-90, 0, 0));
-            v.transform.parent = App.barsPanel3D;
-            Destroy(v.GetComponent(typeof(UIPanel)) as UIPanel);
-            v.transform.position = transform.position + new Vector3(0, 20, 0);
-            v.transform.localScale = Vector3.one;
+            go.transform.parent = App.barsPanel3D;
+            Destroy(go.GetComponent(typeof(UIPanel)) as UIPanel);
+            go.transform.position = transform.position + new Vector3(0, 20, 0);
+            go.transform.localScale = Vector3.one;
 
-            linker = v.GetComponent(typeof(LinkerVillageIcon)) as LinkerVillageIcon;
+            linker = go.GetComponent(typeof(LinkerVillageIcon)) as LinkerVillageIcon;
             linker.onCatch      = onCatch;
             linker.onStartCatch = onStartCatch;
 
@@ -330,19 +325,19 @@ public class VillageMain : LocalizationSystem {
                 linker.setCost(miningValue.wood);
             }
 
-            if (damagePoint == truemain) {
+            if (damagePoint) {
                 if (damage < 0) sign = "-";
                 linker.setCost(sign + Mathf.Abs(damage).ToString() + "%");
                 checkProgress = false;
             }
 
-            if (lifesPoint == truemain) {
+            if (lifesPoint) {
                 if (lifes < 0) sign = "-";
                 linker.setCost(sign + Mathf.Abs(lifes).ToString() + "%");
                 checkProgress = false;
             }
 
-            if (speedPoint == truemain) {
+            if (speedPoint) {
                 if (speed < 0) sign = "-";
                 linker.setCost(sign + Mathf.Abs(speed).ToString() + "%");
                 checkProgress = false;
@@ -358,7 +353,7 @@ public class VillageMain : LocalizationSystem {
             linker.setIcon(villageIcon);
             linker.setLevel(level);
 
-            v = null;
+            go = null;
         }
 
         startTimeToCatch = timeToCatch;
@@ -403,8 +398,7 @@ public class VillageMain : LocalizationSystem {
     }
 
     public virtual bool upgradeVillage() {
-        bool truemain = true;
-        if (canUpgrade == truemain && playerMain.resources.wood >= getUpgradeCost()) {
+        if (canUpgrade && playerMain.resources.wood >= getUpgradeCost()) {
             if (level < maxUpgrade || maxUpgrade == 0) {
                 playerMain.resources.spent(getUpgradeCost(),
                     PlayerResources.ResourceType.Wood);
@@ -451,7 +445,6 @@ public class VillageMain : LocalizationSystem {
     }
 
     public virtual void setCatched() {
-        bool truemain = true;
         foreach (BuildingPlace bp in getTowersPoints()) {
             if (bp != null)
                 bp.onEndCatch(playerIdToCatch);
@@ -463,10 +456,10 @@ public class VillageMain : LocalizationSystem {
         if (type == VillageType.Castle && playerId > 0) playerIdToCatch = playerId;
 
         if (playerIdToCatch > 0 && playerId > 0 && playerId != playerIdToCatch) {
-            if (manaPoint == truemain)      Players.getMain(playerId).removeMaxMana(miningMaxMana);
-            if (damagePoint == truemain)    Players.getMain(playerId).removeVillage(SpecialKey.Damage);
-            if (lifesPoint == truemain)     Players.getMain(playerId).removeVillage(SpecialKey.Lifes);
-            if (speedPoint == truemain)     Players.getMain(playerId).removeVillage(SpecialKey.Speed);
+            if (manaPoint)      Players.getMain(playerId).removeMaxMana(miningMaxMana);
+            if (damagePoint)    Players.getMain(playerId).removeVillage(SpecialKey.Damage);
+            if (lifesPoint)     Players.getMain(playerId).removeVillage(SpecialKey.Lifes);
+            if (speedPoint)     Players.getMain(playerId).removeVillage(SpecialKey.Speed);
         }
 
         if (NetworkSolutionMain.isMe(playerIdToCatch) == false) {
@@ -474,24 +467,23 @@ public class VillageMain : LocalizationSystem {
             return;
         }
 
-        if (catchInProgress == truemain)return;
+        if (catchInProgress)return;
 
-        catchInProgress = truemain;
+        catchInProgress = true;
         NSView.RPC(this as MonoBehaviour, new System.Action<int>(setCatchedRPC).Method, NSTargets.All, new object[] { playerIdToCatch });
     }
 
     [RPC]
     public virtual void setCatchedRPC(int playerId) {
-        bool truemain = true;
         if(sfxOnCatch != null)
             sfxOnCatch.Play();
 
         if (pathSwitchersEnableOnCatch != null && pathSwitchersEnableOnCatch.Length > 0) {
-            foreach (PathSwitcher ps in pathSwitchersEnableOnCatch) {
-                if (ps != null) {
-                    ps.switchElement(0);
-                    ps.disableSwitcherFor((int)lastPlayerId);
-                    ps.enableSwitcherFor(playerId);
+            foreach (PathSwitcher pathSwitcher in pathSwitchersEnableOnCatch) {
+                if (pathSwitcher != null) {
+                    pathSwitcher.switchElement(0);
+                    pathSwitcher.disableSwitcherFor((int)lastPlayerId);
+                    pathSwitcher.enableSwitcherFor(playerId);
                 }
             }
         }
@@ -503,13 +495,13 @@ public class VillageMain : LocalizationSystem {
 
         playerMain = Players.getMain(this.playerId);
 
-        if (workersPoint == truemain)
+        if (workersPoint)
             resetWorkers();
 
         gameObject.layer = (int)Players.getBuildingsLayerMask(this.playerId);
 
 
-        if (Players.isBot(this.playerId) == truemain && App.computerBotMain) {
+        if (Players.isBot(this.playerId) && App.computerBotMain) {
             App.computerBotMain.onCatchPoint(this);
         }
 
@@ -527,10 +519,10 @@ public class VillageMain : LocalizationSystem {
 
         showHideBuildingZones();
 
-        if (manaPoint    == truemain) playerMain.addMaxMana(miningMaxMana);
-        if (damagePoint  == truemain) playerMain.addVillage(SpecialKey.Damage, damage);
-        if (lifesPoint   == truemain) playerMain.addVillage(SpecialKey.Lifes, lifes);
-        if (speedPoint   == truemain) playerMain.addVillage(SpecialKey.Speed, speed);
+        if (manaPoint) playerMain.addMaxMana(miningMaxMana);
+        if (damagePoint) playerMain.addVillage(SpecialKey.Damage, damage);
+        if (lifesPoint) playerMain.addVillage(SpecialKey.Lifes, lifes);
+        if (speedPoint) playerMain.addVillage(SpecialKey.Speed, speed);
 
         if (type != VillageType.Castle) {
             GlobalEvents.OnPointCatched(this.playerId);
@@ -579,7 +571,7 @@ public class VillageMain : LocalizationSystem {
     }
 
     public virtual void updateVillageInfo() {
-        (Players.getMain(App.playerId) as PlayerMain).updateVillageInfo(this);
+        Players.getMain(App.playerId).updateVillageInfo(this);
         if (linker != null) linker.setLevel(level);
     }
 
@@ -604,12 +596,12 @@ public class VillageMain : LocalizationSystem {
         linker.clearPlayers(playerId);
 
         Collider[] hitColliders = Physics.OverlapSphere(transform.position, platformSize, App.getUnitsLayer());
-        UnitInstance ui;
+        UnitInstance unitInstance;
         foreach (Collider hitCollider in hitColliders) {
-            ui = hitCollider.GetComponent(typeof(UnitInstance)) as UnitInstance;
-            if (ui != null && ui.isWorker() == false) {
-                if ((ui.getBuildingUnit() == null) || (ui.getBuildingUnit() != null && !ui.getBuildingUnit().envNeutral))
-                    if (linker != null) linker.addPlayer(ui.getOwner());
+            unitInstance = hitCollider.GetComponent(typeof(UnitInstance)) as UnitInstance;
+            if (unitInstance != null && unitInstance.isWorker() == false) {
+                if ((unitInstance.getBuildingUnit() == null) || (unitInstance.getBuildingUnit() != null && !unitInstance.getBuildingUnit().envNeutral))
+                    if (linker != null) linker.addPlayer(unitInstance.getOwner());
             }
         }
     }
@@ -635,8 +627,6 @@ public class VillageMain : LocalizationSystem {
     #endregion
 
     public override void Update() {
-        bool truemain = true;
-
         if (!Application.isPlaying) return;
 
         // mining and push resource timer for refresh
@@ -652,7 +642,7 @@ public class VillageMain : LocalizationSystem {
             }
         }
 
-        if (linker != null && checkProgress == truemain)
+        if (linker != null && checkProgress)
             linker.setMiningProgress(miningTime, miningTimeCurrent);
 
         if (type == VillageType.Castle)return;

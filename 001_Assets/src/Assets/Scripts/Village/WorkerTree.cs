@@ -38,11 +38,10 @@ public class WorkerTree : NS {
     private bool initing = false;
 
     public override void init(UnitMain unitMain){
-        bool truemain = true;
         if(initingUnitMain == null)initing = false;
-        if(initing == truemain)return;
+        if(initing)return;
 
-        initing         = truemain;
+        initing         = true;
         initingUnitMain = unitMain;
         NSView.RPC(this as MonoBehaviour, new System.Action<NetworkSolutionViewID>(initRPC).Method, NSTargets.All, new object[] { unitMain.NSView.getViewID() });
     }
@@ -52,9 +51,9 @@ public class WorkerTree : NS {
         NetworkSolutionView nsView = NetworkSolutionMain.Find(viewID) as NetworkSolutionView;
 
         if (nsView != null) {
-            UnitMain um = nsView.GetComponentInChildren(typeof(UnitMain)) as UnitMain;
-            if (um != null) {
-                unitMain = um;
+            UnitMain unit = nsView.GetComponentInChildren(typeof(UnitMain)) as UnitMain;
+            if (unit != null) {
+                unitMain = unit;
                 unitMain.unitMover.orders.moveToTree(tr);
                 initingUnitMain = null;
                 initing = false;
