@@ -7,16 +7,14 @@ public class DisableDeviceComponents : MonoBehaviourExt {
 		public MonoBehaviour[] components;
 
 	public override void Start() {
-		DisableDeviceComponents	self	= this;
-	
-		self.hide();
+		hide();
 	}
 
 	private void show() {
-		foreach(MonoBehaviour component in components) (component as MonoBehaviour).enabled = true;
+		foreach(MonoBehaviour component in components) component.enabled = true;
 	}
 	
 	private void hide() {
-		foreach(MonoBehaviour component in components) (component as MonoBehaviour).enabled = false;
+		foreach(MonoBehaviour component in components) component.enabled = false;
 	}
 }

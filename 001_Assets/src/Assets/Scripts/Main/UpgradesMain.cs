@@ -271,9 +271,9 @@ public class UpgradesMain : IgnoreTime
   StartCoroutine(switchCamera(pos, Quaternion.identity, null, false));
  }
 
- public virtual void switchCamera(Vector3 pos, bool imm)
+ public virtual void switchCamera(Vector3 pos, bool immediately)
  {
-  StartCoroutine(switchCamera(pos, Quaternion.identity, null, imm));
+  StartCoroutine(switchCamera(pos, Quaternion.identity, null, immediately));
  }
 
  public virtual void switchCamera(Vector3 pos, Quaternion rot, UpgradesPlatformUnit showOnly)
@@ -281,7 +281,7 @@ public class UpgradesMain : IgnoreTime
   StartCoroutine(switchCamera(pos, rot, showOnly, false));
  }
 
- public virtual IEnumerator switchCamera(Vector3 pos, Quaternion rot, UpgradesPlatformUnit showOnly, bool imm)
+ public virtual IEnumerator switchCamera(Vector3 pos, Quaternion rot, UpgradesPlatformUnit showOnly, bool immediately)
  {
   if (showOnly != null && inUnit)
    yield break;
@@ -301,12 +301,12 @@ public class UpgradesMain : IgnoreTime
   if (currentHero != null && currentHero.shown)
   {
    upgradesSpecial.lockBack.SetActive(false);
-   ((Collider)upgradesSpecial.back).enabled = false;
+   upgradesSpecial.back.enabled = false;
   }
   else
   {
    upgradesSpecial.lockBack.SetActive(true);
-   ((Collider)upgradesSpecial.back).enabled = true;
+   upgradesSpecial.back.enabled = true;
   }
   if (showOnly != null)
   {
@@ -323,7 +323,7 @@ public class UpgradesMain : IgnoreTime
   }
   newPosition = pos;
   newRotation = rot;
-  if (!imm)
+  if (!immediately)
   {
    float timer = 0f;
    while (timer <= 1f)
@@ -347,7 +347,7 @@ public class UpgradesMain : IgnoreTime
    while (currentHero.shown)
     yield return null;
    upgradesSpecial.lockBack.SetActive(true);
-   ((Collider)upgradesSpecial.back).enabled = true;
+   upgradesSpecial.back.enabled = true;
   }
  }
 

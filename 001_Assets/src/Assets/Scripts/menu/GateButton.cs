@@ -78,7 +78,7 @@ public class GateButton : MonoBehaviourExt {
 		if (activated == 1) return;
 		activated = 1;
 
-		((ItemWindow)GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
+		(GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
 
 		if (link().button) link().button.gameObject.SetActive(true);
 		if (link().disabled) link().disabled.gameObject.SetActive(false);
@@ -89,7 +89,7 @@ public class GateButton : MonoBehaviourExt {
 		if (activated == 2) return;
 		activated = 2;
 		
-		((ItemWindow)GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
+		(GetComponent(typeof(ItemWindow)) as ItemWindow).updateLight();
 
 		if (link().button) link().button.gameObject.SetActive(false);
 		if (link().disabled) link().disabled.gameObject.SetActive(true);

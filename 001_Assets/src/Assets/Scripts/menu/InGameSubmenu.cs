@@ -144,20 +144,20 @@ public class InGameSubmenu : MonoBehaviourExt {
 				}
 
 				int i = 0;
-				Component[] res = items[index].GetComponents(typeof(UITweener));
-				for (i = 0;i < res.Length; i++)	if (playPause == true) {
-					if (res[i] as TweenPosition ||res[i] as TweenRotation ||res[i] as TweenScale)
-						((UITweener)res[i]).Play(shown);
+				Component[] tweeners = items[index].GetComponents(typeof(UITweener));
+				for (i = 0;i < tweeners.Length; i++)	if (playPause == true) {
+					if (tweeners[i] as TweenPosition ||tweeners[i] as TweenRotation ||tweeners[i] as TweenScale)
+						((UITweener)tweeners[i]).Play(shown);
 
 				} else {
-					if (res[i] as TweenColor) (res[i] as TweenColor).color = Color.white;
+					if (tweeners[i] as TweenColor) (tweeners[i] as TweenColor).color = Color.white;
 
 					if (index == 0) {
-						if (res[i] as TweenRotation)
-							((UITweener)res[i]).Play(shown);
+						if (tweeners[i] as TweenRotation)
+							((UITweener)tweeners[i]).Play(shown);
 					} else {
-						if (res[i] as TweenPosition ||res[i] as TweenRotation ||res[i] as TweenScale)
-							((UITweener)res[i]).Play(shown);
+						if (tweeners[i] as TweenPosition ||tweeners[i] as TweenRotation ||tweeners[i] as TweenScale)
+							((UITweener)tweeners[i]).Play(shown);
 					}
 
 				}

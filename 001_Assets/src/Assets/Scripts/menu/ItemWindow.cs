@@ -113,40 +113,40 @@ public class ItemWindow : IgnoreTime {
 		if (uiLight == null) return;
 		if (uiLightSource == null) return;
 	
-		bool activate = ((GateButton)GetComponent(typeof(GateButton)) as GateButton).isActive();
+		bool gateActive = (GetComponent(typeof(GateButton)) as GateButton).isActive();
 
 		if (index == 1) {
 			uiLight.enabled = true;
 			if (side == 0) uiLight.transform.localRotation = Quaternion.Euler(0,0,0);
 			else uiLight.transform.localRotation = Quaternion.Euler(180,0,0);
 			 
-			if (activate == true) {
+			if (gateActive == true) {
 				if (uiLightSource.spriteName == "towersBackRed") uiLight.color = Color.red;
 				if (uiLightSource.spriteName == "towersBackGreen") uiLight.color = Color.green;
 			}
-			if (activate == false) uiLight.color = Color.white;
+			if (gateActive == false) uiLight.color = Color.white;
 			TweenPosition.Begin(uiLight.gameObject, 0.1f, Vector3.zero - position);
 		}
 	}
 
 	virtual public void calcPosition() {
-		Vector2 pz = new Vector2(); 
+		Vector2 newPosition = new Vector2(); 
 
 		switch (index) {
 			case -1:
-			if (softScale == true) pz = new Vector2( -size.x - size.x/7, 0 ); else pz = new Vector2( -ScreenExt.width/2f, 0 + size.y/2 );
+			if (softScale == true) newPosition = new Vector2( -size.x - size.x/7, 0 ); else newPosition = new Vector2( -ScreenExt.width/2f, 0 + size.y/2 );
 			
 			break;
 			default:
 
 			if  (side == 0)  {
-				pz = new Vector2( index * ( size.x / 7 ), index * size.y );
+				newPosition = new Vector2( index * ( size.x / 7 ), index * size.y );
 			} else {
-				pz = new Vector2( index * ( size.x / 7 ), -index * size.y ); 
+				newPosition = new Vector2( index * ( size.x / 7 ), -index * size.y ); 
 			} 
 			break;
 		}
 
-		position = pz;
+		position = newPosition;
 	}	
 }

@@ -7,7 +7,7 @@ public class ParticleRound : MonoBehaviourExt {
 	Transform tr;
 	float angle;
 	float positionTime;
-	float speed;
+	float duration;
 	float startY;
 	float endY;
 	ParticleSystem ps;
@@ -18,13 +18,13 @@ public class ParticleRound : MonoBehaviourExt {
 		emit(20, 1);
 	}
 
-	void emit (float size, float time) {
+	void emit (float height, float duration) {
 		tr = transform;
 		angle = 0;
-		speed = time;
+		this.duration = duration;
 		positionTime = 0;
 		startY = tr.position.y;
-		endY = tr.position.y + size;
+		endY = tr.position.y + height;
 		ps = GetComponent(typeof(ParticleSystem)) as ParticleSystem;
 		ps.Play();
 		start = true;
@@ -34,9 +34,9 @@ public class ParticleRound : MonoBehaviourExt {
 		if (start == false) return;
 		angle += 1;
 		tr.Rotate(0, angle, 0);
-		positionTime += Time.deltaTime / speed;
-		float s = Mathf.Lerp(startY, endY, positionTime);
-		tr.position = tr.position = new Vector3(tr.position.x, s, tr.position.z);
+		positionTime += Time.deltaTime / duration;
+		float y = Mathf.Lerp(startY, endY, positionTime);
+		tr.position = new Vector3(tr.position.x, y, tr.position.z);
 
 		if (positionTime >= 1) {
 			ps.Stop();
