@@ -97,7 +97,7 @@ public class Trebuchet : NS
 				i = 1;
 				PlayerPrefsExt.SetIntSecure(
 					RuntimeServices.op_Addition("Trebuchet.bullets.", i),
-					((int)((int)MEService.Service.user.properties.getValue(RuntimeServices.op_Addition("Trebuchet.bullets.", i))))
+					((int)MEService.Service.user.properties.getValue(RuntimeServices.op_Addition("Trebuchet.bullets.", i)))
 					);
 			}
 			{
@@ -105,7 +105,7 @@ public class Trebuchet : NS
 				i = 2;
 				PlayerPrefsExt.SetIntSecure(
 					RuntimeServices.op_Addition("Trebuchet.bullets.", i),
-					((int)((int)MEService.Service.user.properties.getValue(RuntimeServices.op_Addition("Trebuchet.bullets.", i))))
+					((int)MEService.Service.user.properties.getValue(RuntimeServices.op_Addition("Trebuchet.bullets.", i)))
 					);
 			}
 		}
@@ -119,13 +119,13 @@ public class Trebuchet : NS
 		}
 		if (bulletIndex > 1)
 		{
-			((MEService.User)MEService.Service.user).properties.addValue(
+			MEService.Service.user.properties.addValue(
 				RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex),
-				((object)(value))
+				value
 				);
 			PlayerPrefsExt.SetIntSecure(
 				RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex),
-				((int)(((int)(PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0)) + value)))
+				PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0) + value
 				);
 			MEService.Service.RegisterUser( new Action<MEService.WWW.ResponseState, MEService.User>(onRegisterUser));
 		}
@@ -137,15 +137,15 @@ public class Trebuchet : NS
 		{
 			return true;
 		}
-		else if (bulletIndex > 1 && ((int)(PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0))) > 0)
+		else if (bulletIndex > 1 && PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0) > 0)
 		{
-			((MEService.User)MEService.Service.user).properties.subValue(
+			MEService.Service.user.properties.subValue(
 				RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex),
-				((object)(((int)(1))))
+				1
 				);
 			PlayerPrefsExt.SetIntSecure(
 				RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex),
-				((int)(((int)(PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0)) - 1)))
+				PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0) - 1
 				);
 			return true;
 		}
@@ -157,7 +157,7 @@ public class Trebuchet : NS
 
 	public static bool isBullet(int bulletIndex)
 	{
-		return bulletIndex == 1 || (bulletIndex > 1 && ((int)(PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0))) > 0);
+		return bulletIndex == 1 || (bulletIndex > 1 && PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition("Trebuchet.bullets.", bulletIndex), 0) > 0);
 	}
 
 	public override void OnEnable()
@@ -193,12 +193,11 @@ public class Trebuchet : NS
 
 	public override void init()
 	{
-		bool acc = true;
-		if (inited == acc)
+		if (inited)
 		{
 			return;
 		}
-		if (!(((UnityEngine.Object)(bulletPoint)) != null))
+		if (!(bulletPoint != null))
 		{
 			return;
 		}
@@ -225,110 +224,98 @@ public class Trebuchet : NS
 
 	public override void reload()
 	{
-		bool acc = true;
-		Trebuchet ui = this;
 		bulletInstance = new Bullet[bulletCount];
 		aim = new GameObject[bulletCount];
 		eff = new GameObject[bulletCount];
 		reset();
-		GameObject a = null;
-		string i = null;
+		GameObject bulletObject = null;
+		string bulletName = null;
 		for (int k = 0; k < bulletCount; k++)
 		{
-			i = ui.getBulletString(trebuchetSlotIndex);
-			a = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", i), RuntimeServices.op_Addition("Prefabs/Bullets/", i));
-			a.transform.position = bulletPoint.position;
-			a.transform.rotation = bulletPoint.rotation;
-			a.transform.parent = bulletPoint;
-			a.transform.localPosition = Vector3.zero;
-			bulletInstance[k] = ((UnityEngine.Object)(((UnityEngine.GameObject)(a)).GetComponent( typeof(Bullet)))) as Bullet;
-			((Bullet)bulletInstance[k]).Reset(i);
-			((Bullet)bulletInstance[k]).speed = _speed;
-			((Bullet)bulletInstance[k]).destroyTime = destroyTime;
-			((Bullet)bulletInstance[k]).initUnit = initSkeletons;
-			((Bullet)bulletInstance[k]).buildingMain = buildingMain;
+			bulletName = getBulletString(trebuchetSlotIndex);
+			bulletObject = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletName), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletName));
+			bulletObject.transform.position = bulletPoint.position;
+			bulletObject.transform.rotation = bulletPoint.rotation;
+			bulletObject.transform.parent = bulletPoint;
+			bulletObject.transform.localPosition = Vector3.zero;
+			bulletInstance[k] = bulletObject.GetComponent(typeof(Bullet)) as Bullet;
+			bulletInstance[k].Reset(bulletName);
+			bulletInstance[k].speed = _speed;
+			bulletInstance[k].destroyTime = destroyTime;
+			bulletInstance[k].initUnit = initSkeletons;
+			bulletInstance[k].buildingMain = buildingMain;
 			if (!NetworkSolutionMain.isMe(playerId))
 			{
-				((Bullet)bulletInstance[k]).isFake = true;
+				bulletInstance[k].isFake = true;
 			}
 		}
-		a = null;
-		if (animated == acc)
+		bulletObject = null;
+		if (animated)
 		{
 			objectAnimation.transform.LookAt(targetVector);
-			float p = 0;
-			Vector3 t = (objectAnimation.transform).localEulerAngles;
-			float z;
-			Vector3 @as;
-			t.x = z = p;
-			(objectAnimation.transform).localEulerAngles = @as = t;
-			float v = (((float)objectAnimation.transform.localEulerAngles.y)) + 90f;
-			Vector3 w = (objectAnimation.transform).localEulerAngles;
-			float by;
-			w.y = by = v;
-			Vector3 @do;
-			(objectAnimation.transform).localEulerAngles = @do = w;
-			float x = 0;
-			Vector3 y = (objectAnimation.transform).localEulerAngles;
-			float gc;
-			y.z = gc = x;
-			Vector3 go;
-			(objectAnimation.transform).localEulerAngles = go = y;
+			Vector3 angles = objectAnimation.transform.localEulerAngles;
+			angles.x = 0f;
+			objectAnimation.transform.localEulerAngles = angles;
+			float turnedY = objectAnimation.transform.localEulerAngles.y + 90f;
+			Vector3 turned = objectAnimation.transform.localEulerAngles;
+			turned.y = turnedY;
+			objectAnimation.transform.localEulerAngles = turned;
+			Vector3 upright = objectAnimation.transform.localEulerAngles;
+			upright.z = 0f;
+			objectAnimation.transform.localEulerAngles = upright;
 		}
 	}
 
 	public override void hit()
 	{
-		bool v = true;
-		((NS)this).StopAllCoroutines();
-		int a;
-		Vector3 i;
-		for (a = 0; a < ((Array)(bulletInstance)).Length; a++)
+		StopAllCoroutines();
+		int n;
+		Vector3 hitPoint;
+		for (n = 0; n < bulletInstance.Length; n++)
 		{
-			bulletInstance[a].init();
-			i = bulletInstance[a].fire(barsPanel, a, playerId, targetVector, _damage, _destroyRadius,  new System.Action<int, Vector3>(OnHit), bulletCount);
-			if (Players.isBot(playerId) == v || !NetworkSolutionMain.isMe(playerId) || !animated)
+			bulletInstance[n].init();
+			hitPoint = bulletInstance[n].fire(barsPanel, n, playerId, targetVector, _damage, _destroyRadius,  new System.Action<int, Vector3>(OnHit), bulletCount);
+			if (Players.isBot(playerId) || !NetworkSolutionMain.isMe(playerId) || !animated)
 			{
-				aim[a] = null;
+				aim[n] = null;
 			}
 			else
 			{
-				aim[a] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletAim), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletAim));
-				aim[a].transform.position = i;
-				aim[a].transform.rotation = Quaternion.identity;
-				aim[a].transform.parent = barsPanel;
-				aim[a].transform.localEulerAngles = new Vector3(90f, ((float)0), ((float)0));
-				aim[a].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
+				aim[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletAim), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletAim));
+				aim[n].transform.position = hitPoint;
+				aim[n].transform.rotation = Quaternion.identity;
+				aim[n].transform.parent = barsPanel;
+				aim[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+				aim[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
 			}
-			eff[a] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletEffect), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletEffect));
+			eff[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletEffect), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletEffect));
 			{
 				int k = 0;
-				Component[] p = ((Component[])eff[a].GetComponentsInChildren(typeof(UITweener)));
-				for (int t = ((Array)p).Length; k < t; k++)
+				Component[] tweeners = eff[n].GetComponentsInChildren(typeof(UITweener));
+				for (int count = tweeners.Length; k < count; k++)
 				{
-					((UITweener)p[k]).Reset();
+					((UITweener)tweeners[k]).Reset();
 				}
 			}
-			eff[a].transform.position = i;
-			eff[a].transform.rotation = Quaternion.identity;
-			eff[a].transform.parent = barsPanel;
-			eff[a].transform.localEulerAngles = new Vector3(90f, ((float)0), ((float)0));
-			eff[a].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
-			if (aim[a] != null)
+			eff[n].transform.position = hitPoint;
+			eff[n].transform.rotation = Quaternion.identity;
+			eff[n].transform.parent = barsPanel;
+			eff[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+			eff[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
+			if (aim[n] != null)
 			{
-				UnityEngine.Object.Destroy(((UnityEngine.Object)(((UnityEngine.GameObject)(aim[a])).GetComponent( typeof(UIPanel)))) as UnityEngine.Object);
+				UnityEngine.Object.Destroy(aim[n].GetComponent(typeof(UIPanel)));
 			}
-			UnityEngine.Object.Destroy(((UnityEngine.Object)(((UnityEngine.GameObject)(eff[a])).GetComponent( typeof(UIPanel)))) as UnityEngine.Object);
+			UnityEngine.Object.Destroy(eff[n].GetComponent(typeof(UIPanel)));
 			if (!animated)
 			{
-				UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), eff[a], 20f);
+				UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), eff[n], 20f);
 			}
 		}
 	}
 
 	public override void unitFire(Vector3 target, int count, float damage)
 	{
-		Trebuchet ui = this;
 		trebuchetSlotIndex = 2;
 		initSkeletons = false;
 		currentCount = 0;
@@ -336,56 +323,53 @@ public class Trebuchet : NS
 		targetVector = target;
 		_destroyRadius = Skills.getValue( playerId, "trebuchet.fire.destroyRadius",  destroyRadius, SkillType.Plus) / 2;
 		_damage = damage;
-		_speed =  Skills.getValue(playerId, "trebuchet.fire.speed", ui.getBulletSpeed(trebuchetSlotIndex), SkillType.Plus);
+		_speed =  Skills.getValue(playerId, "trebuchet.fire.speed", getBulletSpeed(trebuchetSlotIndex), SkillType.Plus);
 	}
 
 	public override void fire(int trebuchetSlotIndex)
 	{
-		bool p = true;
-		Trebuchet k = this;
 		this.trebuchetSlotIndex = trebuchetSlotIndex;
 		if (!inited)
 		{
 			return;
 		}
 		ready = false;
-		bool a = false;
-		if (Players.isBot(playerId) == p)
+		bool canFire = false;
+		if (Players.isBot(playerId))
 		{
-			a = true;
+			canFire = true;
 		}
-		else if (subBullet(this.trebuchetSlotIndex) == p)
+		else if (subBullet(this.trebuchetSlotIndex))
 		{
-			a = true;
+			canFire = true;
 		}
-		if ((a ? 1 : 0) == 1)
+		if (canFire)
 		{
 			currentCount = 0;
 			bulletCount = 1;
-			int i = 1;
+			int radiusDivisor = 1;
 			initSkeletons = false;
 			if (this.trebuchetSlotIndex == 2)
 			{
 				bulletCount = 10;
-				i = 2;
+				radiusDivisor = 2;
 			}
 			if (this.trebuchetSlotIndex == 3)
 			{
 				bulletCount = 5;
-				i = 2;
+				radiusDivisor = 2;
 				initSkeletons = true;
 			}
-			_destroyRadius =  Skills.getValue( playerId, "trebuchet.fire.destroyRadius",  destroyRadius, SkillType.Plus) / i;
+			_destroyRadius =  Skills.getValue( playerId, "trebuchet.fire.destroyRadius",  destroyRadius, SkillType.Plus) / radiusDivisor;
 			_damage =  Skills.getValue( playerId, "trebuchet.fire.damage",  damage, SkillType.Plus);
-			_speed =  Skills.getValue( playerId, "trebuchet.fire.speed", k.getBulletSpeed(this.trebuchetSlotIndex), SkillType.Plus);
-			NSView.RPC(((MonoBehaviour)(this)), new Action<Vector3, bool, int, int, int, float, float, float>(TrebuchetFire).Method, NSTargets.All, new object[] { targetVector, initSkeletons, this.trebuchetSlotIndex, bulletCount, currentCount, _destroyRadius, _damage, _speed });
+			_speed =  Skills.getValue( playerId, "trebuchet.fire.speed", getBulletSpeed(this.trebuchetSlotIndex), SkillType.Plus);
+			NSView.RPC(this, new Action<Vector3, bool, int, int, int, float, float, float>(TrebuchetFire).Method, NSTargets.All, new object[] { targetVector, initSkeletons, this.trebuchetSlotIndex, bulletCount, currentCount, _destroyRadius, _damage, _speed });
 		}
 	}
 
 	[RPC]
 	public override void TrebuchetFire(Vector3 targetVector, bool initSkeletons, int trebuchetSlotIndex, int bulletCount, int currentCount, float _destroyRadius, float _damage, float _speed)
 	{
-		bool a = true;
 		this.targetVector = targetVector;
 		this.initSkeletons = initSkeletons;
 		this.bulletCount = bulletCount;
@@ -394,7 +378,7 @@ public class Trebuchet : NS
 		this._damage = _damage;
 		this._speed = _speed;
 		this.trebuchetSlotIndex = trebuchetSlotIndex;
-		if (animated == a)
+		if (animated)
 		{
 			objectAnimation.Play();
 		}
@@ -407,57 +391,57 @@ public class Trebuchet : NS
 
 	public override void reset()
 	{
-		UITweener a = null;
-		for (int i = 0; i < ((Array)(bulletInstance)).Length; i++)
+		UITweener tweener = null;
+		for (int i = 0; i < bulletInstance.Length; i++)
 		{
-			if (((UnityEngine.Object)(eff[i])) == null)
+			if (eff[i] == null)
 			{
 				continue;
 			}
-			IEnumerator k = ((IEnumerable)eff[i].GetComponentsInChildren( typeof(UITweener), true)).GetEnumerator();
-			while (k.MoveNext())
+			IEnumerator tweeners = ((IEnumerable)eff[i].GetComponentsInChildren( typeof(UITweener), true)).GetEnumerator();
+			while (tweeners.MoveNext())
 			{
-				object p = k.Current;
-				if (!(p is UITweener))
+				object current = tweeners.Current;
+				if (!(current is UITweener))
 				{
-					p = RuntimeServices.Coerce(p, typeof(UITweener));
+					current = RuntimeServices.Coerce(current, typeof(UITweener));
 				}
-				a = (UITweener)p;
-				((UITweener)a).enabled = true;
-				((UITweener)a).Reset();
+				tweener = (UITweener)current;
+				tweener.enabled = true;
+				tweener.Reset();
 			}
 		}
 	}
 
 	public override void OnHit(int index, Vector3 point)
 	{
-		if (((UnityEngine.Object)(this)) == null)
+		if (this == null)
 		{
 			return;
 		}
-		if (((UnityEngine.Object)(this.gameObject)) == null)
+		if (this.gameObject == null)
 		{
 			return;
 		}
 		if (eff[index] != null)
 		{
-			((eff[index].GetComponent( typeof(SFXEvent))) as SFXEvent).OnManual();
+			(eff[index].GetComponent( typeof(SFXEvent)) as SFXEvent).OnManual();
 			{
-				int a = 0;
-				Component[] i = (eff[index].GetComponentsInChildren(typeof(UITweener), true));
-				int k;
-				for (k = ((Array)(i)).Length; a < k; a++)
+				int n = 0;
+				Component[] tweeners = eff[index].GetComponentsInChildren(typeof(UITweener), true);
+				int count;
+				for (count = tweeners.Length; n < count; n++)
 				{
-					((Behaviour)((UITweener)i[a])).enabled = true;
-					((UITweener)i[a]).Play(true);
+					((UITweener)tweeners[n]).enabled = true;
+					((UITweener)tweeners[n]).Play(true);
 				}
 			}
 			{
-				int p = 0;
-				Component[] t = (eff[index].GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true));
-				for (int v = ((Array)(t)).Length; p < v; p++)
+				int n = 0;
+				Component[] particles = eff[index].GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true);
+				for (int count = particles.Length; n < count; n++)
 				{
-					((UnityEngine.ParticleSystem)t[p]).Play();
+					((UnityEngine.ParticleSystem)particles[n]).Play();
 				}
 			}
 		}
