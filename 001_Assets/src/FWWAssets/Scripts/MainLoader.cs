@@ -82,13 +82,13 @@ public class MainLoader : NS{
 	}
 
 	private void updateUserLevelsProgress () {
-		var j = 0;
+		var level = 0;
 		for (var i = 0; i < 35; i++) {
-			j = i + 1;
-			PlayerPrefsExt.SetInt("Level" + j + "Completed", (int)MEService.Service.user.properties.getValue("Level" + j + "Completed"), PlayerPrefsExt.SetType.Sound);
-			PlayerPrefsExt.SetInt("Level" + j + "Wins0", (int)MEService.Service.user.properties.getValue("Level" + j + "Wins0"), PlayerPrefsExt.SetType.Sound);
-			PlayerPrefsExt.SetInt("Level" + j + "Wins1", (int)MEService.Service.user.properties.getValue("Level" + j + "Wins1"), PlayerPrefsExt.SetType.Sound);
-			PlayerPrefsExt.SetInt("Level" + j + "Wins2", (int)MEService.Service.user.properties.getValue("Level" + j + "Wins2"), PlayerPrefsExt.SetType.Sound);
+			level = i + 1;
+			PlayerPrefsExt.SetInt("Level" + level + "Completed", (int)MEService.Service.user.properties.getValue("Level" + level + "Completed"), PlayerPrefsExt.SetType.Sound);
+			PlayerPrefsExt.SetInt("Level" + level + "Wins0", (int)MEService.Service.user.properties.getValue("Level" + level + "Wins0"), PlayerPrefsExt.SetType.Sound);
+			PlayerPrefsExt.SetInt("Level" + level + "Wins1", (int)MEService.Service.user.properties.getValue("Level" + level + "Wins1"), PlayerPrefsExt.SetType.Sound);
+			PlayerPrefsExt.SetInt("Level" + level + "Wins2", (int)MEService.Service.user.properties.getValue("Level" + level + "Wins2"), PlayerPrefsExt.SetType.Sound);
 		}
 		if (PlayerPrefsExt.GetInt("Level1Completed", 0) == 1 || PlayerPrefsExt.GetInt("Level2Completed", 0) == 1 || PlayerPrefsExt.GetInt("Level3Completed", 0) == 1) {
 			PlayerPrefsExt.SetInt("NewGame", 0);
@@ -110,50 +110,49 @@ public class MainLoader : NS{
     }
 
 	private void OnServiceInited (MEService.WWW.ResponseState state, MEService.User user) {
-		var _this = this;
 		if (!user.dataSent && state == MEService.WWW.ResponseState.Success) {
 			var currentSlot = PlayerPrefsExt.GetInt("SaveLoad.currentSlot", 0, PlayerPrefsExt.SlotType.Player);
 			var slots = PlayerPrefsExt.GetInt("SlotsCount", 0, PlayerPrefsExt.SlotType.Player);
 			if(slots == 0) {
 				slots = 1;
 			}
-			for(var j = 0; j < slots; j++) {
-				PlayerPrefsExt.SetInt("SaveLoad.currentSlot", j, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
-	            MEService.Service.SetInitValue("ResourcesGold", (uint)j, PlayerPrefsExt.GetInt("ResourcesGold", 0));
-	            MEService.Service.SetInitValue("ResourcesGems", (uint)j, PlayerPrefsExt.GetInt("ResourcesGems", 0));
-	            MEService.Service.SetInitValue("PlayerLevel", (uint)j, PlayerPrefsExt.GetInt("PlayerLevel", 0));
-	            MEService.Service.SetInitValue("PlayerLevelPoints", (uint)j, PlayerPrefsExt.GetInt("PlayerLevelPoints", 0));
+			for(var slot = 0; slot < slots; slot++) {
+				PlayerPrefsExt.SetInt("SaveLoad.currentSlot", slot, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
+	            MEService.Service.SetInitValue("ResourcesGold", (uint)slot, PlayerPrefsExt.GetInt("ResourcesGold", 0));
+	            MEService.Service.SetInitValue("ResourcesGems", (uint)slot, PlayerPrefsExt.GetInt("ResourcesGems", 0));
+	            MEService.Service.SetInitValue("PlayerLevel", (uint)slot, PlayerPrefsExt.GetInt("PlayerLevel", 0));
+	            MEService.Service.SetInitValue("PlayerLevelPoints", (uint)slot, PlayerPrefsExt.GetInt("PlayerLevelPoints", 0));
 
-	            Skills.onInitUser(j);
-	            Trebuchet.onInitUser(j);
+	            Skills.onInitUser(slot);
+	            Trebuchet.onInitUser(slot);
 	            
-	            var k = 0;
+	            var level = 0;
 				for (var i = 0; i < 35; i++) {
-					k = i + 1;
-					if (PlayerPrefsExt.GetInt("Level" + k + "Completed", 0) == 1) {
-						MEService.Service.SetInitValue("Level" + k + "Completed", (uint)j, PlayerPrefsExt.GetInt("Level" + k + "Completed", 0));
-						if(PlayerPrefsExt.GetInt("Level" + k + "Wins0", 0) != 0) {
-							 MEService.Service.SetInitValue("Level" + k + "Wins0", (uint)j, PlayerPrefsExt.GetInt("Level" + k + "Wins0", 0));
+					level = i + 1;
+					if (PlayerPrefsExt.GetInt("Level" + level + "Completed", 0) == 1) {
+						MEService.Service.SetInitValue("Level" + level + "Completed", (uint)slot, PlayerPrefsExt.GetInt("Level" + level + "Completed", 0));
+						if(PlayerPrefsExt.GetInt("Level" + level + "Wins0", 0) != 0) {
+							 MEService.Service.SetInitValue("Level" + level + "Wins0", (uint)slot, PlayerPrefsExt.GetInt("Level" + level + "Wins0", 0));
 						}
-						if(PlayerPrefsExt.GetInt("Level" + k + "Wins1", 0) != 0) {
-							 MEService.Service.SetInitValue("Level" + k + "Wins1", (uint)j, PlayerPrefsExt.GetInt("Level" + k + "Wins1", 0));
+						if(PlayerPrefsExt.GetInt("Level" + level + "Wins1", 0) != 0) {
+							 MEService.Service.SetInitValue("Level" + level + "Wins1", (uint)slot, PlayerPrefsExt.GetInt("Level" + level + "Wins1", 0));
 						}
-						if(PlayerPrefsExt.GetInt("Level" + k + "Wins2", 0) != 0) {
-							 MEService.Service.SetInitValue("Level" + k + "Wins2", (uint)j, PlayerPrefsExt.GetInt("Level" + k + "Wins2", 0));
+						if(PlayerPrefsExt.GetInt("Level" + level + "Wins2", 0) != 0) {
+							 MEService.Service.SetInitValue("Level" + level + "Wins2", (uint)slot, PlayerPrefsExt.GetInt("Level" + level + "Wins2", 0));
 						}
 					}
 				}
 				if (GlobalUnitList.unitDataConfig != null) {
-					var a = GlobalUnitList.unitDataConfig.getAllUnlockedKeys();
-					for (var i = 0; i < a.Length; i++) {
-						MEService.Service.SetInitValue(a[i], (uint)j, 1);
+					var unlockedKeys = GlobalUnitList.unitDataConfig.getAllUnlockedKeys();
+					for (var i = 0; i < unlockedKeys.Length; i++) {
+						MEService.Service.SetInitValue(unlockedKeys[i], (uint)slot, 1);
 					}
 				}
 			}
 			PlayerPrefsExt.SetInt("SaveLoad.currentSlot", currentSlot, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
 			MEService.Service.SendInit(OnRegisterCompleted);
 		}else{
-			_this.OnRegisterCompleted(state, user);
+			OnRegisterCompleted(state, user);
 		}
 	}
 	
@@ -196,8 +195,7 @@ public class MainLoader : NS{
 	}
 
 	public static void sendStatus (int playerId, SendStatus status) {
-		var b = true;
-		if(NetworkSolutionView.onlineMode == b && !NetworkSolutionView.skirmishMode) {
+		if(NetworkSolutionView.onlineMode && !NetworkSolutionView.skirmishMode) {
 			_mainLoader.sendStatusMain(playerId);
 			_mainLoader.sendStatusTime();
 		}else{
@@ -217,10 +215,9 @@ public class MainLoader : NS{
 
 	[RPC]
 	public override System.Collections.IEnumerator onPlayerTimeRPCBack (float time) {
-		var b = true;
 		ping = (Time.time - localTime)/2;
 		NetworkSolutionMain.ping = ping;
-		if(NetworkSolutionView.onlineMode == b) {
+		if(NetworkSolutionView.onlineMode) {
 			yield return new WaitForSeconds(10);
 			sendStatusTime();
 		}
@@ -268,7 +265,6 @@ public class MainLoader : NS{
 	}
 	
 	public override void Start () {
-		var _this = this;
 		DontDestroyOnLoad(this.gameObject);
 		tutorialLock = Windows.createWindow(Windows.Type.MessageBoxTimed, new UnityScript.Lang.Array());
 		DontDestroyOnLoad(tutorialLock.gameObject);
@@ -277,12 +273,11 @@ public class MainLoader : NS{
 		Application.targetFrameRate = 30;
 		Application.runInBackground = true;
 		started = false;
-		_this.LoadConfig();
+		LoadConfig();
 	}
 
 	private void LoadConfig() {
-		var _this = this;
-		this.StartCoroutine(_this.LoadConfigYield());
+		this.StartCoroutine(LoadConfigYield());
 	}
 
     private System.Collections.IEnumerator LoadConfigYield() {
@@ -290,7 +285,7 @@ public class MainLoader : NS{
 		while (!async.isDone) yield return null;
         yield return null;
         yield return null;
-		var go = GameObject.Find("/UnitsList") as GameObject;
+		var go = GameObject.Find("/UnitsList");
 		if (go != null) {
 			GlobalUnitList.unitDataConfig = go.GetComponent("UnitDataMain") as UnitDataMain;
 		}
@@ -299,14 +294,13 @@ public class MainLoader : NS{
 		PlayerPrefs.SetInt("LoadCounterGlobal", PlayerPrefs.GetInt("LoadCounterGlobal", 0) + 1);
 	}
 
-	private static void ChangeName(MEService.WWW.ResponseState rs, MEService.User user) {
+	private static void ChangeName(MEService.WWW.ResponseState state, MEService.User user) {
 		MEService.Service.user.username = user.username;
 		PlayerPrefsExt.SetString("userName", string.Empty);
 	}
 
 	private static void afterInit () {
-		var _bool_1 = true;
-		if(string.IsNullOrEmpty(MEService.Service.user.username) == _bool_1) {
+		if(string.IsNullOrEmpty(MEService.Service.user.username)) {
 			MEService.Service.SaveUserData(ChangeName, MEService.WWW.Method.Rename);
 		}
 		started = true;
@@ -325,12 +319,12 @@ public class MainLoader : NS{
 			win.lockBackground();
 			win.setBackgroundInactive();
 			
-			var j = 0;
+			var n = 0;
 			var components = win.GetComponentsInChildren(typeof(LocalizationChange), true);
-			for(var k = components.Length; j < k; j++) {
-				var comp = components[j] as LocalizationChange;
+			for(var count = components.Length; n < count; n++) {
+				var comp = components[n] as LocalizationChange;
 				comp.alwaysEnabled = true;
-				(comp as LocalizationChange).OnEnable();
+				comp.OnEnable();
 			}
 
 			win.OnHide = languageChoosed;
@@ -341,19 +335,16 @@ public class MainLoader : NS{
 	}
 	
 	private void languageChoosed () {
-		var _this = this;
 		var slots = PlayerPrefs.GetInt("SlotsCount", 0);
 		if(slots == 0) {
-			StartCoroutine(_this.onStartWindowEvent(null, "LoadGameSlot"));
+			StartCoroutine(onStartWindowEvent(null, "LoadGameSlot"));
 		}else{
-			StartCoroutine(_this.onStartWindowEvent(null, "LoadGameSlot"));
+			StartCoroutine(onStartWindowEvent(null, "LoadGameSlot"));
 		}
 	}
 
 	private void playerAuthenticated (bool result) {
-		var b = true;
-		
-		if(result == b) {
+		if(result) {
 			NetworkSolutionReference.multiplayerMode = MultiplayerMode.GameCenter;
 		}
 		
@@ -389,9 +380,8 @@ public class MainLoader : NS{
 	}
 	
 	private void gcPreAuth (Window window, string buttonName) {
-		var _this = this;
 		NetworkSolutionReference.multiplayerMode = MultiplayerMode.Local;
-		_this.onGameCenterAuth(window, buttonName);
+		onGameCenterAuth(window, buttonName);
 	}
 
 	public static void ResetGameCenter () {
@@ -401,7 +391,6 @@ public class MainLoader : NS{
 	}
 
 	private void onSlotCreated (MEService.WWW.ResponseState state, MEService.User.Slot slot) {
-		var _this = this;
 		if(state == MEService.WWW.ResponseState.Success) {
 			MEService.Service.user.properties.setValue(MEService.Misc.GetSlotKey((uint)(MEService.Service.user.slots.count - 1), "PlayerLevel"), 0);
 			var playerLevelKey = "SaveLoad.currentSlot." + (MEService.Service.user.slots.count - 1) + "PlayerLevel";
@@ -411,13 +400,13 @@ public class MainLoader : NS{
 			PlayerPrefsExt.SetInt("SaveLoad.currentSlot", MEService.Service.user.slots.count - 1, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
 			PlayerPrefsExt.SetInt("SlotsCount", MEService.Service.user.slots.count, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
 			PlayerPrefs.Save();
-			_this.onGameCenterAuth(null, "LoadGameSlot");
+			onGameCenterAuth(null, "LoadGameSlot");
 		} else {
 			if(MEService.Service.user.slots.count == 0) {
-				_this.onGameCenterAuth(null, "LoadGameSlot");
+				onGameCenterAuth(null, "LoadGameSlot");
 			} else {
 				ShopMain.NeedInternet();
-				_this.onGameCenterAuth(null, "LoadGameSlot");
+				onGameCenterAuth(null, "LoadGameSlot");
 			}
 		}
 	}
@@ -472,8 +461,6 @@ public class MainLoader : NS{
 	}
 	
 	private void continueLoadingAfterRegister (MEService.WWW.ResponseState state, MEService.User user) {
-		var b = true;
-		var _this = this;
 		PlayerPrefsExt.SetInt("SaveLoad.currentSlot", (int) user.slotId, PlayerPrefsExt.SetType.Player, PlayerPrefsExt.SlotType.Sound);
 		PlayerPrefsExt.SetInt("CurrentGameTimer", 0);
 		Loader.addProgressValue();
@@ -481,7 +468,7 @@ public class MainLoader : NS{
 
             started = true;
 
-			_this.OnRegisterCompleted(state, user);
+			OnRegisterCompleted(state, user);
 
 			ShopMain.instance.Reset();
 
@@ -521,20 +508,20 @@ public class MainLoader : NS{
 			}
 
 			var lang = PlayerPrefs.GetString("LastLanguage", "Russian");
-			var lang_ = PlayerPrefs.GetString("LastLanguagePrefix", string.Empty);
-			lang = string.IsNullOrEmpty(lang) != b ? lang : "Russian";
-			lang_ = string.IsNullOrEmpty(lang_) != b ? lang_ : string.Empty;
+			var langPostfix = PlayerPrefs.GetString("LastLanguagePrefix", string.Empty);
+			lang = !string.IsNullOrEmpty(lang) ? lang : "Russian";
+			langPostfix = !string.IsNullOrEmpty(langPostfix) ? langPostfix : string.Empty;
 
 			Localization.instance.currentLanguage = lang;
-			Localization.instance.currentLanguagePostfix = lang_;
+			Localization.instance.currentLanguagePostfix = langPostfix;
 
-			_this.testDevice();
+			testDevice();
 			EtceteraExt.ShowIndicator();
             FPS.StartRecord();
 			Loader.addProgressValue();
 			AchievementsConfigRegister.Register();
 			Loader.addProgressValue();
-			_this.loading();
+			loading();
 	}
 
 	private sealed class LevelUpCallable : Boo.Lang.ICallable {
@@ -545,8 +532,6 @@ public class MainLoader : NS{
 	}
 
 	public override void Update () {
-		var _bool_1 = true;
-
 		NS.update();
 		GlobalEvents.OnUpdate();
 
@@ -562,9 +547,9 @@ public class MainLoader : NS{
 			PlayerPrefsExt.SetInt("CurrentGameTimer", PlayerPrefsExt.GetInt("CurrentGameTimer", 0) + 1);
 		}
 
-		if(TutorialMessage.showTutorialLock == _bool_1) {
+		if(TutorialMessage.showTutorialLock) {
 			TutorialMessage.showTutorialLock = false;
-			if(MenuPoints.instance != null && MenuPoints.instance._enabled == _bool_1) {
+			if(MenuPoints.instance != null && MenuPoints.instance._enabled) {
 				setLoadPrefs();
 			}
 			tutorialLock.show(1);
@@ -573,11 +558,10 @@ public class MainLoader : NS{
 
 ////LOADING
 	private void loading () {
-		var _this = this;
 		Loader.addProgressValue();
 		Connect();
 		Loader.addProgressValue();
-		StartCoroutine(_this.loadMenu());
+		StartCoroutine(loadMenu());
 	}
 	
 	private System.Collections.IEnumerator loadIntro () {
