@@ -81,9 +81,8 @@ public class Achievements : MonoBehaviourExt
 
 	static public void RestoreToGameCenter ()
 	{
-		var shouldRestoreCompleted = true;
 		for(var i=0;i<keys.Length;i++) {
-			if(isCompleted(1,keys[i])==shouldRestoreCompleted) {
+			if(isCompleted(1,keys[i])) {
 				GameCenter.reportAchievement(keys[i],100);
 			}
 		}
@@ -151,14 +150,11 @@ public class Achievements : MonoBehaviourExt
 	/// </param>
 	static public void make (int playerId, string key)
 	{
-		var shouldReturnIfIsOnlineMode = true;
-		var shouldReturnIfIsBot = true;
-
-		if (NetworkSolutionView.onlineMode==shouldReturnIfIsOnlineMode) {
+		if (NetworkSolutionView.onlineMode) {
 			return;
 		}
 
-		if (Players.isBot(playerId)==shouldReturnIfIsBot) {
+		if (Players.isBot(playerId)) {
 			return;
 		}
 
@@ -200,9 +196,7 @@ public class Achievements : MonoBehaviourExt
 	/// </summary>
 	static public void waitGroup (int playerId, string key, int groupId)
 	{
-		var shouldReturnIfIsBot = true;
-
-		if (Players.isBot(playerId)==shouldReturnIfIsBot) {
+		if (Players.isBot(playerId)) {
 			return;
 		}
 	
@@ -216,14 +210,11 @@ public class Achievements : MonoBehaviourExt
 	/// </summary>
 	static public bool checkGroup (int playerId, string key, int groupId)
 	{
-		var shouldReturnIfIsOnlineMode = true;
-		var shouldReturnIfIsBot = true;
-
-		if (NetworkSolutionView.onlineMode==shouldReturnIfIsOnlineMode) {
+		if (NetworkSolutionView.onlineMode) {
 			return false;
 		}
 
-		if (Players.isBot(playerId)==shouldReturnIfIsBot) {
+		if (Players.isBot(playerId)) {
 			return false;
 		}
 
@@ -254,13 +245,11 @@ public class Achievements : MonoBehaviourExt
 
 	static public bool check (int playerId, string key)
 	{
-		var shouldReturnIfIsOnlineMode = true;
-		var shouldReturnIfIsBot = true;
-		if (NetworkSolutionView.onlineMode==shouldReturnIfIsOnlineMode) {
+		if (NetworkSolutionView.onlineMode) {
 			return false;
 		}
 
-		if (Players.isBot(playerId)==shouldReturnIfIsBot) {
+		if (Players.isBot(playerId)) {
 			return false;
 		}
 

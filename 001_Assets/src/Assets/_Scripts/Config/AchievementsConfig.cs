@@ -78,12 +78,11 @@ public class AchievementsConfig : MonoBehaviourExt {
 
 	string[] getItemsKeys (bool getAll)
 	{
-		var shouldReturnSeparators = true;
 		AchievementConfigItem achievement = null;
 		var i=0;
-		foreach(AchievementConfigItem bonus4 in transform.GetComponentsInChildren(typeof(AchievementConfigItem))) {
-			achievement = bonus4 as AchievementConfigItem;
-			if ((getAll==false && achievement.separator==false && achievement.headerOnly==false) || getAll==shouldReturnSeparators) {
+		foreach(AchievementConfigItem item in transform.GetComponentsInChildren(typeof(AchievementConfigItem))) {
+			achievement = item;
+			if ((getAll==false && achievement.separator==false && achievement.headerOnly==false) || getAll) {
 				i++;
 			}
 		}
@@ -92,9 +91,9 @@ public class AchievementsConfig : MonoBehaviourExt {
 
 		i = 0;
 
-		foreach(AchievementConfigItem bonus4 in transform.GetComponentsInChildren(typeof(AchievementConfigItem))) {
-			achievement = bonus4 as AchievementConfigItem;
-			if ((getAll==false && achievement.separator==false && achievement.headerOnly==false) || getAll==shouldReturnSeparators) {
+		foreach(AchievementConfigItem item in transform.GetComponentsInChildren(typeof(AchievementConfigItem))) {
+			achievement = item;
+			if ((getAll==false && achievement.separator==false && achievement.headerOnly==false) || getAll) {
 				_keys[i++] = achievement.key; 
 			}
 		}

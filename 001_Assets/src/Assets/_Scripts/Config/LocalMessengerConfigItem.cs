@@ -49,22 +49,19 @@ public class AchievementConfigItem : LocalizationSystem
 
 	virtual public void make (int playerId)
 	{
-		var shouldReporAchievements = true;
-		if (GameCenter.isPlayerAuthenticated()==shouldReporAchievements) {
+		if (GameCenter.isPlayerAuthenticated()) {
 			GameCenter.reportAchievement(key,100);
 		}
 	}
 
 	virtual public void OnDrawGizmos ()
 	{
-		var shouldRenderSeparator = true;
 		Gizmos.color = Color.black;
-		var alpha = 0.5f;
 		Color color = Gizmos.color;
-		color.a = alpha;
+		color.a = 0.5f;
 		Gizmos.color = color;
 
-		if (separator==shouldRenderSeparator) {
+		if (separator) {
 			Gizmos.DrawCube(transform.position+new Vector3(5.5f,0,0),new Vector3(15,0.5f,0.5f));
 		} else {
 			Gizmos.DrawCube(transform.position+new Vector3(-2,0,0),new Vector3(0.5f,0.5f,0.5f));
