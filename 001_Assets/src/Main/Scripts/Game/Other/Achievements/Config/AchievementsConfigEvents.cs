@@ -107,13 +107,13 @@ public class AchievementsConfigEvents : object
     public static void OnUnitDie(BuildingUnit unit)
     {
         bool flag = true;
-        bool flag2 = unit.branch == 0 || unit.branch == 1;
-        bool flag3 = unit.branch == 3 || unit.branch == 4;
-        bool flag4 = unit.branch == 6 || unit.branch == 7;
-        bool flag5 = unit.branch == 9 || unit.branch == 10;
-        bool flag6 = unit.branch == 12 || unit.branch == 13;
-        bool flag7 = unit.branch == 15 || unit.branch == 16;
-        if (flag2 == flag)
+        bool isMelee = unit.branch == 0 || unit.branch == 1;
+        bool isArcher = unit.branch == 3 || unit.branch == 4;
+        bool isSpecial = unit.branch == 6 || unit.branch == 7;
+        bool isMagician = unit.branch == 9 || unit.branch == 10;
+        bool isHunter = unit.branch == 12 || unit.branch == 13;
+        bool isSiege = unit.branch == 15 || unit.branch == 16;
+        if (isMelee == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50melee") == flag)
                 Achievements.make(Achievements.playerId, "Kill50melee");
@@ -126,7 +126,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Kill1000melee") == flag)
                 Achievements.make(Achievements.playerId, "Kill1000melee");
         }
-        if (flag3 == flag)
+        if (isArcher == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50Archers") == flag)
                 Achievements.make(Achievements.playerId, "Kill50Archers");
@@ -139,7 +139,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Kill1000Archers") == flag)
                 Achievements.make(Achievements.playerId, "Kill1000Archers");
         }
-        if (flag4 == flag)
+        if (isSpecial == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50Special") == flag)
                 Achievements.make(Achievements.playerId, "Kill50Special");
@@ -152,7 +152,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Kill1000Special") == flag)
                 Achievements.make(Achievements.playerId, "Kill1000Special");
         }
-        if (flag5 == flag)
+        if (isMagician == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50magician") == flag)
                 Achievements.make(Achievements.playerId, "Kill50magician");
@@ -165,7 +165,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Kill1000magician") == flag)
                 Achievements.make(Achievements.playerId, "Kill1000magician");
         }
-        if (flag6 == flag)
+        if (isHunter == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50Hunters") == flag)
                 Achievements.make(Achievements.playerId, "Kill50Hunters");
@@ -178,7 +178,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Kill1000Hunters") == flag)
                 Achievements.make(Achievements.playerId, "Kill1000Hunters");
         }
-        if (flag7 == flag)
+        if (isSiege == flag)
         {
             if (Achievements.check(Achievements.playerId, "Kill50Siege") == flag)
                 Achievements.make(Achievements.playerId, "Kill50Siege");
@@ -196,14 +196,14 @@ public class AchievementsConfigEvents : object
     public static void OnUnitBuild(BuildingUnit unit)
     {
         bool flag = true;
-        bool flag2 = unit.branch == 0 || unit.branch == 1;
-        bool flag3 = unit.branch == 3 || unit.branch == 4;
-        bool flag4 = unit.branch == 6 || unit.branch == 7;
-        bool flag5 = unit.branch == 9 || unit.branch == 10;
-        bool flag6 = unit.branch == 12 || unit.branch == 13;
-        bool flag7 = unit.branch == 15 || unit.branch == 16;
+        bool isMelee = unit.branch == 0 || unit.branch == 1;
+        bool isArcher = unit.branch == 3 || unit.branch == 4;
+        bool isSpecial = unit.branch == 6 || unit.branch == 7;
+        bool isMagician = unit.branch == 9 || unit.branch == 10;
+        bool isHunter = unit.branch == 12 || unit.branch == 13;
+        bool isSiege = unit.branch == 15 || unit.branch == 16;
         addCounter("UnitBuild");
-        if (flag2 == flag)
+        if (isMelee == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches1") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
@@ -219,7 +219,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Build1000melee") == flag)
                 Achievements.make(Achievements.playerId, "Build1000melee");
         }
-        if (flag3 == flag)
+        if (isArcher == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches2") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
@@ -235,7 +235,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Build1000Archers") == flag)
                 Achievements.make(Achievements.playerId, "Build1000Archers");
         }
-        if (flag4 == flag)
+        if (isSpecial == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches3") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
@@ -251,7 +251,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Build1000Special") == flag)
                 Achievements.make(Achievements.playerId, "Build1000Special");
         }
-        if (flag5 == flag)
+        if (isMagician == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches4") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
@@ -267,7 +267,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Build1000magician") == flag)
                 Achievements.make(Achievements.playerId, "Build1000magician");
         }
-        if (flag6 == flag)
+        if (isHunter == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches5") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
@@ -283,7 +283,7 @@ public class AchievementsConfigEvents : object
             if (Achievements.check(Achievements.playerId, "Build1000Hunters") == flag)
                 Achievements.make(Achievements.playerId, "Build1000Hunters");
         }
-        if (flag7 == flag)
+        if (isSiege == flag)
         {
             if (Achievements.check(Achievements.playerId, "Build6UnitsDifferentBranches6") == flag)
                 Achievements.waitGroup(Achievements.playerId, "Build6UnitsDifferentBranchesGroup", 1);
