@@ -26,7 +26,7 @@ public class HeroMapItem
 
 	public virtual bool difficultyIs(int dif)
 	{
-		return (int) (getIntDifficulty() == dif ? 1 : 0) != 0;
+		return getIntDifficulty() == dif;
 	}
 }
 

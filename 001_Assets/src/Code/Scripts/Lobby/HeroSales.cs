@@ -51,7 +51,7 @@ public class HeroSales : MonoBehaviourExt
 				PlayerPrefsExt.SetString("Sales.object.key", unitItem.getPath());
 			}
 		}
-		if (window != null && (destroyWindow ? 1 : 0) == 1) window.destroy();
+		if (window != null && destroyWindow) window.destroy();
 	}
 
 	public virtual void Show()
@@ -61,7 +61,7 @@ public class HeroSales : MonoBehaviourExt
 			currentValue = 0;
 			string productIdentifierOld = PlayerPrefsExt.GetString("Sales.productIdentifierOld", string.Empty);
 			string productIdentifierNew = PlayerPrefsExt.GetString("Sales.productIdentifierNew", string.Empty);
-			var icon = PlayerPrefsExt.GetString("Sales.productIdentifierNewIcon", string.Empty);
+			var iconName = PlayerPrefsExt.GetString("Sales.productIdentifierNewIcon", string.Empty);
 			var value = PlayerPrefsExt.GetInt("Sales.productIdentifierNewValue", 0);
 			if (!string.IsNullOrEmpty(productIdentifierOld) && !string.IsNullOrEmpty(productIdentifierNew) && value > 0)
 			{
@@ -71,7 +71,7 @@ public class HeroSales : MonoBehaviourExt
 				{
 					costOld.text = priceOld;
 					costNew.text = priceNew;
-					this.icon.spriteName = icon;
+					this.icon.spriteName = iconName;
 					this.icon.transform.localScale = new Vector3(this.icon.size.x, this.icon.size.y, 1f);
 					id = productIdentifierNew;
 					currentValue = value;

@@ -27,11 +27,11 @@ public class HeroSalesWindow : MonoBehaviourExt
 			var priceNew = PlayerPrefsExt.GetString(RuntimeServices.op_Addition("Shop.price.", productIdentifierNew), string.Empty);
 			if (!string.IsNullOrEmpty(priceOld) && !string.IsNullOrEmpty(priceNew))
 			{
-				var w = Windows.createWindow(Windows.Type.HeroSales, new UnityScript.Lang.Array());
-				w.lockBackground();
-				w.setBackgroundInactive();
-				w.OnHide = updateToday;
-				w.show();
+				var salesWindow = Windows.createWindow(Windows.Type.HeroSales, new UnityScript.Lang.Array());
+				salesWindow.lockBackground();
+				salesWindow.setBackgroundInactive();
+				salesWindow.OnHide = updateToday;
+				salesWindow.show();
 			}
 		}
 	}
@@ -47,7 +47,7 @@ public class HeroSalesWindow : MonoBehaviourExt
 			string currentDate = PlayerPrefsExt.GetString("System.date", string.Empty);
 			wasToday = currentDate == string.Empty ? 1 : (PlayerPrefsExt.GetString(RuntimeServices.op_Addition("System.currentDate.", containerTag), string.Empty) == currentDate ? 1 : 0);
 		}
-		return (int) wasToday != 0;
+		return wasToday != 0;
 	}
 
 	private void updateToday()

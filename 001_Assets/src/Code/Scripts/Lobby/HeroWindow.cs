@@ -98,15 +98,15 @@ public class HeroWindow : MonoBehaviourExt
 		inited = false;
 		isSomething = false;
 		heroCosts.Clear();
-		var counter = 0;
-		var currentSkillCost = 0;
-		int.TryParse(Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".count")), out counter);
-		string text = Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".text."), UnityEngine.Random.Range(0, counter)));
+		var textCount = 0;
+		var candidateCount = 0;
+		int.TryParse(Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".count")), out textCount);
+		string message = Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".text."), UnityEngine.Random.Range(0, textCount)));
 		UnitDataBranchItem[] list = null;
 		if (type == HeroWindow.Type.Skills)
 		{
 			SkillItem skillItem = null;
-			currentSkillCost = 0;
+			candidateCount = 0;
 			IEnumerator enumerator = container.GetComponentsInChildren(typeof(SkillItem), true).GetEnumerator();
 			using (enumerator as IDisposable)
 			{
@@ -115,7 +115,7 @@ public class HeroWindow : MonoBehaviourExt
 					object item = enumerator.Current;
 					if (!(item is SkillItem)) item = RuntimeServices.Coerce(item, typeof(SkillItem));
 					skillItem = ((SkillItem) item);
-					if (skillItem.currentStep <= 2) currentSkillCost++;
+					if (skillItem.currentStep <= 2) candidateCount++;
 				}
 			}
 		}
@@ -124,26 +124,26 @@ public class HeroWindow : MonoBehaviourExt
 			UnitDataBranchItem upgradeItem = null;
 			UnitDataBranchType branchType = default(UnitDataBranchType);
 			list = ((container.GetComponent(typeof(UpgradesMain)) as UpgradesMain)).getList();
-			currentSkillCost = 0;
-			IEnumerator enumerator2 = list.GetEnumerator();
-			using (enumerator2 as IDisposable)
+			candidateCount = 0;
+			IEnumerator enumerator = list.GetEnumerator();
+			using (enumerator as IDisposable)
 			{
-				while (enumerator2.MoveNext())
+				while (enumerator.MoveNext())
 				{
-					object item2 = enumerator2.Current;
-					if (!(item2 is UnitDataBranchItem)) item2 = RuntimeServices.Coerce(item2, typeof(UnitDataBranchItem));
-					upgradeItem = ((UnitDataBranchItem) item2);
+					object item = enumerator.Current;
+					if (!(item is UnitDataBranchItem)) item = RuntimeServices.Coerce(item, typeof(UnitDataBranchItem));
+					upgradeItem = ((UnitDataBranchItem) item);
 					branchType = upgradeItem.type;
-					if (upgradeItem.isEnabledNode(branchType) && upgradeItem.isBought(branchType) == false && PlayerInfo.resources.canSpent(upgradeItem.getUpgradeCost(branchType, false), true) == false && PlayerInfo.resources.gold < getHeroCost(upgradeItem)) currentSkillCost++;
+					if (upgradeItem.isEnabledNode(branchType) && upgradeItem.isBought(branchType) == false && PlayerInfo.resources.canSpent(upgradeItem.getUpgradeCost(branchType, false), true) == false && PlayerInfo.resources.gold < getHeroCost(upgradeItem)) candidateCount++;
 				}
 			}
 		}
 		Misc.StopWidgets(cancelButton);
 		Misc.StopWidgets(okButton);
-		if (currentSkillCost == 0 || userWasToday())
+		if (candidateCount == 0 || userWasToday())
 		{
-			int.TryParse(Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".count.no")), out counter);
-			textLabel.text = Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".text.no."), UnityEngine.Random.Range(0, counter)));
+			int.TryParse(Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".count.no")), out textCount);
+			textLabel.text = Localization.instance.Get(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("HeroWindow.", localizationKey), ".text.no."), UnityEngine.Random.Range(0, textCount)));
 			textLabel.supportEncoding = true;
 			window.doContentTween(false);
 			window.heroIsSomething = false;
@@ -154,28 +154,28 @@ public class HeroWindow : MonoBehaviourExt
 		}
 		else
 		{
-			var tmp = UnityEngine.Random.Range(1, currentSkillCost + 1);
+			var chosen = UnityEngine.Random.Range(1, candidateCount + 1);
 			if (type == HeroWindow.Type.Skills)
 			{
 				cost = UnityEngine.Random.Range(15, 25);
 				SkillItem skillItem = null;
-				currentSkillCost = 0;
-				IEnumerator enumerator3 = container.GetComponentsInChildren(typeof(SkillItem), true).GetEnumerator();
-				using (enumerator3 as IDisposable)
+				candidateCount = 0;
+				IEnumerator enumerator = container.GetComponentsInChildren(typeof(SkillItem), true).GetEnumerator();
+				using (enumerator as IDisposable)
 				{
-					while (enumerator3.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						object item3 = enumerator3.Current;
-						if (!(item3 is SkillItem)) item3 = RuntimeServices.Coerce(item3, typeof(SkillItem));
-						skillItem = ((SkillItem) item3);
+						object item = enumerator.Current;
+						if (!(item is SkillItem)) item = RuntimeServices.Coerce(item, typeof(SkillItem));
+						skillItem = ((SkillItem) item);
 						if (skillItem.currentStep <= 2)
 						{
-							currentSkillCost++;
-							if (tmp == currentSkillCost)
+							candidateCount++;
+							if (chosen == candidateCount)
 							{
 								currentSkillItem = skillItem;
-								text = text.Replace("##", currentSkillItem.getTitle());
-								text = text.Replace("%%", cost.ToString());
+								message = message.Replace("##", currentSkillItem.getTitle());
+								message = message.Replace("%%", cost.ToString());
 								break;
 							}
 						}
@@ -186,25 +186,25 @@ public class HeroWindow : MonoBehaviourExt
 			{
 				UnitDataBranchItem upgradeItem = null;
 				UnitDataBranchType branchType = default(UnitDataBranchType);
-				currentSkillCost = 0;
-				IEnumerator enumerator4 = list.GetEnumerator();
-				using (enumerator4 as IDisposable)
+				candidateCount = 0;
+				IEnumerator enumerator = list.GetEnumerator();
+				using (enumerator as IDisposable)
 				{
-					while (enumerator4.MoveNext())
+					while (enumerator.MoveNext())
 					{
-						object item4 = enumerator4.Current;
-						if (!(item4 is UnitDataBranchItem)) item4 = RuntimeServices.Coerce(item4, typeof(UnitDataBranchItem));
-						upgradeItem = ((UnitDataBranchItem) item4);
+						object item = enumerator.Current;
+						if (!(item is UnitDataBranchItem)) item = RuntimeServices.Coerce(item, typeof(UnitDataBranchItem));
+						upgradeItem = ((UnitDataBranchItem) item);
 						branchType = upgradeItem.type;
 						if (upgradeItem.isEnabledNode(branchType) && upgradeItem.isBought(branchType) == false && PlayerInfo.resources.canSpent(upgradeItem.getUpgradeCost(branchType, false), true) == false && PlayerInfo.resources.gold < getHeroCost(upgradeItem))
 						{
-							currentSkillCost++;
-							if (tmp == currentSkillCost)
+							candidateCount++;
+							if (chosen == candidateCount)
 							{
 								currentUpgradeItem = upgradeItem;
 								cost = getHeroCost(upgradeItem);
-								text = text.Replace("##", ((LocalizationSystem) currentUpgradeItem).title);
-								text = text.Replace("%%", cost.ToString());
+								message = message.Replace("##", ((LocalizationSystem) currentUpgradeItem).title);
+								message = message.Replace("%%", cost.ToString());
 								setupUnit();
 								break;
 							}
@@ -212,7 +212,7 @@ public class HeroWindow : MonoBehaviourExt
 					}
 				}
 			}
-			textLabel.text = text;
+			textLabel.text = message;
 			textLabel.supportEncoding = true;
 			StartCoroutine(showEffect());
 			window.heroIsSomething = true;
@@ -285,10 +285,10 @@ public class HeroWindow : MonoBehaviourExt
 		}
 		else
 		{
-			string eventName2 = "Sales master";
-			Hash args2 = new Hash();
-			args2.Add("Result", "Yes, i have money");
-			Analytics.logEvent(eventName2, args2);
+			string eventName = "Sales master";
+			Hash args = new Hash();
+			args.Add("Result", "Yes, i have money");
+			Analytics.logEvent(eventName, args);
 		}
 		PlayerPrefsExt.SetInt("Temp.statistic.herowindow.nomoney", 0);
 		updateToday();
@@ -329,10 +329,10 @@ public class HeroWindow : MonoBehaviourExt
 		}
 		else
 		{
-			string eventName2 = "Sales master";
-			Hash args2 = new Hash();
-			args2.Add("Result", "No, thanks");
-			Analytics.logEvent(eventName2, args2);
+			string eventName = "Sales master";
+			Hash args = new Hash();
+			args.Add("Result", "No, thanks");
+			Analytics.logEvent(eventName, args);
 		}
 		PlayerPrefsExt.SetInt("Temp.statistic.herowindow.nomoney", 0);
 		updateToday();
@@ -354,7 +354,7 @@ public class HeroWindow : MonoBehaviourExt
 			string currentDate = PlayerPrefsExt.GetString("System.date", string.Empty);
 			wasToday = currentDate == string.Empty ? 1 : (PlayerPrefsExt.GetString(RuntimeServices.op_Addition("System.currentDate.", containerTag), string.Empty) == currentDate ? 1 : 0);
 		}
-		return (int) wasToday != 0;
+		return wasToday != 0;
 	}
 
 	private void updateToday()
