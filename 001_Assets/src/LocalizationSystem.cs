@@ -39,16 +39,16 @@ public class LocalizationSystem : NS
     
     override public void updateUI()
     {
-        Transform t = null;
-        t = this.transform.Find("Header");
-        if (t) {
-            UILabel l = t.GetComponent(typeof(UILabel)) as UILabel;
-            if (l) l.text = title;
+        Transform part = null;
+        part = this.transform.Find("Header");
+        if (part) {
+            UILabel label = part.GetComponent(typeof(UILabel)) as UILabel;
+            if (label) label.text = title;
         }
-        t = this.transform.Find("Description");
-        if (t) {
-            UILabel l = t.GetComponent(typeof(UILabel)) as UILabel;
-            if (l) l.text = text;
+        part = this.transform.Find("Description");
+        if (part) {
+            UILabel label = part.GetComponent(typeof(UILabel)) as UILabel;
+            if (label) label.text = text;
         }
     }
 

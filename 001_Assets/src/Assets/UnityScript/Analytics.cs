@@ -25,14 +25,14 @@ public static class Analytics
 		int count;
 		counts.TryGetValue(eventName, out count);
 		counts[eventName] = count + 1;
-		string text = "Analytics: " + eventName;
+		string line = "Analytics: " + eventName;
 		if (parameters != null)
 		{
 			foreach (DictionaryEntry entry in parameters)
 			{
-				text += "; " + entry.Key + " = " + entry.Value;
+				line += "; " + entry.Key + " = " + entry.Value;
 			}
 		}
-		Debug.Log(text);
+		Debug.Log(line);
 	}
 }

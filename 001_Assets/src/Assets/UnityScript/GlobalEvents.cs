@@ -16,21 +16,21 @@ public class GlobalEvents
 	public static void OnUnitMenuUnlock()
 	{
 		GlobalEventsExt.OnUnitMenuUnlockEvent();
-		string arg = "On unit menu unlock";
+		string eventName = "On unit menu unlock";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("Type", PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty));
 		event_params.Add("UID and type", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("UID: ", PlayerPrefsExt.GetString("Upgrades.selected.unit.uid", string.Empty)), "; Type: "), PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty)));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnSkillMenuUp(string key, int currentStep)
 	{
 		GlobalEventsExt.OnSkillMenuUpEvent();
-		string arg = "On skill menu up";
+		string eventName = "On skill menu up";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("Skill", key);
 		event_params.Add("Skill level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Skill: ", key), "; Level: "), currentStep));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnVillageAdd()
@@ -41,12 +41,12 @@ public class GlobalEvents
 	public static void OnAchievementMake(string key)
 	{
 		GlobalEventsExt.OnAchievementMakeEvent(key);
-		string arg = "On achievement";
+		string eventName = "On achievement";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("Name", key);
 		event_params.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
 		event_params.Add("Level and name", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Key: "), key));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnLevelDefeat()
@@ -81,13 +81,13 @@ public class GlobalEvents
 		Achievements.playerId = 1;
 		Achievements.OnLevelStart(levelId);
 		AchievementsConfigEvents.OnLevelStart();
-		string arg = "Level start";
+		string eventName = "Level start";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LastLevel", 0)));
 		event_params.Add("Difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
 		event_params.Add("Level and difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
 		event_params.Add("Level, difficulty and nuts", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Nuts: "), PlayerPrefsExt.GetInt("ResourcesGold", 0)));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnUnitAttackCrit()
@@ -177,22 +177,22 @@ public class GlobalEvents
 			PlayerPrefsExt.SetString("Temp.shop.name", "Trebuchet");
 			return;
 		}
-		string arg = "Buy nuts";
+		string eventName = "Buy nuts";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
 		event_params.Add("Bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
 		event_params.Add("From and bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Bottle: "), value));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnShopBuyExp(int currentValue, int value)
 	{
-		string arg = "Buy exp";
+		string eventName = "Buy exp";
 		Hashtable event_params = new Boo.Lang.Hash();
 		event_params.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
 		event_params.Add("Exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
 		event_params.Add("From and exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Exp: "), value));
-		Analytics.logEvent(arg, event_params);
+		Analytics.logEvent(eventName, event_params);
 	}
 
 	public static void OnSkillUp(string key, int maxSteps, int currentStep)
@@ -246,10 +246,10 @@ public class GlobalEvents
 	{
 		if (levelId != 0)
 		{
-			int num = Mathf.RoundToInt(UnityEngine.Time.time - levelStartTime);
-			if (timeFromLevelStart < num)
+			int seconds = Mathf.RoundToInt(UnityEngine.Time.time - levelStartTime);
+			if (timeFromLevelStart < seconds)
 			{
-				timeFromLevelStart = num;
+				timeFromLevelStart = seconds;
 				AchievementsConfigEvents.OnUpdate(timeFromLevelStart);
 			}
 		}

@@ -43,7 +43,7 @@ public class PlayerResources
 
 	private bool updateState;
 
-	private bool adu;
+	private bool constructed;
 
 	public virtual int level
 	{
@@ -195,12 +195,12 @@ public class PlayerResources
 
 	public PlayerResources(int wood, int mana, int gold, int gems, int level)
 	{
-		if (adu)
+		if (constructed)
 		{
 		}
 		else
 		{
-			adu = true;
+			constructed = true;
 		}
 		stopUpdate();
 		this.wood = wood;
@@ -214,12 +214,12 @@ public class PlayerResources
 
 	public PlayerResources(PlayerResources res)
 	{
-		if (adu)
+		if (constructed)
 		{
 		}
 		else
 		{
-			adu = true;
+			constructed = true;
 		}
 		stopUpdate();
 		wood = res.wood;
@@ -234,12 +234,12 @@ public class PlayerResources
 
 	public PlayerResources()
 	{
-		if (adu)
+		if (constructed)
 		{
 		}
 		else
 		{
-			adu = true;
+			constructed = true;
 		}
 		stopUpdate();
 		wood = defaultWood;
@@ -392,7 +392,6 @@ public class PlayerResources
 
 	public virtual bool canSpent(PlayerResources cost, bool checkOnlyLevel)
 	{
-		bool flag = true;
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(cost, null))
 		{
 			return false;
@@ -405,7 +404,7 @@ public class PlayerResources
 		{
 			start();
 		}
-		if (checkOnlyLevel == flag)
+		if (checkOnlyLevel)
 		{
 			return cost.level <= defaultLevel;
 		}
@@ -440,10 +439,9 @@ public class PlayerResources
 
 	public virtual void update()
 	{
-		bool flag = true;
 		if (updateState)
 		{
-			if (mainResources == flag)
+			if (mainResources)
 			{
 				save();
 			}
