@@ -1,4 +1,4 @@
-// The UnityScript compiler's callable types that the decompiled scripts name: mi is function(): void,
+// The UnityScript compiler's callable types that the scripts name: mi is function(): void,
 // ma is function(Window, String): void (a window event handler).
 public static class CompilerGenerated
 {

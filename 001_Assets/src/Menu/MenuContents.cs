@@ -34,9 +34,8 @@ public class MenuContents : MonoBehaviourExt
 
 	public virtual void Update()
 	{
-		bool flag = true;
-		bool flag2 = Input.GetKeyUp(KeyCode.Escape) == flag;
-		if (flag2)
+		bool escapeUp = Input.GetKeyUp(KeyCode.Escape);
+		if (escapeUp)
 		{
 			if (this.toIndex == 1)
 			{
@@ -51,7 +50,6 @@ public class MenuContents : MonoBehaviourExt
 
 	public virtual IEnumerator slideTo(GameObject obj)
 	{
-		bool pp = true;
 		StorageInt stInt = ((obj.GetComponent(typeof(StorageInt)) as StorageInt));
 		if (stInt != null)
 		{
@@ -63,7 +61,7 @@ public class MenuContents : MonoBehaviourExt
 			{
 				yield break;
 			}
-			if (this.slideProcessing == pp)
+			if (this.slideProcessing)
 			{
 				yield break;
 			}
