@@ -38,7 +38,7 @@ public class Bullet : MonoBehaviourExt {
 	private float distance;
 	private StorageUnit branchLevel;
 	private float damage;
-	private float delimiter = 1;
+	private float buildingDamageDivisor = 1;
 	
 	private LayerMask mask;
 	
@@ -122,8 +122,8 @@ public class Bullet : MonoBehaviourExt {
 				onCollide(raycastHit.transform);
 				return true;
 			} else {
-				float distace = Vector3.Distance(startPosition, transform.position);
-				if (Physics.Raycast(startPosition, transform.position - startPosition, out raycastHit, distace, mask) == true) {
+				float travelled = Vector3.Distance(startPosition, transform.position);
+				if (Physics.Raycast(startPosition, transform.position - startPosition, out raycastHit, travelled, mask) == true) {
 					onCollide(raycastHit.transform);
 					return true;
 				}
@@ -143,7 +143,7 @@ public class Bullet : MonoBehaviourExt {
 		UnitMain movableMain = null;
 		BuildingMain enterableMain = null;
 		UnitInstance unitInstance = null;
-		bool uInstWas = false;
+		bool buildingHit = false;
 		
 		if (destroyRadius > 0) {
 			if (OnHitEvent != null) {
@@ -156,14 +156,13 @@ public class Bullet : MonoBehaviourExt {
 			
 			Collider[] cols = Physics.OverlapSphere(transform.position, destroyRadius, mask);
 			if (cols != null && cols.Length > 0) {
-				foreach (Collider col in cols) uInstWas = hitObject(col.transform, uInstWas);
+				foreach (Collider col in cols) buildingHit = hitObject(col.transform, buildingHit);
 			}
 			
 			foreach (ParticleSystem ps in GetComponentsInChildren(typeof(ParticleSystem))) ps.Stop();
 			
 			if (buildingMain != null && initUnit == true && !isFake) {
-				NavMeshHit hit = new NavMeshHit();
-				NavMeshHit closestHit = hit;
+				NavMeshHit closestHit = new NavMeshHit();
 				if (NavMesh.SamplePosition(endPosition, out closestHit, 2, -1) == true) StartCoroutine(castUnitYield(closestHit.position)); // cast worker on poin
 			}
 
@@ -192,25 +191,25 @@ public class Bullet : MonoBehaviourExt {
 		if (onCollision == OnCollision.Destroy) destroy(2);
     }
 	
-	private bool hitObject(Transform obj, bool uInstWas = false) {
+	private bool hitObject(Transform obj, bool buildingHit = false) {
 		if (obj == null) return false;
 		if (isFake == true) return false;
 		
-		UnitInstance unitInstance = (UnitInstance)obj.GetComponent(typeof(UnitInstance)) as UnitInstance;
+		UnitInstance unitInstance = obj.GetComponent(typeof(UnitInstance)) as UnitInstance;
 		if (unitInstance != null) {
 			if (unitInstance.getPlayerIdUnitMain != null && playerId != unitInstance.getOwner()) unitInstance.getPlayerIdUnitMain.hit(hitOwner, null,  damage, spec, specValue);
-			if (unitInstance.getPlayerIdBuildingMain != null && playerId != unitInstance.getOwner() && !uInstWas) {
-				uInstWas = true;
-				unitInstance.getPlayerIdBuildingMain.hit(hitOwner, null, damage/delimiter, spec, specValue);
+			if (unitInstance.getPlayerIdBuildingMain != null && playerId != unitInstance.getOwner() && !buildingHit) {
+				buildingHit = true;
+				unitInstance.getPlayerIdBuildingMain.hit(hitOwner, null, damage/buildingDamageDivisor, spec, specValue);
 			}
 		}
 		
 		if (Tutorial.instance != null) {
-			TutorialTrigger tt = (TutorialTrigger)obj.GetComponent(typeof(TutorialTrigger)) as TutorialTrigger;
-			if (tt) tt.hit();
+			TutorialTrigger trigger = obj.GetComponent(typeof(TutorialTrigger)) as TutorialTrigger;
+			if (trigger) trigger.hit();
 		}
 		
-		return uInstWas;
+		return buildingHit;
 	}
 	
 	public override void Update () {
@@ -269,7 +268,7 @@ public class Bullet : MonoBehaviourExt {
 		if (!this) return Vector3.zero;
 		if (!transform) return Vector3.zero;
 
-		delimiter = 3;
+		buildingDamageDivisor = 3;
 		
 		this.index = index;
 		if (CameraEffect.current) StartCoroutine(CameraEffect.current.play(transform, CameraEffectList.FollowObjectBehind, CameraEffectStartEnd.StartEnd));
@@ -313,7 +312,7 @@ public class Bullet : MonoBehaviourExt {
 		if (!this) return;
 		if (!transform) return;
 		
-		delimiter = 1;
+		buildingDamageDivisor = 1;
 		
 		this.spec = spec;
 		this.specValue = specValue;
@@ -348,9 +347,8 @@ public class Bullet : MonoBehaviourExt {
 		} else {
 			rotPoint.transform.position = startPosition;
 			rotPoint.transform.LookAt(target);
-			int rot = 0;
 			Vector3 euler = rotPoint.transform.eulerAngles;
-			euler.x = rot;
+			euler.x = 0;
 			rotPoint.transform.eulerAngles = euler;
 			
 			transform.parent = rotPoint.transform;
