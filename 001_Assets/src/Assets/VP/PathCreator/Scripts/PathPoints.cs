@@ -48,15 +48,15 @@ public class PathPoints : MonoBehaviourExt
 	public virtual WorkerTree[] getWorkerTrees( VillageMain villageMain )
 	{
 		var count = 0;
-		var tmp = null as WorkerTree;
+		var tree = null as WorkerTree;
 		WorkerTree[] trees;
 		NetworkSolutionMultiplayerObject nsmo = null;
 		Component[] components = insTowersContainer.GetComponentsInChildren(typeof(WorkerTree));
 		foreach( Component treeCom in components )
 		{
-			tmp = treeCom as WorkerTree;
+			tree = treeCom as WorkerTree;
 			nsmo = treeCom.GetComponent(typeof(NetworkSolutionMultiplayerObject)) as NetworkSolutionMultiplayerObject;
-			if( villageMain == tmp.villageMain && ( nsmo.mode == NetworkSolutionMultiplayerObject.Mode.Off 
+			if( villageMain == tree.villageMain && ( nsmo.mode == NetworkSolutionMultiplayerObject.Mode.Off 
 			                                       || ( !NetworkSolutionView.onlineMode && nsmo.mode == NetworkSolutionMultiplayerObject.Mode.OfflineOnly )
 			                                       || NetworkSolutionView.onlineMode == true && nsmo.mode == NetworkSolutionMultiplayerObject.Mode.OnlineOnly 
 			                                       ) )
@@ -66,14 +66,14 @@ public class PathPoints : MonoBehaviourExt
 		count = 0;
 		foreach( Component treeCom in components )
 		{
-			tmp = treeCom as WorkerTree;
+			tree = treeCom as WorkerTree;
 			nsmo = treeCom.GetComponent(typeof(NetworkSolutionMultiplayerObject)) as NetworkSolutionMultiplayerObject;
-			if( villageMain == tmp.villageMain && ( nsmo.mode == NetworkSolutionMultiplayerObject.Mode.Off 
+			if( villageMain == tree.villageMain && ( nsmo.mode == NetworkSolutionMultiplayerObject.Mode.Off 
 			                                       || ( !NetworkSolutionView.onlineMode && nsmo.mode == NetworkSolutionMultiplayerObject.Mode.OfflineOnly )
 			                                       || NetworkSolutionView.onlineMode == true && nsmo.mode == NetworkSolutionMultiplayerObject.Mode.OnlineOnly 
 			                                       ) )
 			{
-				trees[count] = tmp;
+				trees[count] = tree;
 				count++;
 			}
 		}
@@ -83,55 +83,55 @@ public class PathPoints : MonoBehaviourExt
 	public virtual BuildingPlace[] getTowers(VillageMain villageMain)
 	{
 		var count = 0;
-		var tmp = null as BuildingPlace;
-		BuildingPlace[] @class;
+		var tower = null as BuildingPlace;
+		BuildingPlace[] towers;
 		Component[] components = insTowersContainer.GetComponentsInChildren(typeof(BuildingPlace));
 		foreach( Component towerCom in components )
 		{
-			tmp = towerCom as BuildingPlace;
-			if( villageMain == tmp.villageMain )
+			tower = towerCom as BuildingPlace;
+			if( villageMain == tower.villageMain )
 			{
 				count++;
 			}
 		}
-		@class = new BuildingPlace[count];
+		towers = new BuildingPlace[count];
 		count = 0;
 		foreach( Component towerCom in components )
 		{
-			tmp = towerCom as BuildingPlace;
-			if( villageMain == tmp.villageMain )
+			tower = towerCom as BuildingPlace;
+			if( villageMain == tower.villageMain )
 			{
-				@class[count] = tmp;
+				towers[count] = tower;
 				count++;
 			}
 		}
-		return @class;
+		return towers;
 	}
 	
 	public virtual PathSwitcher[] getSwitchers()
 	{
 		Component[] objects = insSwitchersContainer.GetComponentsInChildren(typeof(PathSwitcher));
-		PathSwitcher[] @class = new PathSwitcher[objects.Length];
+		PathSwitcher[] switchers = new PathSwitcher[objects.Length];
 		int count = 0;
 		foreach( Component obj in objects )
 		{
-			@class[count] = obj as PathSwitcher;
+			switchers[count] = obj as PathSwitcher;
 			count++;
 		}
-		return @class;
+		return switchers;
 	}
 
 	public virtual VillageMain[] getVillages()
 	{
 		Component[] objects = insVillagesContainer.GetComponentsInChildren(typeof(VillageMain));
-		VillageMain[] @class = new VillageMain[objects.Length];
+		VillageMain[] villages = new VillageMain[objects.Length];
 		int count = 0;
 		foreach( Component obj in objects )
 		{
-			@class[count] = obj as VillageMain;
+			villages[count] = obj as VillageMain;
 			count++;
 		}
-		return @class;
+		return villages;
 	}
 	
 	public static void  setConnection (PathPoint prevPoint, PathPoint currentPoint, bool each2each)
@@ -178,7 +178,7 @@ public class PathPoints : MonoBehaviourExt
 		points = null;
 		_pathPoints = this;
 		pathPoints = transform;
-		points = GetComponentsInChildren(typeof(PathPoint)) as Component[];
+		points = GetComponentsInChildren(typeof(PathPoint));
 		pointsCount = points.Length;
 		allPoints = prevPoints.ToArray();
 	}
@@ -204,7 +204,7 @@ public class PathPoints : MonoBehaviourExt
 	{
 		if (lastPPoint == null)
 		{
-			GameObject tmpLastPPoint = GameObject.FindWithTag("LastPathPoint") as GameObject;
+			GameObject tmpLastPPoint = GameObject.FindWithTag("LastPathPoint");
 			if (tmpLastPPoint != null)
 			{
 				lastPPoint = tmpLastPPoint.transform;
@@ -218,7 +218,7 @@ public class PathPoints : MonoBehaviourExt
 	{
 		if (firstPPoint == null)
 		{
-			GameObject tmpFirstPPoint = GameObject.FindWithTag("FirstPathPoint") as GameObject;
+			GameObject tmpFirstPPoint = GameObject.FindWithTag("FirstPathPoint");
 			if (tmpFirstPPoint != null)
 			{
 				firstPPoint = tmpFirstPPoint.transform;
@@ -371,7 +371,7 @@ public class PathPoints : MonoBehaviourExt
 
 	public static Transform getNextPoint2 (Transform currentPointTr, bool reverse, int roadId, int playerId)
 	{
-		PathPoint pp;
+		PathPoint prevPathPoint;
 		Transform target = null;
 		PathPoint currentPoint = (currentPointTr.GetComponent(typeof(PathPoint)) as PathPoint);
 		if (!currentPoint) { return null; }
@@ -399,14 +399,14 @@ public class PathPoints : MonoBehaviourExt
 				{
 					value = 0;
 				}
-				pp = (currentPoint.prevPoint[value].GetComponent(typeof(PathPoint)) as PathPoint);
-				if (!pp)
+				prevPathPoint = (currentPoint.prevPoint[value].GetComponent(typeof(PathPoint)) as PathPoint);
+				if (!prevPathPoint)
 				{
 					return null;
 				}
-				if (pp.prevPoint.Length > 0)
+				if (prevPathPoint.prevPoint.Length > 0)
 				{
-					if (playerId != 2 && (pp.switcher != null || roadId > 0))
+					if (playerId != 2 && (prevPathPoint.switcher != null || roadId > 0))
 					{
 						if (roadId > 0)
 						{
@@ -414,18 +414,18 @@ public class PathPoints : MonoBehaviourExt
 						}
 						else
 						{
-							value = pp.getSwitcherValue( pp.prevPoint.Length );
+							value = prevPathPoint.getSwitcherValue( prevPathPoint.prevPoint.Length );
 						}
 					}
 					else
 					{
-						value = Random.Range(0, pp.prevPoint.Length);
+						value = Random.Range(0, prevPathPoint.prevPoint.Length);
 					}
-					if (pp.prevPoint.Length <= value)
+					if (prevPathPoint.prevPoint.Length <= value)
 					{
 						value = 0;
 					}
-					target = pp.prevPoint[value];
+					target = prevPathPoint.prevPoint[value];
 				}
 			}
 		}
@@ -450,14 +450,14 @@ public class PathPoints : MonoBehaviourExt
 			{
 				value = 0;
 			}
-			var p = (currentPoint.nextPoint[value].GetComponent(typeof(PathPoint)) as PathPoint);
-			if (!p)
+			var nextPathPoint = (currentPoint.nextPoint[value].GetComponent(typeof(PathPoint)) as PathPoint);
+			if (!nextPathPoint)
 			{
 				return null;
 			}
-			if (p.nextPoint.Length > 0)
+			if (nextPathPoint.nextPoint.Length > 0)
 			{
-				if ((p.switcher != null || roadId > 0))
+				if ((nextPathPoint.switcher != null || roadId > 0))
 				{
 					if (roadId > 0)
 					{
@@ -465,18 +465,18 @@ public class PathPoints : MonoBehaviourExt
 					}
 					else
 					{
-						value = p.getSwitcherValue( p.nextPoint.Length );
+						value = nextPathPoint.getSwitcherValue( nextPathPoint.nextPoint.Length );
 					}
 				}
 				else
 				{
-					value = Random.Range(0, p.nextPoint.Length);
+					value = Random.Range(0, nextPathPoint.nextPoint.Length);
 				}
-				if (p.nextPoint.Length <= value)
+				if (nextPathPoint.nextPoint.Length <= value)
 				{
 					value = 0;
 				}
-				target = p.nextPoint[value];
+				target = nextPathPoint.nextPoint[value];
 			}
 		}
 		return target;
