@@ -14,7 +14,7 @@ public class Loader : MonoBehaviourExt
 	[System.NonSerialized]
 	static float currentStep;
 	[System.NonSerialized]
-	static GameObject go;
+	static GameObject staticLoader;
 	public Transform trMainLoader;
 	public UITexture levelSprite;
 	UISpriteAnimation uiSpriteAnimation;
@@ -22,9 +22,9 @@ public class Loader : MonoBehaviourExt
 
 	public static void updateValue()
 	{
-		if(go != null)
+		if(staticLoader != null)
 		{
-			UISlider uiSlider = go.GetComponentInChildren(typeof(UISlider)) as UISlider;
+			UISlider uiSlider = staticLoader.GetComponentInChildren(typeof(UISlider)) as UISlider;
 			if(uiSlider)
 			{
 				if(steps == 0)
@@ -50,9 +50,9 @@ public class Loader : MonoBehaviourExt
 	
 	public static void showStaticLoader()
 	{
-		if(go != null)
+		if(staticLoader != null)
 		{
-			go.SetActive(true);
+			staticLoader.SetActive(true);
 			SFXPlayer.StopMusic();
 			Garbage.PreloadScene();
 		}
@@ -64,18 +64,18 @@ public class Loader : MonoBehaviourExt
 		Transition.play(TransitionStyle.Fade, 5, true);
 		yield return new WaitForSeconds(2.5f);
 		
-		GameObject _go = GameObject.Find("/StaticLoader") as GameObject;
-		if(_go != null)
-			_go.SetActive(false);
+		GameObject loaderObject = GameObject.Find("/StaticLoader");
+		if(loaderObject != null)
+			loaderObject.SetActive(false);
 	}
 
 	public static void hideStaticLoaderGO()
 	{
 		MainLoader.setLoadPrefs();
 		
-		GameObject _go = GameObject.Find("/StaticLoader") as GameObject;
-		if(_go != null)
-			_go.SetActive(false);
+		GameObject loaderObject = GameObject.Find("/StaticLoader");
+		if(loaderObject != null)
+			loaderObject.SetActive(false);
 	}
 	
 	public static void hideStaticLoader()
@@ -88,7 +88,7 @@ public class Loader : MonoBehaviourExt
 	
 	public static void hideLevelLoader()
 	{
-		Destroy(GameObject.Find("/Loader") as GameObject);
+		Destroy(GameObject.Find("/Loader"));
 	}
 	
 	public virtual void init ()
@@ -98,8 +98,8 @@ public class Loader : MonoBehaviourExt
 	
 	public override void Start () 
 	{
-		if(go == null)
-			go = GameObject.Find("/StaticLoader");
+		if(staticLoader == null)
+			staticLoader = GameObject.Find("/StaticLoader");
 	
 		if(!onLevelLoad)
 			return;
