@@ -37,9 +37,9 @@ public class Trebuchet : NS
 
 	public BuildingMain buildingMain;
 
-	private GameObject[] eff;
+	private GameObject[] effects;
 
-	private GameObject[] aim;
+	private GameObject[] aims;
 
 	private bool inited;
 
@@ -225,8 +225,8 @@ public class Trebuchet : NS
 	public override void reload()
 	{
 		bulletInstance = new Bullet[bulletCount];
-		aim = new GameObject[bulletCount];
-		eff = new GameObject[bulletCount];
+		aims = new GameObject[bulletCount];
+		effects = new GameObject[bulletCount];
 		reset();
 		GameObject bulletObject = null;
 		string bulletName = null;
@@ -277,39 +277,39 @@ public class Trebuchet : NS
 			hitPoint = bulletInstance[n].fire(barsPanel, n, playerId, targetVector, _damage, _destroyRadius,  new System.Action<int, Vector3>(OnHit), bulletCount);
 			if (Players.isBot(playerId) || !NetworkSolutionMain.isMe(playerId) || !animated)
 			{
-				aim[n] = null;
+				aims[n] = null;
 			}
 			else
 			{
-				aim[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletAim), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletAim));
-				aim[n].transform.position = hitPoint;
-				aim[n].transform.rotation = Quaternion.identity;
-				aim[n].transform.parent = barsPanel;
-				aim[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
-				aim[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
+				aims[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletAim), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletAim));
+				aims[n].transform.position = hitPoint;
+				aims[n].transform.rotation = Quaternion.identity;
+				aims[n].transform.parent = barsPanel;
+				aims[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+				aims[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
 			}
-			eff[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletEffect), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletEffect));
+			effects[n] = UnitsPull.Instantiate(RuntimeServices.op_Addition("bullet", bulletEffect), RuntimeServices.op_Addition("Prefabs/Bullets/", bulletEffect));
 			{
 				int k = 0;
-				Component[] tweeners = eff[n].GetComponentsInChildren(typeof(UITweener));
+				Component[] tweeners = effects[n].GetComponentsInChildren(typeof(UITweener));
 				for (int count = tweeners.Length; k < count; k++)
 				{
 					((UITweener)tweeners[k]).Reset();
 				}
 			}
-			eff[n].transform.position = hitPoint;
-			eff[n].transform.rotation = Quaternion.identity;
-			eff[n].transform.parent = barsPanel;
-			eff[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
-			eff[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
-			if (aim[n] != null)
+			effects[n].transform.position = hitPoint;
+			effects[n].transform.rotation = Quaternion.identity;
+			effects[n].transform.parent = barsPanel;
+			effects[n].transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+			effects[n].transform.localScale = new Vector3(_destroyRadius, _destroyRadius, 1f);
+			if (aims[n] != null)
 			{
-				UnityEngine.Object.Destroy(aim[n].GetComponent(typeof(UIPanel)));
+				UnityEngine.Object.Destroy(aims[n].GetComponent(typeof(UIPanel)));
 			}
-			UnityEngine.Object.Destroy(eff[n].GetComponent(typeof(UIPanel)));
+			UnityEngine.Object.Destroy(effects[n].GetComponent(typeof(UIPanel)));
 			if (!animated)
 			{
-				UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), eff[n], 20f);
+				UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), effects[n], 20f);
 			}
 		}
 	}
@@ -394,11 +394,11 @@ public class Trebuchet : NS
 		UITweener tweener = null;
 		for (int i = 0; i < bulletInstance.Length; i++)
 		{
-			if (eff[i] == null)
+			if (effects[i] == null)
 			{
 				continue;
 			}
-			IEnumerator tweeners = ((IEnumerable)eff[i].GetComponentsInChildren( typeof(UITweener), true)).GetEnumerator();
+			IEnumerator tweeners = ((IEnumerable)effects[i].GetComponentsInChildren( typeof(UITweener), true)).GetEnumerator();
 			while (tweeners.MoveNext())
 			{
 				object current = tweeners.Current;
@@ -423,12 +423,12 @@ public class Trebuchet : NS
 		{
 			return;
 		}
-		if (eff[index] != null)
+		if (effects[index] != null)
 		{
-			(eff[index].GetComponent( typeof(SFXEvent)) as SFXEvent).OnManual();
+			(effects[index].GetComponent( typeof(SFXEvent)) as SFXEvent).OnManual();
 			{
 				int n = 0;
-				Component[] tweeners = eff[index].GetComponentsInChildren(typeof(UITweener), true);
+				Component[] tweeners = effects[index].GetComponentsInChildren(typeof(UITweener), true);
 				int count;
 				for (count = tweeners.Length; n < count; n++)
 				{
@@ -438,20 +438,20 @@ public class Trebuchet : NS
 			}
 			{
 				int n = 0;
-				Component[] particles = eff[index].GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true);
+				Component[] particles = effects[index].GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true);
 				for (int count = particles.Length; n < count; n++)
 				{
 					((UnityEngine.ParticleSystem)particles[n]).Play();
 				}
 			}
 		}
-		if (aim[index] != null)
+		if (aims[index] != null)
 		{
-			UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletAim), aim[index]);
+			UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletAim), aims[index]);
 		}
-		if (eff[index] != null)
+		if (effects[index] != null)
 		{
-			UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), eff[index], 5f);
+			UnitsPull.Destroy(RuntimeServices.op_Addition("bullet", bulletEffect), effects[index], 5f);
 		}
 		currentCount++;
 		if (currentCount == bulletCount)
