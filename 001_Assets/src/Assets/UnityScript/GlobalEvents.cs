@@ -17,20 +17,20 @@ public class GlobalEvents
 	{
 		GlobalEventsExt.OnUnitMenuUnlockEvent();
 		string eventName = "On unit menu unlock";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("Type", PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty));
-		event_params.Add("UID and type", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("UID: ", PlayerPrefsExt.GetString("Upgrades.selected.unit.uid", string.Empty)), "; Type: "), PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty)));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("Type", PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty));
+		eventParams.Add("UID and type", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("UID: ", PlayerPrefsExt.GetString("Upgrades.selected.unit.uid", string.Empty)), "; Type: "), PlayerPrefsExt.GetString("Upgrades.selected.unit.type", string.Empty)));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnSkillMenuUp(string key, int currentStep)
 	{
 		GlobalEventsExt.OnSkillMenuUpEvent();
 		string eventName = "On skill menu up";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("Skill", key);
-		event_params.Add("Skill level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Skill: ", key), "; Level: "), currentStep));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("Skill", key);
+		eventParams.Add("Skill level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Skill: ", key), "; Level: "), currentStep));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnVillageAdd()
@@ -42,11 +42,11 @@ public class GlobalEvents
 	{
 		GlobalEventsExt.OnAchievementMakeEvent(key);
 		string eventName = "On achievement";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("Name", key);
-		event_params.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
-		event_params.Add("Level and name", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Key: "), key));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("Name", key);
+		eventParams.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
+		eventParams.Add("Level and name", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Key: "), key));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnLevelDefeat()
@@ -82,12 +82,12 @@ public class GlobalEvents
 		Achievements.OnLevelStart(levelId);
 		AchievementsConfigEvents.OnLevelStart();
 		string eventName = "Level start";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LastLevel", 0)));
-		event_params.Add("Difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
-		event_params.Add("Level and difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
-		event_params.Add("Level, difficulty and nuts", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Nuts: "), PlayerPrefsExt.GetInt("ResourcesGold", 0)));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("Level", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LastLevel", 0)));
+		eventParams.Add("Difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
+		eventParams.Add("Level and difficulty", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)));
+		eventParams.Add("Level, difficulty and nuts", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ", PlayerPrefsExt.GetInt("LastLevel", 0)), "; Difficulty: "), PlayerPrefsExt.GetInt("LevelDifficulty", 0)), "; Nuts: "), PlayerPrefsExt.GetInt("ResourcesGold", 0)));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnUnitAttackCrit()
@@ -178,21 +178,21 @@ public class GlobalEvents
 			return;
 		}
 		string eventName = "Buy nuts";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
-		event_params.Add("Bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
-		event_params.Add("From and bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Bottle: "), value));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
+		eventParams.Add("Bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
+		eventParams.Add("From and bottles", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Bottle: "), value));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnShopBuyExp(int currentValue, int value)
 	{
 		string eventName = "Buy exp";
-		Hashtable event_params = new Boo.Lang.Hash();
-		event_params.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
-		event_params.Add("Exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
-		event_params.Add("From and exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Exp: "), value));
-		Analytics.logEvent(eventName, event_params);
+		Hashtable eventParams = new Boo.Lang.Hash();
+		eventParams.Add("From", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown"));
+		eventParams.Add("Exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty, value));
+		eventParams.Add("From and exp", Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("From: ", PlayerPrefsExt.GetString("Temp.shop.name", "Unknown")), "; Exp: "), value));
+		Analytics.logEvent(eventName, eventParams);
 	}
 
 	public static void OnSkillUp(string key, int maxSteps, int currentStep)

@@ -28,7 +28,7 @@ public class ItemsWindow : MonoBehaviourExt {
 		int count = 0;
 		index = 0;
 		foreach(ItemWindow io in GetComponentsInChildren(typeof(ItemWindow), true)) {
-			iw = io as ItemWindow;
+			iw = io;
 			iw.itemsWindow = this;
 			iw.init();
 			index++;
@@ -38,7 +38,7 @@ public class ItemsWindow : MonoBehaviourExt {
 		count = 0;
 		int countI = 0;
 		foreach(ItemWindow io in GetComponentsInChildren(typeof(ItemWindow), true)) {
-			iw = io as ItemWindow;
+			iw = io;
 			if(hasInfoButton == true && iw.index == -1) {
 				objects[index] = iw;
 				iw.calcPosition();
@@ -95,7 +95,7 @@ public class ItemsWindow : MonoBehaviourExt {
 		doing = true;
 		ItemWindow iw;
 		foreach(ItemWindow i in objects) {
-			iw = i as ItemWindow;
+			iw = i;
 			StartCoroutine(iw.hide(true));
 		} 
 		StartCoroutine(CameraEffect.current.play(tr, CameraEffectList.Rotation));
@@ -103,7 +103,7 @@ public class ItemsWindow : MonoBehaviourExt {
 		colliderObject.enabled = true;
 		init();
 		foreach(ItemWindow i in objects) {
-			iw = i as ItemWindow;
+			iw = i;
 			StartCoroutine(iw.show());
 		}
 		doing = false;

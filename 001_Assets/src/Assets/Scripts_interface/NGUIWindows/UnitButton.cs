@@ -191,9 +191,9 @@ public class UnitButton : MonoBehaviourExt {
 
 	public virtual bool showUpgrades () {
 		int summ = 0;
-		foreach(ButtonLinks ui in upgrades)
-			if(ui.container)
-				ui.container.gameObject.SetActive(true);
+		foreach(ButtonLinks links in upgrades)
+			if(links.container)
+				links.container.gameObject.SetActive(true);
 		bool canShow;
 		for(int i = 0; i < upgrades.Length; i++) {
 			if (i >= upgradeListCount)
@@ -227,9 +227,9 @@ public class UnitButton : MonoBehaviourExt {
 	}
 
 	public virtual void hideUpgrades() {
-		foreach(ButtonLinks ui in upgrades)
-			if (ui.container)
-				ui.container.gameObject.SetActive(false);
+		foreach(ButtonLinks links in upgrades)
+			if (links.container)
+				links.container.gameObject.SetActive(false);
 	}
 
 	public virtual void showDowngrade () {
@@ -238,9 +238,9 @@ public class UnitButton : MonoBehaviourExt {
 	}
 
 	public virtual void hideDowngrade() {
-		foreach(ButtonLinks ui in downgrade)
-			if (ui.container)
-			ui.container.gameObject.SetActive(false);
+		foreach(ButtonLinks links in downgrade)
+			if (links.container)
+			links.container.gameObject.SetActive(false);
 	}
 
 	public virtual IEnumerator openUnit(GameObject castObject) {

@@ -17,7 +17,6 @@ public class HeroMapItem
 	public virtual int getIntDifficulty()
 	{
 		var dif = 0;
-		var difficulty = (this.difficulty as HeroMap.Difficulty?);
 		if (difficulty == HeroMap.Difficulty.Easy) dif = 0;
 		 else if (difficulty == HeroMap.Difficulty.Normal) dif = 1;
 		 else if (difficulty == HeroMap.Difficulty.Hard) dif = 2;
