@@ -32,7 +32,7 @@ public class UnitButton : MonoBehaviourExt {
 
 	private bool inProgress = false;
 
-	private int oldSumm = 0;
+	private int lastActiveCount = 0;
 
 	ButtonLinks link () {
 		return currentLink[selectedIndex];
@@ -190,7 +190,7 @@ public class UnitButton : MonoBehaviourExt {
 	}
 
 	public virtual bool showUpgrades () {
-		int summ = 0;
+		int activeCount = 0;
 		foreach(ButtonLinks links in upgrades)
 			if(links.container)
 				links.container.gameObject.SetActive(true);
@@ -208,7 +208,7 @@ public class UnitButton : MonoBehaviourExt {
 				show();
 
 				if(upgradesStates[i] == true) {
-					summ ++;
+					activeCount ++;
 					setActive();
 				}
 				else
@@ -217,11 +217,11 @@ public class UnitButton : MonoBehaviourExt {
 				hide();
 			endUpgrade();
 		}
-		if(oldSumm != summ) {
-			oldSumm = summ;
+		if(lastActiveCount != activeCount) {
+			lastActiveCount = activeCount;
 			return true;
 		} else {
-			oldSumm = summ;
+			lastActiveCount = activeCount;
 			return false;
 		}
 	}
