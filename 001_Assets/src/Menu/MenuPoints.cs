@@ -65,7 +65,6 @@ public class MenuPoints : MonoBehaviourExt
 
 	public virtual void onEvent(Window win, string buttonName)
 	{
-		MenuPoints mpSelf = this;
 		if (buttonName == "close")
 		{
 			if (win != null)
@@ -97,7 +96,7 @@ public class MenuPoints : MonoBehaviourExt
 		}
 		if (buttonName == "changeDifficulty")
 		{
-			mpSelf.updateLevelResources(this.currentMapItem);
+			this.updateLevelResources(this.currentMapItem);
 		}
 	}
 
@@ -132,9 +131,7 @@ public class MenuPoints : MonoBehaviourExt
 
 	public virtual void showWindow(int levelId)
 	{
-		bool flag = true;
-		MenuPoints mpSelf = this;
-		if (this.shown == flag)
+		if (this.shown)
 		{
 			return;
 		}
@@ -147,7 +144,7 @@ public class MenuPoints : MonoBehaviourExt
 		this.window.setText(mapInfo.title);
 		this.currentMapItem = mapInfo;
 		this.window.show();
-		mpSelf.updateLevelResources(mapInfo);
+		this.updateLevelResources(mapInfo);
 	}
 
 	private void updateLevelResources(MapItem mapItem)
@@ -171,7 +168,7 @@ public class MenuPoints : MonoBehaviourExt
 
 	public static bool isLevelCompleted(int levelId)
 	{
-		return ((PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Level", levelId), "Completed"), 0) != 1 ? 0 : 1)) != 0;
+		return PlayerPrefsExt.GetIntSecure(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Level", levelId), "Completed"), 0) == 1;
 	}
 
 	public static void setLevelCompleted(int levelId)
@@ -204,37 +201,36 @@ public class MenuPoints : MonoBehaviourExt
 
 	public static void updatePoints()
 	{
-		bool p = true;
 		if (instance == null)
 		{
 			return;
 		}
-		int num = 0;
-		Component[] componentsInChildren = instance.GetComponentsInChildren(typeof(Transform), true);
-		int num2 = componentsInChildren.Length;
-		for (; num < num2; num++)
+		int i = 0;
+		Component[] children = instance.GetComponentsInChildren(typeof(Transform), true);
+		int count = children.Length;
+		for (; i < count; i++)
 		{
-			if (((Transform)(componentsInChildren[num])).parent == instance.transform)
+			if (((Transform)(children[i])).parent == instance.transform)
 			{
-				if (instance.isLevelCompleted((Transform)(componentsInChildren[num])) == p)
+				if (instance.isLevelCompleted((Transform)(children[i])))
 				{
-					instance.setPointActive((Transform)(componentsInChildren[num]));
-					instance.setPointCompleted((Transform)(componentsInChildren[num]));
-					instance.hidePointNew((Transform)(componentsInChildren[num]));
-					instance.lastCompletedPosition = ((Transform)(componentsInChildren[num])).localPosition;
+					instance.setPointActive((Transform)(children[i]));
+					instance.setPointCompleted((Transform)(children[i]));
+					instance.hidePointNew((Transform)(children[i]));
+					instance.lastCompletedPosition = ((Transform)(children[i])).localPosition;
 					instance.lastCompletedPosition.x -= Screen.width / 2f;
 					instance.lastCompletedPosition.y = 0f;
 					instance.lastCompletedPosition.z = 0f;
 				}
-				else if (instance.isNextLevel((Transform)(componentsInChildren[num])) == p)
+				else if (instance.isNextLevel((Transform)(children[i])))
 				{
-					instance.setPointActive((Transform)(componentsInChildren[num]));
-					instance.showPointNew((Transform)(componentsInChildren[num]));
+					instance.setPointActive((Transform)(children[i]));
+					instance.showPointNew((Transform)(children[i]));
 				}
 				else
 				{
-					instance.setPointDisabled((Transform)(componentsInChildren[num]));
-					instance.hidePointNew((Transform)(componentsInChildren[num]));
+					instance.setPointDisabled((Transform)(children[i]));
+					instance.hidePointNew((Transform)(children[i]));
 				}
 			}
 		}
@@ -248,8 +244,7 @@ public class MenuPoints : MonoBehaviourExt
 
 	public virtual void OnToggleDo(bool shown)
 	{
-		bool hm = true;
-		if (shown == hm)
+		if (shown)
 		{
 			if (this.heroMapWin != null)
 			{
@@ -258,7 +253,7 @@ public class MenuPoints : MonoBehaviourExt
 		}
 		else
 		{
-			if (this.heroMapWin != null && this.heroMapWinShown == hm)
+			if (this.heroMapWin != null && this.heroMapWinShown)
 			{
 				this.heroMapWin.show();
 			}
@@ -315,12 +310,10 @@ public class MenuPoints : MonoBehaviourExt
 
 	public virtual bool isLevelCompleted(Transform point)
 	{
-		bool p = true;
-		MenuPoints mpSelf = this;
 		ButtonLevelWindow button = ((ButtonLevelWindow)((point.Find("Button")).GetComponent(typeof(ButtonLevelWindow))));
-		if (isLevelCompleted(button.levelId) == p)
+		if (isLevelCompleted(button.levelId))
 		{
-			mpSelf.openZone(button.levelId);
+			this.openZone(button.levelId);
 			return true;
 		}
 		return false;
@@ -328,35 +321,32 @@ public class MenuPoints : MonoBehaviourExt
 
 	private void openZone(int levelId)
 	{
-		int num = 0;
-		int num2 = this.levels.Length;
-		for (; num < num2; num++)
+		int i = 0;
+		int count = this.levels.Length;
+		for (; i < count; i++)
 		{
-			if (this.levels[num] == levelId)
+			if (this.levels[i] == levelId)
 			{
-				this.objects[num].SetActive(false);
+				this.objects[i].SetActive(false);
 			}
 		}
 	}
 
 	public virtual bool isNextLevel(Transform point)
 	{
-		bool p = true;
 		ButtonLevelWindow button = ((ButtonLevelWindow)((point.Find("Button")).GetComponent(typeof(ButtonLevelWindow))));
-		return (((button.levelId - 1 != 0 ? isLevelCompleted(button.levelId - 1) != p ? 0 : 1 : 1)) != 0);
+		return button.levelId - 1 != 0 ? isLevelCompleted(button.levelId - 1) : true;
 	}
 
 	public virtual void setPointDisabled(Transform point)
 	{
-		MenuPoints mpSelf = this;
-		mpSelf.setPointBackIcon(point, 2);
-		mpSelf.setPointActiveIcon(point, 0, 0);
+		this.setPointBackIcon(point, 2);
+		this.setPointActiveIcon(point, 0, 0);
 		((point.Find("Button")).gameObject).SetActive(false);
 	}
 
 	public virtual void setPointCompleted(Transform point)
 	{
-		MenuPoints mpSelf = this;
 		ButtonLevelWindow button = ((ButtonLevelWindow)((point.Find("Button")).GetComponent(typeof(ButtonLevelWindow))));
 		int playTime = Skills.getPlayTime(button.levelId, 0);
 		int playTime1 = Skills.getPlayTime(button.levelId, 1);
@@ -374,27 +364,25 @@ public class MenuPoints : MonoBehaviourExt
 		{
 			dif = 3;
 		}
-		mpSelf.setPointBackIcon(point, 1);
-		mpSelf.setPointActiveIcon(point, 1, dif);
-		mpSelf.lastCompletedLevel(button.levelId, dif);
+		this.setPointBackIcon(point, 1);
+		this.setPointActiveIcon(point, 1, dif);
+		this.lastCompletedLevel(button.levelId, dif);
 	}
 
 	public virtual void setPointActive(Transform point)
 	{
-		MenuPoints mpSelf = this;
-		mpSelf.setPointBackIcon(point, 2);
-		mpSelf.setPointActiveIcon(point, 2, 0);
+		this.setPointBackIcon(point, 2);
+		this.setPointActiveIcon(point, 2, 0);
 		((point.Find("Button")).gameObject).SetActive(true);
 	}
 
 	public virtual void showPointNew(Transform point)
 	{
-		MenuPoints mpSelf = this;
-		mpSelf.setPointBackIcon(point, 2);
-		mpSelf.setPointActiveIcon(point, 2, 0);
+		this.setPointBackIcon(point, 2);
+		this.setPointActiveIcon(point, 2, 0);
 		((point.Find("Button")).gameObject).SetActive(true);
 		GameObject go = (point.Find("Active")).gameObject;
-		TweenScale tpScale = ((TweenScale)(TweenScale.Begin(go, 0.8f, (go.transform.localScale * 1.1f))));
+		TweenScale tpScale = TweenScale.Begin(go, 0.8f, (go.transform.localScale * 1.1f));
 		tpScale.style = UITweener.Style.PingPong;
 	}
 
