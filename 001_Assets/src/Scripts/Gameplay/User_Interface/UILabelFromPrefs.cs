@@ -46,16 +46,16 @@ public class UILabelFromPrefs : UIPrefs
 	public bool updateAlways;
 	
 	public bool updateEveryFrame;
-	float timer1;
-	float timer2;
+	float progressTimer;
+	float appendProgressTimer;
 	bool forceChange;
 	
-	bool progressDo1;
-	bool progressDo2;
-	float progress1From;
-	float progress1To;
-	float progress2From;
-	float progress2To;
+	bool progressMoving;
+	bool appendProgressMoving;
+	float progressFrom;
+	float progressTo;
+	float appendProgressFrom;
+	float appendProgressTo;
 	
 	bool inited;
 
@@ -77,44 +77,40 @@ public class UILabelFromPrefs : UIPrefs
 
 	void replace ( )
 	{
-		var isTrue = true ;
-		UILabelFromPrefs self = this ;
 		if ( !( this.uiBridge == null ) )
 		{
 			if ( this.uiBridge.bridgePlace == UILabelFromPrefsBridge.BridgePlace.Append )
 			{
-				this.appendText = (string) this.uiBridge.text;
+				this.appendText = this.uiBridge.text;
 				if ( string.IsNullOrEmpty ( this.appendText ) )
 				{
-                    StartCoroutine(self.replaceYield());
+                    StartCoroutine(this.replaceYield());
                     return;
 				}
 			}
 			else
 			{
-				this.text = (string) this.uiBridge.text;
+				this.text = this.uiBridge.text;
 				if ( string.IsNullOrEmpty ( this.text ) )
 				{
-                    StartCoroutine(self.replaceYield());
+                    StartCoroutine(this.replaceYield());
                     return;
 				}
 			}
 		}
-		string mainPart = (string) this.text ;
+		string mainPart = this.text ;
 		mainPart = mainPart.Replace ( "##", string.Empty + this.curValue ) ;
-		string appendPart = (string) this.appendText ;
+		string appendPart = this.appendText ;
 		appendPart = appendPart.Replace ( "##", string.Empty + this.curAppendValue ) ;
-		if ( this.appendHided  ==  isTrue )
+		if ( this.appendHided )
 		{
 			appendPart = string.Empty ;
 		}
-		self.update ( string.Empty + mainPart + string.Empty + appendPart ) ;
+		this.update ( string.Empty + mainPart + string.Empty + appendPart ) ;
 	}
 
 	void checkValue()
 	{
-		var isTrue = true ;
-		UILabelFromPrefs self = this ;
 		string newValue = null ;
         if (valuesType == ValuesType.Int)
         {
@@ -122,8 +118,8 @@ public class UILabelFromPrefs : UIPrefs
             if (!string.IsNullOrEmpty(appendKey))
             {
                 var sign = 1;
-                if (minusAppendValue == isTrue) sign = -1;
-                if (appendPercent == isTrue)
+                if (minusAppendValue) sign = -1;
+                if (appendPercent)
                     appendValue = value + sign * Mathf.CeilToInt(PlayerPrefsExt.GetIntSecure(appendKey, 0) * (value / 100f));
                 else
                     appendValue = value + sign * PlayerPrefsExt.GetIntSecure(appendKey, 0);
@@ -137,7 +133,7 @@ public class UILabelFromPrefs : UIPrefs
                     if (progressAppendSprite) progressAppendSprite.enabled = true;
                 }
             }
-            if (updateMaxValueFromAppend == isTrue)
+            if (updateMaxValueFromAppend)
             {
                 this.maxValue = PlayerPrefsExt.GetIntSecure(appendKey, 0);
             }
@@ -167,42 +163,41 @@ public class UILabelFromPrefs : UIPrefs
 		{
 			newAppendValue = string.Empty + PlayerPrefsExt.GetIntSecure ( this.appendKey, 0 ) + string.Empty ;
 		}
-		if ( this.updateAlways  ==  isTrue || newValue != this.curValue || !string.IsNullOrEmpty ( this.appendKey ) && newAppendValue != this.curAppendValue )
+		if ( this.updateAlways || newValue != this.curValue || !string.IsNullOrEmpty ( this.appendKey ) && newAppendValue != this.curAppendValue )
 		{
-			this.forceChange = isTrue ;
+			this.forceChange = true ;
 			this.curValue = newValue ;
 			this.curAppendValue = newAppendValue ;
-			self.replace ( ) ;
+			this.replace ( ) ;
 		}
 	}
 	
 	void update ( string txt )
 	{
-		var isTrue = true ;
 		if ( ( bool ) this.label )
 		{
 			this.label.text = txt ;
 			if ( this.maxValue > 0 && ( bool ) this.progressSprite )
 			{
-				if ( this.progressDo1  !=  isTrue || this.forceChange == isTrue )
+				if ( !this.progressMoving || this.forceChange )
 				{
-					this.timer1 = 0 ;
-					this.progressDo1 = isTrue ;
-					this.progress1From = (float) this.progressSprite.transform.localScale.x ;
-					this.progress1To = (float) ( this.value * this.progressMax / this.maxValue ) ;
+					this.progressTimer = 0 ;
+					this.progressMoving = true ;
+					this.progressFrom = this.progressSprite.transform.localScale.x ;
+					this.progressTo = (float) ( this.value * this.progressMax / this.maxValue ) ;
 				}
 			}
 			if ( this.maxValue > 0 && ( bool ) this.progressAppendSprite )
 			{
-				if ( this.progressDo2  !=  isTrue || this.forceChange == isTrue )
+				if ( !this.appendProgressMoving || this.forceChange )
 				{
-					this.timer2 = 0 ;
-					this.progressDo2 = isTrue ;
-					this.progress2From = (float) this.progressAppendSprite.transform.localScale.x ;
-					this.progress2To = (float) ( this.appendValue * this.progressMax / this.maxValue ) ;
+					this.appendProgressTimer = 0 ;
+					this.appendProgressMoving = true ;
+					this.appendProgressFrom = this.progressAppendSprite.transform.localScale.x ;
+					this.appendProgressTo = (float) ( this.appendValue * this.progressMax / this.maxValue ) ;
 				}
 			}
-			if ( this.forceChange  ==  isTrue )
+			if ( this.forceChange )
 			{
 				this.forceChange = false ;
 			}
@@ -212,60 +207,57 @@ public class UILabelFromPrefs : UIPrefs
 
 	void  smoothScale ( )
 	{
-		var  isTrue = true ;
-		float size1 ;
-		Vector3 scale1 ;
-		float size2 ;
-		Vector3 scale2 ;
-		if ( this.progressDo1  ==  isTrue && ( bool ) this.progressSprite )
+		float size ;
+		Vector3 scale ;
+		float appendSize ;
+		Vector3 appendScale ;
+		if ( this.progressMoving && ( bool ) this.progressSprite )
 		{
-			this.timer1 += 0.05F ;
-			size1 = (float) Mathf.Lerp ( this.progress1From, this.progress1To, this.timer1 ) ;
-			scale1 = this.progressSprite.transform.localScale ;
-			scale1.x = size1 ;
-			this.progressSprite.transform.localScale = scale1 ;
-			if ( !( this.timer1 < 1.0F ) )
+			this.progressTimer += 0.05F ;
+			size = Mathf.Lerp ( this.progressFrom, this.progressTo, this.progressTimer ) ;
+			scale = this.progressSprite.transform.localScale ;
+			scale.x = size ;
+			this.progressSprite.transform.localScale = scale ;
+			if ( !( this.progressTimer < 1.0F ) )
 			{
-				this.progressDo1 = false ;
+				this.progressMoving = false ;
 			}
 		}
-		if ( this.progressDo2  ==  isTrue && ( bool ) this.progressAppendSprite )
+		if ( this.appendProgressMoving && ( bool ) this.progressAppendSprite )
 		{
-			this.timer2 += 0.05F ;
-			size2 = (float) Mathf.Lerp ( this.progress2From, this.progress2To, this.timer2 ) ;
-			scale2 = this.progressAppendSprite.transform.localScale ;
-			scale2.x = size2 ;
-			this.progressAppendSprite.transform.localScale = scale2 ;
-			if ( !( this.timer2 < 1.0F ) )
+			this.appendProgressTimer += 0.05F ;
+			appendSize = Mathf.Lerp ( this.appendProgressFrom, this.appendProgressTo, this.appendProgressTimer ) ;
+			appendScale = this.progressAppendSprite.transform.localScale ;
+			appendScale.x = appendSize ;
+			this.progressAppendSprite.transform.localScale = appendScale ;
+			if ( !( this.appendProgressTimer < 1.0F ) )
 			{
-				this.progressDo2 = false ;
+				this.appendProgressMoving = false ;
 			}
 		}
 	}
 
 	public override void Start()
 	{
-		UILabelFromPrefs self = this;
-		self.init();
+		this.init();
 		if (this.uiBridge == null) OnPrefsUpdate();
 	}
 
 	void  init ( )
 	{
-		var  isTrue = true ;
-		if ( this.inited  ==  isTrue )
+		if ( this.inited )
 		{
 			return  ;
 		}
-		this.uiBridge = (UILabelFromPrefsBridge) this.GetComponent ( typeof(UILabelFromPrefsBridge) ) as UILabelFromPrefsBridge ;
-		this.label = (UILabel) this.GetComponent ( typeof(UILabel) ) as UILabel ;
-		if ( ( ( System.Array ) this.hideObject ).Length == 0 )
+		this.uiBridge = this.GetComponent ( typeof(UILabelFromPrefsBridge) ) as UILabelFromPrefsBridge ;
+		this.label = this.GetComponent ( typeof(UILabel) ) as UILabel ;
+		if ( this.hideObject.Length == 0 )
 		{
 			this.hideObject = new GameObject [ 1 ] ;
 			this.hideObject [ 0 ] = gameObject ;
 		}
-		this.uiTableToRefresh = (UITable) transform.parent.parent.GetComponent ( typeof(UITable) ) as UITable ;
-		this.inited = isTrue ;
+		this.uiTableToRefresh = transform.parent.parent.GetComponent ( typeof(UITable) ) as UITable ;
+		this.inited = true ;
 	}
 
 	bool  isEmpty ( )
@@ -287,12 +279,10 @@ public class UILabelFromPrefs : UIPrefs
 	
 	void  hideShow ( )
 	{
-		var  isTrue = true ;
-		UILabelFromPrefs self = this ;
 		GameObject target = null ;
 		UIWidget widget = null ;
 		StorageBoolean storage = null ;
-		if ( self.isEmpty ( )  ==  isTrue && this.hideOnZero  ==  isTrue )
+		if ( this.isEmpty ( ) && this.hideOnZero )
 		{
             var targets = hideObject.GetEnumerator();
             while (targets.MoveNext())
@@ -315,14 +305,14 @@ public class UILabelFromPrefs : UIPrefs
 						widget = (UIWidget) widgetItem ;
 						widget.enabled = false ;
 					}
-					storage = (StorageBoolean) target.GetComponent ( typeof(StorageBoolean) ) as StorageBoolean ;
+					storage = target.GetComponent ( typeof(StorageBoolean) ) as StorageBoolean ;
 					if ( ( bool ) storage ) 
 					{
 						storage.value = false ;
 					}
 				}
 			}
-			this.hided = isTrue ;
+			this.hided = true ;
 			if ( ( bool ) this.uiTableToRefresh )
 			{
 				uiTableToRefresh.Reposition ( ) ;
@@ -351,7 +341,7 @@ public class UILabelFromPrefs : UIPrefs
 						widget = (UIWidget) widgetItem ;
 						widget.enabled = true ;
 					}
-					storage = (StorageBoolean) target.GetComponent ( typeof(StorageBoolean) ) as StorageBoolean ;
+					storage = target.GetComponent ( typeof(StorageBoolean) ) as StorageBoolean ;
 					if ( storage != null ) storage.value = true;
 				}
 			}
@@ -359,9 +349,9 @@ public class UILabelFromPrefs : UIPrefs
 		}
 		if ( !string.IsNullOrEmpty ( this.appendKey ) )
 		{
-			if ( PlayerPrefsExt.GetIntSecure ( this.appendKey, 0 )  ==  0 && this.hideAppendOnZero  ==  isTrue )
+			if ( PlayerPrefsExt.GetIntSecure ( this.appendKey, 0 )  ==  0 && this.hideAppendOnZero )
 			{
-				this.appendHided = isTrue ;
+				this.appendHided = true ;
 				if ( ( bool ) this.uiTableToRefresh )
 				{
 					uiTableToRefresh.Reposition ( ) ;
@@ -376,7 +366,6 @@ public class UILabelFromPrefs : UIPrefs
 
 	protected override void OnPrefsUpdate()
 	{
-		UILabelFromPrefs self = this;
 		if (this.enabled == false && this.updateAlways == false)
 		{
 			return;
@@ -385,32 +374,28 @@ public class UILabelFromPrefs : UIPrefs
 		{
 			return;
 		}
-		self.check();
+		this.check();
 	}
 
 	void  check ( )
 	{
-		var  isTrue = true ;
-		UILabelFromPrefs self = this ;
-		self.init ( ) ;
-		self.hideShow ( ) ;
-		if ( this.hided  !=  isTrue )
+		this.init ( ) ;
+		this.hideShow ( ) ;
+		if ( !this.hided )
 		{
-			self.checkValue ( ) ;
+			this.checkValue ( ) ;
 		}
 	}
 	
 	public override  void  UpdateHalf ( )
 	{
-		var  isTrue = true ;
-		UILabelFromPrefs self = this ;
-		if ( this.hided  !=  isTrue )
+		if ( !this.hided )
 		{
-			self.smoothScale ( ) ;
+			this.smoothScale ( ) ;
 		}
-		if ( this.updateEveryFrame  ==  isTrue )
+		if ( this.updateEveryFrame )
 		{
-			self.check ( ) ;
+			this.check ( ) ;
 		}
 	}
 }
