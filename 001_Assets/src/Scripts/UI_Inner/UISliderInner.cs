@@ -6,11 +6,11 @@ using UnityScript.Lang;
 [AddComponentMenu("UI/UI Slider Inner")]
 public class UISliderInner : UIInner
 {
-    public global::UnityEngine.Transform objectSlider;
+    public Transform objectSlider;
     public bool softMovings;
     public float startValue;
     public float maxValue;
-    private global::UnityEngine.Bounds bounds;
+    private Bounds bounds;
     private float pos01;
     public UISliderInner()
     {
@@ -19,8 +19,7 @@ public class UISliderInner : UIInner
 	
     public virtual void SetMiddleValue(float value)
     {
-        bool flag = true;
-        if (this.softMovings == flag)
+        if (this.softMovings)
         {
             base.StartCoroutine(this.SetValue(value));
         }
@@ -28,19 +27,17 @@ public class UISliderInner : UIInner
 	
     public virtual IEnumerator SetValue(float value)
     {
-        bool flag = true;
-        float val = global::UnityEngine.Mathf.Lerp(this.startValue, this.maxValue, value);
-        global::UnityEngine.Vector3 vector = this.objectSlider.localPosition;
-        float num = val;
-        vector.x = num;
-        if (this.softMovings == flag)
+        float sliderX = Mathf.Lerp(this.startValue, this.maxValue, value);
+        Vector3 position = this.objectSlider.localPosition;
+        position.x = sliderX;
+        if (this.softMovings)
         {
-            TweenPosition.Begin(this.objectSlider.gameObject, 0.5f, vector);
+            TweenPosition.Begin(this.objectSlider.gameObject, 0.5f, position);
         }
         else
         {
             yield return new WaitForSeconds(0.5f);
-            this.objectSlider.localPosition = vector;
+            this.objectSlider.localPosition = position;
         }
         if (this.sfx != null)
         {

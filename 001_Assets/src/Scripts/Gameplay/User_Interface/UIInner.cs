@@ -29,7 +29,7 @@ public class UIInner : MonoBehaviourExt
 	{
 		var  index = 0 ;
 		Component [ ] drags = go.GetComponents ( typeof(UIInnerDrag) ) ;
-		var  count = ((System.Array)(drags)).Length ;
+		var  count = drags.Length ;
 		for ( ; index < count ; index++ )
 		{
 			if ( ( UIInnerDrag ) drags [ index ] ) 
@@ -42,23 +42,21 @@ public class UIInner : MonoBehaviourExt
 
 	public virtual  void  OnShow ( )
 	{
-		UIInner self = this ;
 		if ( this.enabled == false )
 		{
 			return  ;
 		}
 		this.BroadcastMessage ( "OnStart", SendMessageOptions.DontRequireReceiver ) ;
-		StartCoroutine ( self.setStep ( this.defaultStep ) ) ;
+		StartCoroutine ( this.setStep ( this.defaultStep ) ) ;
 	}
 	
 	public virtual  void  OnDragBegin ( Vector2 fingerPos, Vector2 startPos )
 	{
-		var isTrue = true ;
 		if ( !( Time.time <= this.lastTimeMoving + 2.0F ) )
 		{
 			this.moving = false ;
 		}
-		if ( this.moving  ==  isTrue )
+		if ( this.moving )
 		{
 			return  ;
 		}
@@ -67,21 +65,18 @@ public class UIInner : MonoBehaviourExt
 	
 	public virtual  void  OnDragMove ( Vector2 fingerPos, Vector2 delta )
 	{
-		var isTrue = true ;
-		if ( this.moving  ==  isTrue )
+		if ( this.moving )
 		{
 			return  ;
 		}
-		this.value = (float) ( this.value + ( - (float) delta.x ) / 1000.0F ) ;
+		this.value = this.value + ( - delta.x ) / 1000.0F ;
 		this.delta = delta.x ;
 		this.BroadcastMessage ( "SetMiddleValue", this.value, SendMessageOptions.DontRequireReceiver ) ;
 	}
 	
 	public virtual  void  OnDragEnd ( Vector2 fingerPos )
 	{
-		var isTrue = true ;
-		UIInner self = this ;
-		if ( this.moving  ==  isTrue )
+		if ( this.moving )
 		{
 			return  ;
 		}
@@ -89,16 +84,16 @@ public class UIInner : MonoBehaviourExt
 		{
 			if ( !( this.delta >= 0 ) )
 			{
-				self.nextStep ( ) ;
+				this.nextStep ( ) ;
 			}
 			else if ( !( this.delta <= 0 ) )
 			{
-				self.prevStep ( ) ;
+				this.prevStep ( ) ;
 			}
 		}
 		else
 		{
-			StartCoroutine ( self.setStep ( this.currentStep ) ) ;
+			StartCoroutine ( this.setStep ( this.currentStep ) ) ;
 		}
 	}
 	
@@ -112,22 +107,21 @@ public class UIInner : MonoBehaviourExt
 		{
 			this.currentStep = 1 ;
 		}
-		var  divisor = (float) ( this.steps - 1.0F ) ;
-		this.stepValue = (float) ( (float) ( ( this.currentStep - 1 ) / divisor ) ) ;
-		this.value = (float) this.stepValue ;
+		var  divisor = this.steps - 1.0F ;
+		this.stepValue = ( this.currentStep - 1 ) / divisor ;
+		this.value = this.stepValue ;
 	}
 	
 	private IEnumerator  setStep ( int step )
 	{
-		var isTrue = true ;
-		this.moving = isTrue ;
+		this.moving = true ;
 		this.currentStep = step ;
 		this.checkStep ( ) ;
-		if ( Application.isPlaying  ==  isTrue )
+		if ( Application.isPlaying )
 		{
 			if ( this.writeKey != string.Empty )
 			{
-				PlayerPrefsExt.SetInt ( this.writeKey, (int) ( this.currentStep - 1 ) ) ;
+				PlayerPrefsExt.SetInt ( this.writeKey, this.currentStep - 1 ) ;
 			}
 			if ( this.messageObject != null )
 			{
@@ -143,40 +137,34 @@ public class UIInner : MonoBehaviourExt
 
 	public virtual  void  nextStepManual ( )
 	{
-		var isTrue = true ;
-		UIInner self = this ;
-		if ( this.moving  ==  isTrue )
+		if ( this.moving )
 		{
 			return  ;
 		}
 		this.currentStep++ ;
-		StartCoroutine ( self.setStep ( this.currentStep ) ) ;
+		StartCoroutine ( this.setStep ( this.currentStep ) ) ;
 	}
 
 	public virtual  void  prevStepManual ( )
 	{
-		var isTrue = true ;
-		UIInner self = this ;
-		if ( this.moving  ==  isTrue )
+		if ( this.moving )
 		{
 			return  ;
 		}
 		this.currentStep-- ;
-		StartCoroutine ( self.setStep ( this.currentStep ) ) ;
+		StartCoroutine ( this.setStep ( this.currentStep ) ) ;
 	}
 	
 	private void  nextStep ( )
 	{
-		UIInner self = this ;
 		this.currentStep++ ;
-		StartCoroutine ( self.setStep ( this.currentStep ) ) ;
+		StartCoroutine ( this.setStep ( this.currentStep ) ) ;
 	}
 	
 	private void  prevStep ( )
 	{
-		UIInner self = this ;
 		this.currentStep-- ;
-		StartCoroutine ( self.setStep ( this.currentStep ) ) ;
+		StartCoroutine ( this.setStep ( this.currentStep ) ) ;
 	}
 
     public override void Main() { }

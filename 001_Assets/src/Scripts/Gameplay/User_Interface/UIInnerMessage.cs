@@ -23,13 +23,13 @@ public class UIInnerMessage : MonoBehaviourExt
 		UIInner slider ;
 		var  index = 0 ;
 		UIInner [ ] items = this.sliders ;
-		var  count = ((System.Array)(items)).Length ;
+		var  count = items.Length ;
 		for ( ; index < count ; index++ )
 		{
-			slider = (UIInner) items [ index ] ;
+			slider = items [ index ] ;
 			if ( slider  !=  null )
 			{
-				slider.defaultStep = (int)defaultStep;
+				slider.defaultStep = defaultStep;
 				slider.OnShow ( ) ;
 			}
 		}
@@ -40,10 +40,10 @@ public class UIInnerMessage : MonoBehaviourExt
         UIInner slider;
         var index = 0;
         UIInner[] items = this.sliders;
-        var count = ((System.Array)(items)).Length;
+        var count = items.Length;
         for (; index < count; index++)
         {
-            slider = (UIInner)items[index];
+            slider = items[index];
             if (slider != null)
             {
                 slider.nextStepManual();              
@@ -56,10 +56,10 @@ public class UIInnerMessage : MonoBehaviourExt
         UIInner slider;
         var index = 0;
         UIInner[] items = this.sliders;
-        var count = ((System.Array)(items)).Length;
+        var count = items.Length;
         for (; index < count; index++)
         {
-            slider = (UIInner)items[index];
+            slider = items[index];
             if (slider != null)
             {
                 slider.prevStepManual();
