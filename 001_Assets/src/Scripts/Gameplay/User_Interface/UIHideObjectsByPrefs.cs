@@ -19,18 +19,17 @@ public class UIHideObjectsByPrefs : UIPrefs
 	
 	protected override  void  OnPrefsUpdate ( )
 	{
-		var isTrue = true ;
-		if ( ( string.IsNullOrEmpty ( this.key ) )  ==  isTrue )
+		if ( string.IsNullOrEmpty ( this.key ) )
 		{
 			return  ;
 		}
 		GameObject target ;
 		var  index = 0 ;
 		GameObject [ ] objects = this.hideObjects ;
-		var  count = ((System.Array)(objects)).Length ;
+		var  count = objects.Length ;
 		for ( ; index < count ; index++ )
 		{
-			target = (GameObject) objects [ index ] ;
+			target = objects [ index ] ;
 			if ( target  !=  null )
 			{
 				if ( PlayerPrefsExt.GetInt ( this.key, 0 )  ==  this.reqValue )
@@ -40,7 +39,7 @@ public class UIHideObjectsByPrefs : UIPrefs
 						target.SetActive ( false ) ;
 					}
 				}
-				else if ( target.activeSelf  !=  isTrue )
+				else if ( !target.activeSelf )
 				{
 					target.SetActive ( true ) ;
 				}

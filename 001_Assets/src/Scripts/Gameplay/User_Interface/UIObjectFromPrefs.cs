@@ -28,21 +28,18 @@ public class UIObjectFromPrefs : UIPrefs
 	
 	protected override void OnPrefsUpdate()
 	{
-		UIObjectFromPrefs self = this;
 		string path = PlayerPrefsExt.GetString(key, string.Empty);
 		if (lastPath == path) return;
 		lastPath = path;
-		StartCoroutine(self.replaceObject(path));
+		StartCoroutine(this.replaceObject(path));
 	}
 	
 	public override  void  UpdateHalf ( )
 	{
-		UIObjectFromPrefs self = this ;
-
 		tr.Rotate(0, 1f, 0);
 		if ( this.currentObject  ==  null )
 		{
-			self.create ( this.lastPath ) ;
+			this.create ( this.lastPath ) ;
 		}
 	}
 	
@@ -70,7 +67,7 @@ public class UIObjectFromPrefs : UIPrefs
 		}
 		var  index = 0 ;
 		Component [ ] children = GetComponentsInChildren ( typeof(Transform) ) ;
-		var  count = ((System.Array)(children)).Length ;
+		var  count = children.Length ;
 		for ( ; index < count ; index++ )
 		{
 			if ( ( ( Transform ) children [ index ] ) .parent  ==  this.tr )
@@ -84,7 +81,7 @@ public class UIObjectFromPrefs : UIPrefs
 		ParticleSystem particles ;
 		var  particleIndex = 0 ;
 		Component [ ] particleSystems = instance.GetComponentsInChildren ( typeof(ParticleSystem), true ) ;
-		var  particleCount = ((System.Array)(particleSystems)).Length ;
+		var  particleCount = particleSystems.Length ;
 		for ( ; particleIndex < particleCount ; particleIndex++ )
 		{
 			particles = (ParticleSystem) particleSystems [ particleIndex ] ;
@@ -95,7 +92,7 @@ public class UIObjectFromPrefs : UIPrefs
 		this.currentObject = instance.transform ;
 		this.currentObject.localPosition = Vector3.zero;
 		this.currentObject.localScale = Vector3.one;
-		UnitMain unit = (UnitMain) this.currentObject.GetComponent ( typeof(UnitMain) ) as UnitMain ;
+		UnitMain unit = this.currentObject.GetComponent ( typeof(UnitMain) ) as UnitMain ;
 		if ( unit != null )
 		{
 			this.tr.localScale = Vector3.one * 30f ;
@@ -107,7 +104,7 @@ public class UIObjectFromPrefs : UIPrefs
 			Destroy ( unit ) ;
 		}
 		unit = null ;
-		BuildingMain building = (BuildingMain) this.currentObject.GetComponent ( typeof(BuildingMain) ) as BuildingMain ;
+		BuildingMain building = this.currentObject.GetComponent ( typeof(BuildingMain) ) as BuildingMain ;
 		if ( building != null )
 		{
 			this.tr.localScale = Vector3.one * 10f ;

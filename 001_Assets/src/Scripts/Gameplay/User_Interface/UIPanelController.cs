@@ -33,7 +33,7 @@ public class UIPanelController : MonoBehaviourExt
 	
 	public override  void  Awake ( )
 	{
-		this.heroWindows = (HeroWindows) this.GetComponent ( typeof(HeroWindows) ) as HeroWindows ;
+		this.heroWindows = this.GetComponent ( typeof(HeroWindows) ) as HeroWindows ;
 	}
 	
 	public virtual  System.Collections.IEnumerator  SetActive ( )
@@ -72,7 +72,7 @@ public class UIPanelController : MonoBehaviourExt
 		}
 		if ( ( bool ) this.backUI )
 		{
-			backTweener = (UITweener) this.backUI.GetComponent ( typeof(UITweener) ) as UITweener ;
+			backTweener = this.backUI.GetComponent ( typeof(UITweener) ) as UITweener ;
 			if ( ( bool ) backTweener )
 			{
 				backTweener.Play ( true ) ;
@@ -84,7 +84,7 @@ public class UIPanelController : MonoBehaviourExt
 		}
 		index = 0 ;
 		panels = this.GetComponentsInChildren ( typeof(AchievementPanel), true ) ;
-		count = ((System.Array)(panels)).Length ;
+		count = panels.Length ;
 		for ( ; index < count ; index++ )
 		{
 			((AchievementPanel) panels [ index ]).OnPanelUpdate ( ) ;
@@ -107,17 +107,16 @@ public class UIPanelController : MonoBehaviourExt
 		if ( ( bool ) HeroMain.Instance )
 		{
 			lasers = HeroMain.Instance.GetComponentsInChildren ( typeof(LaserSkillMain), true ) ;
-			laserCount = ((System.Array)(lasers)).Length ;
+			laserCount = lasers.Length ;
 			for ( ; laserIndex < laserCount ; laserIndex++ )
 			{
 				((LaserSkillMain) lasers [ laserIndex ]).Clear ( ) ;
 			}
 			bakings = HeroMain.Instance.GetComponentsInChildren ( typeof(BakingSkillMain), true ) ;
 			var  bakingIndex = 0 ;
-			Component [ ] bakingItems = bakings ;
-			for ( var bakingCount = ((System.Array)(bakingItems)).Length ; bakingIndex < bakingCount ; bakingIndex++ )
+			for ( var bakingCount = bakings.Length ; bakingIndex < bakingCount ; bakingIndex++ )
 			{
-				((BakingSkillMain) bakingItems [ bakingIndex ]).Drop ( ) ;
+				((BakingSkillMain) bakings [ bakingIndex ]).Drop ( ) ;
 			}
 		}
 		foreach ( UITweener tweener in transform.GetComponentsInChildren ( typeof(UITweener), this.includeChildren ) )
@@ -141,7 +140,7 @@ public class UIPanelController : MonoBehaviourExt
 		}
 		if ( ( bool ) this.backUI )
 		{
-			backTweener = (UITweener) this.backUI.GetComponent ( typeof(UITweener) ) as UITweener ;
+			backTweener = this.backUI.GetComponent ( typeof(UITweener) ) as UITweener ;
 			if ( ( bool ) backTweener )
 			{
 				backTweener.Play ( false ) ;

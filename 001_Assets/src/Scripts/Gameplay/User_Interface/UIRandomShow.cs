@@ -16,10 +16,10 @@ public class UIRandomShow : MonoBehaviourExt
 	public override  void  Start ( )
 	{
 		Component [ ] labels = this.GetComponentsInChildren ( typeof(UILabel), true ) ;
-		int chosen = UnityEngine.Random.Range ( 0, ((System.Array)(labels)).Length ) ;
+		int chosen = UnityEngine.Random.Range ( 0, labels.Length ) ;
 		int counter = 0 ;
 		var  index = 0 ;
-		var  count = ((System.Array)(labels)).Length ;
+		var  count = labels.Length ;
 		for ( ; index < count ; index++ )
 		{
 			if ( counter  ==  chosen )
