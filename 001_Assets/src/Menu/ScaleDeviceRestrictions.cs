@@ -17,17 +17,16 @@ public class ScaleDeviceRestrictions : MonoBehaviourExt
 
 	public virtual void Start()
 	{
-		bool flag = false;
-		float num2 = (float)(Mathf.Sqrt(Mathf.Pow((float)Screen.width, (float)2) + Mathf.Pow((float)Screen.height, (float)2)) / Screen.dpi);
-		if (!(num2 > 6f))
+		bool isSmallScreen = false;
+		float diagonalInches = Mathf.Sqrt(Mathf.Pow((float)Screen.width, 2f) + Mathf.Pow((float)Screen.height, 2f)) / Screen.dpi;
+		if (!(diagonalInches > 6f))
 		{
-			flag = true;
+			isSmallScreen = true;
 		}
-		if (flag)
+		if (isSmallScreen)
 		{
 			this.transform.localScale = this.deviceScale;
-			Transform expr_9B = this.transform;
-			expr_9B.localPosition += this.deviceDeltaPosition;
+			this.transform.localPosition += this.deviceDeltaPosition;
 			return;
 		}
 		this.transform.localScale = this.defaultScale;
