@@ -34,7 +34,7 @@ public class FPS : IgnoreTime
     }
     public static float getValue()
     {
-        return (FPS.instance != null) ? ((float)FPS.instance.avgFPS) : ((float)0);
+        return (FPS.instance != null) ? ((float)FPS.instance.avgFPS) : 0f;
     }
     public override void Start()
     {

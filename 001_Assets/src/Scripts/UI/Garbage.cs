@@ -34,9 +34,9 @@ public class Garbage : MonoBehaviourExt
     public override void Start()
     {
         Garbage.gc = this;
-        for (int i = 0; i < ((System.Array)this.clearReferences).Length; i++)
+        for (int i = 0; i < this.clearReferences.Length; i++)
         {
-            object asset = this.clearReferences[i] as object;
+            object asset = this.clearReferences[i];
             if (!(asset is UnityEngine.Object))
             {
                 asset = Boo.Lang.Runtime.RuntimeServices.Coerce(asset, typeof(UnityEngine.Object));
@@ -47,9 +47,9 @@ public class Garbage : MonoBehaviourExt
     }
     public virtual void OnLoadBegin()
     {
-        for (int i = 0; i < ((System.Array)this.clearOnGame).Length; i++)
+        for (int i = 0; i < this.clearOnGame.Length; i++)
         {
-            object asset = this.clearOnGame[i] as object;
+            object asset = this.clearOnGame[i];
             if (!(asset is UnityEngine.Object))
             {
                 asset = Boo.Lang.Runtime.RuntimeServices.Coerce(asset, typeof(UnityEngine.Object));
@@ -60,9 +60,9 @@ public class Garbage : MonoBehaviourExt
     }
     public virtual void OnLoadMenuAfterLast()
     {
-        for (int i = 0; i < ((System.Array)this.clearOnMenu).Length; i++)
+        for (int i = 0; i < this.clearOnMenu.Length; i++)
         {
-            object asset = this.clearOnMenu[i] as object;
+            object asset = this.clearOnMenu[i];
             if (!(asset is UnityEngine.Object))
             {
                 asset = Boo.Lang.Runtime.RuntimeServices.Coerce(asset, typeof(UnityEngine.Object));

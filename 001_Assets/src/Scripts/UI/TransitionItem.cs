@@ -14,7 +14,7 @@ public class TransitionItem : MonoBehaviourExt
         {
             yield break;
         }
-        int colors = ((System.Array)this.colorOverTime).Length;
+        int colors = this.colorOverTime.Length;
         float timer = 0f;
         float step = (this.duration / ((float)colors));
         if (colors > 0)
@@ -32,11 +32,11 @@ public class TransitionItem : MonoBehaviourExt
                     to++;
                     stepTimer = 0f;
                 }
-                if (from >= ((System.Array)this.colorOverTime).Length)
+                if (from >= this.colorOverTime.Length)
                 {
                     from--;
                 }
-                if (to >= ((System.Array)this.colorOverTime).Length)
+                if (to >= this.colorOverTime.Length)
                 {
                     to--;
                 }

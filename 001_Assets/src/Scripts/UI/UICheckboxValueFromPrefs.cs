@@ -17,7 +17,7 @@ public class UICheckboxValueFromPrefs : MonoBehaviourExt
         {
             return;
         }
-        PlayerPrefsExt.SetInt(this.key, (this.checkbox.isChecked == true) ? 1 : 0);
+        PlayerPrefsExt.SetInt(this.key, this.checkbox.isChecked ? 1 : 0);
     }
     public virtual void load()
     {
@@ -25,6 +25,6 @@ public class UICheckboxValueFromPrefs : MonoBehaviourExt
         {
             return;
         }
-        this.checkbox.isChecked = (((PlayerPrefsExt.GetInt(this.key, 0) == 1) ? 1 : 0) != 0);
+        this.checkbox.isChecked = PlayerPrefsExt.GetInt(this.key, 0) == 1;
     }
 }

@@ -26,14 +26,14 @@ public class UIFilledAmountScale : MonoBehaviourExtHalf
         {
             if (this.positionChange)
             {
-                float positionX = (((UISprite)this.uiFilledSprite).fillAmount / ((this.positionHalf != true) ? 1f : 2f)) + this.padding;
+                float positionX = (this.uiFilledSprite.fillAmount / (!this.positionHalf ? 1f : 2f)) + this.padding;
                 UnityEngine.Vector3 position = this.target.localPosition;
                 position.x = positionX;
                 this.target.localPosition = position;
             }
             else
             {
-                float scaleX = (this.scaleMax / (1f / ((UISprite)this.uiFilledSprite).fillAmount)) + this.padding;
+                float scaleX = (this.scaleMax / (1f / this.uiFilledSprite.fillAmount)) + this.padding;
                 UnityEngine.Vector3 scale = this.target.localScale;
                 scale.x = scaleX;
                 this.target.localScale = scale;

@@ -35,20 +35,19 @@ public class StorageUnit
     private UnitDataBranchType convertType(int value)
     {
         UnitDataBranchType result = UnitDataBranchType.Any;
-        int input = value;
-        if (input == 0)
+        if (value == 0)
         {
             result = UnitDataBranchType.Any;
         }
-        else if (input == 1)
+        else if (value == 1)
         {
             result = UnitDataBranchType.Unit;
         }
-        else if (input == 2)
+        else if (value == 2)
         {
             result = UnitDataBranchType.Tower;
         }
-        else if (input == 3)
+        else if (value == 3)
         {
             result = UnitDataBranchType.Magic;
         }
@@ -57,20 +56,19 @@ public class StorageUnit
     private int convertType(UnitDataBranchType value)
     {
         int result = 0;
-        UnitDataBranchType input = value;
-        if (input == UnitDataBranchType.Any)
+        if (value == UnitDataBranchType.Any)
         {
             result = 0;
         }
-        else if (input == UnitDataBranchType.Unit)
+        else if (value == UnitDataBranchType.Unit)
         {
             result = 1;
         }
-        else if (input == UnitDataBranchType.Tower)
+        else if (value == UnitDataBranchType.Tower)
         {
             result = 2;
         }
-        else if (input == UnitDataBranchType.Magic)
+        else if (value == UnitDataBranchType.Magic)
         {
             result = 3;
         }
