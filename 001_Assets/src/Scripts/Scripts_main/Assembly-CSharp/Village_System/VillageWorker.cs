@@ -37,12 +37,10 @@ public class VillageWorker
 
     public virtual void create(VillageMain villageMain, BuildingMain buildingMain, Transform unitPosition, int workersMaxWood, StorageUnit workersUnit)
     {
-        bool creating = true;
-
         if (buildingMain == null)
             return;
 
-        if (this.creating == creating)
+        if (this.creating)
             return;
 
         this.playerId = buildingMain.playerId;
@@ -51,7 +49,7 @@ public class VillageWorker
         if (!NetworkSolutionMain.isMe(this.playerId))
             return;
 
-        this.creating = creating;
+        this.creating = true;
 
         buildingMain.unitCastWorker(unitPosition, workersUnit, villageMain);
     }
