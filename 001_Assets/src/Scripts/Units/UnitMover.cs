@@ -83,9 +83,8 @@ public class UnitMover : MonoBehaviourExt
             }
             set
             {
-                float value2 = value;
-                _sightRange = value2;
-                _sightRangeSqr = value2 * value2;
+                _sightRange = value;
+                _sightRangeSqr = value * value;
             }
         }
         
@@ -109,9 +108,8 @@ public class UnitMover : MonoBehaviourExt
             }
             set
             {
-                float value2 = value;
-                _attackMinRange = value2;
-                _attackMinRangeSqr = value2 * value2;
+                _attackMinRange = value;
+                _attackMinRangeSqr = value * value;
             }
         }
         
@@ -135,9 +133,8 @@ public class UnitMover : MonoBehaviourExt
             }
             set
             {
-                float value2 = value;
-                _attackRange = value2;
-                _attackRangeSqr = value2 * value2;
+                _attackRange = value;
+                _attackRangeSqr = value * value;
             }
         }
         
@@ -197,7 +194,6 @@ public class UnitMover : MonoBehaviourExt
             }
             set
             {
-                UnitMoverTargets temp = this;
                 bool isIdentical = false;
                 if(value == oldTarget) isIdentical = true;
                 if(!isIdentical)
@@ -207,7 +203,7 @@ public class UnitMover : MonoBehaviourExt
                 }
                 if(value != null) {
                     if(!isIdentical) _uInst = value.GetComponent(typeof(UnitInstance)) as UnitInstance;
-                    temp.calcDistance();
+                    this.calcDistance();
                 }
                 else _uInst = null;
                 
@@ -652,14 +648,12 @@ public class UnitMover : MonoBehaviourExt
             }
             else if(unitMover.tr.rigidbody && !unitMover.tr.rigidbody.isKinematic)
             {
-                int a = 0;
                 Vector3 v = unitMover.tr.rigidbody.velocity;
-                v.x = a;
-                Vector3 v1 = unitMover.tr.rigidbody.velocity = v;
-                int b = 0;
+                v.x = 0;
+                unitMover.tr.rigidbody.velocity = v;
                 Vector3 v2 = unitMover.tr.rigidbody.velocity;
-                v2.z = b;
-                Vector3 v3 = unitMover.tr.rigidbody.velocity = v2;
+                v2.z = 0;
+                unitMover.tr.rigidbody.velocity = v2;
             }
         }
         
@@ -682,7 +676,6 @@ public class UnitMover : MonoBehaviourExt
         
         public virtual void update()
         {
-            UnitMoverMovement temp = this;
             if(unitMover.state == UnitMoverState.Manual || unitMover.main.worker == true) return;
             if(unitMover.targets.attackTarget != null)
             {
@@ -690,7 +683,7 @@ public class UnitMover : MonoBehaviourExt
                 {
                     if(unitMover.main.fireAccordingAnimation == false)unitMover.hit();
                     Quaternion rot = Quaternion.LookRotation(unitMover.targets.attackTarget.position - unitMover.tr.position);
-                    unitMover.tr.rotation = Quaternion.Euler((float)0, rot.eulerAngles.y, (float)0);
+                    unitMover.tr.rotation = Quaternion.Euler(0f, rot.eulerAngles.y, 0f);
                     unitMover.orders.attack();
                 }
                 else 
@@ -698,7 +691,7 @@ public class UnitMover : MonoBehaviourExt
                     if(unitMover.movementType != UnitMover.UnitMoverMovementType.None )
                     {
                         unitMover.hit();
-                        temp.move(unitMover.targets.attackTarget.position);
+                        this.move(unitMover.targets.attackTarget.position);
                     }
                 }
             }
@@ -706,7 +699,7 @@ public class UnitMover : MonoBehaviourExt
             {
                 if(unitMover.search.pathFound == true && unitMover.movementType != UnitMover.UnitMoverMovementType.None ) 
                 {
-                    temp.move(unitMover.search.getPathPoint(unitMover));
+                    this.move(unitMover.search.getPathPoint(unitMover));
                 }
             }
         }
@@ -907,9 +900,8 @@ public class UnitMover : MonoBehaviourExt
         }
         set
         {
-            bool isTrue = true;
             this.freezed = value;
-            if(this.freezed == isTrue) 
+            if(this.freezed) 
             {
                 targets.attackTarget = null;
                 state = UnitMoverState.Idle;
@@ -997,13 +989,12 @@ public class UnitMover : MonoBehaviourExt
     
     public virtual void init()
     {
-        if(main == null) main = (UnitMain)GetComponent(typeof(UnitMain)) as UnitMain;
+        if(main == null) main = GetComponent(typeof(UnitMain)) as UnitMain;
         if(main.type == UnitMain.Type.Tower) this.lastInit();
     }
 
     public virtual void lastInit()
     {
-        bool isTrue = true;
         if(main.type == UnitMain.Type.Unit && !NetworkSolutionMain.isMe(main.playerId)) return;
         movement.start(this);
         search.start(this);
@@ -1011,7 +1002,7 @@ public class UnitMover : MonoBehaviourExt
         targets.start(this);
         applyProperties();
         unitLayerMask = Players.getUnitLayerMask(main.playerId);
-        if(main.worker == isTrue)enemyLayerMask = App.getWorkerTreeLayer(true);
+        if(main.worker)enemyLayerMask = App.getWorkerTreeLayer(true);
         else enemyLayerMask = Players.getEnemiesLayerMask(main.playerId);
         apply();
         targets.attackTarget = null;
@@ -1026,7 +1017,6 @@ public class UnitMover : MonoBehaviourExt
 
     private void _applyProperties()
     {
-        UnitMover self_ = this;
         if(main == null) return;
         if(Boo.Lang.Runtime.RuntimeServices.EqualityOperator(main.unit, null)) return;
         float lifes = 0;
@@ -1045,7 +1035,7 @@ public class UnitMover : MonoBehaviourExt
             applyPropertiesRPC(main.unit.roadId, main.getSpeed(), main.getSightRange(), main.getMinAttackRange(), main.getAttackRange(), main.getAcceleration(), main.getAngularSpeed(), lifes, lifesMax);
             
             if(NetworkSolutionView.onlineMode == true) 
-            this.StartCoroutine(self_._applyPropertiesYield(lifes, lifesMax));
+            this.StartCoroutine(this._applyPropertiesYield(lifes, lifesMax));
         }
     }
 
@@ -1087,13 +1077,12 @@ public class UnitMover : MonoBehaviourExt
     
     public virtual void hide(float time)
     {
-        UnitMover self_ = this;
-        this.StartCoroutine(self_._hide(time));
+        this.StartCoroutine(this._hide(time));
     }
 
     private IEnumerator _hide(float time) 
     {
-        if(main == null) main = (UnitMain)GetComponent(typeof(UnitMain)) as UnitMain;
+        if(main == null) main = GetComponent(typeof(UnitMain)) as UnitMain;
         hided = true;
         this.main.hide();
         if(navMesh)navMesh.enabled = false;
@@ -1107,7 +1096,7 @@ public class UnitMover : MonoBehaviourExt
     
     public virtual void show()
     {
-        if(main == null) main = (UnitMain)GetComponent(typeof(UnitMain)) as UnitMain;
+        if(main == null) main = GetComponent(typeof(UnitMain)) as UnitMain;
         collider.enabled = true;
         if(navMesh)navMesh.enabled = true;
         this.main.show();
@@ -1178,21 +1167,20 @@ public class UnitMover : MonoBehaviourExt
 
     public override void Update()
     {
-        bool isTrue = true;
         if(!Application.isPlaying) return;
-        if(freeze == isTrue) return;
-        if(hided == isTrue) return;
+        if(freeze) return;
+        if(hided) return;
         if(!started) return;
         if(!loaded) return;
 
-        if(NetworkSolutionMain.isMe(main.playerId) == isTrue)
+        if(NetworkSolutionMain.isMe(main.playerId))
         {
             if(state == UnitMoverState.WaitForGroup)return;
             
             //STATE
             if(main.type == UnitMain.Type.Tower) state = UnitMoverState.Attack;
             orders.update();
-            if(state != UnitMoverState.Manual && !main.worker && main.canAttack == isTrue)
+            if(state != UnitMoverState.Manual && !main.worker && main.canAttack)
             {
                 updateCounter++;
                 if(updateCounter > updateCounterMax)
@@ -1220,16 +1208,15 @@ public class UnitMover : MonoBehaviourExt
 
     public virtual void sendPosition(Vector3 target)
     {
-        bool isTrue = true;
-        if(movementType != UnitMoverMovementType.None && NetworkSolutionView.onlineMode == isTrue && NetworkSolutionMain.isMe(main.playerId) == isTrue)
+        if(movementType != UnitMoverMovementType.None && NetworkSolutionView.onlineMode && NetworkSolutionMain.isMe(main.playerId))
         {
             if(target == Vector3.zero) return;
             if(oldTarget != target && oldInstance == null || (targets.unitInstance != oldInstance || oldState != state))
             {
-                NetworkSolutionViewID nvSolView = null;
-                if(targets.unitInstance != null && targets.unitInstance.isUnit() == isTrue) nvSolView = targets.unitInstance.getPlayerIdUnitMain.NSView.viewId;
-                int state2 = getStateInt(state);
-                main.NSView.RPC(main as MonoBehaviour, typeof(UnitMain).GetMethod("syncUnitPositionRPC"), NSTargets.Other, new object[]{tr.position, tr.rotation, target, state2, nvSolView});
+                NetworkSolutionViewID targetViewId = null;
+                if(targets.unitInstance != null && targets.unitInstance.isUnit()) targetViewId = targets.unitInstance.getPlayerIdUnitMain.NSView.viewId;
+                int stateInt = getStateInt(state);
+                main.NSView.RPC(main as MonoBehaviour, typeof(UnitMain).GetMethod("syncUnitPositionRPC"), NSTargets.Other, new object[]{tr.position, tr.rotation, target, stateInt, targetViewId});
                 oldTarget = target;
                 oldState = state;
                 oldInstance = targets.unitInstance;
