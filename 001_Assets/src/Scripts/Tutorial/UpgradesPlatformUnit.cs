@@ -8,7 +8,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
   private UpgradesPlatformButton button;
   public UnitDataBranchItem item;
   public int index;
-  private UnityEngine.GameObject obj;
+  private UnityEngine.GameObject model;
   private float scaleK;
   public UpgradesPlatform platform;
   public UnityEngine.Vector3 camPosition;
@@ -43,38 +43,38 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
       path = towerData.prefabPath;
       icon = towerData.icon();
     }
-    obj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(path) as UnityEngine.GameObject) as UnityEngine.GameObject;
+    model = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(path) as UnityEngine.GameObject) as UnityEngine.GameObject;
     button = ((UpgradesPlatformButton)buttonObj.GetComponent(typeof(UpgradesPlatformButton)));
     button.platformUnit = this;
-    button.init(obj);
-    obj.transform.parent = spawnPoint;
-    obj.transform.localPosition = UnityEngine.Vector3.zero;
+    button.init(model);
+    model.transform.parent = spawnPoint;
+    model.transform.localPosition = UnityEngine.Vector3.zero;
     if (type == UnitDataBranchType.Unit) 
     {
-      obj.transform.localEulerAngles = new UnityEngine.Vector3(0F, -90F, 0F);
+      model.transform.localEulerAngles = new UnityEngine.Vector3(0F, -90F, 0F);
     }
     if (type == UnitDataBranchType.Tower)
     {
-      obj.transform.localEulerAngles = new UnityEngine.Vector3(0F, 180F, 0F);
+      model.transform.localEulerAngles = new UnityEngine.Vector3(0F, 180F, 0F);
     }
-    obj.transform.localScale = UnityEngine.Vector3.zero;
+    model.transform.localScale = UnityEngine.Vector3.zero;
     if (type == UnitDataBranchType.Tower)
     {
-      UIRoot root = ((UIRoot)obj.GetComponent(typeof(UIRoot)));
+      UIRoot root = ((UIRoot)model.GetComponent(typeof(UIRoot)));
       if (root != null)
       {
         UnityEngine.Object.DestroyImmediate(root);
       }
     }
     int i = 0;
-    UnityEngine.Component[] componentsInChildren = obj.GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true);
+    UnityEngine.Component[] componentsInChildren = model.GetComponentsInChildren(typeof(UnityEngine.ParticleSystem), true);
     int length = componentsInChildren.Length;
     while (i < length)
     {
       (((UnityEngine.ParticleSystem)componentsInChildren[i])).active = false;
       i++;
     }
-    UnitMain unitMain = ((UnitMain)obj.GetComponent(typeof(UnitMain)));
+    UnitMain unitMain = ((UnitMain)model.GetComponent(typeof(UnitMain)));
     if (unitMain != null)
     {
       unitMain.setupMaterial(1, true);
@@ -84,7 +84,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
       }
       UnityEngine.Object.Destroy(unitMain);
     }
-    BuildingMain buildingMain = ((BuildingMain)obj.GetComponent(typeof(BuildingMain)));
+    BuildingMain buildingMain = ((BuildingMain)model.GetComponent(typeof(BuildingMain)));
     if (buildingMain != null)
     {
       UnityEngine.Object.Destroy(buildingMain);
@@ -97,8 +97,8 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     this.index = index;
     this.type = type;
     this.item = item;
-    title = ((LocalizationSystem)item).title;
-    text = ((LocalizationSystem)item).text;
+    title = item.title;
+    text = item.text;
     buttonObj = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/UI/Upgrades/Button") as UnityEngine.GameObject) as UnityEngine.GameObject;
     UnityEngine.GameObject effect = UnityEngine.Object.Instantiate(UnityEngine.Resources.Load("Prefabs/UI/Upgrades/BuyEffect") as UnityEngine.GameObject) as UnityEngine.GameObject;
     effect.transform.parent = spawnPoint;
@@ -143,7 +143,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
   {
     if ((button.isBought == true || showOnly == true))
     {
-      obj.SetActive(true);
+      model.SetActive(true);
       hided = false;
     }
     int iteration = showIteration;
@@ -162,7 +162,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
       if (iteration == showIteration && !button.isBought)
       {
         hided = true;
-        obj.SetActive(false);
+        model.SetActive(false);
       }
       yield break;
     }
@@ -176,7 +176,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     }
     hided = true;
     yield return StartCoroutine_Auto(OnUnitHide());
-    obj.SetActive(false);
+    model.SetActive(false);
   }
   
   public virtual void BuyUnit(UnityEngine.GameObject castObject)
@@ -251,15 +251,15 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     {
       yield break;
     }
-    animation[System.Convert.ToString("Work")].time = 1F;
-    animation[System.Convert.ToString("Work")].enabled = true;
+    animation["Work"].time = 1F;
+    animation["Work"].enabled = true;
     animation.Sample();
-    animation[System.Convert.ToString("Work")].speed = -2F;
+    animation["Work"].speed = -2F;
     animation.Play("Work");
     if (type == UnitDataBranchType.Unit)
     {
       int i = 0;
-      UnityEngine.Component[] componentsInChildren = obj.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
+      UnityEngine.Component[] componentsInChildren = model.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
       int length = componentsInChildren.Length;
       while (i < length)
       {
@@ -271,14 +271,14 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     float timer = 1F;
     while (timer >= 0)
     {
-      timer -= UnityEngine.Time.deltaTime / (animation[System.Convert.ToString("Work")].length / UnityEngine.Mathf.Abs((animation[System.Convert.ToString("Work")].speed)));
-      obj.transform.localScale = UnityEngine.Vector3.Lerp(UnityEngine.Vector3.zero, (UnityEngine.Vector3.one * scaleK), timer);
+      timer -= UnityEngine.Time.deltaTime / (animation["Work"].length / UnityEngine.Mathf.Abs((animation["Work"].speed)));
+      model.transform.localScale = UnityEngine.Vector3.Lerp(UnityEngine.Vector3.zero, (UnityEngine.Vector3.one * scaleK), timer);
       yield return null;
     }
-    animation[System.Convert.ToString("Work")].time = 0F;
-    animation[System.Convert.ToString("Work")].enabled = true;
+    animation["Work"].time = 0F;
+    animation["Work"].enabled = true;
     animation.Sample();
-    obj.transform.localScale = UnityEngine.Vector3.zero;
+    model.transform.localScale = UnityEngine.Vector3.zero;
   }
   
   public virtual System.Collections.IEnumerator OnUnitShow()
@@ -359,15 +359,15 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     {
       yield break;
     }
-    animation[System.Convert.ToString("Work")].time = 0F;
-    animation[System.Convert.ToString("Work")].enabled = true;
+    animation["Work"].time = 0F;
+    animation["Work"].enabled = true;
     animation.Sample();
-    animation[System.Convert.ToString("Work")].speed = 1F;
+    animation["Work"].speed = 1F;
     animation.Play("Work");
     if (type == UnitDataBranchType.Unit)
     {
       int i = 0;
-      UnityEngine.Component[] componentsInChildren = obj.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
+      UnityEngine.Component[] componentsInChildren = model.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
       int length = componentsInChildren.Length;
       while (i < length)
       {
@@ -379,15 +379,14 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     float timer = 0;
     while (timer <= 1F)
     {
-      timer += (UnityEngine.Time.deltaTime / animation[System.Convert.ToString("Work")].length);
-      obj.transform.localScale = UnityEngine.Vector3.Lerp(UnityEngine.Vector3.zero, (UnityEngine.Vector3.one * scaleK), timer);
+      timer += (UnityEngine.Time.deltaTime / animation["Work"].length);
+      model.transform.localScale = UnityEngine.Vector3.Lerp(UnityEngine.Vector3.zero, (UnityEngine.Vector3.one * scaleK), timer);
       yield return null;
     }
   }
   
   public virtual void updateStates()
   {
-    UpgradesPlatformUnit self_ = this;
     if (item == null) 
     {
       return;
@@ -405,7 +404,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
       else
       {
         button.isBought = false;
-        if (self_.canBuy(item, type) == true)
+        if (canBuy(item, type) == true)
         {
           button.canBuy = true;
         }
@@ -459,7 +458,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
         if (type == UnitDataBranchType.Unit)
         {
           int i = 0;
-          UnityEngine.Component[] componentsInChildren = obj.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
+          UnityEngine.Component[] componentsInChildren = model.GetComponentsInChildren(typeof(UnityEngine.Animation), true);
           int length = componentsInChildren.Length;
           while (i < length)
           {
@@ -469,10 +468,10 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
             i++;
           }
         }
-        animation[System.Convert.ToString("Work")].time = 1F;
-        animation[System.Convert.ToString("Work")].enabled = true;
+        animation["Work"].time = 1F;
+        animation["Work"].enabled = true;
         animation.Sample();
-        obj.transform.localScale = (UnityEngine.Vector3.one * scaleK);
+        model.transform.localScale = (UnityEngine.Vector3.one * scaleK);
         button.isBought = true;
       }
       else
