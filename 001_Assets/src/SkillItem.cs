@@ -42,9 +42,9 @@ public class SkillItem : MonoBehaviourExt
 
     public virtual int currentCost {
         get {
-            int currentStep = this.currentStep + 1;
-            int num = currentStep % 2;
-            return (num == 0) ? (currentStep / 2) : ((currentStep + 1) / 2);
+            int nextStep = this.currentStep + 1;
+            int remainder = nextStep % 2;
+            return (remainder == 0) ? (nextStep / 2) : ((nextStep + 1) / 2);
         }
     }
     private void updateValueExternal()
@@ -68,7 +68,7 @@ public class SkillItem : MonoBehaviourExt
             progressStartX = progressSprite.transform.localScale.x;
         }
 
-        ((UIWidget)progressLabel).depth = 1;
+        progressLabel.depth = 1;
         headerLabel.depth = 1;
         descrLabel.depth = 1;
         updateValues();
@@ -83,42 +83,42 @@ public class SkillItem : MonoBehaviourExt
             MEService.Service.user.properties.addValue(RuntimeServices.op_Addition(key, ".currentValue"), 1);
             if (sfx != null)
             {
-                SFXEventBehaviour.SoundList.SoundFiles s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
+                SFXEventBehaviour.SoundList.SoundFiles sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
                 switch (currentStep)
                 {
                     case 1:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_type;
                         break;
                     case 2:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_sword;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_sword;
                         break;
                     case 3:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_rapier;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_rapier;
                         break;
 
                     case 4:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_shovel;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_shovel;
                         break;
                     case 5:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_tape;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_tape;
                         break;
                     case 6:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_press_button;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_press_button;
                         break;
                     case 7:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_gould_lift;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_gould_lift;
                         break;
                     case 8:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_eraser;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_eraser;
                         break;
                     case 9:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_axe;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_axe;
                         break;
                     case 10:
-                        s_point = SFXEventBehaviour.SoundList.SoundFiles.sfx_red_pencil;
+                        sound = SFXEventBehaviour.SoundList.SoundFiles.sfx_red_pencil;
                         break;
                 }
-                sfx.Play(s_point);
+                sfx.Play(sound);
 
                 if (currentStep == maxSteps)
                     sfx.Play(SFXEventBehaviour.SoundList.SoundFiles.sfx_bonus_2);
@@ -131,8 +131,8 @@ public class SkillItem : MonoBehaviourExt
 
     public virtual int getValue()
     {
-        float value = (float)currentStep * this.value / (float)maxSteps;
-        return Mathf.CeilToInt(value);
+        float scaledValue = (float)currentStep * this.value / (float)maxSteps;
+        return Mathf.CeilToInt(scaledValue);
     }
 
     public virtual float getValueProc()
@@ -173,7 +173,7 @@ public class SkillItem : MonoBehaviourExt
             yield return null;
         }
         eff.transform.localPosition = new Vector3(0, 0, -5);
-        (effParticle.particleSystem as ParticleSystem).Stop();
+        effParticle.particleSystem.Stop();
         Destroy(eff, 5);
     }
 
@@ -183,34 +183,33 @@ public class SkillItem : MonoBehaviourExt
         eff.transform.parent = transform;
         eff.transform.localPosition = Vector3.zero;
         eff.transform.localScale = Vector3.one;
-        UIFilledSprite progressSprite = eff.transform.Find("Progress").GetComponent(typeof(UIFilledSprite)) as UIFilledSprite;
+        UIFilledSprite goldProgress = eff.transform.Find("Progress").GetComponent(typeof(UIFilledSprite)) as UIFilledSprite;
         Transform effParticle = eff.transform.Find("Effect");
-        (progressSprite as UISprite).spriteName = RuntimeServices.op_Addition("bgGold", LocalizationSystem.getPostfix());
+        goldProgress.spriteName = RuntimeServices.op_Addition("bgGold", LocalizationSystem.getPostfix());
         effParticle.localPosition = new Vector3(360, 0, -10);
         effParticle.particleSystem.Play();
         float timer = 0;
         while (timer < 1)
         {
             timer += Time.deltaTime / 1f;
-            ((UISprite)progressSprite).fillAmount = timer;
+            goldProgress.fillAmount = timer;
             effParticle.localPosition = Vector3.Lerp(new Vector3(360, 0, -10), new Vector3(-50, 0, -10), timer);
             yield return null;
         }
-        Destroy(((UIWidget)progressSprite).gameObject);
+        Destroy(goldProgress.gameObject);
         eff.transform.localPosition = new Vector3(0, 0, -5);
         effParticle.particleSystem.Stop();
-        ((UISprite)progressSprite).fillAmount = 0;
+        goldProgress.fillAmount = 0;
         Destroy(eff, 5);
     }
 
     private IEnumerator changeToCompleted()
     {
-        bool busy = true;
-        if (processingCompleted == busy)
+        if (processingCompleted)
         {
             yield break;
         }
-        ((Component)costLabel).gameObject.SetActive(false);
+        costLabel.gameObject.SetActive(false);
         if (PlayerPrefsExt.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 0) == 0)
         {
             processingCompleted = true;
@@ -218,9 +217,9 @@ public class SkillItem : MonoBehaviourExt
             processingCompleted = false;
         }
         PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 1);
-        (headerLabel as UIWidget).color = new Color32(156, 106, 9, 255);
-        (descrLabel as UIWidget).color = new Color32(156, 106, 9, 255);
-        (progressLabel as UIWidget).color = new Color32(156, 106, 9, 255);
+        headerLabel.color = new Color32(156, 106, 9, 255);
+        descrLabel.color = new Color32(156, 106, 9, 255);
+        progressLabel.color = new Color32(156, 106, 9, 255);
         backAll.atlas = atlasLang;
         backAll.spriteName = RuntimeServices.op_Addition("bgGold", LocalizationSystem.getPostfix());
         (headerLabel as UILabel).effectStyle = UILabel.Effect.None;
@@ -235,16 +234,16 @@ public class SkillItem : MonoBehaviourExt
     private void changeToNonCompleted()
     {
         PlayerPrefsExt.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Skills.", key), ".completed"), 0);
-        (costLabel as UIWidget).color = new Color32(241, 223, 165, 255);
-        (headerLabel as UIWidget).color = new Color32(241, 223, 165, 255);
-        (descrLabel as UIWidget).color = new Color32(241, 223, 165, 255);
-        (progressLabel as UIWidget).color = new Color32(241, 223, 165, 255);
+        costLabel.color = new Color32(241, 223, 165, 255);
+        headerLabel.color = new Color32(241, 223, 165, 255);
+        descrLabel.color = new Color32(241, 223, 165, 255);
+        progressLabel.color = new Color32(241, 223, 165, 255);
         backAll.atlas = atlasMenu;
         backAll.spriteName = "bg";
         (costLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
         (headerLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
         (descrLabel as UILabel).effectStyle = UILabel.Effect.Shadow;
-        ((Component)costLabel).gameObject.SetActive(true);
+        costLabel.gameObject.SetActive(true);
         buttonObject.gameObject.SetActive(true);
         backIcon.gameObject.SetActive(true);
         progressIconSlide.gameObject.SetActive(true);
@@ -281,7 +280,7 @@ public class SkillItem : MonoBehaviourExt
         }
         if ((bool)iconSprite)
         {
-            ((UISprite)iconSprite).fillAmount = getValueProc() / 100f;
+            iconSprite.fillAmount = getValueProc() / 100f;
         }
     }
 
