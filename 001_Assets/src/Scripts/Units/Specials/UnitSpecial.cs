@@ -43,7 +43,7 @@ public class UnitSpecial
 
     public static bool chance(float value)
     {
-        return UnityEngine.Random.Range(1f, 100f) <= value && value > (float)0;
+        return UnityEngine.Random.Range(1f, 100f) <= value && value > 0f;
     }
 
     public static bool filterUnit(StorageUnit unit, StorageUnit[] include, BuildingUnitSpecial.UnitFilter filter)
@@ -52,14 +52,13 @@ public class UnitSpecial
             return true;
 
         int i = 0;
-        StorageUnit[] array = include;
-        int num = array.Length;
-        while (i < num)
+        int count = include.Length;
+        while (i < count)
         {
-            if (filter == BuildingUnitSpecial.UnitFilter.Branch && array[i].branch == unit.branch && (unit.type == UnitDataBranchType.Any || unit.type == array[i].type))
+            if (filter == BuildingUnitSpecial.UnitFilter.Branch && include[i].branch == unit.branch && (unit.type == UnitDataBranchType.Any || unit.type == include[i].type))
                 return true;
 
-            if (filter == BuildingUnitSpecial.UnitFilter.BranchAndLevel && array[i].branch == unit.branch && array[i].level == unit.level && (unit.type == UnitDataBranchType.Any || unit.type == array[i].type))
+            if (filter == BuildingUnitSpecial.UnitFilter.BranchAndLevel && include[i].branch == unit.branch && include[i].level == unit.level && (unit.type == UnitDataBranchType.Any || unit.type == include[i].type))
                 return true;
 
             i++;
@@ -131,8 +130,6 @@ public class UnitSpecial
 
     public static SpecialItemConfig getHealing(BuildingUnit currentUnit, float damage, float enemyLifes)
     {
-        bool calc = true;
-
         SpecialItemConfig item = getSpecial(currentUnit, BuildingUnitSpecial.Type.Healing);
 
         if (item == null)
@@ -141,7 +138,7 @@ public class UnitSpecial
         }
         else
         {
-            if (item.getResultChance() == calc)
+            if (item.getResultChance())
             {
                 item.calcSpecial(currentUnit, damage, enemyLifes);
             }
@@ -152,8 +149,6 @@ public class UnitSpecial
 
     public static SpecialItemConfig getHitDamage(BuildingUnit currentUnit, StorageUnit enemyUnit)
     {
-        bool calc = true;
-
         SpecialItemConfig item = getSpecial(currentUnit, BuildingUnitSpecial.Type.Hit);
 
         if (item == null)
@@ -162,7 +157,7 @@ public class UnitSpecial
         }
         else
         {
-            if (item.getResultChance() == calc)
+            if (item.getResultChance())
             {
                 item.calcSpecial(currentUnit, enemyUnit);
             }
@@ -173,8 +168,6 @@ public class UnitSpecial
 
     public static SpecialItemConfig getResourcesOnKill(BuildingUnit currentUnit, float damage, float enemyLifes)
     {
-        bool calc = true;
-
         SpecialItemConfig item = getSpecial(currentUnit, BuildingUnitSpecial.Type.Resources);
 
         if (item == null)
@@ -183,7 +176,7 @@ public class UnitSpecial
         }
         else
         {
-            if (item.getResultChance() == calc)
+            if (item.getResultChance())
             {
                 item.calcSpecial(currentUnit, damage, enemyLifes);
             }
@@ -194,8 +187,6 @@ public class UnitSpecial
 
     public static SpecialItemConfig getBlockDamage(BuildingUnit currentUnit, StorageUnit enemyUnit)
     {
-        bool calc = true;
-
         SpecialItemConfig item = getSpecial(currentUnit, BuildingUnitSpecial.Type.Block);
 
         if (item == null)
@@ -204,7 +195,7 @@ public class UnitSpecial
         }
         else
         {
-            if (item.getResultChance() == calc)
+            if (item.getResultChance())
             {
                 item.calcSpecial(currentUnit, enemyUnit);
             }
@@ -215,8 +206,6 @@ public class UnitSpecial
 
     public static SpecialItemConfig getRageDamage(BuildingUnit currentUnit, float lifesMax)
     {
-        bool calc = true;
-
         SpecialItemConfig item = getSpecial(currentUnit, BuildingUnitSpecial.Type.Rage);
 
         if (item == null)
@@ -225,7 +214,7 @@ public class UnitSpecial
         }
         else
         {
-            if (item.getResultChance() == calc)
+            if (item.getResultChance())
             {
                 item.calcSpecial(currentUnit, lifesMax);
             }
