@@ -62,26 +62,26 @@ public class SetQuality : MonoBehaviourExt {
 		
 		if(PlayerPrefsExt.GetInt("Application.prefs.resolution", 0) == 0) PlayerPrefsExt.SetInt("Application.prefs.resolution", 1);
 		
-		var diff = PlayerPrefsExt.GetFloat("Application.prefs.quality", 1);
+		var quality = PlayerPrefsExt.GetFloat("Application.prefs.quality", 1);
 		
-		var w = 0;	
-		var h = 0;
+		var width = 0;	
+		var height = 0;
 		
-		w = Mathf.RoundToInt( Mathf.Lerp(ResolutionsExt.minWidth, instance.bestQuality.width, diff) );
-		h = ResolutionsExt.GetHeight(w, instance.bestQuality.width, instance.bestQuality.height);
+		width = Mathf.RoundToInt( Mathf.Lerp(ResolutionsExt.minWidth, instance.bestQuality.width, quality) );
+		height = ResolutionsExt.GetHeight(width, instance.bestQuality.width, instance.bestQuality.height);
 		
-		if( w != Screen.currentResolution.width ) Screen.SetResolution( w, h, true );
+		if( width != Screen.currentResolution.width ) Screen.SetResolution( width, height, true );
 		
 	}
 	
 	public virtual void OnLoadMenu(){
 		getBestResolution();
 		
-		float r = (Screen.currentResolution.width-ResolutionsExt.minWidth)+0;
- 		float r2 = (instance.bestQuality.width-ResolutionsExt.minWidth)+0;
-		float diff = r/r2;
-		if(r2 > 0 && diff != 1){
-			PlayerPrefsExt.SetFloat("Application.prefs.quality", diff);
+		float widthAboveMin = Screen.currentResolution.width-ResolutionsExt.minWidth;
+ 		float bestWidthAboveMin = instance.bestQuality.width-ResolutionsExt.minWidth;
+		float quality = widthAboveMin/bestWidthAboveMin;
+		if(bestWidthAboveMin > 0 && quality != 1){
+			PlayerPrefsExt.SetFloat("Application.prefs.quality", quality);
 			SetBestQualityEver();
 		}
 		

@@ -166,7 +166,7 @@ public class SetQualitySave : IgnoreTime
                     else
                     {
                         this.recommended.text = Localization.instance.Get("Settings6RecommendedDown");
-                        (this.recommended as UIWidget).color = this.recommendedColorDown;
+                        this.recommended.color = this.recommendedColorDown;
                     }
                 }
             }
@@ -180,7 +180,7 @@ public class SetQualitySave : IgnoreTime
                 else
                 {
                     this.recommended.text = Localization.instance.Get("Settings6RecommendedUp");
-                    (this.recommended as UIWidget).color = this.recommendedColorUp;
+                    this.recommended.color = this.recommendedColorUp;
                 }
             }
         }
@@ -192,7 +192,7 @@ public class SetQualitySave : IgnoreTime
             }
             this.lastIndex = 1;
             this.recommended.text = Localization.instance.Get("Settings6RecommendedOk");
-            (this.recommended as UIWidget).color = this.recommendedColorOK;
+            this.recommended.color = this.recommendedColorOK;
         }
         return;
     }
@@ -202,7 +202,7 @@ public class SetQualitySave : IgnoreTime
         {
             return;
         }
-        float value = ((float)((UnityEngine.Screen.currentResolution.width - ResolutionsExt.minWidth) + 0)) / ((float)((SetQuality.instance.bestQuality.width - ResolutionsExt.minWidth) + 0));
+        float value = ((float)(UnityEngine.Screen.currentResolution.width - ResolutionsExt.minWidth)) / ((float)(SetQuality.instance.bestQuality.width - ResolutionsExt.minWidth));
         if (SetQuality.instance.bestQuality.width <= ResolutionsExt.minWidth)
         {
             value = 1f;
@@ -213,7 +213,7 @@ public class SetQualitySave : IgnoreTime
             return;
         }
         int level = UnityEngine.QualitySettings.GetQualityLevel();
-        value = (level != 0) ? (((float)level) / 3f) : ((float)0);
+        value = (level != 0) ? (((float)level) / 3f) : 0f;
         this.sliderQuality.sliderValue = value;
         return;
     }
