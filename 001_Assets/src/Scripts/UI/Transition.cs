@@ -36,15 +36,15 @@ public class Transition : IgnoreTime
     public static bool play(TransitionStyle style, float duration, bool autoDestruct)
     {
         UnityEngine.Time.timeScale = 1f;
-        int result = 0;
+        bool result = false;
         if (Transition.stateActive)
         {
-            result = 0;
+            result = false;
         }
         else
         {
             Transition.stateActive = true;
-            Transition.transitionGO = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate((UnityEngine.Object)(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Transition/", style.ToString())) as UnityEngine.GameObject), UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity));
+            Transition.transitionGO = ((UnityEngine.GameObject)UnityEngine.Object.Instantiate(UnityEngine.Resources.Load(Boo.Lang.Runtime.RuntimeServices.op_Addition("Transition/", style.ToString())) as UnityEngine.GameObject, UnityEngine.Vector3.zero, UnityEngine.Quaternion.identity));
             UnityEngine.ParticleSystem p = Transition.transitionGO.GetComponentInChildren(typeof(UnityEngine.ParticleSystem)) as UnityEngine.ParticleSystem;
             if (p != null)
             {
@@ -56,9 +56,9 @@ public class Transition : IgnoreTime
             {
                 Transition.autoStop(duration);
             }
-            result = 1;
+            result = true;
         }
-        return result != 0;
+        return result;
     }
     private static void autoStop(float duration)
     {
@@ -68,7 +68,7 @@ public class Transition : IgnoreTime
     public virtual System.Collections.IEnumerator autoStopYield(float duration)
     {
         yield return this.StartCoroutine(this.WaitForSecondsIgnore((duration / 2f)));
-        if (!(Transition.@event == null))
+        if (Transition.@event != null)
         {
             Transition.@event();
         }
