@@ -208,10 +208,10 @@ public class Server : MonoBehaviourExt {
 		var offersLink = string.Empty;
 		
 		if(www.isDone == true && www.error == null){
-			var str = www.text.Split("|"[0]);
-			if(str != null && str.Length == 2 && int.Parse(str[0]) == 1){
+			var parts = www.text.Split("|"[0]);
+			if(parts != null && parts.Length == 2 && int.Parse(parts[0]) == 1){
 				offers = 1;
-				offersLink = str[1];
+				offersLink = parts[1];
 			}
 		}
 		
@@ -242,19 +242,19 @@ public class Server : MonoBehaviourExt {
 		
 		yield return www;
 		
-		var b2 = 2;
-		var b3 = 3;
+		var bullets2Cost = 2;
+		var bullets3Cost = 3;
 		
 		if(www.isDone == true && www.error == null){
-			var str = www.text.Split("|"[0]);
-			if(str != null && str.Length == 3 && int.Parse(str[0]) == 1){
-				b2 = int.Parse(str[1]);
-				b3 = int.Parse(str[2]);
+			var parts = www.text.Split("|"[0]);
+			if(parts != null && parts.Length == 3 && int.Parse(parts[0]) == 1){
+				bullets2Cost = int.Parse(parts[1]);
+				bullets3Cost = int.Parse(parts[2]);
 			}
 		}
 		
-		PlayerPrefs.SetInt("Cost.bullets.2", b2);
-		PlayerPrefs.SetInt("Cost.bullets.3", b3);
+		PlayerPrefs.SetInt("Cost.bullets.2", bullets2Cost);
+		PlayerPrefs.SetInt("Cost.bullets.3", bullets3Cost);
 	}
 	
 	
@@ -285,12 +285,12 @@ public class Server : MonoBehaviourExt {
 		var saleValue = 0;
 		
 		if(www.isDone == true && www.error == null){
-			var str = www.text.Split("|"[0]);
-			if(str != null && str.Length == 5 && int.Parse(str[0]) == 1){
-				saleOld = str[1];
-				saleNew = str[2];
-				saleIcon = str[3];
-				saleValue = int.Parse(str[4]);
+			var parts = www.text.Split("|"[0]);
+			if(parts != null && parts.Length == 5 && int.Parse(parts[0]) == 1){
+				saleOld = parts[1];
+				saleNew = parts[2];
+				saleIcon = parts[3];
+				saleValue = int.Parse(parts[4]);
 			}
 		}
 		
