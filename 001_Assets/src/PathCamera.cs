@@ -195,12 +195,12 @@ public class PathCamera : IgnoreTime {
 		curPath2 = Vector3.Lerp(path[0].position,path[3].position, calculatedNormalize);
 		curLinePos = closestPointOnLine(curPath2, curPath1, pos);
 		
-		float num = calcNormalize(curPath2, curPath1, curLinePos);
+		float curNormalize = calcNormalize(curPath2, curPath1, curLinePos);
 
-		line2Pos = Vector3.Lerp(path[3].position, path[2].position, num);
+		line2Pos = Vector3.Lerp(path[3].position, path[2].position, curNormalize);
 
-		Quaternion r1 = findRotation(path[0], path[1], line1Pos, num);
-		Quaternion r2 = findRotation(path[3], path[2], line2Pos, num);
+		Quaternion r1 = findRotation(path[0], path[1], line1Pos, curNormalize);
+		Quaternion r2 = findRotation(path[3], path[2], line2Pos, curNormalize);
 
 		if (offsetSide.x == 0 || calculatedNormalize == -1) {
 			calculatedNormalize = calcNormalize(line1Pos,line2Pos,pos);
@@ -219,20 +219,20 @@ public class PathCamera : IgnoreTime {
 		return retVal;
 	}
 	
-	Quaternion findRotation(Transform p1, Transform p2, Vector3 tr, float norm) {
+	Quaternion findRotation(Transform p1, Transform p2, Vector3 point, float norm) {
 		float n = norm;
 		if (norm == -1)
-			n = calcNormalize(p1, p2, tr);
+			n = calcNormalize(p1, p2, point);
 		lastNormalize = n;
 		return Quaternion.Lerp(p1.localRotation, p2.transform.localRotation, lastNormalize);
 	}
 
-	float calcNormalize(Transform p1, Transform p2, Vector3 tr) {
-		return calcNormalize(p1.position, p2.position, tr);
+	float calcNormalize(Transform p1, Transform p2, Vector3 point) {
+		return calcNormalize(p1.position, p2.position, point);
 	}
 
-	float calcNormalize(Vector3 p1, Vector3 p2, Vector3 tr) {
-		float summa = (Vector3.Distance(tr, p1)) * 100 / Vector3.Distance(p1, p2);
+	float calcNormalize(Vector3 p1, Vector3 p2, Vector3 point) {
+		float summa = (Vector3.Distance(point, p1)) * 100 / Vector3.Distance(p1, p2);
 		return (summa / 100);
 	}
 	
