@@ -29,29 +29,29 @@ public class UpgradesPlatform: MonoBehaviourExt {
 	}
 	
 	public virtual void OnSwitchDestroy() {
-		int num = 0;
+		int i = 0;
 		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
-			platforms[num].hideUnit();
-			num++;
+			platforms[i].hideUnit();
+			i++;
 		}
 	}
 
 	public virtual void OnSwitchInit () {
-		int num = 0;
+		int i = 0;
 		foreach (UnitDataBranchItem ui in branchItem.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
-			platforms[num].showUnit();
-			num++;
+			platforms[i].showUnit();
+			i++;
 		}
 	}
 	
 	private void initUnits(int index, UnitDataBranch branch) {
-		int num = 0;
+		int i = 0;
 		
 		foreach (UnitDataBranchItem ui in branch.GetComponentsInChildren(typeof(UnitDataBranchItem), true)) {
-			platforms[num].platform = this;
-			platforms[num].init(ui, index, branch.type);
+			platforms[i].platform = this;
+			platforms[i].init(ui, index, branch.type);
 			
-			num++;
+			i++;
 		}
 		
 		inited = true;

@@ -29,32 +29,32 @@ public class UpgradesPlatformButton: MonoBehaviourExt {
 	public UpgradesPlatformUnit platformUnit;
 	
 	public virtual void init(GameObject go) {
-		UIButtonMessage s = go.AddComponent(typeof(UIButtonMessage)) as UIButtonMessage;
-		s.target = gameObject;
-		s.functionName = "ShowItem";
+		UIButtonMessage buttonMessage = go.AddComponent(typeof(UIButtonMessage)) as UIButtonMessage;
+		buttonMessage.target = gameObject;
+		buttonMessage.functionName = "ShowItem";
 		
-		BoxCollider c = go.GetComponent(typeof(BoxCollider)) as BoxCollider;
-		if (c == null) {
-			c = go.AddComponent(typeof(BoxCollider)) as BoxCollider;
+		BoxCollider box = go.GetComponent(typeof(BoxCollider)) as BoxCollider;
+		if (box == null) {
+			box = go.AddComponent(typeof(BoxCollider)) as BoxCollider;
 			
-			c.size = new Vector3(20f, 30f, 10f);
+			box.size = new Vector3(20f, 30f, 10f);
 		}
 		
-		s = platformUnit.gameObject.AddComponent(typeof(UIButtonMessage)) as UIButtonMessage;
-		s.target = gameObject;
-		s.functionName = "ShowItem";
+		buttonMessage = platformUnit.gameObject.AddComponent(typeof(UIButtonMessage)) as UIButtonMessage;
+		buttonMessage.target = gameObject;
+		buttonMessage.functionName = "ShowItem";
 		
-		c = platformUnit.gameObject.GetComponent(typeof(BoxCollider)) as BoxCollider;
-		if (c == null) {
-			c = platformUnit.gameObject.AddComponent(typeof(BoxCollider)) as BoxCollider;
+		box = platformUnit.gameObject.GetComponent(typeof(BoxCollider)) as BoxCollider;
+		if (box == null) {
+			box = platformUnit.gameObject.AddComponent(typeof(BoxCollider)) as BoxCollider;
 			
 			if (platformUnit.type == UnitDataBranchType.Unit) {
-				c.size = new Vector3(20f, 5f, 20f);
-				c.isTrigger = true;
+				box.size = new Vector3(20f, 5f, 20f);
+				box.isTrigger = true;
 			}
 			if (platformUnit.type == UnitDataBranchType.Tower) {
-				c.size = new Vector3(35f, 10f, 20f);
-				c.isTrigger = true;
+				box.size = new Vector3(35f, 10f, 20f);
+				box.isTrigger = true;
 			}
 		}
 	}
