@@ -152,7 +152,7 @@ public class UnitMover : MonoBehaviourExt
     public class UnitMoverTargets
     {
         private Transform _target;
-        private UnitInstance _uInst;
+        private UnitInstance _unitInstance;
         private UnitMover unitMover;
         private float _distance = 0;
         private Transform oldTarget;
@@ -181,7 +181,7 @@ public class UnitMover : MonoBehaviourExt
         
             get
             {
-                return _uInst;
+                return _unitInstance;
             }
         }
         
@@ -202,10 +202,10 @@ public class UnitMover : MonoBehaviourExt
                     oldTarget = value;
                 }
                 if(value != null) {
-                    if(!isIdentical) _uInst = value.GetComponent(typeof(UnitInstance)) as UnitInstance;
+                    if(!isIdentical) _unitInstance = value.GetComponent(typeof(UnitInstance)) as UnitInstance;
                     this.calcDistance();
                 }
-                else _uInst = null;
+                else _unitInstance = null;
                 
                 //если нет таргета, значит нужно сбросить настройки
                 if(value == null)
