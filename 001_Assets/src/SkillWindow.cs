@@ -58,31 +58,31 @@ public class SkillWindow : MonoBehaviourExt
             windowEuler.y = 180f;
             windowRotation.eulerAngles = windowEuler;
             window.rotation = windowRotation;
-            ((UIWidget)labelHeader).pivot = UIWidget.Pivot.TopRight;
-            ((UIWidget)labelText).pivot = UIWidget.Pivot.TopRight;
-            ((UIWidget)labelLevel).pivot = UIWidget.Pivot.TopLeft;
-            Quaternion headerRotation = ((Component)labelHeader).transform.localRotation;
+            labelHeader.pivot = UIWidget.Pivot.TopRight;
+            labelText.pivot = UIWidget.Pivot.TopRight;
+            labelLevel.pivot = UIWidget.Pivot.TopLeft;
+            Quaternion headerRotation = labelHeader.transform.localRotation;
             Vector3 headerEuler = headerRotation.eulerAngles;
             headerEuler.y = 180f;
             headerRotation.eulerAngles = headerEuler;
-            ((Component)labelHeader).transform.localRotation = headerRotation;
-            Quaternion textRotation = ((Component)labelText).transform.localRotation;
+            labelHeader.transform.localRotation = headerRotation;
+            Quaternion textRotation = labelText.transform.localRotation;
             Vector3 textEuler = textRotation.eulerAngles;
             textEuler.y = 180f;
             textRotation.eulerAngles = textEuler;
-            ((Component)labelText).transform.localRotation = textRotation;
-            Quaternion levelRotation = ((Component)labelLevel).transform.localRotation;
+            labelText.transform.localRotation = textRotation;
+            Quaternion levelRotation = labelLevel.transform.localRotation;
             Vector3 levelEuler = levelRotation.eulerAngles;
             levelEuler.y = 180f;
             levelRotation.eulerAngles = levelEuler;
-            ((Component)labelLevel).transform.localRotation = levelRotation;
-            Vector3 textPosition = ((Component)labelText).transform.localPosition;
+            labelLevel.transform.localRotation = levelRotation;
+            Vector3 textPosition = labelText.transform.localPosition;
             textPosition.z = 30f;
-            ((Component)labelText).transform.localPosition = textPosition;
-            Vector3 buttonPosition = ((Component)button).transform.localPosition;
+            labelText.transform.localPosition = textPosition;
+            Vector3 buttonPosition = button.transform.localPosition;
             buttonPosition.z = 30f;
-            ((Component)button).transform.localPosition = buttonPosition;
-            ((Component)window).gameObject.SetActive(true);
+            button.transform.localPosition = buttonPosition;
+            window.gameObject.SetActive(true);
         }
         updateValues();
     }
@@ -93,11 +93,11 @@ public class SkillWindow : MonoBehaviourExt
         levelCurrent = currentSkillItem.currentStep;
         if (Skills.getLevelPoints() == 0)
         {
-            ((Component)button).gameObject.SetActive(false);
+            button.gameObject.SetActive(false);
         }
         else
         {
-            ((Component)button).gameObject.SetActive(true);
+            button.gameObject.SetActive(true);
         }
         insertValues();
     }
@@ -106,10 +106,10 @@ public class SkillWindow : MonoBehaviourExt
     {
         if ((bool)labelLevel)
         {
-            string text = sourceLevelLabel;
-            text = text.Replace("##", levelCurrent.ToString());
-            text = text.Replace("$$", levelMax.ToString());
-            labelLevel.text = text;
+            string levelText = sourceLevelLabel;
+            levelText = levelText.Replace("##", levelCurrent.ToString());
+            levelText = levelText.Replace("$$", levelMax.ToString());
+            labelLevel.text = levelText;
         }
     }
 
