@@ -30,7 +30,7 @@ public class UnitAura : MonoBehaviourExt {
 		UnitInstance otherInstance = null;
 		if (objects.Length > 0) {
 			foreach(Collider go in objects) {
-				otherInstance = (UnitInstance)go.GetComponent(typeof(UnitInstance)) as UnitInstance;
+				otherInstance = go.GetComponent(typeof(UnitInstance)) as UnitInstance;
 				if (otherInstance != null && otherInstance.getOwner() != 0 && otherInstance.getOwner() == unitMain.playerId) {
 					otherInstance.updateAura(type, value);
 				}

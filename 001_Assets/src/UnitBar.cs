@@ -19,17 +19,15 @@ public class UnitBar : MonoBehaviourExt {
 	}
 	
 	public virtual void setValue(float proc) {
-		UnitBar ub = this;
-		
 		if (proc >= 100) {
-			barScale.scale = ub.getScale(proc);
+			barScale.scale = getScale(proc);
 			hide();
 		} else {
 			show();
 			
 			if (barScale != null) {
-				if (proc <= 0) barScale.scale = ub.getScale(0);
-				if (proc > 0) barScale.scale = ub.getScale(proc);
+				if (proc <= 0) barScale.scale = getScale(0);
+				if (proc > 0) barScale.scale = getScale(proc);
 			}
 		}
 	}

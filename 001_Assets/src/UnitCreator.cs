@@ -16,15 +16,15 @@ public class UnitCreator : MonoBehaviourExt
 			newUnit.transform.parent = App.unitsPanel;
 			newUnit.name = "ArmyUnit" + App.unitsCount + "Player" + playerId;
 			
-			NetworkSolutionView nSolutionView = (NetworkSolutionView)newUnit.GetComponent(typeof(NetworkSolutionView)) as NetworkSolutionView;
+			NetworkSolutionView nSolutionView = newUnit.GetComponent(typeof(NetworkSolutionView)) as NetworkSolutionView;
 			nSolutionView.setViewID(viewID);
 			
 			if (Tutorial.instance != null) {
 				if (playerId == 1 && buildingUnit.branch == 0 && buildingUnit.level == 0) newUnit.tag = "TutorialFirstPlayerUnit";
 			}
 
-			unitScript = (UnitMain)newUnit.GetComponent(typeof(UnitMain)) as UnitMain;
-			unitInstance = (UnitInstance)newUnit.GetComponent(typeof(UnitInstance)) as UnitInstance;
+			unitScript = newUnit.GetComponent(typeof(UnitMain)) as UnitMain;
+			unitInstance = newUnit.GetComponent(typeof(UnitInstance)) as UnitInstance;
 			
 			unitScript.reset(new AfterResetCallable(), unitScript, unitInstance, playerId, buildingUnit, villageMain, startPoint);
 			
@@ -58,8 +58,8 @@ public class UnitCreator : MonoBehaviourExt
 		buildingUnit.offset = offset;
 		buildingUnit.roadId = roadId;
 		VillageMain villageMain = null;
-		NetworkSolutionView nSolutionView = (NetworkSolutionView)NetworkSolutionMain.Find(villageViewID) as NetworkSolutionView;
-		if (nSolutionView != null) villageMain = (VillageMain)nSolutionView.GetComponent(typeof(VillageMain)) as VillageMain;
+		NetworkSolutionView nSolutionView = NetworkSolutionMain.Find(villageViewID);
+		if (nSolutionView != null) villageMain = nSolutionView.GetComponent(typeof(VillageMain)) as VillageMain;
 		createUnitRPC(viewID, buildingUnit, playerId, pos, rot, null, villageMain);
 	}
 
