@@ -15,13 +15,13 @@ public class Misc{
 	}
   
 	public static void StartWidgets (GameObject obj){
-		foreach (MonoBehaviour o in obj.GetComponentsInChildren(typeof(MonoBehaviour), true))
-			o.enabled = true;
+		foreach (MonoBehaviour behaviour in obj.GetComponentsInChildren(typeof(MonoBehaviour), true))
+			behaviour.enabled = true;
 	}
   
 	public static void StopWidgets (GameObject obj){
-		foreach (MonoBehaviour o in obj.GetComponentsInChildren(typeof(MonoBehaviour), true))
-			o.enabled = false;
+		foreach (MonoBehaviour behaviour in obj.GetComponentsInChildren(typeof(MonoBehaviour), true))
+			behaviour.enabled = false;
 	}
   
 	public static Vector3 randomVector3(Vector3 target, float radius){
@@ -29,19 +29,17 @@ public class Misc{
 	}
  
 	public static string formatTime( float time ){
-		var time2 = time;
-		int hour 		= (int)(time2/3600);
-		int minute 		= (int)((time2/60)%60);
-		int second  	= (int)((time2)%60);
+		int hour 		= (int)(time/3600);
+		int minute 		= (int)((time/60)%60);
+		int second  	= (int)((time)%60);
 		return hour.ToString("00")+":"+minute.ToString("00")+":"+second.ToString("00");
 	}
   
 	public static string formatDateTime( float time ){
-		var time2 = time;
-		int day 		= (int)(time2/86400);
-		int hour 		= (int)((time2/3600)%24);
-		int minute 		= (int)((time2/60)%60);
-		int second  	= (int)((time2)%60);
+		int day 		= (int)(time/86400);
+		int hour 		= (int)((time/3600)%24);
+		int minute 		= (int)((time/60)%60);
+		int second  	= (int)((time)%60);
 		return day.ToString("00d")+" "+hour.ToString("00")+":"+minute.ToString("00")+":"+second.ToString("00");
 	}
  
@@ -62,10 +60,10 @@ public class Misc{
  
 	public static void randomizeArray(object[] arr) {
 		for (var i = arr.Length - 1; i > 0; i--) {
-			var r = UnityEngine.Random.Range(0,i+1);
-			var tmp = arr[i];
-			arr[i] = arr[r];
-			arr[r] = tmp;
+			var j = UnityEngine.Random.Range(0,i+1);
+			var swapped = arr[i];
+			arr[i] = arr[j];
+			arr[j] = swapped;
 		}
 	}
  
@@ -102,8 +100,8 @@ public class Misc{
 		return new Vector3(v1.x * v2.x, v1.y * v2.y, v1.z * v2.z);
 	}
 	
-	public static bool positionIn(Vector2 coor, Vector4 coors){
-		if(coor.x <= coors.x || coor.y <= coors.y || coor.x >= coors.x+coors.z || coor.y >= coors.y+coors.w) return false;
+	public static bool positionIn(Vector2 point, Vector4 rect){
+		if(point.x <= rect.x || point.y <= rect.y || point.x >= rect.x+rect.z || point.y >= rect.y+rect.w) return false;
 		return true;
 	}
 	
@@ -134,12 +132,12 @@ public class Misc{
 		var right = center+new Vector2(5, 0);
 		var left = center+new Vector2(-5, 0);
 		
-		var d1 = Vector2.Distance(vec, top);
-		var d2 = Vector2.Distance(vec, bottom);
-		var d3 = Vector2.Distance(vec, right);
-		var d4 = Vector2.Distance(vec, left);
+		var toTop = Vector2.Distance(vec, top);
+		var toBottom = Vector2.Distance(vec, bottom);
+		var toRight = Vector2.Distance(vec, right);
+		var toLeft = Vector2.Distance(vec, left);
 		
-		return Mathf.Min(d1,d2) == d1 && Mathf.Min(d1,d3) == d1 && Mathf.Min(d1,d4) == d1;
+		return Mathf.Min(toTop,toBottom) == toTop && Mathf.Min(toTop,toRight) == toTop && Mathf.Min(toTop,toLeft) == toTop;
 	}
  
 	public static bool touchIsBottom (Vector2 vec) {
@@ -151,12 +149,12 @@ public class Misc{
 		var right = center+new Vector2(5, 0);
 		var left = center+new Vector2(-5, 0);
 		
-		var d1 = Vector2.Distance(vec, top);
-		var d2 = Vector2.Distance(vec, bottom);
-		var d3 = Vector2.Distance(vec, right);
-		var d4 = Vector2.Distance(vec, left);
+		var toTop = Vector2.Distance(vec, top);
+		var toBottom = Vector2.Distance(vec, bottom);
+		var toRight = Vector2.Distance(vec, right);
+		var toLeft = Vector2.Distance(vec, left);
 		
-		return Mathf.Min(d2,d1) == d2 && Mathf.Min(d2,d3) == d2 && Mathf.Min(d2,d4) == d2;
+		return Mathf.Min(toBottom,toTop) == toBottom && Mathf.Min(toBottom,toRight) == toBottom && Mathf.Min(toBottom,toLeft) == toBottom;
 	}
  
 	public static bool touchIsRight (Vector2 vec) {
@@ -168,12 +166,12 @@ public class Misc{
 		var right = center+new Vector2(5, 0);
 		var left = center+new Vector2(-5, 0);
 		
-		var d1 = Vector2.Distance(vec, top);
-		var d2 = Vector2.Distance(vec, bottom);
-		var d3 = Vector2.Distance(vec, right);
-		var d4 = Vector2.Distance(vec, left);
+		var toTop = Vector2.Distance(vec, top);
+		var toBottom = Vector2.Distance(vec, bottom);
+		var toRight = Vector2.Distance(vec, right);
+		var toLeft = Vector2.Distance(vec, left);
 		
-		return Mathf.Min(d3,d2) == d3 && Mathf.Min(d3,d1) == d3 && Mathf.Min(d3,d4) == d3;
+		return Mathf.Min(toRight,toBottom) == toRight && Mathf.Min(toRight,toTop) == toRight && Mathf.Min(toRight,toLeft) == toRight;
 	}
 	
 	
@@ -186,12 +184,12 @@ public class Misc{
 		var right = center+new Vector2(5, 0);
 		var left = center+new Vector2(-5, 0);
 		
-		var d1 = Vector2.Distance(vec, top);
-		var d2 = Vector2.Distance(vec, bottom);
-		var d3 = Vector2.Distance(vec, right);
-		var d4 = Vector2.Distance(vec, left);
+		var toTop = Vector2.Distance(vec, top);
+		var toBottom = Vector2.Distance(vec, bottom);
+		var toRight = Vector2.Distance(vec, right);
+		var toLeft = Vector2.Distance(vec, left);
 		
-		return Mathf.Min(d4,d2) == d4 && Mathf.Min(d4,d3) == d4 && Mathf.Min(d4,d1) == d4;
+		return Mathf.Min(toLeft,toBottom) == toLeft && Mathf.Min(toLeft,toRight) == toLeft && Mathf.Min(toLeft,toTop) == toLeft;
 	}
 	
  }
