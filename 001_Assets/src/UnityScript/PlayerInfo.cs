@@ -13,20 +13,20 @@ public class PlayerInfo : MonoBehaviourExt{
 	}
 	public override void Main(){}
 	public static int getLevelGems(int level){
-		int A=0;
+		int extraGems=0;
 		for(int i=1;i<level;i++){
-			A+=i*5;
+			extraGems+=i*5;
 		}
-		return A+45*level;
+		return extraGems+45*level;
 	}
 	static void checkLevelNext(ICallable onLevelUp){
 		int level=getLevel();
 		int myGems=resources.gems;
 		int nextLevel=level+1;
 		int nextLevelGems=getLevelGems(nextLevel);
-		int ngems=0;
-		for(int i=0;i<nextLevel;i++)ngems+=getLevelGems(i);
-		myGems-=ngems;
+		int reachedLevelsGems=0;
+		for(int i=0;i<nextLevel;i++)reachedLevelsGems+=getLevelGems(i);
+		myGems-=reachedLevelsGems;
 		if(myGems>=nextLevelGems){
 			PlayerPrefsExt.SetIntSecure("PlayerLevel",nextLevel);
 			if(!RuntimeServices.EqualityOperator(onLevelUp, null))onLevelUp.Call(new object[0]);

@@ -32,7 +32,6 @@ public class PreviewCamera : IgnoreTime
 		if(!started)return;
 		if(moveTr==null)return;
 		Time.timeScale=0;
-		Vector3 position=moveTr.position;
 		moveTr.position=Spline.InterpConstantSpeed((Spline.Path)points, timer, EasingType.EaseOutQuad, true, true);
 		moveTr.rotation=Spline.GetCurrentRotation(points); 
 		GlobalEventsExt.OnCameraRotationEvent();
