@@ -60,8 +60,8 @@ public class UpgradesSpecial : MonoBehaviourExt
 
     void init()
     {
-        var trans = uiTable.GetComponentsInChildren(typeof(Transform), true);
-        foreach (Transform t in trans)
+        var children = uiTable.GetComponentsInChildren(typeof(Transform), true);
+        foreach (Transform t in children)
             if (t != null && t.parent == uiTable.transform)
                 DestroyImmediate(t.gameObject);
 
@@ -69,12 +69,12 @@ public class UpgradesSpecial : MonoBehaviourExt
         {
             currentUnitSpecial = new List<SpecialItemConfig>();
             var unitData = currentUnit.getUnitData();
-            var num = 0;
-            foreach (var so in unitData.special.list)
-                num = createSpecial(num, so);
-            if (num < 6)
-                for (var v = 0; v < 6-num; v++)
-                    createEmptySpecial(num+v+1);
+            var specialCount = 0;
+            foreach (var special in unitData.special.list)
+                specialCount = createSpecial(specialCount, special);
+            if (specialCount < 6)
+                for (var i = 0; i < 6-specialCount; i++)
+                    createEmptySpecial(specialCount+i+1);
         }
     }
 
@@ -159,11 +159,11 @@ public class UpgradesSpecial : MonoBehaviourExt
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
 
-        var si = go.GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
-        si.setEmpty(count-1, currentUnit.isBought(currentUnit.type));
-        si.main = this;
-        if (si.item != null)
-            currentUnitSpecial.Add(si.item);
+        var specialItem = go.GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
+        specialItem.setEmpty(count-1, currentUnit.isBought(currentUnit.type));
+        specialItem.main = this;
+        if (specialItem.item != null)
+            currentUnitSpecial.Add(specialItem.item);
     }
 
     int createSpecial(int count, SpecialItemConfig spec)
@@ -176,10 +176,10 @@ public class UpgradesSpecial : MonoBehaviourExt
         go.transform.localScale = Vector3.one;
         go.transform.localPosition = Vector3.zero;
 
-        var si = go.GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
-        si.setIcon(spec.icon);
-        si.item = spec;
-        si.main = this;
+        var specialItem = go.GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
+        specialItem.setIcon(spec.icon);
+        specialItem.item = spec;
+        specialItem.main = this;
         currentUnitSpecial.Add(spec);
         count++;
         return count;

@@ -29,10 +29,10 @@ public class UpgradesSpecialItem : MonoBehaviourExt
     void updateInfo()
     {
         var path = "Unit" + UpgradesSpecial.currentUnit.getUniqueId() + ".special.item"+itemNumber;
-        var num = PlayerPrefsExt.GetInt(path, 0);
-        if (num > 0)
+        var itemIndex = PlayerPrefsExt.GetInt(path, 0);
+        if (itemIndex > 0)
         {
-            var spec = SpecialConfig.getItem(num);
+            var spec = SpecialConfig.getItem(itemIndex);
             if (spec != null)
             {
                 item = spec;

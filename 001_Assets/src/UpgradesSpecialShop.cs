@@ -10,8 +10,8 @@ public class UpgradesSpecialShop : MonoBehaviourExt
 
     public virtual System.Collections.IEnumerator OnShow()
     {
-        var trans = GetComponentsInChildren(typeof(Transform), true);
-        foreach (Transform t in trans)
+        var children = GetComponentsInChildren(typeof(Transform), true);
+        foreach (Transform t in children)
             if (t.parent == transform)
                 Destroy(t.gameObject);
 
@@ -19,21 +19,21 @@ public class UpgradesSpecialShop : MonoBehaviourExt
 
         GameObject go = null;
         UpgradesSpecialItem item = null;
-        float init_y = 0;
+        float itemZ = 0;
 
-        foreach(var item_config in SpecialConfig.getItems(UpgradesSpecial.currentUnit, UpgradesSpecial.currentUnitSpecial))
+        foreach(var itemConfig in SpecialConfig.getItems(UpgradesSpecial.currentUnit, UpgradesSpecial.currentUnitSpecial))
         {
             go = Instantiate(Resources.Load("Prefabs/UI/Upgrades/SpecialItemShop") as GameObject) as GameObject;
             go.transform.parent = transform;
             go.transform.localScale = Vector3.one;
-            go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y, init_y);
-            go.name = item_config.icon;
+            go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y, itemZ);
+            go.name = itemConfig.icon;
             item = go.GetComponent(typeof(UpgradesSpecialItem)) as UpgradesSpecialItem;
-            item.setIcon(item_config.icon);
-            item.setHeader(item_config.title);
-            item.setText(item_config.text);
-            item.setCost(item_config.cost.gold);
-            item.item = item_config;
+            item.setIcon(itemConfig.icon);
+            item.setHeader(itemConfig.title);
+            item.setText(itemConfig.text);
+            item.setCost(itemConfig.cost.gold);
+            item.item = itemConfig;
             item.shop = this;
         }
         uiTable.Start();
