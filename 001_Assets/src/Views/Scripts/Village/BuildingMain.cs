@@ -102,22 +102,22 @@ public class BuildingMain : UnitCommon
 
 	public virtual void castSpecialMagic(int playerId, int index)
 	{
-		GameObject obj = Instantiate(ObjectCache.getCache("Prefabs/SpecialEffects/Effect"+index) as GameObject) as GameObject;
-		SpecialEffect sp = obj.GetComponent(typeof(SpecialEffect)) as SpecialEffect;
-		sp.Play(this,this.transform.position, index, playerId);
+		GameObject effectObject = Instantiate(ObjectCache.getCache("Prefabs/SpecialEffects/Effect"+index) as GameObject) as GameObject;
+		SpecialEffect effect = effectObject.GetComponent(typeof(SpecialEffect)) as SpecialEffect;
+		effect.Play(this,this.transform.position, index, playerId);
 	}
 
 	public virtual void updateParticlesFire()
 	{
-		float FM = 100.0f * castleUnitsInside / castleUnitsMax;
+		float insidePercent = 100.0f * castleUnitsInside / castleUnitsMax;
 
-		if (FM>25)
+		if (insidePercent>25)
 			if (fire25)fire25.Play();
 
-		if (FM>50)
+		if (insidePercent>50)
 			if (fire50)fire50.Play();
 
-		if (FM>75)
+		if (insidePercent>75)
 			if (fire75)fire75.Play();
 	}
 
@@ -304,13 +304,13 @@ public class BuildingMain : UnitCommon
 
 		catchBuilding(playerId);
 
-		GameObject selTmp = Instantiate(ObjectCache.getCache("Prefabs/Buildings/Main/BuildingSelector") as GameObject, this.transform.position, Quaternion.identity) as GameObject;
-		selTmp.transform.parent = App.barsPanel;
-		selTmp.transform.localScale = Vector3.one*0.07f;
-		selTmp.transform.localRotation = Quaternion.Euler(90,0,0);
-		selTmp.transform.position = selTmp.transform.position + new Vector3(0,0.5f,0);
+		GameObject selectorObject = Instantiate(ObjectCache.getCache("Prefabs/Buildings/Main/BuildingSelector") as GameObject, this.transform.position, Quaternion.identity) as GameObject;
+		selectorObject.transform.parent = App.barsPanel;
+		selectorObject.transform.localScale = Vector3.one*0.07f;
+		selectorObject.transform.localRotation = Quaternion.Euler(90,0,0);
+		selectorObject.transform.position = selectorObject.transform.position + new Vector3(0,0.5f,0);
 
-		selector =  selTmp.GetComponent(typeof(BuildingSelector)) as BuildingSelector;
+		selector =  selectorObject.GetComponent(typeof(BuildingSelector)) as BuildingSelector;
 		selector.init();
 		selector.hide(true);
 
@@ -319,18 +319,18 @@ public class BuildingMain : UnitCommon
 
 	public override void showTurretWindow(GameObject castObject)
 	{
-		EventSendMessage e = this.GetComponent(typeof(EventSendMessage)) as EventSendMessage;
-		if (e!=null)
-			e.call(Vector3.zero);
+		EventSendMessage eventSender = this.GetComponent(typeof(EventSendMessage)) as EventSendMessage;
+		if (eventSender!=null)
+			eventSender.call(Vector3.zero);
 	}
 
 	public virtual void startTurret(TurretInfo turretInfo)
 	{
 		initBuilding();
-		LayerMask tmp = this.gameObject.layer;
+		LayerMask ownLayer = this.gameObject.layer;
 		LayerMask playerLayer = Players.getBuildingsLayerMask(playerId);
 		Misc.setLayers(this.gameObject, playerLayer);
-		this.gameObject.layer = tmp;
+		this.gameObject.layer = ownLayer;
 
 		towerBranch = turretInfo.branch;
 		towerLevel = turretInfo.level;
@@ -556,18 +556,18 @@ public class BuildingMain : UnitCommon
 			(item.GetComponent(typeof(UISprite)) as UISprite).enabled = false;
 		}
 
-		Bounds tmpBound = NGUIMath.CalculateRelativeWidgetBounds(playerPanel.transform);
+		Bounds panelBounds = NGUIMath.CalculateRelativeWidgetBounds(playerPanel.transform);
 		Transform trBuildings = playerPanel.transform.parent.transform;
 		Vector3 moveBuild = Vector3.zero;
 		Vector3 moveTop = new Vector3(0,-50,0);
-		Vector3 tmpPos = trBuildings.localPosition;
+		Vector3 buildingsPosition = trBuildings.localPosition;
 
-		if (tmpBound.size.x>300)
+		if (panelBounds.size.x>300)
 		{
 			moveTop.x = -90;
 		}
 		else
-		if (tmpBound.size.x>200)
+		if (panelBounds.size.x>200)
 		{
 			moveBuild.x = 90;
 			moveTop.x = -90;
@@ -584,7 +584,7 @@ public class BuildingMain : UnitCommon
 			moveTop.x = 0;
 		}
 
-		trBuildings.localPosition = tmpPos;
+		trBuildings.localPosition = buildingsPosition;
 
 		TweenPosition.Begin(trBuildings.gameObject, 1,moveBuild);
 		TweenPosition.Begin(playerMain.resourcesPanelContainer.gameObject, 1,moveBuild);
@@ -700,13 +700,13 @@ public class BuildingMain : UnitCommon
 			if (GlobalUnitList.maxBranchLimit(buildingUnits[i],playerId)==true)
 				isBranchLimit = true;
 
-			bool enab = false;
+			bool unitEnabled = false;
 			if (checkEnabled(buildingUnits[i]) == true)
-				enab = true;
+				unitEnabled = true;
 
 			if (isBranchLimit==false)
 			{
-				if (enab==false)
+				if (unitEnabled==false)
 					spriteButtons[i].setInactive();
 				else
 					spriteButtons[i].setActive();
@@ -722,45 +722,45 @@ public class BuildingMain : UnitCommon
 			{
 				if (buildingUnits[i].canUpgrade(UnitDataBranchType.Unit,playerId))
 				{
-					bool[] canTmp = new bool[buildingUnits[i].upgrade.nodes.Length];
-					bool[] bought = new bool[canTmp.Length];
+					bool[] upgradeAffordable = new bool[buildingUnits[i].upgrade.nodes.Length];
+					bool[] bought = new bool[upgradeAffordable.Length];
 
-					int it = 0;
+					int nodeIndex = 0;
 
 					if (!spriteButtons[i].upgradesInited())
 					{
 						foreach (UnitDataBranchItem node in buildingUnits[i].upgrade.nodes)
 						{
-							spriteButtons[i].startUpgrade(it);
-							spriteButtons[i].init(it+1,this,node);
+							spriteButtons[i].startUpgrade(nodeIndex);
+							spriteButtons[i].init(nodeIndex+1,this,node);
 							spriteButtons[i].setIcon(node.getIconIndex(UnitDataBranchType.Unit));
-							spriteButtons[i].setCost(buildingUnits[i].upgrade.cost[it].wood);
+							spriteButtons[i].setCost(buildingUnits[i].upgrade.cost[nodeIndex].wood);
 							spriteButtons[i].endUpgrade();
-							it++;
+							nodeIndex++;
 						}
 
-						spriteButtons[i].setUpgradesInited(it);
+						spriteButtons[i].setUpgradesInited(nodeIndex);
 					}
 
-					it = 0;
+					nodeIndex = 0;
 
 					foreach (UnitDataBranchItem node in buildingUnits[i].upgrade.nodes)
 					{
-						if (buildingUnits[i].upgrade.can[it] == true)
-						if (playerMain.resources.canSpent(buildingUnits[i].upgrade.cost[it]) == true)
-							canTmp[it] = true;
+						if (buildingUnits[i].upgrade.can[nodeIndex] == true)
+						if (playerMain.resources.canSpent(buildingUnits[i].upgrade.cost[nodeIndex]) == true)
+							upgradeAffordable[nodeIndex] = true;
 						else
-							canTmp[it] = false;
+							upgradeAffordable[nodeIndex] = false;
 
-						bought[it] = false;
+						bought[nodeIndex] = false;
 
 						if (!node.isBought(UnitDataBranchType.Unit))
-							bought[it] = true;
+							bought[nodeIndex] = true;
 
-						it++;
+						nodeIndex++;
 					}
 
-					spriteButtons[i].setUpgradeStates(canTmp, bought);
+					spriteButtons[i].setUpgradeStates(upgradeAffordable, bought);
 
 					spriteButtons[i].showUpgrades();
 
@@ -781,11 +781,11 @@ public class BuildingMain : UnitCommon
 
 					if (prevNode!=null)
 					{
-						PlayerResources tmpPrice = buildingUnits[i].getUpgradeCost(UnitDataBranchType.Unit,true);
+						PlayerResources upgradePrice = buildingUnits[i].getUpgradeCost(UnitDataBranchType.Unit,true);
 
 						spriteButtons[i].init(i,this,prevNode);
 						spriteButtons[i].setIcon(prevNode.getIconIndex(UnitDataBranchType.Unit));
-						spriteButtons[i].setCost(Mathf.RoundToInt((tmpPrice.wood/2.0f)));
+						spriteButtons[i].setCost(Mathf.RoundToInt((upgradePrice.wood/2.0f)));
 					}
 
 					spriteButtons[i].setDowngradesInited();
@@ -977,7 +977,6 @@ public class BuildingMain : UnitCommon
 
 	public virtual void unitBuildCast(Vector3 position, StorageBranch info)
 	{
-		UnitDataBranchItem instance = info.branchItem;
 		BuildingUnit unitData = info.branchItem.unitData;
 
 		if (!playerMain.resources.canSpent(Skills.getValue(playerId,"units.cost",unitData.cost)))
@@ -1002,16 +1001,14 @@ public class BuildingMain : UnitCommon
 
 	public virtual bool addUnitList(int branch, int level)
 	{
-		BuildingMain obj = this;
+		UnitDataBranchItem branchItem = GlobalUnitList.getUnitItemData(branch,level);
+		BuildingUnit unit = GlobalUnitList.getUnit(branch,level);
+		int unitIndex = branchItem.getUiIndex();
 
-		UnitDataBranchItem uData = GlobalUnitList.getUnitItemData(branch,level);
-		BuildingUnit bUnit = GlobalUnitList.getUnit(branch,level);
-		int unitIndex = uData.getUiIndex();
-
-		if (GlobalUnitList.maxBranchLimit(uData, playerId)==true)
+		if (GlobalUnitList.maxBranchLimit(branchItem, playerId)==true)
 			return false;
 
-		if (!playerMain.resources.canSpent(Skills.getValue(playerId,"units.cost",bUnit.cost)))
+		if (!playerMain.resources.canSpent(Skills.getValue(playerId,"units.cost",unit.cost)))
 			return false;
 
 		if (list[unitIndex] > 0)
@@ -1019,16 +1016,16 @@ public class BuildingMain : UnitCommon
 
 		list[unitIndex]++;
 
-		playerMain.resources.spent(Skills.getValue(playerId,"units.cost",bUnit.cost));
-		GlobalEvents.OnResourcesSpent(playerId ,Skills.getValue(playerId,"units.cost",bUnit.cost));
-		GlobalUnitList.onUnitBuild(uData, playerId);
+		playerMain.resources.spent(Skills.getValue(playerId,"units.cost",unit.cost));
+		GlobalEvents.OnResourcesSpent(playerId ,Skills.getValue(playerId,"units.cost",unit.cost));
+		GlobalUnitList.onUnitBuild(branchItem, playerId);
 
-		StartCoroutine(obj.addUnitListEnd(unitIndex,uData));
+		StartCoroutine(addUnitListEnd(unitIndex,branchItem));
 
 		return true;
 	}
 
-	private IEnumerator addUnitListEnd(int unitIndex,UnitDataBranchItem uData)
+	private IEnumerator addUnitListEnd(int unitIndex,UnitDataBranchItem branchItem)
 	{
 		if (activeGUI == true)
 		{
@@ -1041,17 +1038,17 @@ public class BuildingMain : UnitCommon
 
 		list[unitIndex]--;
 
-		buildUnit(uData.getUniqueId());
+		buildUnit(branchItem.getUniqueId());
 	}
 
 	public virtual bool isUnitInList(int branch, int level)
 	{
-		UnitDataBranchItem uData;
+		UnitDataBranchItem branchItem;
 		for (int i = 0; i < buildingUnits.Length; i++)
 		{
-			uData = buildingUnits[i];
-			if (uData.getBranch() == branch)
-			if (uData.getLevel() == level)
+			branchItem = buildingUnits[i];
+			if (branchItem.getBranch() == branch)
+			if (branchItem.getLevel() == level)
 				return true;
 		}
 		return false;
