@@ -55,7 +55,6 @@ public class ComputerBot : MonoBehaviourExt
 
 	public virtual new void Init(PlayerMain playerMain, PlayerMain playerMainEnemy, BuildingMain buildingMain, VillageMain castle)
 	{
-		bool _true_ = true;
 		this.playerMainEnemy = playerMainEnemy;
 		this.playerMain = playerMain;
 		this.buildingMain = buildingMain;
@@ -65,7 +64,7 @@ public class ComputerBot : MonoBehaviourExt
 		this.villages = this.pathPoints.getVillages();
 		this.switchers = this.pathPoints.getSwitchers();
 		this.collectSwitchers();
-		if (NetworkSolutionView.skirmishMode == _true_)
+		if (NetworkSolutionView.skirmishMode)
 		{
 			this.units = LevelStartConditions.getSkirmishUnits();
 			this.armyDefaultCanBuild = LevelStartConditions.getSkirmishArmyBuild();
@@ -80,13 +79,12 @@ public class ComputerBot : MonoBehaviourExt
 			this.units = LevelStartConditions.getUnits(this.difficulty);
 			this.armyDefaultCanBuild = LevelStartConditions.getDefaultArmyBuild(this.difficulty);
 		}
-		this.botInited = _true_;
+		this.botInited = true;
 	}
 
 	public virtual new void Start()
 	{
-		bool _true_ = true;
-		if (NetworkSolutionView.skirmishMode == _true_)
+		if (NetworkSolutionView.skirmishMode)
 		{
 			this.difficulty = 3;
 			this.level = 35;
@@ -100,12 +98,9 @@ public class ComputerBot : MonoBehaviourExt
 
 	public virtual new void reset()
 	{
-		ComputerBot computerBot;
-		computerBot = this;
-		int index;
-		index = this.index + 1;
-		this.index = index;
-		computerBot.createDecision(index, this.currentTempDecision);
+		int nextIndex = this.index + 1;
+		this.index = nextIndex;
+		this.createDecision(nextIndex, this.currentTempDecision);
 	}
 
 	public virtual new void Update()
@@ -130,16 +125,12 @@ public class ComputerBot : MonoBehaviourExt
 
 	public virtual new float getMyUnitsK()
 	{
-		ComputerBot computerBot;
-		computerBot = this;
-		return computerBot.getUnitsK(this.myUnits);
+		return this.getUnitsK(this.myUnits);
 	}
 
 	public virtual new float getEnemyUnitsK()
 	{
-		ComputerBot computerBot;
-		computerBot = this;
-		return computerBot.getUnitsK(this.enemyUnits);
+		return this.getUnitsK(this.enemyUnits);
 	}
 
 	float getUnitsK(System.Collections.Generic.List<UnitMain> list)
@@ -173,11 +164,9 @@ public class ComputerBot : MonoBehaviourExt
 
 	public virtual new int doDecision(ComputerBotArmy dec)
 	{
-		ComputerBot computerBot;
-		computerBot = this;
 		if (this.index != dec.decisionIndex && !Boo.Lang.Runtime.RuntimeServices.EqualityOperator(dec.tempDecision, null))
 		{
-			computerBot.createDecision(dec.decisionIndex, dec.tempDecision);
+			this.createDecision(dec.decisionIndex, dec.tempDecision);
 		}
 		return this.index;
 	}
@@ -190,25 +179,24 @@ public class ComputerBot : MonoBehaviourExt
 
 	public virtual new ComputerBotDecision copyDecision(ComputerBotDecision tempDecision)
 	{
-		ComputerBotDecision currentDecision;
-		currentDecision = new ComputerBotDecision();
-		currentDecision.resources = this.playerMain.resources;
-		currentDecision.resources.defaultLevel = 0;
-		currentDecision.time = 0f;
-		currentDecision.cost = tempDecision.cost;
-		currentDecision.prior = tempDecision.prior;
-		currentDecision.@event = tempDecision.@event;
-		currentDecision.unitObject = tempDecision.unitObject;
-		currentDecision.firstVar = tempDecision.firstVar;
-		currentDecision.secondVar = tempDecision.secondVar;
-		currentDecision.type = tempDecision.type;
-		currentDecision.cmd = tempDecision.cmd;
-		currentDecision.unitBranch = tempDecision.unitBranch;
-		currentDecision.upgradeUnitIndex = tempDecision.upgradeUnitIndex;
-		currentDecision.buttonIndex = tempDecision.buttonIndex;
-		currentDecision.unitGroup = tempDecision.unitGroup;
-		currentDecision.index = this.index;
-		return currentDecision;
+		ComputerBotDecision decision = new ComputerBotDecision();
+		decision.resources = this.playerMain.resources;
+		decision.resources.defaultLevel = 0;
+		decision.time = 0f;
+		decision.cost = tempDecision.cost;
+		decision.prior = tempDecision.prior;
+		decision.@event = tempDecision.@event;
+		decision.unitObject = tempDecision.unitObject;
+		decision.firstVar = tempDecision.firstVar;
+		decision.secondVar = tempDecision.secondVar;
+		decision.type = tempDecision.type;
+		decision.cmd = tempDecision.cmd;
+		decision.unitBranch = tempDecision.unitBranch;
+		decision.upgradeUnitIndex = tempDecision.upgradeUnitIndex;
+		decision.buttonIndex = tempDecision.buttonIndex;
+		decision.unitGroup = tempDecision.unitGroup;
+		decision.index = this.index;
+		return decision;
 	}
 
 	public static int CalcPrior(int val, int from, int to)
@@ -233,7 +221,7 @@ public class ComputerBot : MonoBehaviourExt
 	{
 		int i;
 		VillageMain village;
-		VillageMain[] villages;
+		VillageMain[] ownVillages;
 		System.Collections.IEnumerator enumerator;
 		i = 0;
 		village = null;
@@ -246,7 +234,7 @@ public class ComputerBot : MonoBehaviourExt
 				i++;
 			}
 		}
-		villages = new VillageMain[i + 1];
+		ownVillages = new VillageMain[i + 1];
 		i = 0;
 		enumerator = this.villages.GetEnumerator();
 		while (enumerator.MoveNext())
@@ -254,19 +242,19 @@ public class ComputerBot : MonoBehaviourExt
 			village = (VillageMain)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(VillageMain));
 			if (village && village.playerId == this.playerId)
 			{
-				villages[i] = village;
+				ownVillages[i] = village;
 				i++;
 			}
 		}
-		villages[i] = this.castle;
-		this.myVillages = villages;
+		ownVillages[i] = this.castle;
+		this.myVillages = ownVillages;
 	}
 
 	public virtual new void collectSwitchers()
 	{
 		int i;
 		PathSwitcher switcher;
-		PathSwitcher[] switchers;
+		PathSwitcher[] ownSwitchers;
 		System.Collections.IEnumerator enumerator;
 		i = 0;
 		switcher = null;
@@ -279,7 +267,7 @@ public class ComputerBot : MonoBehaviourExt
 				i++;
 			}
 		}
-		switchers = new PathSwitcher[i];
+		ownSwitchers = new PathSwitcher[i];
 		i = 0;
 		enumerator = this.switchers.GetEnumerator();
 		while (enumerator.MoveNext())
@@ -287,11 +275,11 @@ public class ComputerBot : MonoBehaviourExt
 			switcher = (PathSwitcher)Boo.Lang.Runtime.RuntimeServices.Coerce(enumerator.Current, typeof(PathSwitcher));
 			if (switcher && switcher.playerId == this.playerId)
 			{
-				switchers[i] = switcher;
+				ownSwitchers[i] = switcher;
 				i++;
 			}
 		}
-		this.mySwitchers = switchers;
+		this.mySwitchers = ownSwitchers;
 	}
 
 	// Overridden by each kind of bot (army, finance, special, switcher, trebuchet).

@@ -39,10 +39,6 @@ public class ComputerBotDecision
 
 	public virtual bool canDo()
 	{
-		bool returnVal;
-		int val;
-		val = this.resources.wood;
-		returnVal = val >= this.cost;
-		return returnVal;
+		return this.resources.wood >= this.cost;
 	}
 }
