@@ -40,21 +40,21 @@ public class TurretGate : MonoBehaviourExt
 
 	public virtual new void start()
 	{
-		this.objectsOpenedVectors = new UnityEngine.Vector3[((System.Array)this.objects).Length];
-		this.objectsClosedVectors = new UnityEngine.Vector3[((System.Array)this.objects).Length];
+		this.objectsOpenedVectors = new UnityEngine.Vector3[this.objects.Length];
+		this.objectsClosedVectors = new UnityEngine.Vector3[this.objects.Length];
 		this.layerMask = this.buildingMain.playerMain.getUnitsLayerList();
 		int i = 0;
-		UnityEngine.Transform[] array = this.objects;
-		for (int j = 0; j < ((System.Array)array).Length; j++)
+		UnityEngine.Transform[] parts = this.objects;
+		for (int j = 0; j < parts.Length; j++)
 		{
-			UnityEngine.Transform transform = array[j];
+			UnityEngine.Transform part = parts[j];
 			if (this.openType == TurretGate.OpenType.Position)
 			{
-				this.objectsClosedVectors[i] = transform.localPosition;
+				this.objectsClosedVectors[i] = part.localPosition;
 			}
 			if (this.openType == TurretGate.OpenType.Rotation)
 			{
-				this.objectsClosedVectors[i] = transform.localEulerAngles;
+				this.objectsClosedVectors[i] = part.localEulerAngles;
 			}
 			if (this.openType == TurretGate.OpenType.Position || this.openType == TurretGate.OpenType.Rotation)
 			{
@@ -78,10 +78,10 @@ public class TurretGate : MonoBehaviourExt
 				return;
 			}
 			this.nextCheckTime = UnityEngine.Time.time + this.stepCheckTime;
-			UnityEngine.Collider[] array = UnityEngine.Physics.OverlapSphere(this.transform.position, this.colliderRadius, this.layerMask);
-			if (array != null && ((System.Array)array).Length > 0)
+			UnityEngine.Collider[] colliders = UnityEngine.Physics.OverlapSphere(this.transform.position, this.colliderRadius, this.layerMask);
+			if (colliders != null && colliders.Length > 0)
 			{
-				this.StartCoroutine_Auto(this.onUnitsStay(array));
+				this.StartCoroutine_Auto(this.onUnitsStay(colliders));
 			}
 			else
 			{
@@ -155,49 +155,49 @@ public class TurretGate : MonoBehaviourExt
 	public virtual new void setVectors(float timer)
 	{
 		int i = 0;
-		UnityEngine.Transform[] array;
+		UnityEngine.Transform[] parts;
 		int j;
 		int length;
-		UnityEngine.Vector3 v0;
-		UnityEngine.Vector3 v1;
-		UnityEngine.Vector3 vector;
-		UnityEngine.Vector3 vector2;
-		array = this.objects;
+		UnityEngine.Vector3 opened;
+		UnityEngine.Vector3 closed;
+		UnityEngine.Vector3 from;
+		UnityEngine.Vector3 to;
+		parts = this.objects;
 		j = 0;
-		length = ((System.Array)array).Length;
+		length = parts.Length;
 		for (; j < length; j++)
 		{
-			UnityEngine.Transform transform;
-			transform = array[j];
+			UnityEngine.Transform part;
+			part = parts[j];
 			if (this.openType == TurretGate.OpenType.Particle)
 			{
 				if (this.state == TurretGateState.Opening)
 				{
-					transform.particleSystem.Stop();
+					part.particleSystem.Stop();
 				}
 				else
 				{
-					transform.particleSystem.Play();
+					part.particleSystem.Play();
 				}
 			}
 			else
 			{
-				v0 = this.objectsOpenedVectors[i];
-				v1 = this.objectsClosedVectors[i];
-				vector = v0;
-				vector2 = v1;
+				opened = this.objectsOpenedVectors[i];
+				closed = this.objectsClosedVectors[i];
+				from = opened;
+				to = closed;
 				if (this.state == TurretGateState.Opening)
 				{
-					vector = v1;
-					vector2 = v0;
+					from = closed;
+					to = opened;
 				}
 				if (this.openType == TurretGate.OpenType.Position)
 				{
-					transform.localPosition = UnityEngine.Vector3.Lerp(vector, vector2, timer);
+					part.localPosition = UnityEngine.Vector3.Lerp(from, to, timer);
 				}
 				if (this.openType == TurretGate.OpenType.Rotation)
 				{
-					transform.localEulerAngles = UnityEngine.Vector3.Lerp(vector, vector2, timer);
+					part.localEulerAngles = UnityEngine.Vector3.Lerp(from, to, timer);
 				}
 			}
 			i++;

@@ -49,14 +49,12 @@ public class TurretInfo
 
 	public TurretInfo(TurretInfo turretInfo, int fullCost) : base()
 	{
-		bool test;
-		test = true;
 		this.destroyTime = 3f;
 		if (turretInfo == null)
 		{
 			return;
 		}
-		if (Players._players.test == test)
+		if (Players._players.test)
 		{
 			this.fullCost = 100;
 		}
@@ -117,17 +115,17 @@ public class TurretInfo
 	public virtual int getRepairCost()
 	{
 		int returnVal;
-		float convVal;
-		int num;
+		float missingLifes;
+		int woodCost;
 		if (!this.buildingMain)
 		{
 			returnVal = 0;
 		}
 		else
 		{
-			convVal = 100f - this.getLifesProc();
-			num = this.upgradeCost.wood != 0 ? this.upgradeCost.wood : this.cost.wood;
-			returnVal = UnityEngine.Mathf.CeilToInt(num * convVal / 100f);
+			missingLifes = 100f - this.getLifesProc();
+			woodCost = this.upgradeCost.wood != 0 ? this.upgradeCost.wood : this.cost.wood;
+			returnVal = UnityEngine.Mathf.CeilToInt(woodCost * missingLifes / 100f);
 		}
 		return returnVal;
 	}
