@@ -13,14 +13,13 @@ public class UnitCommon : NS
 
 	public virtual new void showSpecial(string spec, UnityEngine.Transform tr, bool building)
 	{
-		bool _true_ = true;
-		if (string.IsNullOrEmpty(spec) == _true_)
+		if (string.IsNullOrEmpty(spec))
 		{
 			return;
 		}
 		if (this.lastHitOwner != null)
 		{
-			if (building == _true_)
+			if (building)
 			{
 				if (spec == UnitSpecial.captureUnitPrefab)
 				{
@@ -51,48 +50,48 @@ public class UnitCommon : NS
 
 	public override bool hit(NetworkSolutionViewID hitOwner, StorageUnit branchLevel, float damage, string spec, float specValue)
 	{
-		UnityEngine.Vector3 br;
-		br = UnityEngine.Vector3.zero;
+		UnityEngine.Vector3 branchLevelVector;
+		branchLevelVector = UnityEngine.Vector3.zero;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(branchLevel, null))
 		{
-			br = branchLevel.ToVector3();
+			branchLevelVector = branchLevel.ToVector3();
 		}
-		this.hitCallRPC(hitOwner, br, damage, spec, specValue);
+		this.hitCallRPC(hitOwner, branchLevelVector, damage, spec, specValue);
 		return true;
 	}
 
 	public override bool hit(UnitMain hitOwner, StorageUnit branchLevel, float damage, string spec, float specValue)
 	{
-		UnityEngine.Vector3 br;
-		br = UnityEngine.Vector3.zero;
+		UnityEngine.Vector3 branchLevelVector;
+		branchLevelVector = UnityEngine.Vector3.zero;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(branchLevel, null))
 		{
-			br = branchLevel.ToVector3();
+			branchLevelVector = branchLevel.ToVector3();
 		}
-		this.hitCallRPC(hitOwner.NSView.getViewID(), br, damage, spec, specValue);
+		this.hitCallRPC(hitOwner.NSView.getViewID(), branchLevelVector, damage, spec, specValue);
 		return true;
 	}
 
 	public override void hitCallRPC(NetworkSolutionViewID hitOwner, UnityEngine.Vector3 brLvl, float hitDamage, string spec, float specValue)
 	{
-		this.NSView.RPC(this as UnityEngine.MonoBehaviour, new HitRPCCallback(this.hitRPC).Method, NSTargets.Everyone, new object[] { brLvl, hitDamage, hitOwner, spec, specValue });
+		this.NSView.RPC(this, new HitRPCCallback(this.hitRPC).Method, NSTargets.Everyone, new object[] { brLvl, hitDamage, hitOwner, spec, specValue });
 	}
 
 	[UnityEngine.RPC]
 	public override void hitRPC(UnityEngine.Vector3 brLvl, float hitDamage, NetworkSolutionViewID hitOwner, string spec, float specValue)
 	{
-		NetworkSolutionView unitComm;
+		NetworkSolutionView ownerView;
 		this.lastHitOwner = null;
 		if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(hitOwner, null))
 		{
-			unitComm = NetworkSolutionMain.Find(hitOwner) as NetworkSolutionView;
-			if (unitComm != null)
+			ownerView = NetworkSolutionMain.Find(hitOwner) as NetworkSolutionView;
+			if (ownerView != null)
 			{
 				UnitMain unitMain;
-				unitMain = ((UnityEngine.Component)unitComm).GetComponent(typeof(UnitMain)) as UnitMain;
+				unitMain = ownerView.GetComponent(typeof(UnitMain)) as UnitMain;
 				if (unitMain != null)
 				{
-					this.lastHitOwner = ((MonoBehaviourExt)unitMain).transform;
+					this.lastHitOwner = unitMain.transform;
 					this.lastHitOwnerId = unitMain.playerId;
 				}
 			}
