@@ -79,12 +79,9 @@ public class ComputerBotArmy : ComputerBot
 	}
 	public override int GetDecisionPrior()
 	{
-		bool cansBuy = true;
-		var actionsTest = this;
-		var b = this;
-		var dec1 = new ComputerBotDecision();
-		var getKs = b.getMyUnitsK();
-		var getEks = b.getEnemyUnitsK();
+		var decision = new ComputerBotDecision();
+		var myK = getMyUnitsK();
+		var enemyK = getEnemyUnitsK();
 		int upgradeIndex = 0;
 		if(tactics == Tactics.WaitUpgrade)
 		{
@@ -100,19 +97,19 @@ public class ComputerBotArmy : ComputerBot
 			waitUpgradeTries=0;
 			tactics = Tactics.Wait;
 		}
-		UnitDataBranchItem unitIndex = null;
-		unitIndex = actionsTest.getSatisfyingBuildUnit(getKs, getEks);
-		if(unitIndex != null)
+		UnitDataBranchItem unitItem = null;
+		unitItem = getSatisfyingBuildUnit(myK, enemyK);
+		if(unitItem != null)
 		{
 			tactics = Tactics.BuildUnit;
 		}
 		else
 		{
-			var upgradeRes = actionsTest.getUnitObjectForUpgrade();
+			var upgradeRes = getUnitObjectForUpgrade();
 			if(upgradeRes.item != null)
 			{
 				tactics = Tactics.UpgradeUnit;
-				unitIndex = upgradeRes.item;
+				unitItem = upgradeRes.item;
 				upgradeIndex = upgradeRes.upgradeIndex;
 				if(upgradeRes.waitForMoney)
 				{
@@ -123,10 +120,10 @@ public class ComputerBotArmy : ComputerBot
 			{
 				if(tactics != Tactics.WaitUpgrade)
 				{
-					var buildRes = actionsTest.getUnitObjectForBuild();
+					var buildRes = getUnitObjectForBuild();
 					if(buildRes.item != null)
 					{
-						unitIndex = buildRes.item;
+						unitItem = buildRes.item;
 						tactics = Tactics.BuildUnit;
 					}	
 					if(buildRes.waitForMoney)
@@ -143,42 +140,42 @@ public class ComputerBotArmy : ComputerBot
 		switch(tactics)
 		{
 		case Tactics.BuildUnit:
-			dec1.unitBranch = unitIndex;
-			dec1 = TempDecision(dec1, Type.Unit, null, -1);
-			dec1.prior = 100;
+			decision.unitBranch = unitItem;
+			decision = TempDecision(decision, Type.Unit, null, -1);
+			decision.prior = 100;
 			break;
 		case Tactics.UpgradeUnit:
-			dec1.unitBranch = unitIndex;
-			dec1.upgradeUnitIndex = upgradeIndex;
-			dec1 = TempDecision(dec1, Type.Unit, null, 1);
-			dec1.prior = 100;
+			decision.unitBranch = unitItem;
+			decision.upgradeUnitIndex = upgradeIndex;
+			decision = TempDecision(decision, Type.Unit, null, 1);
+			decision.prior = 100;
 			break;
 		}
 		if(tactics == Tactics.Wait || tactics == Tactics.WaitUpgrade)
 		{
-			BuildingPlace buindingPlace = null;
+			BuildingPlace buildingPlace = null;
 			int turretIndex = 0;
 			int villageCount = 0;
 				
-			b.collectVillages();
-			if(actionsTest.myVillages.Length > 0)
+			collectVillages();
+			if(myVillages.Length > 0)
 			{
 				VillageMain lessLevelVillage = null;
 				int lessLevel = 0;
-				for (int i=0; i < actionsTest.myVillages.Length; i++)
+				for (int i=0; i < myVillages.Length; i++)
 				{
-					if(actionsTest.myVillages[i].type == VillageType.Village)
+					if(myVillages[i].type == VillageType.Village)
 						villageCount++;
-					if(lessLevelVillage == null || actionsTest.myVillages[i].level < lessLevel)
-					if(actionsTest.myVillages[i].canUpgrade == cansBuy)
-					if(actionsTest.myVillages[i].level < actionsTest.myVillages[i].maxUpgrade || actionsTest.myVillages[i].maxUpgrade == 0)
+					if(lessLevelVillage == null || myVillages[i].level < lessLevel)
+					if(myVillages[i].canUpgrade)
+					if(myVillages[i].level < myVillages[i].maxUpgrade || myVillages[i].maxUpgrade == 0)
 					{
-						lessLevelVillage = actionsTest.myVillages[i];
+						lessLevelVillage = myVillages[i];
 						lessLevel = lessLevelVillage.level;
 					}
 				}
 				if(lessLevelVillage == null)
-					lessLevelVillage = actionsTest.myVillages[Random.Range(0, actionsTest.myVillages.Length)];
+					lessLevelVillage = myVillages[Random.Range(0, myVillages.Length)];
 				if(lessLevelVillage != null)
 				if(villageCount != 0)
 				{
@@ -188,38 +185,38 @@ public class ComputerBotArmy : ComputerBot
 						
 					for(int i=0; i < buildingPlaces.Length; i++)
 					{
-						buindingPlace = buildingPlaces[i];
-						if(buindingPlace.playerIdCanCatch == actionsTest.playerId)
+						buildingPlace = buildingPlaces[i];
+						if(buildingPlace.playerIdCanCatch == playerId)
 						{
-							if(buindingPlace.canBuild(actionsTest.playerId) == cansBuy)
+							if(buildingPlace.canBuild(playerId))
 							{
-								int t;
-								for(t=3; t > 0; t--)
+								int towerBranch;
+								for(towerBranch=3; towerBranch > 0; towerBranch--)
 								{
-									if(actionsTest.canBuild(t,0, UnitDataBranchType.Tower) == cansBuy && Random.Range(0,100) > 40)
+									if(canBuild(towerBranch,0, UnitDataBranchType.Tower) && Random.Range(0,100) > 40)
 										break;
 								}
-								if(actionsTest.canBuild(t,0, UnitDataBranchType.Tower) == false)
+								if(canBuild(towerBranch,0, UnitDataBranchType.Tower) == false)
 									continue;
-								turretIndex = t;
+								turretIndex = towerBranch;
 								tactics = Tactics.BuildTower;
 								break;
 							}
 							else
 							if(tactics != Tactics.WaitUpgrade)
 							{
-								if(buindingPlace.turretBuilding != null)
-								if(buindingPlace.turretBuilding.turretInfo != null)
-								if(buindingPlace.turretBuilding.turretInfo.playerId == actionsTest.playerId)
+								if(buildingPlace.turretBuilding != null)
+								if(buildingPlace.turretBuilding.turretInfo != null)
+								if(buildingPlace.turretBuilding.turretInfo.playerId == playerId)
 								{
-									var towerItem = GlobalUnitList.getTowerItemData(buindingPlace.turretBuilding.turretInfo.branch,
-						                         							buindingPlace.turretBuilding.turretInfo.level).getUpgradeItem();
+									var towerItem = GlobalUnitList.getTowerItemData(buildingPlace.turretBuilding.turretInfo.branch,
+						                         							buildingPlace.turretBuilding.turretInfo.level).getUpgradeItem();
 									if(towerItem != null)
 									{
-										if(buindingPlace.turretBuilding.turretInfo.level > 3)
+										if(buildingPlace.turretBuilding.turretInfo.level > 3)
 											continue;
 										var turretInfo = towerItem.getTowerData();
-										if(actionsTest.canUpgradeTo(turretInfo) == cansBuy)
+										if(canUpgradeTo(turretInfo))
 										{
 										  	tactics = Tactics.UpgradeTower;
 											break;
@@ -233,29 +230,29 @@ public class ComputerBotArmy : ComputerBot
 				switch(tactics)
 				{
 				case Tactics.BuildTower:
-					dec1 = TempDecision(dec1, Type.Tower, buindingPlace as Component, turretIndex);
-					dec1.prior = 100;
+					decision = TempDecision(decision, Type.Tower, buildingPlace as Component, turretIndex);
+					decision.prior = 100;
 					break;
 				case Tactics.UpgradeTower:
-					dec1 = TempDecision(dec1, Type.Tower, buindingPlace.turretBuilding as Component, 0);
-					dec1.prior = 100;
+					decision = TempDecision(decision, Type.Tower, buildingPlace.turretBuilding as Component, 0);
+					decision.prior = 100;
 					break;
 				}
 			}
 		}
-		actionsTest.tempDecision = dec1;
+		tempDecision = decision;
 		return 100;
 	}
 	//------------------------------------------------------------
 	int getEnemyOpenedItemsK()
 	{
 		int countOpenedUnits = 0;
-		BuildingMain bm = this.playerMainEnemy.getBuildingMain();
-		for(int i=0; i < bm.buildingUnits.Length; i++)
+		BuildingMain enemyCastle = this.playerMainEnemy.getBuildingMain();
+		for(int i=0; i < enemyCastle.buildingUnits.Length; i++)
 		{
-			if(Players.isBot(bm.playerId) ? bm.buildingUnits[i].isUnitLocked() : bm.spriteButtons[i].isOpened() == false) // a bot's castle has no buttons
+			if(Players.isBot(enemyCastle.playerId) ? enemyCastle.buildingUnits[i].isUnitLocked() : enemyCastle.spriteButtons[i].isOpened() == false) // a bot's castle has no buttons
 				continue;
-			countOpenedUnits += bm.buildingUnits[i].getUnitData().unitK;
+			countOpenedUnits += enemyCastle.buildingUnits[i].getUnitData().unitK;
 		}
 		return countOpenedUnits;
 	}
@@ -277,7 +274,6 @@ public class ComputerBotArmy : ComputerBot
 	
 	BuildSelectionResult getUnitObjectForBuild()
 	{
-		var t = this;
 		int uiIndex = -1;
 		var selectors = new UnityScript.Lang.Array();
 		ItemSelector selector = null;
@@ -301,20 +297,20 @@ public class ComputerBotArmy : ComputerBot
 			if(item.isMax(this.playerId) == true)
 				continue;
 			var data = item.getUnitData();
-			if(item.isUnitLocked() == true || t.canBuildUnit(data.branch, data.level) == false)
+			if(item.isUnitLocked() == true || canBuildUnit(data.branch, data.level) == false)
 				continue;
 			if(lastSelectedBuild == item && lastSelectedCount > 4)
 			{
 				continue;
 			}
-			float texAcc = (1.0f/(item.unitData.getRelevance() * skirmishCosts[uiIndex]));
+			float weight = (1.0f/(item.unitData.getRelevance() * skirmishCosts[uiIndex]));
 			
 			selector = new ItemSelector ();
 			selector.item = item;
 			selector.acc = acc;
 			selector.uiIndex = uiIndex;
 			selectors.push (selector);
-			acc += texAcc;
+			acc += weight;
 		}
 		if (selectors.length == 0) {
 			lastSelectedCount = 0;
@@ -324,17 +320,17 @@ public class ComputerBotArmy : ComputerBot
 			return result;
 		selectors = selectors.reverse();
 		var rnd = Random.Range(0f, acc);
-		foreach (ItemSelector ss in selectors) {
-			if(rnd > ss.acc)
+		foreach (ItemSelector candidate in selectors) {
+			if(rnd > candidate.acc)
 			{
-				ss.item.setUiIndex(ss.uiIndex);
-				if(lastSelectedBuild == ss.item)
+				candidate.item.setUiIndex(candidate.uiIndex);
+				if(lastSelectedBuild == candidate.item)
 					lastSelectedCount ++;
 				else
 					lastSelectedCount = 0;
-				lastSelectedBuild = ss.item;
-				buildLock = ss.item;
-				result.item = ss.item;
+				lastSelectedBuild = candidate.item;
+				buildLock = candidate.item;
+				result.item = candidate.item;
 				return result;
 			}
 		}
@@ -342,7 +338,6 @@ public class ComputerBotArmy : ComputerBot
 	}
 	UpgradeSelectionResult getUnitObjectForUpgrade()
 	{
-		var a = this;
 		int uiIndex = -1;
 		var selectors = new UnityScript.Lang.Array();
 		ItemSelector selector = null;
@@ -351,7 +346,7 @@ public class ComputerBotArmy : ComputerBot
 		float linkerCastlePercent = this.playerMainEnemy.linkerCastleIcon.procValue;
 		var result = new UpgradeSelectionResult();
 		result.upgradeIndex = -1;
-		if(a.getMyOpenedItemsK() > a.getEnemyOpenedItemsK() || linkerCastlePercent > 85f)
+		if(getMyOpenedItemsK() > getEnemyOpenedItemsK() || linkerCastlePercent > 85f)
 			return result;
 		foreach(var item in this.buildingMain.buildingUnits)
 		{
@@ -360,9 +355,9 @@ public class ComputerBotArmy : ComputerBot
 			{
 				if(playerMain.resources.wood < decCost * item.getUnlockUnitCost(playerId))
 					continue;
-				if(a.checkUnitRestrictions(item) == false)
+				if(checkUnitRestrictions(item) == false)
 					continue;
-				float texAcc = (1.0f/(item.unitData.getRelevance() * skirmishCosts[uiIndex]));
+				float weight = (1.0f/(item.unitData.getRelevance() * skirmishCosts[uiIndex]));
 				selector = new ItemSelector ();
 				selector.item = item;
 				selector.upgradeIndex = -1; 
@@ -370,39 +365,39 @@ public class ComputerBotArmy : ComputerBot
 				selector.uiIndex = uiIndex;
 				selector.cost = item.getUnlockUnitCost(playerId);
 				selectors.push (selector);
-				acc += texAcc;
+				acc += weight;
 				continue;
 			}
 			item.canUpgrade(UnitDataBranchType.Unit, this.playerId);
-			int uiBuildIndex = 0;
-			for(uiBuildIndex = 0; uiBuildIndex < item.upgrade.nodes.Length; uiBuildIndex++)
+			int nodeIndex = 0;
+			for(nodeIndex = 0; nodeIndex < item.upgrade.nodes.Length; nodeIndex++)
 			{
-				if(playerMain.resources.wood < decCost * a.getUpgradeCost(item, uiBuildIndex))
+				if(playerMain.resources.wood < decCost * getUpgradeCost(item, nodeIndex))
 					continue;
-				var refUnitItemX = item.upgrade.nodes[uiBuildIndex] as UnitDataBranchItem;
-				if(a.checkUnitRestrictions(refUnitItemX) == false)
+				var node = item.upgrade.nodes[nodeIndex] as UnitDataBranchItem;
+				if(checkUnitRestrictions(node) == false)
 					continue;
-				float texAcc = (1.0f/(refUnitItemX.unitData.getRelevance() * skirmishCosts[uiIndex]));
+				float weight = (1.0f/(node.unitData.getRelevance() * skirmishCosts[uiIndex]));
 				
 				selector = new ItemSelector ();
 				selector.item = item;
-				selector.upgradeIndex = uiBuildIndex; 
+				selector.upgradeIndex = nodeIndex; 
 				selector.acc = acc;
 				selector.uiIndex = uiIndex;
-				selector.cost = a.getUpgradeCost(item, uiBuildIndex);
+				selector.cost = getUpgradeCost(item, nodeIndex);
 				selectors.push (selector);
-				acc += texAcc;
+				acc += weight;
 			}
 		}
 		selectors = selectors.reverse();
 		var rnd = Random.Range(0f, acc);
-		foreach (ItemSelector ss in selectors) {
-			if(rnd > ss.acc)
+		foreach (ItemSelector candidate in selectors) {
+			if(rnd > candidate.acc)
 			{
-				ss.item.setUiIndex(ss.uiIndex);
-				result.item = ss.item;
-				result.upgradeIndex = ss.upgradeIndex;
-				result.waitForMoney = playerMain.resources.wood < ss.cost;
+				candidate.item.setUiIndex(candidate.uiIndex);
+				result.item = candidate.item;
+				result.upgradeIndex = candidate.upgradeIndex;
+				result.waitForMoney = playerMain.resources.wood < candidate.cost;
 				return result;
 			}
 		}
@@ -411,42 +406,35 @@ public class ComputerBotArmy : ComputerBot
 	
 	bool handleBuildUnit(ComputerBotDecision dec)
 	{
-		var a = this;
-		return a.buildUnit (dec.unitBranch);
+		return buildUnit (dec.unitBranch);
 	}
 	
 	bool handleUpgradeUnit(ComputerBotDecision dec)
 	{
-		var a = this;
-		return a.upgradeUnit(dec.unitBranch, dec.upgradeUnitIndex);
+		return upgradeUnit(dec.unitBranch, dec.upgradeUnitIndex);
 	}
 	bool handleUnlockUnit(ComputerBotDecision dec)
 	{
-		var a = this;
-		return a.unlockUnit(dec.unitBranch);
+		return unlockUnit(dec.unitBranch);
 	}
 	
 	bool handleBuildTower(ComputerBotDecision dec)
 	{
-		var a = this;
-		return a.buildTower(dec.firstVar, dec.secondVar);
+		return buildTower(dec.firstVar, dec.secondVar);
 	}
 	
 	bool handleUpgradeTower(ComputerBotDecision dec)
 	{
-		var a = this;
-		return a.upgradeTower(dec.firstVar, dec.secondVar);
+		return upgradeTower(dec.firstVar, dec.secondVar);
 	}
 	public override bool DoDecision()
 	{
-		var actionsTest = this;
-		bool cansBuy = true;
 		if(tactics == Tactics.Wait)
 			return false;
-		this.decisionIndex = doDecision(actionsTest);
+		this.decisionIndex = doDecision(this);
 		if(this.currentDecision == null)
 			return false;
-		if(this.currentDecision.canDo() == cansBuy)
+		if(this.currentDecision.canDo())
 		if(this.currentDecision.@event != null)
 		{
 			if(this.currentDecision != null)
@@ -494,7 +482,7 @@ public class ComputerBotArmy : ComputerBot
 			BuildingPlace buildingPlace = comp as BuildingPlace;
 			if(buildingPlace != null)
 			{
-				prior = CalcPrior(itemIndex, 0, (int)3);
+				prior = CalcPrior(itemIndex, 0, 3);
 				dec.firstVar = comp;
 				dec.secondVar = itemIndex;
 				dec.@event = this.handleBuildTower;
@@ -538,7 +526,6 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool checkUnitRestrictions(UnitDataBranchItem item)
 	{
-		bool cansBuy = true;
 		if(this.units == null)
 			return this.armyDefaultCanBuild;
 		
@@ -549,15 +536,14 @@ public class ComputerBotArmy : ComputerBot
 		{
 			if(u.type != UnitDataBranchType.Unit)
 				continue;
-			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, branch , level, UnitDataBranchType.Unit) == cansBuy)
+			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, branch , level, UnitDataBranchType.Unit))
 				return !this.armyDefaultCanBuild;
 		}
 		return this.armyDefaultCanBuild;
 	}
 	bool buyUnit(int branch, int level)
 	{
-		bool cansBuy = true;
-		return this.canBuildUnit(branch, level) == true ? this.buildingMain != null && this.buildingMain.isUnitInList(branch, level) == cansBuy && this.buildingMain.addUnitList (branch, level) : false;
+		return this.canBuildUnit(branch, level) == true ? this.buildingMain != null && this.buildingMain.isUnitInList(branch, level) && this.buildingMain.addUnitList (branch, level) : false;
 	}
 	bool upgradeUnit(UnitDataBranchItem item, int index)
 	{
@@ -587,19 +573,18 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool upgradeUnit(object st, ComputerBotDecision dec)
 	{
-		var a = this;
 		dec.unitBranch.canUpgrade(UnitDataBranchType.Unit, this.playerId);
-		var branchItem1 = dec.unitBranch;
-		var branchItem = branchItem1.upgrade.nodes[dec.upgradeUnitIndex] as UnitDataBranchItem;
+		var currentItem = dec.unitBranch;
+		var nextItem = currentItem.upgrade.nodes[dec.upgradeUnitIndex] as UnitDataBranchItem;
 		
 		
-		var unit = branchItem.getUnitData();
+		var unit = nextItem.getUnitData();
 		int branch = unit.branch;
 		int level = unit.level;
-		if(a.canBuild (branch, level, UnitDataBranchType.Unit) == false)
+		if(canBuild (branch, level, UnitDataBranchType.Unit) == false)
 			return false;
 		if(this.buildingMain)
-			this.buildingMain.upgradeUnitDo(dec.buttonIndex, branchItem1.upgrade.cost[dec.upgradeUnitIndex].wood, branchItem);
+			this.buildingMain.upgradeUnitDo(dec.buttonIndex, currentItem.upgrade.cost[dec.upgradeUnitIndex].wood, nextItem);
 		return true;
 	}
 	
@@ -650,13 +635,11 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool buildUnit(UnitDataBranchItem unitBranch)
 	{
-		bool cansBuy = true;
-		var a = this;
 		var unit = unitBranch.getUnitData();
-		if(a.canBuild (unit.branch, unit.level, UnitDataBranchType.Unit) == false)
+		if(canBuild (unit.branch, unit.level, UnitDataBranchType.Unit) == false)
 			return false;
 		if(this.buildingMain != null)
-			if(this.buildingMain.isUnitInList(unit.branch, unit.level) == cansBuy)
+			if(this.buildingMain.isUnitInList(unit.branch, unit.level))
 				this.buildingMain.addUnitList (unit.branch, unit.level);
 			else
 				return false;
@@ -665,14 +648,12 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool buildTower(Component buildingPlace, int branch)
 	{	
-		var a = this;
-		
 		BuildingPlace place = buildingPlace as BuildingPlace;
 		this.playerMain.turretBuildingObjectViewID = place.NSView.getViewID();
 		
-		if(a.canBuild (branch,0, UnitDataBranchType.Tower) == false)
+		if(canBuild (branch,0, UnitDataBranchType.Tower) == false)
 			return false;
-		if(place.canBuild(a.playerId) == false)
+		if(place.canBuild(playerId) == false)
 			return false;
 		var tower = GlobalUnitList.getTower(branch,0);
 		var cost = tower.cost;
@@ -684,32 +665,29 @@ public class ComputerBotArmy : ComputerBot
 	
 	bool upgradeTower(Component turretBuilding, int branch)
 	{
-		var a = this;
+		TurretBuilding turret = turretBuilding as TurretBuilding;
 		
-		TurretBuilding turretBuildingScr = turretBuilding as TurretBuilding;
-		
-		if(turretBuildingScr == null)
+		if(turret == null)
 			return false;
 
-		this.playerMain.turretObject = turretBuildingScr.turretInfo.buildingMain;
-		this.playerMain.turretBuildingObjectViewID = turretBuildingScr.turretInfo.place.NSView.getViewID();
+		this.playerMain.turretObject = turret.turretInfo.buildingMain;
+		this.playerMain.turretBuildingObjectViewID = turret.turretInfo.place.NSView.getViewID();
 		
-		UnitDataBranchItem temptowerItem = null;
+		UnitDataBranchItem towerItem = null;
 		
-		temptowerItem = GlobalUnitList.getTowerItemData(turretBuildingScr.turretInfo.branch,
-		                                               turretBuildingScr.turretInfo.level);
-		this.playerMain.turretCurrentObject = temptowerItem;
-		this.playerMain.turretCurrentInfo = turretBuildingScr.turretInfo;
-		temptowerItem = temptowerItem.getUpgradeItem();
-		if(a.canUpgradeTo (turretBuildingScr.turretInfo)== false)
+		towerItem = GlobalUnitList.getTowerItemData(turret.turretInfo.branch,
+		                                               turret.turretInfo.level);
+		this.playerMain.turretCurrentObject = towerItem;
+		this.playerMain.turretCurrentInfo = turret.turretInfo;
+		towerItem = towerItem.getUpgradeItem();
+		if(canUpgradeTo (turret.turretInfo)== false)
 			return false;
-		this.StartCoroutine(this.playerMain.upgradeTower(temptowerItem));
+		this.StartCoroutine(this.playerMain.upgradeTower(towerItem));
 		return true;
 	}
 	
 	bool canUpgradeTo(StorageUnit unit)
 	{
-		var cansBuy = true;
 		if(this.units == null)
 		return this.armyDefaultCanBuild;
 		
@@ -717,7 +695,7 @@ public class ComputerBotArmy : ComputerBot
 		{
 			if(u.type != UnitDataBranchType.Unit)
 				continue;
-			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit, UnitDataBranchType.Unit) == cansBuy)
+			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit, UnitDataBranchType.Unit))
 			{
 				return !this.armyDefaultCanBuild;
 			}
@@ -727,7 +705,6 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool canBuild(StorageUnit unit)
 	{
-		var cansBuy = true;
 		if(this.units == null)
 			return this.armyDefaultCanBuild;
 		
@@ -735,7 +712,7 @@ public class ComputerBotArmy : ComputerBot
 		{
 			if(u.type != UnitDataBranchType.Unit)
 				continue;
-			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit, UnitDataBranchType.Unit) == cansBuy)
+			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit, UnitDataBranchType.Unit))
 			{
 				return !this.armyDefaultCanBuild;
 			}
@@ -745,14 +722,13 @@ public class ComputerBotArmy : ComputerBot
 	}
 	bool canUpgradeTo(TurretInfo unit)
 	{
-		var cansBuy = true;
 		if(this.units == null)
 			return this.armyDefaultCanBuild;
 		foreach(var u in this.units)
 		{
 			if(u.type != UnitDataBranchType.Tower)
 				continue;
-			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit.branch, unit.level, UnitDataBranchType.Tower) == cansBuy)
+			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, u, unit.branch, unit.level, UnitDataBranchType.Tower))
 			{
 				return !this.armyDefaultCanBuild;
 			}
@@ -764,7 +740,6 @@ public class ComputerBotArmy : ComputerBot
 	
 	bool canBuild(int branch, int level, UnitDataBranchType type)
 	{
-		var cansBuy = true;
 		if(this.units == null)
 			return this.armyDefaultCanBuild;
 		
@@ -772,7 +747,7 @@ public class ComputerBotArmy : ComputerBot
 		{
 			if(unit.type != type)
 				continue;
-			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, unit, branch , level, type) == cansBuy)
+			if(GlobalUnitList.checkDown(this.armyDefaultCanBuild, unit, branch , level, type))
 			{
 				return !this.armyDefaultCanBuild;
 			}
