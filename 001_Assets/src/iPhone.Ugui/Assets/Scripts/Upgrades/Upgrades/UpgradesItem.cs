@@ -56,13 +56,10 @@ public class UpgradesItem : MonoBehaviourExt
 
     public UpgradesItem()
     {
-        float num = 255.0F;
-        int num2 = 0;
-        float num3 = 188.0F;
-        showColor = new Color32((byte)num, (byte)num, (byte)num, (byte)num);
-        hideColor = new Color32((byte)num, (byte)num, (byte)num, (byte)((float)num2));
-        activeColor = new Color32((byte)num3, (byte)num, (byte)((float)num2), (byte)num);
-        inactiveColor = new Color32((byte)num, (byte)num, (byte)num, (byte)num);
+        showColor = new Color32(255, 255, 255, 255);
+        hideColor = new Color32(255, 255, 255, 0);
+        activeColor = new Color32(188, 255, 0, 255);
+        inactiveColor = new Color32(255, 255, 255, 255);
         platforms = new List<Transform>();
     }
 
@@ -77,50 +74,50 @@ public class UpgradesItem : MonoBehaviourExt
         hideSize = bounds.size;
         hideSize.x = hideSize.x + padding / 2f;
         hideSize.z = 1f;
-        int num = 0;
-        UILabel uILabel = null;
+        int count = 0;
+        UILabel label = null;
         IEnumerator enumerator = showItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
             if (!(current is UILabel))
                 current = RuntimeServices.Coerce(current, typeof(UILabel));
-            uILabel = (UILabel)current;
-            num++;
+            label = (UILabel)current;
+            count++;
         }
-        showWidgets = new GameObject[num];
-        num = 0;
+        showWidgets = new GameObject[count];
+        count = 0;
         IEnumerator enumerator2 = showItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
         while (enumerator2.MoveNext())
         {
             object current2 = enumerator2.Current;
             if (!(current2 is UILabel))
                 current2 = RuntimeServices.Coerce(current2, typeof(UILabel));
-            uILabel = (UILabel)current2;
-            showWidgets[num] = uILabel.gameObject;
-            num++;
+            label = (UILabel)current2;
+            showWidgets[count] = label.gameObject;
+            count++;
         }
-        num = 0;
+        count = 0;
         IEnumerator enumerator3 = hideItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
         while (enumerator3.MoveNext())
         {
             object current3 = enumerator3.Current;
             if (!(current3 is UILabel))
                 current3 = RuntimeServices.Coerce(current3, typeof(UILabel));
-            uILabel = (UILabel)current3;
-            num++;
+            label = (UILabel)current3;
+            count++;
         }
-        hideWidgets = new GameObject[num];
-        num = 0;
+        hideWidgets = new GameObject[count];
+        count = 0;
         IEnumerator enumerator4 = hideItem.GetComponentsInChildren(typeof(UILabel), true).GetEnumerator();
         while (enumerator4.MoveNext())
         {
             object current4 = enumerator4.Current;
             if (!(current4 is UILabel))
                 current4 = RuntimeServices.Coerce(current4, typeof(UILabel));
-            uILabel = (UILabel)current4;
-            hideWidgets[num] = uILabel.gameObject;
-            num++;
+            label = (UILabel)current4;
+            hideWidgets[count] = label.gameObject;
+            count++;
         }
         startPosition = transform.localPosition;
     }
@@ -139,83 +136,82 @@ public class UpgradesItem : MonoBehaviourExt
 
     public virtual void init3D(int index, UnitDataBranch branch)
     {
-        GameObject gameObject = Instantiate(Resources.Load(RuntimeServices.op_Addition("Prefabs/UI/Upgrades/UpgradesPlatform", branch.type.ToString())) as GameObject) as GameObject;
-        platforms.Add(gameObject.transform);
-        int num = platforms.Count - 1;
-        platforms[num].parent = main.main3d;
-        platforms[num].localScale = Vector3.one;
-        platforms[num].localPosition = Vector3.zero;
-        float num2 = 0;
-        float num3 = 1f;
+        GameObject platformObject = Instantiate(Resources.Load(RuntimeServices.op_Addition("Prefabs/UI/Upgrades/UpgradesPlatform", branch.type.ToString())) as GameObject) as GameObject;
+        platforms.Add(platformObject.transform);
+        int last = platforms.Count - 1;
+        platforms[last].parent = main.main3d;
+        platforms[last].localScale = Vector3.one;
+        platforms[last].localPosition = Vector3.zero;
+        float baseY = 0;
+        float spread = 1f;
         if (type == Type.Towers)
-            num2 = 600f;
-        Vector3 position = platforms[num].localPosition;
+            baseY = 600f;
+        Vector3 position = platforms[last].localPosition;
         if (index == 0)
         {
-            position.y = num2 + 50f;
+            position.y = baseY + 50f;
         }
         if (index == 1)
         {
-            position.x = 180f * num3;
-            position.y = num2;
-            position.z = 200f * num3;
+            position.x = 180f * spread;
+            position.y = baseY;
+            position.z = 200f * spread;
         }
         if (index == 2)
         {
-            position.x = 420f * num3;
-            position.y = num2 - 50f;
-            position.z = 100f * num3;
+            position.x = 420f * spread;
+            position.y = baseY - 50f;
+            position.z = 100f * spread;
         }
         if (index == 3)
         {
-            position.x = 450f * num3;
-            position.y = num2 - 100f;
-            position.z = -120f * num3;
+            position.x = 450f * spread;
+            position.y = baseY - 100f;
+            position.z = -120f * spread;
         }
         if (index == 4)
         {
-            position.x = 250f * num3;
-            position.y = num2 - 150f;
-            position.z = -250f * num3;
+            position.x = 250f * spread;
+            position.y = baseY - 150f;
+            position.z = -250f * spread;
         }
         if (index == 5)
         {
-            position.x = -100f * num3;
-            position.y = num2 - 200f;
-            position.z = -120f * num3;
+            position.x = -100f * spread;
+            position.y = baseY - 200f;
+            position.z = -120f * spread;
         }
-        platforms[num].localPosition = position;
-        (platforms[num].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).init(this, index, branch);
-        gameObject = null;
+        platforms[last].localPosition = position;
+        (platforms[last].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).init(this, index, branch);
+        platformObject = null;
     }
 
     public virtual IEnumerator OnBranchSelect(int index, int branchId, bool imm)
     {
-        bool flag = true;
         if (prevIndex >= 0)
             (platforms[prevIndex].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnSwitchDestroy();
         (platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnSwitchInit();
         (platforms[index].GetComponent(typeof(UpgradesPlatform)) as UpgradesPlatform).OnShow();
         prevIndex = index;
-        GameObject gameObject = null;
+        GameObject widget = null;
         IEnumerator enumerator = showWidgets.GetEnumerator();
         while (enumerator.MoveNext())
         {
             object current = enumerator.Current;
             if (!(current is GameObject))
                 current = RuntimeServices.Coerce(current, typeof(GameObject));
-            gameObject = (GameObject)current;
-            if (imm == flag)
+            widget = (GameObject)current;
+            if (imm)
             {
-                if ((gameObject.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
-                    (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = activeColor;
+                if ((widget.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
+                    (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = activeColor;
                 else
-                    (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = inactiveColor;
+                    (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = inactiveColor;
             }
-            else if ((gameObject.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
-                TweenColor.Begin(gameObject, 0.3f, activeColor);
+            else if ((widget.GetComponent(typeof(StorageInt)) as StorageInt).value == branchId)
+                TweenColor.Begin(widget, 0.3f, activeColor);
             else
-                TweenColor.Begin(gameObject, 0.3f, inactiveColor);
+                TweenColor.Begin(widget, 0.3f, inactiveColor);
         }
         if (!imm)
             yield return new WaitForSeconds(0.3f);
@@ -225,8 +221,7 @@ public class UpgradesItem : MonoBehaviourExt
 
     public virtual void ShowEvent(GameObject castObject)
     {
-        bool flag = true;
-        if (main.switchInProgress == flag)
+        if (main.switchInProgress)
             return;
         if (type == Type.Units)
             StartCoroutine_Auto(main.RollUpMenuUnits());
@@ -238,26 +233,26 @@ public class UpgradesItem : MonoBehaviourExt
 
     public virtual void slideOnStart()
     {
-        Vector3 vector = startPosition;
+        Vector3 target = startPosition;
         if (type == Type.Units)
             transform.localPosition = new Vector3(-800f, -120f, 1000f);
         if (type == Type.Towers)
             transform.localPosition = new Vector3(800f, -120f, 1000f);
-        TweenPosition.Begin(gameObject, 1f, vector, UITweener.Method.EaseInOut);
-        invokePos = vector;
+        TweenPosition.Begin(gameObject, 1f, target, UITweener.Method.EaseInOut);
+        invokePos = target;
         Invoke("setPosition", 1f);
     }
 
     public virtual void slideOnStop()
     {
-        Vector3 vector = new Vector3();
+        Vector3 target = new Vector3();
         transform.localPosition = startPosition;
         if (type == Type.Units)
-            vector = new Vector3(-800f, -120f, 1000f);
+            target = new Vector3(-800f, -120f, 1000f);
         if (type == Type.Towers)
-            vector = new Vector3(800f, -120f, 1000f);
-        TweenPosition.Begin(gameObject, 1f, vector, UITweener.Method.EaseInOut);
-        invokePos = vector;
+            target = new Vector3(800f, -120f, 1000f);
+        TweenPosition.Begin(gameObject, 1f, target, UITweener.Method.EaseInOut);
+        invokePos = target;
         Invoke("setPosition", 1f);
     }
 
@@ -265,21 +260,19 @@ public class UpgradesItem : MonoBehaviourExt
 
     public virtual IEnumerator show(bool imm)
     {
-        bool flag = true;
         if (!imm)
         {
             if (!hided)
                 yield break;
-            if (inProgress == flag)
+            if (inProgress)
                 yield break;
             inProgress = true;
         }
-        GameObject gameObject = null;
-        if (imm == flag)
+        GameObject widget = null;
+        if (imm)
         {
-            float num = showSize.x;
             Vector3 localScale = back.localScale;
-            localScale.x = num;
+            localScale.x = showSize.x;
             back.localScale = localScale;
             showItem.gameObject.SetActive(true);
             hideItem.gameObject.SetActive(false);
@@ -289,8 +282,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current = enumerator.Current;
                 if (!(current is GameObject))
                     current = RuntimeServices.Coerce(current, typeof(GameObject));
-                gameObject = (GameObject)current;
-                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
+                widget = (GameObject)current;
+                (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
             }
             IEnumerator enumerator2 = showWidgets.GetEnumerator();
             while (enumerator2.MoveNext())
@@ -298,8 +291,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current2 = enumerator2.Current;
                 if (!(current2 is GameObject))
                     current2 = RuntimeServices.Coerce(current2, typeof(GameObject));
-                gameObject = (GameObject)current2;
-                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
+                widget = (GameObject)current2;
+                (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
             }
         }
         else
@@ -311,8 +304,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current3 = enumerator3.Current;
                 if (!(current3 is GameObject))
                     current3 = RuntimeServices.Coerce(current3, typeof(GameObject));
-                gameObject = (GameObject)current3;
-                TweenColor.Begin(gameObject, 0.3f, hideColor);
+                widget = (GameObject)current3;
+                TweenColor.Begin(widget, 0.3f, hideColor);
             }
             TweenScale.Begin(back.gameObject, 0.3f, showSize);
             yield return new WaitForSeconds(0.3f);
@@ -322,12 +315,12 @@ public class UpgradesItem : MonoBehaviourExt
                 object current4 = enumerator4.Current;
                 if (!(current4 is GameObject))
                     current4 = RuntimeServices.Coerce(current4, typeof(GameObject));
-                gameObject = (GameObject)current4;
-                TweenColor.Begin(gameObject, 0.3f, showColor);
+                widget = (GameObject)current4;
+                TweenColor.Begin(widget, 0.3f, showColor);
             }
             hideItem.gameObject.SetActive(false);
         }
-        if (imm == flag)
+        if (imm)
             slideOnStart();
         hided = false;
         inProgress = false;
@@ -337,21 +330,19 @@ public class UpgradesItem : MonoBehaviourExt
 
     public virtual IEnumerator hide(bool imm)
     {
-        bool flag = true;
         if (!imm)
         {
-            if (hided == flag)
+            if (hided)
                 yield break;
-            if (inProgress == flag)
+            if (inProgress)
                 yield break;
             inProgress = true;
         }
-        GameObject gameObject = null;
-        if (imm == flag)
+        GameObject widget = null;
+        if (imm)
         {
-            float num = hideSize.x;
             Vector3 localScale = back.localScale;
-            localScale.x = num;
+            localScale.x = hideSize.x;
             back.localScale = localScale;
             showItem.gameObject.SetActive(false);
             hideItem.gameObject.SetActive(true);
@@ -361,8 +352,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current = enumerator.Current;
                 if (!(current is GameObject))
                     current = RuntimeServices.Coerce(current, typeof(GameObject));
-                gameObject = (GameObject)current;
-                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
+                widget = (GameObject)current;
+                (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = showColor;
             }
             IEnumerator enumerator2 = showWidgets.GetEnumerator();
             while (enumerator2.MoveNext())
@@ -370,8 +361,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current2 = enumerator2.Current;
                 if (!(current2 is GameObject))
                     current2 = RuntimeServices.Coerce(current2, typeof(GameObject));
-                gameObject = (GameObject)current2;
-                (gameObject.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
+                widget = (GameObject)current2;
+                (widget.GetComponent(typeof(UIWidget)) as UIWidget).color = hideColor;
             }
         }
         else
@@ -383,8 +374,8 @@ public class UpgradesItem : MonoBehaviourExt
                 object current3 = enumerator3.Current;
                 if (!(current3 is GameObject))
                     current3 = RuntimeServices.Coerce(current3, typeof(GameObject));
-                gameObject = (GameObject)current3;
-                TweenColor.Begin(gameObject, 0.3f, showColor);
+                widget = (GameObject)current3;
+                TweenColor.Begin(widget, 0.3f, showColor);
             }
             IEnumerator enumerator4 = showWidgets.GetEnumerator();
             while (enumerator4.MoveNext())
@@ -392,14 +383,14 @@ public class UpgradesItem : MonoBehaviourExt
                 object current4 = enumerator4.Current;
                 if (!(current4 is GameObject))
                     current4 = RuntimeServices.Coerce(current4, typeof(GameObject));
-                gameObject = (GameObject)current4;
-                TweenColor.Begin(gameObject, 0.3f, hideColor);
+                widget = (GameObject)current4;
+                TweenColor.Begin(widget, 0.3f, hideColor);
             }
             yield return new WaitForSeconds(0.3f);
             TweenScale.Begin(back.gameObject, 0.3f, hideSize);
             showItem.gameObject.SetActive(false);
         }
-        if (imm == flag)
+        if (imm)
             slideOnStart();
         hided = true;
         inProgress = false;
