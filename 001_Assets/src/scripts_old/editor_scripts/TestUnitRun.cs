@@ -82,13 +82,12 @@ public class TestUnitRun : MonoBehaviourExt {
     }
 
 	public virtual void GUIDraw(System.Action sepFunc) {
-		TestUnitRun t = this;
 		//сепаратор
 		sepFunc();
 			//кнопка убить всех
         if (GUI.color != Color.red) GUI.color = Color.red;
         if (GUILayout.Button("KILL ALL", new GUILayoutOption[] { GUILayout.Height(50) })) {
-			t.killAll ();
+			killAll ();
 		}
 
 		//сепаратор
@@ -97,22 +96,22 @@ public class TestUnitRun : MonoBehaviourExt {
 		if (GUI.color != Color.green) GUI.color = Color.green;
         if (GUILayout.Button("SPAWN", new GUILayoutOption[] { GUILayout.Height(50) })) {
 			bool both = false;
-			if (t.playerId == 0) both = true;
-			t.level = t.units[selGridUnitInt].index;
-			t.branch = t.units[selGridUnitInt].branch;
+			if (playerId == 0) both = true;
+			level = units[selGridUnitInt].index;
+			branch = units[selGridUnitInt].branch;
 			if (both == true) {
-				t.playerId = 1;
-				t.spawnPoint = spawnPoint1[Random.Range(0, spawnPoint1.Length)];
-				t.spawnUnit();
-				t.playerId = 2;
-				t.spawnPoint = spawnPoint2[Random.Range(0, spawnPoint2.Length)];
-				t.spawnUnit();
+				playerId = 1;
+				spawnPoint = spawnPoint1[Random.Range(0, spawnPoint1.Length)];
+				spawnUnit();
+				playerId = 2;
+				spawnPoint = spawnPoint2[Random.Range(0, spawnPoint2.Length)];
+				spawnUnit();
 			} else {
-				if (t.playerId == 1) t.spawnPoint = spawnPoint1[Random.Range(0, spawnPoint1.Length)];
-				if (t.playerId == 2) t.spawnPoint = spawnPoint2[Random.Range(0, spawnPoint2.Length)];
-				t.spawnUnit();
+				if (playerId == 1) spawnPoint = spawnPoint1[Random.Range(0, spawnPoint1.Length)];
+				if (playerId == 2) spawnPoint = spawnPoint2[Random.Range(0, spawnPoint2.Length)];
+				spawnUnit();
 			}
-			if (both == true) t.playerId = 0;
+			if (both == true) playerId = 0;
 		}
 			//сепаратор
 		sepFunc();
@@ -124,20 +123,20 @@ public class TestUnitRun : MonoBehaviourExt {
             ,"Player 1 only"
             ,"Player 2 only"
         }, 3, new GUILayoutOption[] { GUILayout.Height(50) });
-		t.playerId = selGridPlayerInt;
+		playerId = selGridPlayerInt;
 			//выбираем юнита
 			
 			//сепаратор
 		sepFunc();
 
         if (GUI.color != Color.white) GUI.color = Color.white;
-        int clickedIndex = GUILayout.SelectionGrid(selGridUnitInt, t.convertToArrString(t.units.ToArray()), 6, new GUILayoutOption[] { GUILayout.Height(500) });
-		if (t.units [clickedIndex].branch != -1) selGridUnitInt = clickedIndex;
+        int clickedIndex = GUILayout.SelectionGrid(selGridUnitInt, convertToArrString(units.ToArray()), 6, new GUILayoutOption[] { GUILayout.Height(500) });
+		if (units [clickedIndex].branch != -1) selGridUnitInt = clickedIndex;
 			//выводим информацию о юните
 		sepFunc();
 
 		if (Application.isPlaying) {
-			t.updateUnitInfo (selGridUnitInt);
+			updateUnitInfo (selGridUnitInt);
 			sepFunc();
 		}
 	}
@@ -189,19 +188,18 @@ public class TestUnitRun : MonoBehaviourExt {
 	}
 
 	public virtual void buildUnitRPC(NetworkSolutionViewID viewID, string unitUID, int roadId, Vector3 pos, int pid) {
-		TestUnitRun thisScript = this;
-		BuildingUnit n = GlobalUnitList.getUnit (unitUID);
-		if (n == null)
+		BuildingUnit unit = GlobalUnitList.getUnit (unitUID);
+		if (unit == null)
 			return;
-        if (n.cost == null)
+        if (unit.cost == null)
             return;
-        BuildingUnit St = new BuildingUnit(n);
-		St.cost = n.cost;
-		St.cost.start ();
-		thisScript.buildUnit	//создаем юнитов
+        BuildingUnit unitCopy = new BuildingUnit(unit);
+		unitCopy.cost = unit.cost;
+		unitCopy.cost.start ();
+		buildUnit	//создаем юнитов
 		(
 			viewID,
-			St,
+			unitCopy,
 			Vector3.zero,
 			roadId,
 			pos,
@@ -217,14 +215,14 @@ public class TestUnitRun : MonoBehaviourExt {
 	public virtual void OnDrawGizmos() {
 		if (spawnPoint1 != null) {
 			Gizmos.color = Color.red;
-			foreach (Transform T1 in spawnPoint1) {
-				Gizmos.DrawSphere (T1.position, 2);
+			foreach (Transform point in spawnPoint1) {
+				Gizmos.DrawSphere (point.position, 2);
 			}
 		}
 		if (spawnPoint2 != null) {
 			Gizmos.color = Color.blue;
-			foreach (Transform T2 in spawnPoint2) {
-				Gizmos.DrawSphere (T2.position, 2);
+			foreach (Transform point in spawnPoint2) {
+				Gizmos.DrawSphere (point.position, 2);
 			}
 		}
 	}

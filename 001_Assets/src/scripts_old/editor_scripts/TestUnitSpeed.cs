@@ -26,14 +26,14 @@ public class TestUnitSpeed : MonoBehaviour {
 		currentSpeed = Random.Range(speedFrom, speedTo);
 		currentSpeed = getValue(skillSpeedValue, currentSpeed, SkillType.Plus);
 		float source = currentSpeed;
-		float _speedLifes = source * getLifesProc() / 100;
+		float speedLifes = source * getLifesProc() / 100;
 
-		float _speedNoLifes = source - _speedLifes;
-		if (_speedNoLifes > 0) {
-			float _speedNoLifesValue = getValue(skillSpeedSlowValue, _speedNoLifes, SkillType.Minus);
-			currentSpeed = _speedLifes + (_speedNoLifes - _speedNoLifesValue);
+		float speedNoLifes = source - speedLifes;
+		if (speedNoLifes > 0) {
+			float slowedPart = getValue(skillSpeedSlowValue, speedNoLifes, SkillType.Minus);
+			currentSpeed = speedLifes + (speedNoLifes - slowedPart);
 		} else {
-			currentSpeed = _speedLifes;	
+			currentSpeed = speedLifes;	
 		}
 	}
 
