@@ -28,18 +28,17 @@ public class GlobalUnitList : MonoBehaviourExt {
         if (allUnits != null) return;
         
         UnitDataBranchItem item = null;
-        Dictionary<string, UnitDataBranchItem> saveAllUnits = new Dictionary<string, UnitDataBranchItem>();
-        StorageUnit su = null;
+        Dictionary<string, UnitDataBranchItem> topItems = new Dictionary<string, UnitDataBranchItem>();
         string key = string.Empty;
         foreach (var cur in unitsList.Values) {
             item = cur as UnitDataBranchItem;
             if (item != null) {
                 if (item.unitData.branch <= 15) {
                     key = item.type + "." + item.unitData.branch;
-                    if (!saveAllUnits.ContainsKey(key)) {
-                        saveAllUnits.Add(key, item);
-                    } else if (saveAllUnits[key].unitData.level < item.unitData.level) {
-                        saveAllUnits[key] = item;
+                    if (!topItems.ContainsKey(key)) {
+                        topItems.Add(key, item);
+                    } else if (topItems[key].unitData.level < item.unitData.level) {
+                        topItems[key] = item;
                     }
                 }
             }
@@ -49,10 +48,10 @@ public class GlobalUnitList : MonoBehaviourExt {
             if (item != null) {
                 if (item.towerData.branch <= 15) {
                     key = item.type + "." + item.towerData.branch;
-                    if (!saveAllUnits.ContainsKey(key)) {
-                        saveAllUnits.Add(key, item);
-                    } else if (saveAllUnits[key].towerData.level < item.towerData.level) {
-                        saveAllUnits[key] = item;
+                    if (!topItems.ContainsKey(key)) {
+                        topItems.Add(key, item);
+                    } else if (topItems[key].towerData.level < item.towerData.level) {
+                        topItems[key] = item;
                     }
                 }
             }
@@ -64,21 +63,21 @@ public class GlobalUnitList : MonoBehaviourExt {
                 if (item.magicData.branch <= 15)
                 {
                     key = item.type + "." + item.magicData.branch;
-                    if (!saveAllUnits.ContainsKey(key))
+                    if (!topItems.ContainsKey(key))
                     {
-                        saveAllUnits.Add(key, item);
+                        topItems.Add(key, item);
                     }
-                    else if (saveAllUnits[key].magicData.level < item.magicData.level)
+                    else if (topItems[key].magicData.level < item.magicData.level)
                     {
-                        saveAllUnits[key] = item;
+                        topItems[key] = item;
                     }
                 }
             }
         }
 
-        allUnits = new StorageUnit[saveAllUnits.Count];
+        allUnits = new StorageUnit[topItems.Count];
         int index = 0;
-        foreach (var cur in saveAllUnits) {
+        foreach (var cur in topItems) {
             UnitDataBranchType type = cur.Value.type;
             if (type == UnitDataBranchType.Unit) {
                 allUnits[index] = new StorageUnit(cur.Value.unitData);
@@ -114,8 +113,7 @@ public class GlobalUnitList : MonoBehaviourExt {
 	}
 
 	public static bool checkDown(bool armyDefaultCanBuild, StorageUnit stor, int checkBranch, int checkLevel, UnitDataBranchType type) {
-		bool param = true;
-		if (armyDefaultCanBuild == param) {
+		if (armyDefaultCanBuild) {
 			if (stor.branch == checkBranch && stor.level == checkLevel && stor.type == type) return true;
 		} else if (armyDefaultCanBuild == false && stor.branch == checkBranch && stor.level == checkLevel && stor.type == type) {
 			return true;
@@ -132,19 +130,15 @@ public class GlobalUnitList : MonoBehaviourExt {
 	}
 
 	public static UnitDataBranchItem[] getFirstUnit() {
-		UnitDataBranch branch = null;
 		int amount = 0;
-		bool defVisible = true;
 		Transform tr = unitDataConfig.unitsObjectBranches.transform;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
-			branch = child;
-			if (branch.transform.parent == tr)	if (branch.visible == defVisible) amount += 1;
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
+			if (branch.transform.parent == tr)	if (branch.visible) amount += 1;
 		}
 		UnitDataBranchItem[] units = new UnitDataBranchItem[amount];
 		amount = 0;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
-			branch = child;
-			if (branch.transform.parent == tr)	if (branch.visible == defVisible){
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
+			if (branch.transform.parent == tr)	if (branch.visible){
 				units[amount] = branch.GetComponentsInChildren(typeof(UnitDataBranchItem), true)[0] as UnitDataBranchItem;
 				amount += 1;
 			}
@@ -152,19 +146,15 @@ public class GlobalUnitList : MonoBehaviourExt {
 		return units;
 	}
 	public static UnitDataBranchItem[] getFirstTower() {
-		UnitDataBranch branch = null;
 		int amount = 0;
-		bool defVisible = true;
 		Transform tr = unitDataConfig.towersObjectBranches.transform;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
-			branch = child;
-			if (branch.transform.parent == tr)	if (branch.visible == defVisible) amount += 1;
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
+			if (branch.transform.parent == tr)	if (branch.visible) amount += 1;
 		}
 		UnitDataBranchItem[] units = new UnitDataBranchItem[amount];
 		amount = 0;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
-			branch = child;
-			if (branch.transform.parent == tr)	if (branch.visible == defVisible){
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true)) {
+			if (branch.transform.parent == tr)	if (branch.visible){
 				units[amount] = branch.GetComponentsInChildren(typeof(UnitDataBranchItem), true)[0] as UnitDataBranchItem;
 				amount += 1;
 			}
@@ -173,19 +163,16 @@ public class GlobalUnitList : MonoBehaviourExt {
 	}
 	public static UnitDataBranchItem[] getFirstMagic()
 	{
-		UnitDataBranch branch = null;
 		int amount = 0;
 		Transform tr = unitDataConfig.magicObjectBranches.transform;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true))
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true))
 		{
-			branch = child;
 			if (branch.transform.parent == tr)  amount += 1;
 		}
 		UnitDataBranchItem[] units = new UnitDataBranchItem[amount];
 		amount = 0;
-		foreach (UnitDataBranch child in tr.GetComponentsInChildren(typeof(UnitDataBranch), true))
+		foreach (UnitDataBranch branch in tr.GetComponentsInChildren(typeof(UnitDataBranch), true))
 		{
-			branch = child;
 			if (branch.transform.parent == tr)
 			{
 				units[amount] = branch.GetComponentsInChildren(typeof(UnitDataBranchItem), true)[0] as UnitDataBranchItem;
@@ -199,28 +186,24 @@ public class GlobalUnitList : MonoBehaviourExt {
         if (!unitDataConfig)
             return;
         
-        UnitDataBranchItem item = null;
 		string uid = string.Empty;
-		UnitDataBranchItem[] items = unitDataConfig.generateList(type) as UnitDataBranchItem[];
+		UnitDataBranchItem[] items = unitDataConfig.generateList(type);
 		if (type == UnitDataBranchType.Unit) {
-			foreach (UnitDataBranchItem cur in items) {
-				item = cur;
+			foreach (UnitDataBranchItem item in items) {
 				uid = item.getUniqueId(type);
 				if (!unitsList.ContainsKey(uid)) unitsList.Add(uid, item);
 			}
 		}
 		if (type == UnitDataBranchType.Tower) {
-			foreach (UnitDataBranchItem cur in items) {
-				item = cur;
+			foreach (UnitDataBranchItem item in items) {
 				uid = item.getUniqueId(type);
 				if (!towersList.ContainsKey(uid)) towersList.Add(uid, item);
 			}
 		}
 		if (type == UnitDataBranchType.Magic)
 		{
-			foreach (UnitDataBranchItem cur in items)
+			foreach (UnitDataBranchItem item in items)
 			{
-				item = cur;
 				uid = item.getUniqueId(type);
 				if (!magicList.ContainsKey(uid)) magicList.Add(uid, item);
 			}
@@ -373,9 +356,9 @@ public class GlobalUnitList : MonoBehaviourExt {
 	/// <param name="unit">Юнит.</param>
 	public static string getUnitIcon(StorageUnit unit) {
 		UnitDataBranchItem item = null;
-		if (unit.type == UnitDataBranchType.Unit) item = getUnitItemData (unit.branch, unit.level) as UnitDataBranchItem;
-		if (unit.type == UnitDataBranchType.Tower) item = getTowerItemData (unit.branch, unit.level) as UnitDataBranchItem;
-		if (unit.type == UnitDataBranchType.Magic) item = getMagicItemData(unit.branch, unit.level) as UnitDataBranchItem;
+		if (unit.type == UnitDataBranchType.Unit) item = getUnitItemData (unit.branch, unit.level);
+		if (unit.type == UnitDataBranchType.Tower) item = getTowerItemData (unit.branch, unit.level);
+		if (unit.type == UnitDataBranchType.Magic) item = getMagicItemData(unit.branch, unit.level);
 		return item.getIconIndex (unit.type);
 	}
 }
