@@ -14,39 +14,39 @@ public class UpgradesItem : MonoBehaviourExt
         Towers,
     }
 
-    public UpgradesItem.Type type = default(UpgradesItem.Type);
+    public UpgradesItem.Type type;
 
-    public float padding = default(float);
+    public float padding;
 
-    public Transform back = default(Transform);
+    public Transform back;
 
-    public Transform showItem = default(Transform);
+    public Transform showItem;
 
-    public Transform hideItem = default(Transform);
+    public Transform hideItem;
 
-    public UpgradesMain main = default(UpgradesMain);
+    public UpgradesMain main;
 
-    private Vector3 showSize = default(Vector3);
+    private Vector3 showSize;
 
-    private Vector3 hideSize = default(Vector3);
+    private Vector3 hideSize;
 
-    private Color32 showColor = default(Color32);
+    private Color32 showColor;
 
-    private Color32 hideColor = default(Color32);
+    private Color32 hideColor;
 
-    private Color32 activeColor = default(Color32);
+    private Color32 activeColor;
 
-    private Color32 inactiveColor = default(Color32);
+    private Color32 inactiveColor;
 
-    private GameObject[] showWidgets = default(GameObject[]);
+    private GameObject[] showWidgets;
 
-    private GameObject[] hideWidgets = default(GameObject[]);
+    private GameObject[] hideWidgets;
 
-    private bool hided = default(bool);
+    private bool hided;
 
-    private bool inProgress = default(bool);
+    private bool inProgress;
 
-    private List<Transform> platforms = default(List<Transform>);
+    private List<Transform> platforms;
 
     private Vector3 startPosition;
 
