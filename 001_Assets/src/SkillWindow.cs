@@ -17,7 +17,7 @@ public class SkillWindow : MonoBehaviourExt
 
     public override void Start()
     {
-        if ((bool)window)
+        if (window)
         {
             back = window.Find("Back");
             button = window.Find("Button");
@@ -25,7 +25,7 @@ public class SkillWindow : MonoBehaviourExt
             labelText = window.Find("LabelText").GetComponent(typeof(UILabel)) as UILabel;
             labelLevel = window.Find("LabelLevel").GetComponent(typeof(UILabel)) as UILabel;
         }
-        if ((bool)labelLevel)
+        if (labelLevel)
         {
             sourceLevelLabel = labelLevel.text;
         }
@@ -48,7 +48,7 @@ public class SkillWindow : MonoBehaviourExt
         {
             yield break;
         }
-        if ((bool)window)
+        if (window)
         {
             window.parent = currentSkillItem.transform.parent;
             yield return null;
@@ -104,7 +104,7 @@ public class SkillWindow : MonoBehaviourExt
 
     private void insertValues()
     {
-        if ((bool)labelLevel)
+        if (labelLevel)
         {
             string levelText = sourceLevelLabel;
             levelText = levelText.Replace("##", levelCurrent.ToString());
@@ -115,7 +115,7 @@ public class SkillWindow : MonoBehaviourExt
 
     public virtual void hideWindow()
     {
-        if ((bool)window)
+        if (window)
         {
             window.gameObject.SetActive(false);
         }
