@@ -85,8 +85,8 @@ public class ShopMain : ShopMainBridge
         {
             for (int i = 0; i < Keys.shopKeys.Length; i++)
             {
-                PlayerPrefsExt.SetString(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Shop.price."),(Keys.getShopKey(Keys.shopKeys[i]))),((string)(string.Empty)));
-                PlayerPrefsExt.SetString(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Shop.price.title."),(Keys.getShopKey(Keys.shopKeys[i]))),((string)(string.Empty)),PlayerPrefsExt.SetType.GLOBAL);
+                PlayerPrefsExt.SetString(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Shop.price."),(Keys.getShopKey(Keys.shopKeys[i]))),string.Empty);
+                PlayerPrefsExt.SetString(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Shop.price.title."),(Keys.getShopKey(Keys.shopKeys[i]))),string.Empty,PlayerPrefsExt.SetType.GLOBAL);
             }
         }
 
@@ -311,10 +311,10 @@ public class ShopMain : ShopMainBridge
             string eventName = "On trebuchet buy";
             Boo.Lang.Hash eventParams = new Boo.Lang.Hash();
 
-            eventParams.Add("Level",Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(string.Empty)),((object)(PlayerPrefsExt.GetInt("LastLevel",0)))));
-            eventParams.Add("Difficulty",Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(string.Empty)),((object)(PlayerPrefsExt.GetInt("LevelDifficulty",0)))));
-            eventParams.Add("Level and difficulty",Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Level: "),((object)(PlayerPrefsExt.GetInt("LastLevel",0)))))),("; Difficulty: ")))),((object)(PlayerPrefsExt.GetInt("LevelDifficulty",0)))));
-            eventParams.Add("Slots",Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(string.Empty)),((object)(bullet.index))));
+            eventParams.Add("Level",Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty,((object)(PlayerPrefsExt.GetInt("LastLevel",0)))));
+            eventParams.Add("Difficulty",Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty,((object)(PlayerPrefsExt.GetInt("LevelDifficulty",0)))));
+            eventParams.Add("Level and difficulty",Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Level: ",((object)(PlayerPrefsExt.GetInt("LastLevel",0)))),"; Difficulty: "),((object)(PlayerPrefsExt.GetInt("LevelDifficulty",0)))));
+            eventParams.Add("Slots",Boo.Lang.Runtime.RuntimeServices.op_Addition(string.Empty,((object)(bullet.index))));
             Analytics.logEvent(eventName,eventParams);
            
         }
@@ -347,8 +347,8 @@ public class ShopMain : ShopMainBridge
             string eventName = "On skill buy";
             Boo.Lang.Hash eventParams = new Boo.Lang.Hash();
             eventParams.Add("Skill",item.index);
-            eventParams.Add("Unit",((object)(UpgradesSpecial.currentUnit)).ToString());
-            eventParams.Add("Skill and Unit",((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(("Skill: "),((object)(item.index))))),("; Unit: ")))),((object)(UpgradesSpecial.currentUnit)).ToString()))));
+            eventParams.Add("Unit",UpgradesSpecial.currentUnit.ToString());
+            eventParams.Add("Skill and Unit",Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition("Skill: ",((object)(item.index))),"; Unit: "),UpgradesSpecial.currentUnit.ToString()));
             Analytics.logEvent(eventName,eventParams);
             retVal = true;
         }
