@@ -116,7 +116,7 @@ public abstract class MonoBehaviourExt : MonoBehaviour
 		}
 	}
 
-	// Unity messages that subclasses override (decompiled UnityScript declares every redefinition `override`);
+	// Unity messages that subclasses override (the UnityScript-built scripts declare every redefinition `override`);
 	// empty here, so calling the base one does nothing.
 
 	public virtual void Awake()
