@@ -2,17 +2,17 @@ using UnityEngine;
 
 public class MonoBehaviourExtHalf : MonoBehaviourExt
 {
-	private int	__updateCounter = 0;
+	private int	updateCounter = 0;
 
 	public virtual void Update ()
 	{
-		__updateCounter++;
+		updateCounter++;
 
-		if (__updateCounter == 1)
+		if (updateCounter == 1)
 		{
 			UpdateHalf ();
 
-			__updateCounter = 0;
+			updateCounter = 0;
 		}
 	}
 
