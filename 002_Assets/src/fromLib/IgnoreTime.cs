@@ -25,11 +25,11 @@ public partial class IgnoreTime : MonoBehaviourExt
 
 	public IEnumerator WaitForSecondsIgnore(float time)
 	{
-		float startTime = Time.realtimeSinceStartup;
+		float now = Time.realtimeSinceStartup;
 		float endTime = Time.realtimeSinceStartup + time;
-		while (startTime < endTime)
+		while (now < endTime)
 		{
-			startTime = Time.realtimeSinceStartup;
+			now = Time.realtimeSinceStartup;
 			 yield return 0;
 		}
 	}
