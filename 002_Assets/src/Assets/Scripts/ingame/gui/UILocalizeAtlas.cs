@@ -8,14 +8,14 @@ public class UILocalizeAtlas : MonoBehaviourExt
 
     string mLanguage = string.Empty;
 
-    UIAtlas w;
+    UIAtlas atlas;
     bool inited = false;
 
     public void Init() {
         if (inited) return;
 
         this.mLanguage = string.Empty;
-        this.w = GetComponent<UIAtlas>();
+        this.atlas = GetComponent<UIAtlas>();
 
         inited = true;
     }
@@ -31,9 +31,9 @@ public class UILocalizeAtlas : MonoBehaviourExt
     public void OnLocalize(Localization loc) {
         this.Init();
 
-        if (this.mLanguage != loc.currentLanguage && this.w != null) {
+        if (this.mLanguage != loc.currentLanguage && this.atlas != null) {
             GameObject target = Resources.Load(prefix + references[loc.currentIndex]) as GameObject;
-            this.w.replacement = target.GetComponent<UIAtlas>(); 
+            this.atlas.replacement = target.GetComponent<UIAtlas>(); 
 
             this.mLanguage = loc.currentLanguage;
         }

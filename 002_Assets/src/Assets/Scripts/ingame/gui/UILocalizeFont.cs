@@ -9,14 +9,14 @@ public class UILocalizeFont : MonoBehaviourExt
 
     string mLanguage = string.Empty;
 
-    UIFont w;
+    UIFont font;
     bool inited = false;
 
     public void Init() {
         if (inited) return;
 
         this.mLanguage = string.Empty;
-        this.w = GetComponent<UIFont>();
+        this.font = GetComponent<UIFont>();
 
         inited = true;
     }
@@ -32,9 +32,9 @@ public class UILocalizeFont : MonoBehaviourExt
     public void OnLocalize(Localization loc) {
         this.Init();
 
-        if (this.mLanguage != loc.currentLanguage && this.w != null) {
+        if (this.mLanguage != loc.currentLanguage && this.font != null) {
             GameObject target = Resources.Load(prefix + references[loc.currentIndex] + size.ToString()) as GameObject;
-            this.w.replacement = target.GetComponent<UIFont>(); 
+            this.font.replacement = target.GetComponent<UIFont>(); 
 
             this.mLanguage = loc.currentLanguage;
         }
