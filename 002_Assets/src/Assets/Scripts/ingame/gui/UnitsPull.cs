@@ -69,20 +69,19 @@ public class UnitsPull : MonoBehaviourExt
         }
 
         public GameObject GetItem() {
-            int k = 0;
-            bool find = false;
+            int index = 0;
+            bool found = false;
 
             for (int i = 0, l = items.Count; i < l; i ++) {
                 if (!items[i].active) {
-                    k = i;
-                    find = true;
+                    index = i;
+                    found = true;
                     break;
                 }
             }
 
-            if (!find) k = createItem();
-            GameObject unit = freeItem(k);
-            return unit;
+            if (!found) index = createItem();
+            return freeItem(index);
         }
 
         // Create new item, return item index
@@ -106,12 +105,12 @@ public class UnitsPull : MonoBehaviourExt
             return item.gameObject;
         }
 
-        public void SetItem(GameObject g) {
-            g.tag = "Untagged";
+        public void SetItem(GameObject unit) {
+            unit.tag = "Untagged";
             GameObjectItem item;
             for (int i = 0, l = items.Count; i < l; i ++) {
                 item = items[i];
-                if (item.gameObject == g) {
+                if (item.gameObject == unit) {
                     item.active = false;
                     break;
                 }
@@ -149,15 +148,15 @@ public class UnitsPull : MonoBehaviourExt
     // WORK
 
     public static void Reset(bool preload) {
-        UnitsPull ptr = instance;
+        UnitsPull pool = instance;
 
-        foreach (UnitsPull.UnitsPullItem item in ptr.items) item.Reset(preload);
+        foreach (UnitsPull.UnitsPullItem item in pool.items) item.Reset(preload);
     }
 
     public static GameObject Instantiate(string uid, string objectPath) {
-        UnitsPull ptr = instance;
+        UnitsPull pool = instance;
 
-        foreach (UnitsPull.UnitsPullItem item in ptr.items) {
+        foreach (UnitsPull.UnitsPullItem item in pool.items) {
             if (item != null && item.uid == uid) {
                 return item.GetItem();
             }
@@ -170,31 +169,31 @@ public class UnitsPull : MonoBehaviourExt
     }
 
     public static void Destroy(string uid, GameObject go) {
-        bool willDestroy = false;
-        UnitsPull ptr = instance;
-        foreach (UnitsPull.UnitsPullItem item in ptr.items) {
+        bool pooled = false;
+        UnitsPull pool = instance;
+        foreach (UnitsPull.UnitsPullItem item in pool.items) {
             if (item != null && item.uid == uid) {
                 item.SetItem(go);
-                willDestroy = true;
+                pooled = true;
             }
         }
 
-        if (!willDestroy) UnityEngine.Object.Destroy(go);
+        if (!pooled) UnityEngine.Object.Destroy(go);
 
     }
 
     public static void Destroy(string uid, GameObject go, float time) {
-        bool destroyed = false;
+        bool pooled = false;
         
-        UnitsPull ptr = instance;
-        foreach (UnitsPull.UnitsPullItem item in ptr.items) {
+        UnitsPull pool = instance;
+        foreach (UnitsPull.UnitsPullItem item in pool.items) {
             if (item != null && item.uid == uid) {
-                ptr.StartCoroutine(ptr.destroyYield(item, go, time));
-                destroyed = true;
+                pool.StartCoroutine(pool.destroyYield(item, go, time));
+                pooled = true;
             }
         }
 
-        if (!destroyed) UnityEngine.Object.Destroy(go, time);
+        if (!pooled) UnityEngine.Object.Destroy(go, time);
     }
 
     public IEnumerator destroyYield(UnitsPull.UnitsPullItem item, GameObject go, float time) {
