@@ -13,7 +13,7 @@ public class NetworkSolution : MonoBehaviourExt
 	public static bool isClient()
 	{
 		if (NetworkSolutionReference.multiplayerMode == MultiplayerMode.GameCenter)
-			return (NetworkSolutionMatching.playerSlot == 2)?true:false;
+			return NetworkSolutionMatching.playerSlot == 2;
 		else
 			return Network.isClient;
 	}
@@ -21,7 +21,7 @@ public class NetworkSolution : MonoBehaviourExt
 	public static bool isServer()
 	{
 		if (NetworkSolutionReference.multiplayerMode == MultiplayerMode.GameCenter)
-			return (NetworkSolutionMatching.playerSlot == 1)?true:false;
+			return NetworkSolutionMatching.playerSlot == 1;
 		else
 			return Network.isServer;
 	}
@@ -68,8 +68,7 @@ public class NetworkSolutionViewID
 	}
 
 	public NetworkSolutionViewID(bool mainThread){
-		int _viewId = NetworkSolutionMain.AllocateNetworkID();
-		onCreate(_viewId, mainThread);
+		onCreate(NetworkSolutionMain.AllocateNetworkID(), mainThread);
 	}
 
 	private void onCreate(int viewID, bool mainThread)
@@ -184,22 +183,22 @@ public class NetworkPackage {
 	void unserializeData()
 	{
 		NetworkPackageStruct thisPack = package;
-		int id = 0;
+		int index = 0;
 		foreach (object subData in thisPack.data)
 		{
-			if (subData == null) id++;
+			if (subData == null) index++;
 			else
 			{
 
-				if (thisPack.dataTypes[id] == 2) thisPack.data[id] = NetworkSerializator.DecodeVector2((NetworkSerializator.SVector2) subData);
-				if (thisPack.dataTypes[id] == 3) thisPack.data[id] = NetworkSerializator.DecodeVector3((NetworkSerializator.SVector3) subData);
-				if (thisPack.dataTypes[id] == 4) thisPack.data[id] = NetworkSerializator.DecodeVector4((NetworkSerializator.SVector4) subData);
-				if (thisPack.dataTypes[id] == 5) thisPack.data[id] = NetworkSerializator.DecodeQuaternion((NetworkSerializator.SQuaternion) subData);
-				if (thisPack.dataTypes[id] == 6) thisPack.data[id] = NetworkSerializator.DecodeColor((NetworkSerializator.SColor) subData);
-				if (thisPack.dataTypes[id] == 7) thisPack.data[id] = NetworkSerializator.DecodeNetViewId((NetworkSerializator.SNetViewID) subData);
-				if (thisPack.dataTypes[id] == 8) thisPack.data[id] = NetworkSerializator.DecodeNetPlayer((NetworkSerializator.SNetPlayer) subData);
+				if (thisPack.dataTypes[index] == 2) thisPack.data[index] = NetworkSerializator.DecodeVector2((NetworkSerializator.SVector2) subData);
+				if (thisPack.dataTypes[index] == 3) thisPack.data[index] = NetworkSerializator.DecodeVector3((NetworkSerializator.SVector3) subData);
+				if (thisPack.dataTypes[index] == 4) thisPack.data[index] = NetworkSerializator.DecodeVector4((NetworkSerializator.SVector4) subData);
+				if (thisPack.dataTypes[index] == 5) thisPack.data[index] = NetworkSerializator.DecodeQuaternion((NetworkSerializator.SQuaternion) subData);
+				if (thisPack.dataTypes[index] == 6) thisPack.data[index] = NetworkSerializator.DecodeColor((NetworkSerializator.SColor) subData);
+				if (thisPack.dataTypes[index] == 7) thisPack.data[index] = NetworkSerializator.DecodeNetViewId((NetworkSerializator.SNetViewID) subData);
+				if (thisPack.dataTypes[index] == 8) thisPack.data[index] = NetworkSerializator.DecodeNetPlayer((NetworkSerializator.SNetPlayer) subData);
 
-				id++;
+				index++;
 			}
 		}
 	}
@@ -208,21 +207,21 @@ public class NetworkPackage {
 	{
 		NetworkPackageStruct thisPack = package;
 		thisPack.dataTypes = new uint[thisPack.data.Length];
-		int id = 0;
+		int index = 0;
 		foreach (object subData in thisPack.data)
 		{
-			if (subData == null) id++;
+			if (subData == null) index++;
 			else
 			{
-				if (subData.GetType() == typeof(Vector2)) {thisPack.dataTypes[id] = 2; thisPack.data[id] = NetworkSerializator.EncodeVector2((Vector2) subData);}
-				if (subData.GetType() == typeof(Vector3)) {thisPack.dataTypes[id] = 3; thisPack.data[id] = NetworkSerializator.EncodeVector3((Vector3) subData); }
-				if (subData.GetType() == typeof(Vector4)) {thisPack.dataTypes[id] = 4; thisPack.data[id] = NetworkSerializator.EncodeVector4((Vector4) subData);}
-				if (subData.GetType() == typeof(Quaternion)) {thisPack.dataTypes[id] = 5; thisPack.data[id] = NetworkSerializator.EncodeQuaternion((Quaternion) subData);}
-				if (subData.GetType() == typeof(Color)) {thisPack.dataTypes[id] = 6; thisPack.data[id] = NetworkSerializator.EncodeColor((Color) subData);}
-				if (subData.GetType() == typeof(NetworkSolutionViewID)) {thisPack.dataTypes[id] = 7; thisPack.data[id] = NetworkSerializator.EncodeNetViewId((NetworkSolutionViewID) subData);}
-				if (subData.GetType() == typeof(NetworkSolutionPlayer)) {thisPack.dataTypes[id] = 8; thisPack.data[id] = NetworkSerializator.EncodeNetPlayer((NetworkSolutionPlayer) subData);}
+				if (subData.GetType() == typeof(Vector2)) {thisPack.dataTypes[index] = 2; thisPack.data[index] = NetworkSerializator.EncodeVector2((Vector2) subData);}
+				if (subData.GetType() == typeof(Vector3)) {thisPack.dataTypes[index] = 3; thisPack.data[index] = NetworkSerializator.EncodeVector3((Vector3) subData); }
+				if (subData.GetType() == typeof(Vector4)) {thisPack.dataTypes[index] = 4; thisPack.data[index] = NetworkSerializator.EncodeVector4((Vector4) subData);}
+				if (subData.GetType() == typeof(Quaternion)) {thisPack.dataTypes[index] = 5; thisPack.data[index] = NetworkSerializator.EncodeQuaternion((Quaternion) subData);}
+				if (subData.GetType() == typeof(Color)) {thisPack.dataTypes[index] = 6; thisPack.data[index] = NetworkSerializator.EncodeColor((Color) subData);}
+				if (subData.GetType() == typeof(NetworkSolutionViewID)) {thisPack.dataTypes[index] = 7; thisPack.data[index] = NetworkSerializator.EncodeNetViewId((NetworkSolutionViewID) subData);}
+				if (subData.GetType() == typeof(NetworkSolutionPlayer)) {thisPack.dataTypes[index] = 8; thisPack.data[index] = NetworkSerializator.EncodeNetPlayer((NetworkSolutionPlayer) subData);}
 
-				id++;
+				index++;
 			}
 		}
 	}
