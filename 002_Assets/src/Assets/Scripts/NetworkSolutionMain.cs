@@ -67,11 +67,11 @@ public class NetworkSolutionMain : MonoBehaviourExt {
 	{
 		if (parameters.Length < types.Length) return false;
 
-		int id = 0;
+		int index = 0;
 		foreach (Type type in types)
 		{
-			if (type != null && parameters[id].ParameterType != type) return false;
-			id++;
+			if (type != null && parameters[index].ParameterType != type) return false;
+			index++;
 		}
 		return true;
 	}
@@ -124,15 +124,15 @@ public class NetworkSolutionMain : MonoBehaviourExt {
 			if (parameters.Length > 0)
 			{
 				types				= new Type[parameters.Length];
-				int id = 0;
+				int index = 0;
 				foreach (var parameter in parameters)
 				{
 					if (parameter == null)
-						types[id] = null;
+						types[index] = null;
 					else
-						types[id] = parameter.GetType();
+						types[index] = parameter.GetType();
 					
-					id++;
+					index++;
 				}
 			}
 
@@ -150,21 +150,20 @@ public class NetworkSolutionMain : MonoBehaviourExt {
 				{
 					methodsWithRPCAttribute = new List<MethodInfo>();
 					
-					MethodInfo[] nonPublicMethodsWithRPCAttribute = type.GetMethods(
+					MethodInfo[] instanceMethods = type.GetMethods(
 						BindingFlags.NonPublic 
 						| BindingFlags.Public 
 						| BindingFlags.Instance);
 
-		            for (int i=0; i<nonPublicMethodsWithRPCAttribute.Length; i++)
+		            for (int i=0; i<instanceMethods.Length; i++)
 		            {
-						if (nonPublicMethodsWithRPCAttribute[i].IsDefined(typeof(RPC), false))
+						if (instanceMethods[i].IsDefined(typeof(RPC), false))
 			            {
-			                methodsWithRPCAttribute.Add(nonPublicMethodsWithRPCAttribute[i]);
+			                methodsWithRPCAttribute.Add(instanceMethods[i]);
 			            }
 		            }
 					
-					List<MethodInfo> methodList = methodsWithRPCAttribute;
-					nsView.monoRPCMethodsCache[type] = methodList;
+					nsView.monoRPCMethodsCache[type] = methodsWithRPCAttribute;
 				}
 
 				foreach (MethodInfo mInfo in methodsWithRPCAttribute)
