@@ -128,14 +128,12 @@ public class NetworkSolutionView : IgnoreTime
 			NetworkPackage p = new NetworkPackage (id, target, player, method, parameters);
 			p.packedData = p.ToByteArray ();
 			return p;
-		}, compressedData);
+		}, sendPacked);
 	}
 	
-	void compressedData (NetworkPackage packData)
+	void sendPacked (NetworkPackage packData)
 	{
 		sendRPC (packData.getData ().method, packData.getData ().target, packData.packedData);
-
-		packData = null;
 	}
 	
 	void sendRPC (string method, NSTargets target, byte[] data)
@@ -166,10 +164,10 @@ public class NetworkSolutionView : IgnoreTime
 			{
 				NetworkPackage p = new NetworkPackage (data);
 				return p.getData ();
-			}, uncompressedData);
+			}, onUnpacked);
 	}
 	
-	void uncompressedData (NetworkPackageStruct unpacked)
+	void onUnpacked (NetworkPackageStruct unpacked)
 	{
 		if (unpacked == null)
 		{
