@@ -48,8 +48,8 @@ public class NetworkSolutionVoice : MonoBehaviourExt
 	public void OnShow ()
 	{
 		OnHide ();
-		microphoneEnabled = PlayerPrefs.GetInt ("Multiplayer.microphone.enabled", 0) == 0 ? false : true;
-		voiceEnabled = PlayerPrefs.GetInt ("Multiplayer.voice.enabled", 0) == 0 ? false : true;
+		microphoneEnabled = PlayerPrefs.GetInt ("Multiplayer.microphone.enabled", 0) != 0;
+		voiceEnabled = PlayerPrefs.GetInt ("Multiplayer.voice.enabled", 0) != 0;
 		applyProperties ();
 	}
 
