@@ -243,20 +243,20 @@ public class NetworkSolutionMatching : NetworkSolution
 	{
 		if (otherMaxLevelId > 0 && myMaxLevelId > 0)
 		{
-			int correctLevelId = 0;
+			int levelId = 0;
 			if (otherMaxLevelId == myMaxLevelId)
 			{
-				correctLevelId = (playerSlot == 1) ? myRandomLevelId : otherRandomLevelId;
+				levelId = (playerSlot == 1) ? myRandomLevelId : otherRandomLevelId;
 			}
 			else
 			{
-				correctLevelId = otherMaxLevelId > myMaxLevelId ? myRandomLevelId : otherRandomLevelId;			
+				levelId = otherMaxLevelId > myMaxLevelId ? myRandomLevelId : otherRandomLevelId;			
 			}
 			
-			MapsConfigExt.getAndPublishMap(correctLevelId);
+			MapsConfigExt.getAndPublishMap(levelId);
 			PlayerPrefsExt.SetString ("Multiplayer.mapTitle", PlayerPrefsExt.GetString ("MapHeader", string.Empty));
 
-			PlayerPrefsExt.SetInt ("Level", correctLevelId);
+			PlayerPrefsExt.SetInt ("Level", levelId);
 			levelFound = true;
 		}
 	}
@@ -317,20 +317,20 @@ public class NetworkSolutionMatching : NetworkSolution
 
 	public static int maxLevelCompleted ()
 	{
-		int findLevelId = 0;
-		int n = 0;
+		int lastCompletedId = 0;
+		int completedCount = 0;
 		foreach (int i in multiplayerMaps)
 		{
 			if (!isLevelCompleted (i))
 			{
 				break;
 			}
-			findLevelId = i;
-			n++;
+			lastCompletedId = i;
+			completedCount++;
 		}
 
-		myRandomLevelId = multiplayerMaps [Random.Range (0, n)];
-		return findLevelId;
+		myRandomLevelId = multiplayerMaps [Random.Range (0, completedCount)];
+		return lastCompletedId;
 	}
 
 	public static bool isLevelCompleted (int levelId)
@@ -495,7 +495,7 @@ public class NetworkSolutionMatching : NetworkSolution
 		else
 		{
 			updateWing (isRed, false, myWing);
-			updateWing (isRed, true, otherWing);;
+			updateWing (isRed, true, otherWing);
 			
 			otherSide.text = Localization.instance.Get ("Multiplayer.matching.sideRed");
 			mySide.text = Localization.instance.Get ("Multiplayer.matching.sideBlue");
@@ -520,7 +520,7 @@ public class NetworkSolutionMatching : NetworkSolution
 	
 	void updateWing (bool isServer, bool isRed, UIWidget wid)
 	{
-		((wid as UISprite)).spriteName = isRed ? "RedWing" : "BlueWing";
+		(wid as UISprite).spriteName = isRed ? "RedWing" : "BlueWing";
 		
 		if (isServer)
 		{
