@@ -23,38 +23,38 @@ public class UIRelativePosition : MonoBehaviourExt {
     // WORK
 
     void correctPosition(ref Vector3 result) {   
-        float w = Screen.width/2f;
-        float h = Screen.height/2f;
+        float halfWidth = Screen.width/2f;
+        float halfHeight = Screen.height/2f;
 
         switch(side)
         {
             case UIAnchor.Side.TopLeft:
-                result.x -= w;
-                result.y += h;
+                result.x -= halfWidth;
+                result.y += halfHeight;
             break;
             case UIAnchor.Side.TopRight:
-                result.x += w;
-                result.y += h;
+                result.x += halfWidth;
+                result.y += halfHeight;
             break;
             case UIAnchor.Side.BottomLeft:
-                result.x -= w;
-                result.y -= h;
+                result.x -= halfWidth;
+                result.y -= halfHeight;
             break;
             case UIAnchor.Side.BottomRight:
-                result.x += w;
-                result.y -= h;
+                result.x += halfWidth;
+                result.y -= halfHeight;
             break;
             case UIAnchor.Side.Right:
-                result.x += w;
+                result.x += halfWidth;
             break;
             case UIAnchor.Side.Left:
-                result.x -= w;
+                result.x -= halfWidth;
             break;
             case UIAnchor.Side.Top:
-                result.y += h;
+                result.y += halfHeight;
             break;
             case UIAnchor.Side.Bottom:
-                result.y -= h;
+                result.y -= halfHeight;
             break;
         }
     }
