@@ -10,8 +10,8 @@ public class UIMultiplayerButton : MonoBehaviourExt
 	public int groupId;
 	public bool disabled = false;
 
-	float checkPlayersCurrentTime = 0f;
-	float checkPlayersTime = 2f;
+	float nextStateCheckTime = 0f;
+	float stateCheckInterval = 2f;
 	bool highlightStarted = false;
 
 	#region init
@@ -60,9 +60,9 @@ public class UIMultiplayerButton : MonoBehaviourExt
 
 	public void Update()
 	{
-		if(Time.time > checkPlayersCurrentTime)
+		if(Time.time > nextStateCheckTime)
 		{
-			checkPlayersCurrentTime = Time.time + checkPlayersTime;
+			nextStateCheckTime = Time.time + stateCheckInterval;
 			updateState();
 		}
 	}
@@ -89,11 +89,11 @@ public class UIMultiplayerButton : MonoBehaviourExt
 	{
 		if(activity == 0)
 		{
-			startHightlightButton();
+			startHighlightButton();
 		}
 		else
 		{
-			stopHightlightButton();
+			stopHighlightButton();
 		}
 	}
 
@@ -101,7 +101,7 @@ public class UIMultiplayerButton : MonoBehaviourExt
 
 	#region ops
 
-	void startHightlightButton()
+	void startHighlightButton()
 	{
 		if(highlightStarted)
 		{
@@ -113,7 +113,7 @@ public class UIMultiplayerButton : MonoBehaviourExt
 		enableButton();
 	}
 
-	void stopHightlightButton()
+	void stopHighlightButton()
 	{
 		if(!highlightStarted)
 		{
