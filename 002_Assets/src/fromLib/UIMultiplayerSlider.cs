@@ -26,7 +26,7 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 
 	#region setup
 
-	uint getCurrentGroupId()
+	uint getCurrentGroupKey()
 	{
 		return NetworkSolutionMatching.getGroupKey((uint)groupsButtons[currentCheckGroup - 1].groupId);
 	}
@@ -106,7 +106,7 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 			}
 
 			NetworkSolutionMatching.activityFindInProgress = true;
-			MEService.Service.instance.findActivityForGroup(getCurrentGroupId(), findActivityForGroupFinished, findActivityForGroupFailed);
+			MEService.Service.instance.findActivityForGroup(getCurrentGroupKey(), findActivityForGroupFinished, findActivityForGroupFailed);
 		}
 	}
 
@@ -123,8 +123,8 @@ public class UIMultiplayerSlider : MonoBehaviourExt
 
 	public void OnToggleDo()
 	{
-		var level = PlayerPrefsExt.GetInt("Level5Completed", 0);
-		if(level == 0)
+		var fifthLevelCompleted = PlayerPrefsExt.GetInt("Level5Completed", 0);
+		if(fifthLevelCompleted == 0)
 		{
 			fifthLevelMessage.showExt();
 			return;
