@@ -62,7 +62,7 @@ public static class GameCenter
     {
         UnityEngine.Social.localUser.Authenticate((bool result) =>
         {
-            if (result == true)
+            if (result)
             {
                 NetworkSolutionReference.multiplayerMode = MultiplayerMode.GameCenter;
                 SysInfo.UpdateAccountID(UnityEngine.Social.localUser.id);
