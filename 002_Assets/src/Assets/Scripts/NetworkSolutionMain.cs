@@ -220,29 +220,29 @@ public class NetworkSolutionMain : MonoBehaviourExt {
 		instance.networkSolutionViewListBuffer.Clear();
 	}
 
-	public static void RegisterNetworkSolutionView(NetworkSolutionView netView)
+	public static void RegisterNetworkSolutionView(NetworkSolutionView view)
 	{
-		if (netView == null) return;
-		if (netView.viewId == null) return;
+		if (view == null) return;
+		if (view.viewId == null) return;
 		if (instance == null) return;
-		if (!instance.networkSolutionViewList.ContainsKey(netView.viewId.id))
+		if (!instance.networkSolutionViewList.ContainsKey(view.viewId.id))
 		{
-			instance.networkSolutionViewList.Add(netView.viewId.id, netView);
-			ScanBuffer(netView.viewId.id);
+			instance.networkSolutionViewList.Add(view.viewId.id, view);
+			ScanBuffer(view.viewId.id);
 		}
 		else
 		{
-			if (netView.viewId.id == -9999 && netView.viewId.player.id == -1) return;
-			instance.networkSolutionViewList[netView.viewId.id] = netView;
+			if (view.viewId.id == -9999 && view.viewId.player.id == -1) return;
+			instance.networkSolutionViewList[view.viewId.id] = view;
 		}
 	}
 
-	public static void UnRegisterNetworkSolutionView(NetworkSolutionView netView)
+	public static void UnRegisterNetworkSolutionView(NetworkSolutionView view)
 	{
-		if (netView == null) return;
-		if (netView.viewId == null) return;
+		if (view == null) return;
+		if (view.viewId == null) return;
 		if (instance == null) return;
-		if (instance.networkSolutionViewList.ContainsKey(netView.viewId.id)) instance.networkSolutionViewList.Remove(netView.viewId.id);
+		if (instance.networkSolutionViewList.ContainsKey(view.viewId.id)) instance.networkSolutionViewList.Remove(view.viewId.id);
 	}
 
 	public static void RegisterBufferItem(NetworkPackageStruct unpacked)
