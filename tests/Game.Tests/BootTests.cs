@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job A1 through the example's scenes: from MainLoader.Start in the first scene to the menu.
+// The boot through the example's scenes: from MainLoader.Start in the first scene to the menu.
 [Collection("Engine")]
 public class BootTests : IDisposable
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Job C1: the computer bot (player 2) plays level 1 of the example's map scene.
+// The computer bot (player 2) plays level 1 of the example's map scene.
 [Collection("Engine")]
 public class BotTests : IDisposable
 {

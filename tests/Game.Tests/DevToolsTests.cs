@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// F5: the developer tools, put into the example's running map scene as a developer would drop them in.
+// The developer tools, put into the example's running map scene as a developer would drop them in.
 [Collection("Engine")]
 public class DevToolsTests : IDisposable
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// F4: small effects and helpers. They sit on art-only prefabs: the tests build the plain objects as a scene and
+// Small effects and helpers. They sit on art-only prefabs: the tests build the plain objects as a scene and
 // run them in the engine loop.
 [Collection("Engine")]
 public class EffectsTests : IDisposable

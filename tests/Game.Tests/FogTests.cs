@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Job B15 in level 2: fog of war. A unit of the bot walks hidden (its renderers off) while no unit of the player
+// Fog of war in level 2. A unit of the bot walks hidden (its renderers off) while no unit of the player
 // is near; it shows once one comes within that unit's sight (FOWUnit range) and hides again 3 s after it was last
 // seen.
 [Collection("Engine")]

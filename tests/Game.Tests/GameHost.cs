@@ -7,7 +7,7 @@ using Xunit;
 // The example host for tests: a fresh save folder (UNITY_PERSISTENT_DATA_PATH), a reset engine and the game's
 // static state of a finished run put back, the scenes registered as the example Program registers them.
 //   readonly GameHost host = new GameHost();       // in the test class constructor; host.Dispose() in Dispose
-//   Program.BootResult boot = host.Boot();          // job A1 up to the menu (the first-run Language window answered)
+//   Program.BootResult boot = host.Boot();          // the boot up to the menu (the first-run Language window answered)
 //   bool started = host.StartLevel(1);              // what the menu does to start level 1, until the level has started
 //   Engine.RunSeconds(30f);                         // play on
 // and what the tests do in the scenes it runs (Find, Click, RunUntil...: `using static GameHost;`).
@@ -23,7 +23,7 @@ public sealed class GameHost : IDisposable
 		UnityEngine.Random.seed = 1;   // the same game every run
 	}
 
-	// Job A1 from the first scene; the player answers the Language window with this language.
+	// The boot from the first scene; the player answers the Language window with this language.
 	public Program.BootResult Boot(string language = "English")
 	{
 		return Program.Boot(language);

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// F2: relative layout. The panels these scripts sit on are art-only prefabs: each test builds the plain objects
+// Relative layout. The panels these scripts sit on are art-only prefabs: each test builds the plain objects
 // as a scene and runs them in the engine loop.
 [Collection("Engine")]
 public class LayoutTests : IDisposable

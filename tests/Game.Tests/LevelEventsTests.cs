@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Jobs B9-B14 and B16 through the example's level scenes, by the player's input: village window, trebuchet and
+// The level's events through the example's level scenes, by the player's input: village window, trebuchet and
 // magic buttons (TrebuchetSlotButton, SpecialMagicButton), gestures, the level's end, the first level's tutorial
-// (MapTutorial.cs) and the last map (MapLastMap.cs). Only level 1 has the tutorial: the other jobs play level 2.
+// (MapTutorial.cs) and the last map (MapLastMap.cs). Only level 1 has the tutorial: the other tests play level 2.
 [Collection("Engine")]
 public class LevelEventsTests : IDisposable
 {
@@ -35,12 +35,12 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B9VillageIsUpgradedAndBuysAUnitFromItsWindow()
+	public void VillageIsUpgradedAndBuysAUnitFromItsWindow()
 	{
-		// the player has a 50 % "units.cost" skill (menu, J14): a unit of 50 wood costs him 25
+		// the player has a 50 % "units.cost" skill (as the menu saves it): a unit of 50 wood costs him 25
 		PlayerMain player = Play(2, () => PlayerPrefsExt.SetIntSecure("Skills.units.cost.value", 50));
 		VillageMain village = Find("/LevelPath/Villages/Village1").GetComponent<VillageMain>();
-		village.onCatch(1); // its catch bar full (B7)
+		village.onCatch(1); // its catch bar full
 		Engine.RunSeconds(1f);
 		Click("/BarsPanel3D/VillageIcon(Clone)/Click");
 		Engine.RunSeconds(2f);
@@ -77,7 +77,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B10TrebuchetFiresWhereThePlayerTapsThenReloads()
+	public void TrebuchetFiresWhereThePlayerTapsThenReloads()
 	{
 		PlayerMain player = Play(2);
 		EventSendMessage place = Find("/TrebuchetPlace").GetComponent<EventSendMessage>();
@@ -117,7 +117,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B11CastleCastsItsThreeMagicsOnceReady()
+	public void CastleCastsItsThreeMagicsOnceReady()
 	{
 		PlayerMain player = Play(2);
 		BuildingMain castle = Players.castle1;
@@ -147,7 +147,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B12PlayerWinsWhenHisUnitsFillTheEnemyCastle()
+	public void PlayerWinsWhenHisUnitsFillTheEnemyCastle()
 	{
 		Play(2);
 		int gold = PlayerPrefsExt.GetInt("ResourcesGold", 0);
@@ -171,7 +171,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B12PlayerLosesToTheBotThenOutlastsTheLevelTimer()
+	public void PlayerLosesToTheBotThenOutlastsTheLevelTimer()
 	{
 		Play(2);
 		Players.castle1.castleUnitsInside = Players.castle1.castleUnitsMax - 1;
@@ -190,7 +190,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B13CameraFliesOverThenFollowsDragPinchShakeAndPause()
+	public void CameraFliesOverThenFollowsDragPinchShakeAndPause()
 	{
 		Assert.True(host.Boot().done);
 		Assert.True(host.StartLevel(2, 0));
@@ -243,7 +243,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B14FirstLevelTutorialTeachesStepByStep()
+	public void FirstLevelTutorialTeachesStepByStep()
 	{
 		PlayerMain player = Play(1);
 		Window window = Find("/Tutorial/Window").GetComponent<Window>();
@@ -284,7 +284,7 @@ public class LevelEventsTests : IDisposable
 	}
 
 	[Fact]
-	public void B16LastMapOpensTheStoneWayAndItsBossEndsTheGame()
+	public void LastMapOpensTheStoneWayAndItsBossEndsTheGame()
 	{
 		Handheld.playedMovies.Clear();
 		Play(MapsConfigScene.LevelsCount);
@@ -305,7 +305,7 @@ public class LevelEventsTests : IDisposable
 
 	// the village window's info (MapPrefabs.VillageInfoButton) filled in right after it is made, before its Start
 	[Fact]
-	public void B9VillageInfoIsFilledInBeforeItsStart()
+	public void VillageInfoIsFilledInBeforeItsStart()
 	{
 		GameObject go = new GameObject("Info");
 		LinkerVillageInfo info = go.AddComponent<LinkerVillageInfo>();
@@ -318,7 +318,7 @@ public class LevelEventsTests : IDisposable
 
 	// the camera's vignetting fades in to its intensity, on
 	[Fact]
-	public void B13VignettingFadesInOn()
+	public void VignettingIsTurnedOnAndFadesIn()
 	{
 		GameObject go = new GameObject("Main Camera");
 		go.AddComponent<Camera>();
@@ -333,7 +333,7 @@ public class LevelEventsTests : IDisposable
 
 	// an event for a later tutorial step, fired early, waits for its step: it ends that step when it fires again
 	[Fact]
-	public void B14ATutorialEventEndsOnlyItsOwnStep()
+	public void TutorialEventEndsOnlyItsOwnStep()
 	{
 		Play(1);
 		Tutorial.FindItem(2).videoTagsVideo = true;   // step 2 (follow the unit) ends on its event
@@ -356,7 +356,7 @@ public class LevelEventsTests : IDisposable
 	// (UnitsPull): each stone flies and hits; the first stone, back in the pool, is thrown again after the 25 s
 	// reload and is not taken back mid-flight by its first throw's 28 s timer
 	[Fact]
-	public void B10TrebuchetStonesWithALifetimeHitAndComeBackFromThePool()
+	public void TrebuchetStonesWithALifetimeHitAndComeBackFromThePool()
 	{
 		PlayerMain player = Play(2);
 		EventSendMessage place = Find("/TrebuchetPlace").GetComponent<EventSendMessage>();

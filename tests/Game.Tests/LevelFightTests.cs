@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Job B4's specials in level 2: a unit type given a special in the upgrades menu (SpecialConfig item, bought
+// The units' specials in level 2: a unit type given a special in the upgrades menu (SpecialConfig item, bought
 // for the type) uses it in the fight: healing its friends, a speed aura on the units around it. And the hit roll.
 [Collection("Engine")]
 public class LevelFightTests : IDisposable

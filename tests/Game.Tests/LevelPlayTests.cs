@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Jobs B2-B8 in level 2 of the example (map2 + mapPreloader; level 1 plays its tutorial), from the menu's start
+// Play in level 2 of the example (map2 + mapPreloader; level 1 plays its tutorial), from the menu's start
 // of the level, through the player's input: the castle bar's buttons, the road switcher, tower places and windows,
 // the tower icon. Fights and chopping run on the units' attack clip events (reload, hit).
 [Collection("Engine")]

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job B1 through the example's scenes (map2 + mapPreloader; map1 starts with the tutorial, B14): the menu's prefs, the "loader" scene, Loader,
-// GlobalEvents.OnLevelStart (OnFirstLoad / OnLoad / OnLateLoad); then a played minute of the computer bot (C1).
+// The level's start through the example's scenes (map2 + mapPreloader; map1 starts with the tutorial): the menu's prefs, the "loader" scene, Loader,
+// GlobalEvents.OnLevelStart (OnFirstLoad / OnLoad / OnLateLoad); then a played minute of the computer bot.
 [Collection("Engine")]
 public class LevelStartTests : IDisposable
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Jobs E1, E2, E4 from the menu: the multiplayer slider and a group's entry-fee button open the lobby, a bot of the
+// Multiplayer from the menu: the multiplayer slider and a group's entry-fee button open the lobby, a bot of the
 // local service comes, both are ready and the match level starts; the voice toggles; the entry fee and the prize.
 [Collection("Engine")]
 public class MultiplayerTests : IDisposable

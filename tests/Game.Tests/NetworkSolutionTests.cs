@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Job E3: the network solution in a level played offline: an RPC a game object sends runs its method here, and a
+// The network solution in a level played offline: an RPC a game object sends runs its method here, and a
 // package (BinaryFormatter, as the game packs a call for the other machine) reads back as the same call.
 [Collection("Engine")]
 public class NetworkSolutionTests : IDisposable

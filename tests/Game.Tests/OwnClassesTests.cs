@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// The rules the game's own classes carry that the jobs rest on: save slots and secure prefs, a window's
+// The rules the game's own classes carry that the game's features rest on: save slots and secure prefs, a window's
 // events reaching the caller's handlers, and a text whose localization key is missing.
 // (Collection "Engine": the engine, prefs and environment are global, so such tests must not run in parallel.)
 [Collection("Engine")]

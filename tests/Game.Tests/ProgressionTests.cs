@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Jobs D1 (skills), D2 (player level), D3 (upgrades menu), D4 (unit special items), D6 (sales master, hero sales,
-// daily free resources) through the example's menu scenes.
+// Skills, the player level, the upgrades menu, unit special items, the sales master, hero sales and
+// daily free resources through the example's menu scenes.
 [Collection("Engine")]
 public class ProgressionTests : IDisposable
 {
@@ -314,7 +314,7 @@ public class ProgressionTests : IDisposable
 		Assert.Empty(Engine.exceptions);
 	}
 
-	// the resources' arithmetic under D2 and the level's costs: a cost canSpent approves is spent whole, gems
+	// the resources' arithmetic behind the level's costs: a cost canSpent approves is spent whole, gems
 	// included, and a difference of two costs keeps their mana though it has no mana cap
 	[Fact]
 	public void AnApprovedCostIsSpentWholeAndADifferenceKeepsEachResource()

@@ -8,8 +8,8 @@ using UnityEngine.SocialPlatforms;
 using Xunit;
 using static GameHost;
 
-// Jobs D7 (achievements), D8 (Game Center), D9 (user name), D10 (offer wall), D11 (the game's server) and D12
-// (links) through the example's scenes and the plug-in stand-ins.
+// Achievements, Game Center, the user name, the offer wall, the game's server and links
+// through the example's scenes and the plug-in stand-ins.
 [Collection("Engine")]
 public class ServicesTests : IDisposable
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Job D5: the shop. Gold is bought from the store (the billing stand-in takes no payment); trebuchet shells are
+// The shop. Gold is bought from the store (the billing stand-in takes no payment); trebuchet shells are
 // bought with gold.
 [Collection("Engine")]
 public class ShopTests : IDisposable

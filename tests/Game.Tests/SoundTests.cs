@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// F3: sound effects on their AudioSource and the music of the example's scenes.
+// Sound effects on their AudioSource and the music of the example's scenes.
 [Collection("Engine")]
 public class SoundTests : IDisposable
 {

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// F1: widgets bound to prefs keys. Their art-only prefabs are not in the repo, so each test builds the plain
+// Widgets bound to prefs keys. Their art-only prefabs are not in the repo, so each test builds the plain
 // objects the scripts sit on as a scene (inspector fields set before Awake), and runs them in the engine loop.
 [Collection("Engine")]
 public class WidgetTests : IDisposable

@@ -4,9 +4,9 @@ using UnityEngine;
 using Xunit;
 using static GameHost;
 
-// Jobs A2-A6 from the example's scenes: language, settings, level map and window, level loading, pause menu.
+// The menu from the example's scenes: language, settings, level map and window, level loading, pause menu.
 [Collection("Engine")]
-public class MenuJobsTests : IDisposable
+public class MenuTests : IDisposable
 {
 	readonly GameHost host = new GameHost();
 	readonly Resolution screen = Screen.currentResolution;
@@ -33,7 +33,7 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void A2LanguageButtonRestartsTheGameInThatLanguage()
+	public void LanguageButtonRestartsTheGameInThatLanguage()
 	{
 		Program.BootResult boot = host.Boot();
 		Assert.True(boot.done);
@@ -71,7 +71,7 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void A3SettingsSaveAndApplyResolutionAndQuality()
+	public void SettingsSaveAndApplyResolutionAndQuality()
 	{
 		Assert.True(host.Boot().done);
 		Window settings = OpenSettings();
@@ -111,7 +111,7 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void A4LevelWindowStartsTheChosenLevel()
+	public void LevelWindowStartsTheChosenLevel()
 	{
 		Assert.True(host.Boot().done);
 		Transform map = Find("/Menu/MapScroll/LevelMap").transform;
@@ -186,7 +186,7 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void A5LoaderLoadsTheLevelAndBeginsIt()
+	public void LoaderLoadsTheLevelAndBeginsIt()
 	{
 		Assert.True(host.Boot().done);
 		int begun = 0;
@@ -225,7 +225,7 @@ public class MenuJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void A6PauseSpeedRestartAndLeave()
+	public void PauseSpeedRestartAndLeave()
 	{
 		Assert.True(host.Boot().done);
 		Assert.True(host.StartLevel(2));
