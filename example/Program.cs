@@ -84,7 +84,7 @@ public static class Program
 		MapScenes.Register();
 	}
 
-	// Job A1: loads the first scene and runs frames until the menu is loaded, the static loader hidden and
+	// The boot: loads the first scene and runs frames until the menu is loaded, the static loader hidden and
 	// MainLoader's loading over (its last call, the Tapjoy connect, answered and its last 3 s waited).
 	// A player answers the first-run Language window by clicking the button of this language.
 	public static BootResult Boot(string language, float maxSeconds = 120f)

@@ -1,4 +1,4 @@
-// The scenes of the boot (job A1), built in code as Unity's scene files would hold them: only the objects the
+// The scenes of the boot, built in code as Unity's scene files would hold them: only the objects the
 // game's scripts find or are given, with their inspector fields set. Also the window prefabs the boot shows.
 using System;
 using UnityEngine;
@@ -68,7 +68,7 @@ public static class BootScenes
 	}
 
 	// The menu, loaded additively by LoadMenu: NGUIfixer runs LoadMenu's callback once the menu has started.
-	// The menu's own content (level map, panels) is added here by the jobs that use it.
+	// The menu's own content (level map, panels) is added here by the scene parts that use it.
 	static void Menu()
 	{
 		GameObject menu = new GameObject("Menu");

@@ -1,4 +1,4 @@
-// The game's own server (job D11) on this machine: a loopback HTTP server at the server settings (Server.pathUpdate
+// The game's own server on this machine: a loopback HTTP server at the server settings (Server.pathUpdate
 // and Server.pathSystem, from Keys) answering Server's requests from the files in example/ServerFiles (see its
 // README), and the date request with today's date. Started with the first scene when the backend reports the
 // internet up (MEService internetState Good, e.g. MESERVICE_INTERNET_STATE=Good), the state Server checks for.

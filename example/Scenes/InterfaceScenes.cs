@@ -1,4 +1,4 @@
-// Interface parts and sound of the scenes (jobs F1, F3), as Unity's scene files would hold them: the loader's tip
+// Interface parts and sound of the scenes, as Unity's scene files would hold them: the loader's tip
 // label bound to prefs "TipText", each scene's music (an SFXPlayer with its AudioSource's clip) and, in a level,
 // SFXMain, which lets SFXEvent sounds play when objects are enabled or disabled.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The computer bot's scene settings (job C1). ComputerBotEvents hands its fresh lists of own units, enemy units
+// The computer bot's scene settings. ComputerBotEvents hands its fresh lists of own units, enemy units
 // and enemy towers to the bot parts set in its inspector list "instances": the bot's other parts. The bot builds
 // towers only on places reserved for it (BuildingPlace.playerIdCanCatch): each castle's place is its owner's, and
 // of the village's two places the one on the bot's side (Place2) is the bot's.

@@ -1,4 +1,4 @@
-// Fog of war (job B15): what a level and its prefabs carry for it. The level's switch is a FOW object with
+// Fog of war: what a level and its prefabs carry for it. The level's switch is a FOW object with
 // _isEnabled (FOW.Start sets the static FOW.isEnabled; a FOWUnit, a FOW too, leaves it): fog is on in every level.
 // A unit's FOWUnit (Dynamic, on its root with its collider) and a tower gun's (Static) see `range` around them;
 // UnitMain.onCreate starts each (FOWUnit.init) once its owner's unit layer is set. The castles carry none: they sit on

@@ -1,4 +1,4 @@
-// The hero's unit sale (job D6), as the menu scene and the window prefab hold it: HeroMap's recommended unit for a
+// The hero's unit sale, as the menu scene and the window prefab hold it: HeroMap's recommended unit for a
 // level never won (map 1 on easy: the crossbowman, unit 1-1) and the HeroSalesUnit window the level window's
 // enemy army (LevelComputerUnits) shows for it: HeroSales on its root, the price, a buy and a close button.
 using UnityEngine;

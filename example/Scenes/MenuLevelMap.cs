@@ -1,4 +1,4 @@
-// The menu's level map (job A4), built in code as the menu scene and the window prefab hold it: the main window
+// The menu's level map, built in code as the menu scene and the window prefab hold it: the main window
 // with the map opener; the level map (MenuPoints) with one point per level (Button with ButtonLevelWindow, Active,
 // Back sprites) and its back button (Actions: targetAll the map, targetMainWindow the main window); HeroMap's map
 // suggestions (kept across scenes); the LevelsChooser window prefab MenuPoints creates: header, text, start

@@ -1,4 +1,4 @@
-// Multiplayer in the menu (jobs E1, E2, E4), built in code as the menu scene and the window prefab hold it:
+// Multiplayer in the menu, built in code as the menu scene and the window prefab hold it:
 // the multiplayer slider (UIMultiplayerSlider) opened by its toggle button, with one entry-fee button per match group
 // (UIMultiplayerButton + ButtonLevelWindow, which sends showMultiplayerWindow to the level map's MenuPoints), and the
 // MultiplayerMatching window prefab (the lobby) that MenuPoints creates, with NetworkSolutionMatching and

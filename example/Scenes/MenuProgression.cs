@@ -1,4 +1,4 @@
-// The menu's progression panels (jobs D1, D3, D4, D6), built in code as the menu scene holds them: the skills
+// The menu's progression panels, built in code as the menu scene holds them: the skills
 // screen (SkillsContainer with a SkillItem row per skill, SkillWindow), the sales master over it (HeroWindow),
 // the daily free-resources pop-up (HeroWindows), the upgrades 3D menu (UpgradesMain with its units and towers
 // columns and cameras) and the sales master in its panel; the prefabs these load from Resources; and, in the
@@ -75,7 +75,7 @@ public static class MenuProgression
 		FreeResources(menu, Windows.Type.HeroFreeNuts, 10);
 	}
 
-	// ---- skills (D1) and the sales master over them (D6) ----
+	// ---- skills and the sales master over them ----
 
 	static void SkillsPanel(GameObject menu)
 	{
@@ -147,7 +147,7 @@ public static class MenuProgression
 		return root;
 	}
 
-	// ---- daily free resources (D6): a HeroWindows pop-up shown with its panel ----
+	// ---- daily free resources: a HeroWindows pop-up shown with its panel ----
 
 	static void FreeResources(GameObject menu, Windows.Type type, int gold)
 	{
@@ -161,7 +161,7 @@ public static class MenuProgression
 		pop.giveResources.defaultGold = gold;
 	}
 
-	// ---- upgrades 3D menu (D3) with the units' special items (D4) ----
+	// ---- upgrades 3D menu with the units' special items ----
 
 	static void UpgradesPanel(GameObject menu)
 	{

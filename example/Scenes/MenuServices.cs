@@ -1,4 +1,4 @@
-// The menu's shop and service parts (jobs D5, D7, D8, D9, D12), built in code as the game's scenes hold them: the
+// The menu's shop and service parts, built in code as the game's scenes hold them: the
 // shop window with its trebuchet-bullet offers (StorageBullet), the achievements registry of the config scene
 // (AchievementsConfig with an AchievementConfigItem per achievement), and the menu's "more" buttons (OpenSource:
 // Game Center, pages, support mail), the rate-the-app button (OpenSourceExt) and the user-name field (SaveUsername).

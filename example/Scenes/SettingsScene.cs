@@ -1,5 +1,5 @@
-// Settings (jobs A2, A3), built in code as the first scene and the window prefab hold them: SetQuality on the
-// first scene's MainLoader object, as InGameState (App.inGame; job A6): both hear OnLoad / OnLoadMenu, and
+// Settings, built in code as the first scene and the window prefab hold them: SetQuality on the
+// first scene's MainLoader object, as InGameState (App.inGame): both hear OnLoad / OnLoadMenu, and
 // OnLoadMenu comes after the loader has cleared a level's objects (LoadMenu); and the Settings window prefab
 // (OpenSource.OpenSettings in the menu, InGameMenu.showSettings in a level): the resolution slider (SetQualitySave and
 // UISliderValueFromPrefs "Application.prefs.quality" both get its "save"), the quality slider ("saveQuality" to
