@@ -54,7 +54,7 @@ public class UIButtonMessage : MonoBehaviour
 		else target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 
-	// The game's static TutorialMessage.OnClickWaitTarget(), which the original called here; found by name since stubs can't reference the game.
+	// The game's static TutorialMessage.OnClickWaitTarget(), which the game's modified UIButtonMessage calls here; found by name since stubs can't reference the game.
 	static void ReportTutorialClick()
 	{
 		foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
