@@ -23,9 +23,9 @@ public static class UnitsListScene
 
         Dictionary<string, UnitDataBranch> branches = new Dictionary<string, UnitDataBranch>();
         Component current = null;
-        foreach (string text in file.text.Split('\n'))
+        foreach (string rawLine in file.text.Split('\n'))
         {
-            string line = text.Trim();
+            string line = rawLine.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
                 continue;
             if (line.StartsWith("[") && line.EndsWith("]"))

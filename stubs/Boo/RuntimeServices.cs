@@ -36,9 +36,9 @@ namespace Boo.Lang.Runtime
 				return Convert.ToDouble(lhs) == Convert.ToDouble(rhs);
 			}
 
-			Array lhsa = lhs as Array;
-			Array rhsa = rhs as Array;
-			if (lhsa != null && rhsa != null) return op_Equality(lhsa, rhsa);
+			Array lhsArray = lhs as Array;
+			Array rhsArray = rhs as Array;
+			if (lhsArray != null && rhsArray != null) return op_Equality(lhsArray, rhsArray);
 
 			return lhs.Equals(rhs) || rhs.Equals(lhs);
 		}
@@ -89,8 +89,8 @@ namespace Boo.Lang.Runtime
 				foreach (MethodInfo m in owner.GetMethods(BindingFlags.Public | BindingFlags.Static))
 				{
 					if (m.Name != name || m.ReturnType != toType) continue;
-					ParameterInfo[] ps = m.GetParameters();
-					if (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(fromType)) return m;
+					ParameterInfo[] parameters = m.GetParameters();
+					if (parameters.Length == 1 && parameters[0].ParameterType.IsAssignableFrom(fromType)) return m;
 				}
 			}
 			return null;

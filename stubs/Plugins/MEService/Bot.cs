@@ -64,8 +64,8 @@ namespace MEService
 				if (d < best) { best = d; near.Clear(); }
 				if (d == best) near.Add(b);
 			}
-			Bot t = near[Random.Range(0, near.Count)];
-			Bot bot = new Bot(t.id, t.name, t.level, t.bonusk);
+			Bot row = near[Random.Range(0, near.Count)];
+			Bot bot = new Bot(row.id, row.name, row.level, row.bonusk);
 			bot.wins = (uint)PlayerPrefs.GetInt(winsKey(bot.id), 0);
 			bot.defeats = (uint)PlayerPrefs.GetInt(defeatsKey(bot.id), 0);
 			return bot;

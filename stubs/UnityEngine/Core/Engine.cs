@@ -68,13 +68,13 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += frameTime;
 
-			foreach (SceneLoad l in asyncLoads.ToArray())
-				if (l.frame < Time.frameCount)
+			foreach (SceneLoad load in asyncLoads.ToArray())
+				if (load.frame < Time.frameCount)
 				{
-					asyncLoads.Remove(l);
-					Load(l.name, l.additive);
-					l.op.isDone = true;
-					l.op.progress = 1f;
+					asyncLoads.Remove(load);
+					Load(load.name, load.additive);
+					load.op.isDone = true;
+					load.op.progress = 1f;
 				}
 
 			RunStarts();
@@ -332,15 +332,15 @@ namespace UnityEngine
 		internal static AsyncOperation RequestLoad(string name, bool additive, bool async)
 		{
 			if (!Known(name)) return async ? new AsyncOperation { isDone = true, progress = 1f } : null;
-			SceneLoad l = new SceneLoad { name = name, additive = additive, frame = Time.frameCount };
+			SceneLoad load = new SceneLoad { name = name, additive = additive, frame = Time.frameCount };
 			if (async)
 			{
-				l.op = new AsyncOperation();
-				asyncLoads.Add(l);
+				load.op = new AsyncOperation();
+				asyncLoads.Add(load);
 			}
-			else if (inFrame || loading > 0) syncLoads.Add(l);
+			else if (inFrame || loading > 0) syncLoads.Add(load);
 			else Load(name, additive);
-			return l.op;
+			return load.op;
 		}
 
 		static int loading;
@@ -370,9 +370,9 @@ namespace UnityEngine
 		{
 			while (syncLoads.Count > 0)
 			{
-				SceneLoad l = syncLoads[0];
+				SceneLoad load = syncLoads[0];
 				syncLoads.RemoveAt(0);
-				Load(l.name, l.additive);
+				Load(load.name, load.additive);
 			}
 		}
 
@@ -565,11 +565,11 @@ namespace UnityEngine
 						if (waiting.wait == co && !waiting.done) Advance(waiting);
 					return;
 				}
-				object y = top.Current;
-				if (y is IEnumerator) { co.stack.Push((IEnumerator)y); continue; }
-				co.wait = y;
+				object yielded = top.Current;
+				if (yielded is IEnumerator) { co.stack.Push((IEnumerator)yielded); continue; }
+				co.wait = yielded;
 				co.waitFrame = Time.frameCount;
-				co.waitUntil = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).seconds : 0f;
+				co.waitUntil = yielded is WaitForSeconds ? Time.time + ((WaitForSeconds)yielded).seconds : 0f;
 				// resumed in the order they yielded, like Unity's queue (a coroutine that waits for another's one-frame state sees it)
 				if (coroutines.Remove(co)) coroutines.Add(co);
 				return;
@@ -578,12 +578,12 @@ namespace UnityEngine
 
 		static bool Ready(Coroutine co, bool endOfFrame)
 		{
-			object w = co.wait;
-			if (w is WaitForEndOfFrame) return endOfFrame;
+			object wait = co.wait;
+			if (wait is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
-			if (w is WaitForSeconds) return Time.time >= co.waitUntil && Time.frameCount > co.waitFrame;
-			if (w is Coroutine) return ((Coroutine)w).done;
-			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
+			if (wait is WaitForSeconds) return Time.time >= co.waitUntil && Time.frameCount > co.waitFrame;
+			if (wait is Coroutine) return ((Coroutine)wait).done;
+			if (wait is AsyncOperation) return ((AsyncOperation)wait).isDone;
 			return Time.frameCount > co.waitFrame;
 		}
 

@@ -84,10 +84,10 @@ namespace UnityEngine
 			foreach (Component c in source.components)
 			{
 				if (c is Transform) continue;
-				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
-				copy.Attach(n);
-				Engine.ComponentAdded(n);
-				map[c] = n;
+				Component clone = (Component)Activator.CreateInstance(c.GetType(), true);
+				copy.Attach(clone);
+				Engine.ComponentAdded(clone);
+				map[c] = clone;
 			}
 			for (int i = 0; i < s.childCount; i++)
 			{

@@ -21,12 +21,12 @@ namespace UnityEngine
 				if (!File.Exists(FilePath)) return values;
 				foreach (string line in File.ReadAllLines(FilePath, Encoding.UTF8))
 				{
-					string[] p = line.Split('\t');
-					if (p.Length != 3) continue;
-					string key = Unescape(p[1]), v = Unescape(p[2]);
-					if (p[0] == "i") values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-					else if (p[0] == "f") values[key] = float.Parse(v, CultureInfo.InvariantCulture);
-					else values[key] = v;
+					string[] parts = line.Split('\t');
+					if (parts.Length != 3) continue;
+					string key = Unescape(parts[1]), valueText = Unescape(parts[2]);
+					if (parts[0] == "i") values[key] = int.Parse(valueText, CultureInfo.InvariantCulture);
+					else if (parts[0] == "f") values[key] = float.Parse(valueText, CultureInfo.InvariantCulture);
+					else values[key] = valueText;
 				}
 				return values;
 			}
@@ -56,8 +56,8 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, object> pair in Values)
 			{
 				string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
-				string v = pair.Value is float ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
-				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(v)).Append('\n');
+				string valueText = pair.Value is float ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(valueText)).Append('\n');
 			}
 			Directory.CreateDirectory(Application.persistentDataPath);
 			File.WriteAllText(FilePath, sb.ToString(), Encoding.UTF8);
