@@ -187,13 +187,13 @@ public class MenuPoints : MonoBehaviourExt
 		this.window = Windows.createWindow(Windows.Type.LevelsChooser, new UnityScript.Lang.Array(new object[0]));
 		this.window.lockBackground();
 		this.window.setBackgroundInactive();
-		this.window.OnHide = new CompilerGenerated.mi(this.onHide);
-		this.window.OnEvent = new CompilerGenerated.ma(this.onEvent);
+		this.window.OnHide = new Action(this.onHide);
+		this.window.OnEvent = new Action<Window, string>(this.onEvent);
 		this.multiplayerWindow = Windows.createWindow(Windows.Type.MultiplayerMatching, new UnityScript.Lang.Array(new object[0]));
 		this.multiplayerWindow.lockBackground();
 		this.multiplayerWindow.setBackgroundInactive();
-		this.multiplayerWindow.OnHide = new CompilerGenerated.mi(this.onHide);
-		this.multiplayerWindow.OnEvent = new CompilerGenerated.ma(this.onEvent);
+		this.multiplayerWindow.OnHide = new Action(this.onHide);
+		this.multiplayerWindow.OnEvent = new Action<Window, string>(this.onEvent);
 		MenuPoints.instance = this;
 		MenuPoints.updatePoints();
 		this.OnEnableStart();

@@ -186,7 +186,7 @@ public class UpgradesPlatformUnit : MonoBehaviourExt
     {
       PlayerPrefsExt.SetString("Temp.shop.name", "UnitUpgrade");
       
-      ShopMain.NoMoney(cost, new CompilerGenerated.mi(this.updateStates));
+      ShopMain.NoMoney(cost, new System.Action(this.updateStates));
       return;
     }
     

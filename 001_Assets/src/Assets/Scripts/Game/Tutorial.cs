@@ -463,7 +463,7 @@ public class Tutorial : MonoBehaviourExt {
         buildingMain = Players.getBuildingMain(1);
 
         mainWindow = GetComponentsInChildren(typeof(Window), true)[0] as Window;
-        mainWindow.OnHided = new CompilerGenerated.mi(ShowNextItem);
+        mainWindow.OnHided = new Action(ShowNextItem);
 
         Component[] list = GetComponentsInChildren(typeof(TutorialItem), true);
         items = new TutorialItem[list.Length];
