@@ -420,12 +420,12 @@ public class ComputerBotArmy : ComputerBot
 	
 	bool handleBuildTower(ComputerBotDecision dec)
 	{
-		return buildTower(dec.firstVar, dec.secondVar);
+		return buildTower(dec.target, dec.branch);
 	}
 	
 	bool handleUpgradeTower(ComputerBotDecision dec)
 	{
-		return upgradeTower(dec.firstVar, dec.secondVar);
+		return upgradeTower(dec.target, dec.branch);
 	}
 	public override bool DoDecision()
 	{
@@ -483,8 +483,8 @@ public class ComputerBotArmy : ComputerBot
 			if(buildingPlace != null)
 			{
 				prior = CalcPrior(itemIndex, 0, 3);
-				dec.firstVar = comp;
-				dec.secondVar = itemIndex;
+				dec.target = comp;
+				dec.branch = itemIndex;
 				dec.@event = this.handleBuildTower;
 				dec.cmd = "Build tower";
 			}
@@ -493,8 +493,8 @@ public class ComputerBotArmy : ComputerBot
 				TurretBuilding turretBuilding = comp as TurretBuilding;
 				if(turretBuilding != null)
 				{
-					dec.firstVar = comp;
-					dec.secondVar = itemIndex;
+					dec.target = comp;
+					dec.branch = itemIndex;
 					dec.@event = this.handleUpgradeTower;
 					dec.cost = GlobalUnitList.getTowerItemData(turretBuilding.turretInfo.branch,
 		                                                      turretBuilding.turretInfo.level

@@ -348,7 +348,7 @@ public static class MapLevel
         GameObject container = B.Obj("ResourcesPanelContainer", hud);
         player.resourcesPanelContainer = container.transform;
         player.resourcesPanel = B.Obj("ResourcesPanel", container.transform).transform;
-        B.Add<EmptyFlag2>(B.Label("Wood", player.resourcesPanel).gameObject);
+        B.Add<WoodLabelMark>(B.Label("Wood", player.resourcesPanel).gameObject);
         player.resourcesPanelNuts = B.Obj("Nuts", container.transform);
         B.Label("Gold", player.resourcesPanelNuts.transform);
 

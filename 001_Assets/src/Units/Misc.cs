@@ -6,11 +6,11 @@ public class Misc{
  
 	public static Vector3 Vector3Max = new Vector3(3000,3000,3000);
   
-	public static float Vector3DistanceXZ (Vector3 v1, Vector3 v2){  
+	public static float SqrDistanceXZ (Vector3 v1, Vector3 v2){  
 		return (new Vector2(v2.x-v1.x, v2.z-v1.z)).sqrMagnitude;
 	}
   
-	public static float Vector3Distance (Vector3 v1, Vector3 v2){  
+	public static float SqrDistance (Vector3 v1, Vector3 v2){  
 		return (new Vector3(v2.x-v1.x, v2.y-v1.y, v2.z-v1.z)).sqrMagnitude;
 	}
   

@@ -275,7 +275,7 @@ public class PlayerResources
 		return _initedClass;
 	}
 
-	public virtual void delimiter(int k)
+	public virtual void divide(int k)
 	{
 		if (k == 0)
 		{

@@ -164,7 +164,7 @@ public class UnitMover : MonoBehaviourExt
         
         private void calcDistance()
         {
-            _distance =  Misc.Vector3Distance(_target.position, unitMover.tr.position);
+            _distance =  Misc.SqrDistance(_target.position, unitMover.tr.position);
         }
         
         public virtual float distance
@@ -285,7 +285,7 @@ public class UnitMover : MonoBehaviourExt
                 pathFound = true;
                 if(!currentPoint) return Vector3.zero;
                 Vector3 pos = unitMover.tr.position;
-                if(Misc.Vector3DistanceXZ(pos, currentPoint.position + (this.withoutOffset == true ? Vector3.zero : this.unitMover.main.unit.offset) + randomOffset) >= _minDistanceToPoint) return currentPoint.position;
+                if(Misc.SqrDistanceXZ(pos, currentPoint.position + (this.withoutOffset == true ? Vector3.zero : this.unitMover.main.unit.offset) + randomOffset) >= _minDistanceToPoint) return currentPoint.position;
                 PathPoint currentPathPoint = this.currentPathPoint;
                 if(currentPathPoint != null)
                 {
@@ -345,7 +345,7 @@ public class UnitMover : MonoBehaviourExt
             }
             
             Vector3 pos2 = unitMover.tr.position;
-            if (Misc.Vector3DistanceXZ(pos2, path[pathIndex]) < _minDistanceToPoint)
+            if (Misc.SqrDistanceXZ(pos2, path[pathIndex]) < _minDistanceToPoint)
             {
                 pathIndex++;
                 if(pathIndex > path.Length-1)
@@ -475,7 +475,7 @@ public class UnitMover : MonoBehaviourExt
                     {
                         enemyCollider = ((Collider)(Boo.Lang.Runtime.RuntimeServices.Coerce(enemyColliderAsObject, typeof(Collider))));
                         tempTarget = enemyCollider.transform;
-                        distanceSearch = Misc.Vector3DistanceXZ(unitMover.tr.position, tempTarget.position);
+                        distanceSearch = Misc.SqrDistanceXZ(unitMover.tr.position, tempTarget.position);
                        
                         if(tempTarget != null && !(distanceSearch < unitMover.props.attackMinRangeSqr))
                         {
@@ -823,7 +823,7 @@ public class UnitMover : MonoBehaviourExt
                 else
                 {
                     unitMover.targets.attackTarget = null;
-                    if(Misc.Vector3DistanceXZ(moveToPoint, unitMover.tr.position) <= 9) 
+                    if(Misc.SqrDistanceXZ(moveToPoint, unitMover.tr.position) <= 9) 
                     {
                         working = false;
                         unitMover.main.workerVillage.onWorkerSet(unitMover.main);

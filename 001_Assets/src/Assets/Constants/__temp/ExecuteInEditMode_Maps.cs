@@ -310,28 +310,28 @@ public static PlayerResources getLevelResources ( int difficulty,  int level  )
 	item.resources.nightMare.gold = 0;
 	if ( item.resources.nightMareSave1Gold ) item.resources.nightMare.gold = 1;
 	}
-	item.resources.nightMare.delimiter( time );
+	item.resources.nightMare.divide( time );
 	result = item.resources.nightMare;
 	} else if ( difficulty == 2 ) {
 	if ( (time) > ( 0 ) ) {
 	item.resources.hard.gold = 0;
 	if ( item.resources.hardSave1Gold ) item.resources.hard.gold = 1;
 	}
-	item.resources.hard.delimiter( time );
+	item.resources.hard.divide( time );
 	result = item.resources.hard;
 	} else if ( difficulty == 1 ) {
 	if ( (time) > ( 0 ) ) {
 	item.resources.normal.gold = 0;
 	if ( item.resources.normalSave1Gold ) item.resources.normal.gold = 1;
 	}
-	item.resources.normal.delimiter( time );
+	item.resources.normal.divide( time );
 	result = item.resources.normal;
 	} else {
 	if ( (time) > ( 0 ) ) {
 	item.resources.easy.gold = 0;
 	if ( item.resources.easySave1Gold ) item.resources.easy.gold = 1;
 	}
-	item.resources.easy.delimiter( time );
+	item.resources.easy.divide( time );
 	result = item.resources.easy;
 	}
 	return result;

@@ -551,7 +551,7 @@ public class BuildingMain : UnitCommon
 
 		checkUpgrades();
 
-		foreach (EmptyFlag1 item in playerMain.upgradesPanel.GetComponentsInChildren(typeof(EmptyFlag1)))
+		foreach (UpgradesBlinkMark item in playerMain.upgradesPanel.GetComponentsInChildren(typeof(UpgradesBlinkMark)))
 		{
 			(item.GetComponent(typeof(UISprite)) as UISprite).enabled = false;
 		}

@@ -104,7 +104,7 @@ public class PlayerMain : IgnoreTime {
 			return;
 		}
 		if (linkerCastleIcon != null) {
-			float distance = Misc.Vector3DistanceXZ(point, toCastle);
+			float distance = Misc.SqrDistanceXZ(point, toCastle);
 			if (distance < closestUnitDistance) {
 				closestUnitDistance = distance;
 				linkerCastleIcon.setPoint(castlesDistance - Mathf.Sqrt(closestUnitDistance), castlesDistance);
@@ -220,7 +220,7 @@ public class PlayerMain : IgnoreTime {
 			App.playerMain.OnPlayGame();
 		}
 		if (manaObject) {
-			EmptyFlag2 woodMark = ((EmptyFlag2)resourcesPanel.GetComponentInChildren(typeof(EmptyFlag2)));
+			WoodLabelMark woodMark = ((WoodLabelMark)resourcesPanel.GetComponentInChildren(typeof(WoodLabelMark)));
 			woodLabel = (UILabel)woodMark.GetComponent(typeof(UILabel));
 
 			foreach(EventSendMessage esm in trebuchetPlace.GetComponentsInChildren(typeof(EventSendMessage))) {

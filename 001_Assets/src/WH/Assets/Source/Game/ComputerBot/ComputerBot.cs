@@ -187,8 +187,8 @@ public class ComputerBot : MonoBehaviourExt
 		decision.prior = tempDecision.prior;
 		decision.@event = tempDecision.@event;
 		decision.unitObject = tempDecision.unitObject;
-		decision.firstVar = tempDecision.firstVar;
-		decision.secondVar = tempDecision.secondVar;
+		decision.target = tempDecision.target;
+		decision.branch = tempDecision.branch;
 		decision.type = tempDecision.type;
 		decision.cmd = tempDecision.cmd;
 		decision.unitBranch = tempDecision.unitBranch;

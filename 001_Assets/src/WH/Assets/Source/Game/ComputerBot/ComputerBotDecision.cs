@@ -19,9 +19,9 @@ public class ComputerBotDecision
 
 	public System.Func<ComputerBotDecision, bool> @event;
 
-	public UnityEngine.Component firstVar;
+	public UnityEngine.Component target;
 
-	public int secondVar;
+	public int branch;
 
 	public int unitGroup;
 

@@ -2,6 +2,6 @@ using UnityEngine;
 
 // Marks the wood label inside a player's resources panel (PlayerMain.init looks it up by type).
 [System.Serializable]
-public class EmptyFlag2 : MonoBehaviour
+public class WoodLabelMark : MonoBehaviour
 {
 }
