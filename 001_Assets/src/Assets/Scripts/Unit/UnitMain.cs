@@ -200,7 +200,7 @@ public class UnitMain : UnitCommon
 	
 	bool animationGroupPlaying (string animationGroup) 
 	{
-		return (this.animationGroup == animationGroup) ? true : false;
+		return this.animationGroup == animationGroup;
 	}
 	
 	void animationGroupSet (string animationGroup) 
@@ -718,7 +718,7 @@ public class UnitMain : UnitCommon
 			if(playerId != lastHitOwnerId || Players.isBot(lastHitOwnerId))
 				Players.addBonus(lastHitOwnerId, unit.dieCost);
 	
-		bool regenerates = (unit.health.regenerateCount <= 0) ? false : true;
+		bool regenerates = unit.health.regenerateCount > 0;
 
 		if(gameObject != null) {
 			if(bar != null) bar.hide();

@@ -392,9 +392,9 @@ public class VillageMain : LocalizationSystem {
     }
 
     public virtual bool checkUpgradeVillage() {
-        return (canUpgrade && playerMain != null &&
+        return canUpgrade && playerMain != null &&
             playerMain.resources.wood >= getUpgradeCost() &&
-            (level < maxUpgrade || maxUpgrade == 0)) ? true : false;
+            (level < maxUpgrade || maxUpgrade == 0);
     }
 
     public virtual bool upgradeVillage() {

@@ -63,7 +63,7 @@ public class WorkerTree : NS {
     }
 
     public override bool canCatch(UnitMain unitMain) {
-        return (state != State.Dead && (this.unitMain == null || this.unitMain == unitMain)) ? true : false;
+        return state != State.Dead && (this.unitMain == null || this.unitMain == unitMain);
     }
 
     public override bool canHit(UnitMain unitMain) {

@@ -96,7 +96,7 @@ public class GateButton : MonoBehaviourExt {
 	}
 
 	virtual public bool isActive() {
-		return (activated == 1) ? true : false;
+		return activated == 1;
 	}
 
 	virtual public void lockBuild() {

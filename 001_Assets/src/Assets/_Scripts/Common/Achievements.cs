@@ -173,7 +173,7 @@ public class Achievements : MonoBehaviourExt
 	static public bool isCompleted (int playerId, string key)
 	{
 		playerId = 1;
-		return getInt(key,playerId+".completed")<1?false:true;
+		return getInt(key,playerId+".completed")>=1;
 	}
 
 	static public bool isRecommended (int playerId, string key)
@@ -181,14 +181,14 @@ public class Achievements : MonoBehaviourExt
 		playerId = 1;
 		var level = PlayerInfo.resources.level;
 		var aLevel = AchievementsConfig.getLevel(key);
-		return level<=aLevel?false:true;
+		return level>aLevel;
 	}
 
 	static public bool isLevelMap (int playerId, int levelId, string key)
 	{
 		playerId = 1;
 		var levelMapId = AchievementsConfig.getLevelMapId(key);
-		return levelMapId!=levelId?false:true;
+		return levelMapId==levelId;
 	}
 
 	/// <summary>

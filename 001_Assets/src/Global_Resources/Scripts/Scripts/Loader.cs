@@ -195,6 +195,6 @@ public class Loader : MonoBehaviourExt
 	
 	bool isLevelOpen(int level)
 	{
-		return level > 0 ? true : false;;
+		return level > 0;
 	}
 }

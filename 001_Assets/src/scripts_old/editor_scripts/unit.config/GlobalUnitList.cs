@@ -92,7 +92,7 @@ public class GlobalUnitList : MonoBehaviourExt {
     }
 
 	public static bool isConfig() {
-		return unitDataConfig ? true : false;
+		return unitDataConfig;
 	}
 
 	/// <summary>
@@ -263,7 +263,7 @@ public class GlobalUnitList : MonoBehaviourExt {
 	public static bool maxBranchLimit(UnitDataBranchItem unit, int playerId) {
 		int count = unit.getUnitCount(playerId);
 		int max = unit.maxUnitCount;
-		return (count < max) ? false : true;
+		return count >= max;
 	}
 
 	public static BuildingUnit getUnit(int branch, int level) {
