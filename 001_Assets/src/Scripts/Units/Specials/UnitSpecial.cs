@@ -74,15 +74,15 @@ public class UnitSpecial
     public static SpecialItemConfig getSpecial(BuildingUnit currentUnit, BuildingUnitSpecial.Type type)
     {
         if (RuntimeServices.EqualityOperator(currentUnit, null))
-            return (SpecialItemConfig)null;
+            return null;
         else
         {
             var currentSpecial = currentUnit.special;
 
             if (RuntimeServices.EqualityOperator(currentSpecial, null))
-                return (SpecialItemConfig)null;
+                return null;
             else if (RuntimeServices.op_Equality(currentSpecial.list, null))
-                return (SpecialItemConfig)null;
+                return null;
             else
             {
                 for (int i = 0; i < currentSpecial.list.Length; i++)
@@ -92,13 +92,13 @@ public class UnitSpecial
                         currentSpecial.list[i].calc(currentUnit);
 
                         if (!currentSpecial.list[i].getResultChance())
-                            return (SpecialItemConfig)null;
+                            return null;
 
                         return currentSpecial.list[i];
                     }
                 }
 
-                return (SpecialItemConfig)null;
+                return null;
             }
         }
     }
@@ -134,7 +134,7 @@ public class UnitSpecial
 
         if (item == null)
         {
-            return (SpecialItemConfig)null;
+            return null;
         }
         else
         {
@@ -153,7 +153,7 @@ public class UnitSpecial
 
         if (item == null)
         {
-            return (SpecialItemConfig)null;
+            return null;
         }
         else
         {
@@ -172,7 +172,7 @@ public class UnitSpecial
 
         if (item == null)
         {
-            return (SpecialItemConfig)null;
+            return null;
         }
         else
         {
@@ -191,7 +191,7 @@ public class UnitSpecial
 
         if (item == null)
         {
-            return (SpecialItemConfig)null;
+            return null;
         }
         else
         {
@@ -210,7 +210,7 @@ public class UnitSpecial
 
         if (item == null)
         {
-            return (SpecialItemConfig)null;
+            return null;
         }
         else
         {
