@@ -609,7 +609,7 @@ public class ComputerBotArmy : ComputerBot
 	
 	bool unlockUnit(UnitDataBranchItem item)
 	{
-		if((bool)this.buildingMain && item.isUnitLocked() == true)
+		if(this.buildingMain && item.isUnitLocked() == true)
 		if(this.playerMain.resources.wood >= item.getUnlockUnitCost(playerId))
 		{
 			this.buildingMain.openUnit (item.getUnlockUnitCost(playerId));

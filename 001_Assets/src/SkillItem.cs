@@ -59,11 +59,11 @@ public class SkillItem : MonoBehaviourExt
 
     public override void Start()
     {
-        if ((bool)progressLabel)
+        if (progressLabel)
         {
             sourceLevelLabel = progressLabel.text;
         }
-        if ((bool)progressSprite)
+        if (progressSprite)
         {
             progressStartX = progressSprite.transform.localScale.x;
         }
@@ -273,12 +273,12 @@ public class SkillItem : MonoBehaviourExt
 
     private void updateSprites()
     {
-        if ((bool)progressSprite)
+        if (progressSprite)
         {
             float x = getValueProc() / 100f * progressStartX;
             progressSprite.transform.localScale = new Vector3(x, progressSprite.transform.localScale.y, progressSprite.transform.localScale.z);
         }
-        if ((bool)iconSprite)
+        if (iconSprite)
         {
             iconSprite.fillAmount = getValueProc() / 100f;
         }
@@ -286,14 +286,14 @@ public class SkillItem : MonoBehaviourExt
 
     private void insertValues()
     {
-        if ((bool)progressLabel)
+        if (progressLabel)
         {
             string text = sourceLevelLabel;
             text = text.Replace("##", currentStep.ToString());
             text = text.Replace("$$", maxSteps.ToString());
             progressLabel.text = text;
         }
-        if ((bool)costLabel)
+        if (costLabel)
         {
             costLabel.text = currentCost.ToString();
         }
