@@ -103,6 +103,7 @@ public sealed class GameHost : IDisposable
 		Transition.@event = null;
 		NetworkSolutionView.onlineMode = false;           // a multiplayer level leaves them set
 		NetworkSolutionView.skirmishMode = false;
+		NetworkSolutionMatching.activityFindInProgress = false;  // a run stopped before the activity answer: no ask after
 		EtceteraExt.indicatorShown = false;               // a run stopped mid-boot: Boot() would end too soon
 		foreach (string list in new[] { "unitsList", "towersList", "magicList" })  // the unit config of an earlier boot
 			((System.Collections.Hashtable)typeof(GlobalUnitList).GetField(list, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
